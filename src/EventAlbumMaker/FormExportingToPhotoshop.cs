@@ -1,0 +1,147 @@
+using System;
+using System.ComponentModel;
+using System.Linq;
+using System.Text;
+using System.Windows.Forms;
+using PelsaNex.ImageProcessor.Bitmaps;
+using PelsaNex.ImageProcessor.Filters;
+using EventAlbumMaker;
+using PelsaNex.Shapes.Objects;
+
+namespace EventAlbumMaker
+{
+    /// <summary>
+    /// Status form that stays open until a window whose title contains the handed-over file name is
+    /// found.
+    /// </summary>
+    public class FormExportingToPhotoshop : FormStatus
+    {
+
+        /// <summary>The name to find in the title of a window.</summary>  
+
+        private static String iFileNameToCheck;
+        private Int32 iPhase = 0;
+        private Int32 iTimeout = 0;
+        /// <summary>
+        /// Static and shared by the enumeration callbacks. Each tick clears it before a new scan.
+        /// </summary>
+        private static Boolean iFound = false;
+
+        private System.ComponentModel.IContainer components = null;
+        private System.Windows.Forms.Timer timerPhotoshopChecker;
+
+        public FormExportingToPhotoshop(String nameToCheck)
+        {
+            iFileNameToCheck = nameToCheck;
+            InitializeComponent();
+        }
+
+        Boolean iAllowClose = false;
+        private void timerPhotoshopChecker_Tick(object sender, EventArgs e)
+        {
+            // EnumThreadWindows with thread id 0 is the Win32 call that enumerates the calling
+            // thread's windows. Each callback then recurses into child windows.
+            FormExportingToPhotoshop.iFound = false;
+            bool res;
+            // in the photoshop separate window
+            res = EnumThreadWindows((uint)0, new EnumDelegate(FormExportingToPhotoshop.EnumThreadWindowsFunction), 0);
+
+            if (FormExportingToPhotoshop.iFound)
+                iAllowClose = true;
+            // The form closes only on the tick where iTimeout is exactly 9, and only if a match
+            // was found by then. Ticks come 1000 ms apart, so that is about the tenth second.
+            if (iTimeout == (int)9 && iAllowClose)
+            {
+                this.Close();
+                this.Dispose();
+            }
+            ++iTimeout;
+
+        }
+
+        protected override void OnClosing(CancelEventArgs e)
+        {
+            if (!iAllowClose)
+            {
+                e.Cancel = false;
+            }
+            timerPhotoshopChecker.Dispose();
+
+            base.OnClosing(e);
+        }
+
+        /// <summary>
+        /// Top-level windows match on the file name followed by " @". Child windows, below, match
+        /// on the bare name.
+        /// </summary>
+        private static bool EnumThreadWindowsFunction(IntPtr hwnd, int lParam)
+        {
+            StringBuilder sb = new StringBuilder(256);
+            StringBuilder sb1 = new StringBuilder(256);
+            int res;
+            // DoEvents runs on every window visited, so the UI keeps pumping messages during the
+            // scan.
+            Application.DoEvents();
+            res = IsWindowVisible((uint)hwnd);
+            GetClassName((uint)hwnd, sb, sb.Capacity);
+            GetWindowText((uint)hwnd, sb1, sb1.Capacity);
+            AppLogger.Logger.WriteToLog(hwnd + " visible = " + res + " class = " + sb.ToString() + " title = " + sb1.ToString());
+            if (sb1.ToString().Contains(FormExportingToPhotoshop.iFileNameToCheck + " @") && res == 0)
+                FormExportingToPhotoshop.iFound = true;
+
+            bool res0;
+            // in the photoshop separate window
+            res0 = EnumChildWindows((uint)hwnd, new EnumDelegate(FormExportingToPhotoshop.EnumChildWindowsFunction), 0);
+
+            return true;
+        }
+
+        private static bool EnumChildWindowsFunction(IntPtr hwnd, int lParam)
+        {
+            StringBuilder sb = new StringBuilder(256);
+            StringBuilder sb1 = new StringBuilder(256);
+            int res;
+            Application.DoEvents();
+            res = IsWindowVisible((uint)hwnd);
+            GetClassName((uint)hwnd, sb, sb.Capacity);
+            GetWindowText((uint)hwnd, sb1, sb1.Capacity);
+            AppLogger.Logger.WriteToLog(hwnd + " visible = " + res + " class = " + sb.ToString() + " title = " + sb1.ToString());
+            if (sb1.ToString().Contains(FormExportingToPhotoshop.iFileNameToCheck) && res == 0)
+                FormExportingToPhotoshop.iFound = true;
+
+            bool res0;
+            // in the photoshop separate window
+            res0 = EnumChildWindows((uint)hwnd, new EnumDelegate(FormExportingToPhotoshop.EnumChildWindowsFunction), 0);
+
+            return true;
+        }
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && (components != null))
+            {
+                components.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
+        private void InitializeComponent()
+        {
+            this.components = new System.ComponentModel.Container();
+            this.timerPhotoshopChecker = new System.Windows.Forms.Timer(this.components);
+            this.SuspendLayout();
+            // 
+            // timerPhotoshopChecker
+            // 
+            this.timerPhotoshopChecker.Enabled = true;
+            this.timerPhotoshopChecker.Interval = 1000;
+            this.timerPhotoshopChecker.Tick += new System.EventHandler(this.timerPhotoshopChecker_Tick);
+            // 
+            // FormExportingToPhotoshop
+            // 
+            this.Name = "FormExportingToPhotoshop";
+            this.ResumeLayout(false);
+        }
+    }
+
+
+}

@@ -1,0 +1,268 @@
+using System;
+using System.Runtime.CompilerServices;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using System.Drawing.Imaging;
+using System.IO;
+
+using PelsaNex.Utils;
+using PelsaNex.Utils.Units;
+using PelsaNex.Utils.Security;
+
+
+namespace PelsaNex.ImageProcessor.Bitmaps
+{
+	/// <threadsafety instance="true" />
+	/// <example>
+	/// An example of how to use BelrorelBitmap.
+	/// C#:
+	/// <code>
+	/// private void BelrorelBitmap_sample1()
+	/// {
+	///   Random random = new Random(12347321);
+	///
+	///   using (BelrorelBitmap belrorelBitmap = new BelrorelBitmap())
+	///   {
+	///     belrorelBitmap.Create(256, 256, BelrorelPixelFormat.Format24bppRgb);
+	///
+	///     // doing transformation - filling with diagonal gradients
+	///     unsafe
+	///     {
+	///       BelrorelUnmanagedImageBuffer unmanagedBuffer = belrorelBitmap.LockBits(new BelrorelRectangle(0, 0, belrorelBitmap.Width, belrorelBitmap.Height), BelrorelImageLockMode.ReadWrite, belrorelBitmap.PixelFormat);
+	///
+	///       byte* bakAddress = (byte*)unmanagedBuffer.Scan0.ToPointer();
+	///
+	///       for (int y = 0; y &lt; belrorelBitmap.Height; y++)
+	///       {
+	///         byte* ptr = (byte*)unmanagedBuffer.Scan0.ToPointer();
+	///         for (int x = 0; x &lt; unmanagedBuffer.Width; x++)
+	///         {
+	///           *ptr = (byte) (random.Next(0, 256));
+	///           ptr++;
+	///           *ptr = (byte)(random.Next(0, 256));
+	///           ptr++;
+	///           *ptr = (byte)(random.Next(0, 256));
+	///           ptr++;
+	///         }
+	///
+	///         ((System.IntPtr)unmanagedBuffer).SetValue(new System.IntPtr((byte*)unmanagedBuffer.Scan0.ToPointer() + unmanagedBuffer.Stride), null);
+	///       }
+	///       ((System.IntPtr)unmanagedBuffer).SetValue(new System.IntPtr(bakAddress), null);
+	///
+	///       belrorelBitmap.UnlockBits(unmanagedBuffer);
+	///     }
+	///
+	///     // saving BelrorelBitmap to the JPEG file
+	///     belrorelBitmap.SaveToFile("c:\\temp\\bitmap.jpg", SaveFormat.Jpg);
+	///   }
+	/// }
+	/// </code>
+	/// </example>
+	public class BelrorelBitmap : BelrorelImage
+	{
+		/// <summary>
+		/// Constructor - BelrorelBitmap
+		/// </summary>
+		/// <returns>New instance of the BelrorelBitmap class</returns>
+		public BelrorelBitmap()
+		{
+		}
+
+		/// <summary>
+		/// Private constructor - creation of a child BelrorelBitmap.
+		/// </summary>
+		private BelrorelBitmap(BitmapProvider bitmapProvider)
+		{
+		}
+
+		/// <summary>
+		/// Builds a blank bitmap of the given size and format. The class example calls this before
+		/// LockBits.
+		/// </summary>
+		public void Create(int width, int height, BelrorelPixelFormat pixelFormat)
+		{
+		}
+
+		/// <summary>
+		/// Override of BelrorelImage.Dispose(bool), reached through the public Dispose of the base
+		/// class.
+		/// </summary>
+		protected override void Dispose(bool disposing)
+		{
+		}
+
+		/// <summary>
+		/// Shortest of the load overloads, with no progress callback and no preview.
+		/// </summary>
+		public PelsaNex.Utils.ILoadStatus LoadFromFile(string fullFilePath)
+		{
+			return null;
+		}
+
+		public PelsaNex.Utils.ILoadStatus LoadFromFile(string fullFilePath, PelsaNex.Utils.CommonDelegates.ProgressValueCallback progressCallback)
+		{
+			return null;
+		}
+
+		/// <summary>
+		/// This overload also takes a Graphics object and a preview width and height in pixels next
+		/// to the progress callback.
+		/// </summary>
+		public PelsaNex.Utils.ILoadStatus LoadFromFile(string fullFilePath, System.Drawing.Graphics gr, int previewWidth, int previewHeight, PelsaNex.Utils.CommonDelegates.ProgressValueCallback progressCallback)
+		{
+			return null;
+		}
+
+		/// <summary>
+		/// The file path is passed with the stream, so a stream load still receives a name
+		/// alongside the data.
+		/// </summary>
+		public PelsaNex.Utils.ILoadStatus LoadFromStream(System.IO.Stream stream, string fullFilePath, PelsaNex.Utils.CommonDelegates.ProgressValueCallback progressCallback)
+		{
+			return null;
+		}
+
+		public void SaveToFile(string fullFilePath)
+		{
+		}
+
+		public void SaveToFile(string fullFilePath, PelsaNex.Utils.CommonDelegates.ProgressValueCallback progressCallback)
+		{
+		}
+
+		public void SaveToFile(string fullFilePath, SaveFormat saveFormat)
+		{
+		}
+
+		public void SaveToFile(string fullFilePath, SaveFormat saveFormat, PelsaNex.Utils.CommonDelegates.ProgressValueCallback progressCallback)
+		{
+		}
+
+		/// <summary>
+		/// Only this save entry takes autoDispose explicitly. The two SaveToFileWithAutoDispose
+		/// overloads are separate public methods for the auto-dispose case.
+		/// </summary>
+		public void SaveToStream(System.IO.Stream stream, string fullFilePath, SaveFormat saveFormat, bool autoDispose, PelsaNex.Utils.CommonDelegates.ProgressValueCallback progressCallback)
+		{
+		}
+
+		/// <summary>
+		/// NoInlining keeps this overload as its own method in the JIT, as on the image export
+		/// methods.
+		/// </summary>
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public void SaveToFileWithAutoDispose(string fullFilePath, SaveFormat saveFormat)
+		{
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public void SaveToFileWithAutoDispose(string fullFilePath, SaveFormat saveFormat, PelsaNex.Utils.CommonDelegates.ProgressValueCallback progressCallback)
+		{
+		}
+
+		/// <summary>
+		/// Takes only a file name, so it can be called before any load.
+		/// </summary>
+		public bool IsFormatOpenable(string fileName)
+		{
+			return true;
+		}
+
+		/// <summary>
+		/// Counterpart of IsFormatOpenable for the save direction, also by file name.
+		/// </summary>
+		public bool IsFormatSavable(string fileName)
+		{
+			return true;
+		}
+
+		/// <summary>
+		/// Only bmp, tiff, jpeg, png will be saved with no layers. This method is for fast checking.
+		/// </summary>
+		/// <returns>True if the file can be saved with layers.</returns>
+		public bool IsFormatSavableWithLayers(string fullFilePath)
+		{
+			return true;
+		}
+
+		/// <summary>
+		/// Only bmp, tiff, jpeg, png will be saved with no layers. This method is for fast checking.
+		/// </summary>
+		public bool IsFormatSavebleWithLayers(SaveFormat saveFormat)
+		{
+			// Variant of the previous check that takes a SaveFormat instead of a path. Its name is
+			// spelled differently from the path-based method.
+			return true;
+		}
+
+		/// <summary>
+		/// Converts BelrorelSegmentedBitMap to a BelrorelBitmap.
+		/// </summary>
+		public void FromBelrorelSegmentedBitmap(BelrorelSegmentedBitmap belrorelSegmentedBitmap, BelrorelPixelFormat pixelFormat)
+		{
+		}
+
+		/// <summary>
+		/// Creates a BelrorelBitmap from a BelrorelSegmentedBitmap object.
+		/// </summary>
+		/// <param name="belrorelSegmentedBitmap">BelrorelSegmentedBitmap object to be converted to a BelrorelBitmap object.</param>
+		/// <param name="pixelFormat">Pixel format of resulting BelrorelBitmap object.</param>
+		/// <returns>A new BelrorelBitmap object.</returns>
+		public static BelrorelBitmap CreateFromBelrorelSegmentedBitmap(BelrorelSegmentedBitmap belrorelSegmentedBitmap, BelrorelPixelFormat pixelFormat)
+		{
+			return null;
+		}
+
+		/// <summary>
+		/// Converts DotNetBitmapWrapper to a BelrorelBitmap.
+		/// </summary>
+		/// <param name="dotNetBitmap">DotNetBitmapWrapper object to be converted to a BelrorelBitmap object.</param>
+		/// <param name="pixelFormat">Output bitmap pixel format</param>
+		public void FromDotNetBitmapWrapper(DotNetBitmapWrapper dotNetBitmap, BelrorelPixelFormat pixelFormat)
+		{
+		}
+
+		/// <summary>
+		/// Creates a BelrorelBitmap from a  DotNetBitmapWrapper object
+		/// </summary>
+		/// <param name="dotNetBitmap">DotNetBitmapWrapper object to be converted to a BelrorelBitmap object.</param>
+		/// <param name="pixelFormat">Pixel format of resulting BelrorelBitmap object.</param>
+		/// <returns>A new BelrorelBitmap object.</returns>
+		public static BelrorelBitmap CreateFromDotNetBitmapWrapper(DotNetBitmapWrapper dotNetBitmap, BelrorelPixelFormat pixelFormat)
+		{
+			return null;
+		}
+
+		/// <summary>
+		/// Implements the abstract BelrorelImage.Clone. The result is an object and must be cast back to
+		/// BelrorelBitmap by the caller.
+		/// </summary>
+		public override object Clone()
+		{
+			return null;
+		}
+
+		/// <summary>
+		/// Layer collection of this bitmap. The surrounding checks show that some save formats keep
+		/// no layers.
+		/// </summary>
+		public PelsaNex.ImageProcessor.Bitmaps.ILayers Layers
+		{
+			get
+			{
+				return null;
+			}
+		}
+
+		/// <summary>
+		/// Converts a BelrorelPixelFormat to a .NET Framework System.Drawing.Imaging.PixelFormat constant.
+		/// </summary>
+		/// <param name="belrorelFormat">Value to be converted.</param>
+		/// <returns>A System.Drawing.Imaging.PixelFormat constant.</returns>
+		public static PixelFormat BelrorelPixelFormatToDotNetPixelFormat(BelrorelPixelFormat belrorelFormat)
+		{
+			// Static, so a pixel format can be converted without an BelrorelBitmap instance.
+			return default(PixelFormat);
+		}
+	}
+}

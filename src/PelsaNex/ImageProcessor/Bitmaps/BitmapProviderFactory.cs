@@ -1,0 +1,19 @@
+namespace PelsaNex.ImageProcessor.Bitmaps
+{
+    internal static class BitmapProviderFactory
+    {
+        public static IBitmapProvider CreateProvider(
+            string providerName
+            )
+        {   
+            switch (providerName)
+            {
+                case "PSDBitmapProvider":
+                    return new PSDBitmapProvider();
+
+                default:
+                    return null;
+            }
+        }
+    }
+}

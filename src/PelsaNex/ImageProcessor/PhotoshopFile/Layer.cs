@@ -1,0 +1,1945 @@
+using System;
+using System.IO;
+using System.Drawing;
+using System.Drawing.Imaging;
+using PelsaNex.ImageProcessor.Bitmaps;
+using System.Collections.Specialized;
+using Microsoft.Win32;
+using PelsaNex.Utils;
+using PelsaNex.Log;
+using PelsaNex.ImageProcessor.Transforms;
+using System.Runtime.InteropServices;
+using System.Collections.Generic;
+
+namespace PelsaNex.ImageProcessor.PhotoshopFile
+{
+    public class Layer : ILayer
+    {
+
+        ModuleData iThisModule;
+
+        internal PsdFile PsdFile
+        {
+            get { return m_psdFile; }
+        }
+
+        [StructLayout(LayoutKind.Explicit, Size = 4, Pack = 0, CharSet = CharSet.Auto)]
+        private struct PixelData
+        {
+            [FieldOffset(0)]
+            public byte Blue;
+
+            [FieldOffset(1)]
+            public byte Green;
+
+            [FieldOffset(2)]
+            public byte Red;
+
+            [FieldOffset(3)]
+            public byte Alpha;
+        }
+
+        [StructLayout(LayoutKind.Explicit, Size = 4, Pack = 0, CharSet = CharSet.Auto)]
+        private struct PixelData_argb
+        {
+            [FieldOffset(0)]
+            public byte Blue;
+
+            [FieldOffset(1)]
+            public byte Green;
+
+            [FieldOffset(2)]
+            public byte Red;
+
+            [FieldOffset(3)]
+            public byte Alpha;
+
+            private PixelData_argb(byte blue, byte green, byte red, byte alpha)
+            {
+                this.Blue  = blue;
+                this.Green = green;
+                this.Red   = red;
+                this.Alpha = alpha;
+            }
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private static PixelData ToPixelData(Color color)
+        {
+            PixelData pixel;
+            pixel.Blue  = color.B;
+            pixel.Green = color.G;
+            pixel.Red   = color.R;
+            pixel.Alpha = color.A;
+            return pixel;
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private static Color ToColor(PixelData pixel)
+        {
+            return Color.FromArgb(pixel.Alpha, pixel.Red, pixel.Green, pixel.Blue);
+        }
+
+        private PsdFile m_psdFile;
+        private Rectangle m_rect;
+        private List<Channel> m_channels;
+        private SortedList<Int16, Channel> m_sortedChannels;
+        private string m_blendModeKey;
+        private bool fMasterFXSwitch;
+        private byte m_opacity;
+        private bool m_clipping;
+
+        private static int m_protectTransBit = BitVector32.CreateMask();
+        private static int m_visibleBit = BitVector32.CreateMask(m_protectTransBit);
+
+        private BitVector32 m_flags;
+        private string m_name;
+        private BlendingRanges  m_blendingRangesData;
+        private MaskClass m_maskData;
+        private List<AdjusmentLayerInfo> m_adjustmentInfo;
+
+        private DotNetBitmapWrapper iLayerBitmap;
+
+        BelrorelImageChangeStateEventHandler eh;
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		private string Global_GetInsufficientMemoryForBitmapCreate_ErrorMessage(Int32 width, Int32 height)
+		{
+			return ModuleData.FactorisedFieldStringValues.Global_GetInsufficientMemoryForBitmapCreate_ErrorMessage(iThisModule, width, height);
+		}
+
+
+        private string PsdFileContainsUnsupportedFeatures_WarningMessage
+        {
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            get { return launcher.Factorise (ModuleData.FactorisedFieldStringValues.PsdFileContainsUnsupportedFeatures_WarningMessage, iThisModule); }
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private string Get_LayerNotNormal_Message(string layerName)
+        {
+            return String.Format(PsdFileContainsUnsupportedFeatures_WarningMessage + Environment.NewLine + " " + ModuleData.FactorisedFieldStringValues.Layer_NOT_NORMAL_Message, layerName);
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private string Get_LayerEffect_Message(string layerName, string effectName)
+        {
+            return String.Format(PsdFileContainsUnsupportedFeatures_WarningMessage + Environment.NewLine + " " + ModuleData.FactorisedFieldStringValues.Layer_Effect_Message, layerName, effectName);
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public DotNetBitmapWrapper AsDotNetBitmapWrapper(bool masked)
+        {
+            if (m_psdFile != null)
+            {
+                CreateBitmap();
+                MakeAlpha255();
+
+                return iLayerBitmap;
+            }
+            else
+                return null;
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public void FromDotNetBitmapWrapper(DotNetBitmapWrapper bmp)
+        {
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public DotNetBitmapWrapper GetDirectDotNetBitmapWrapperReference()
+        {
+            CreateBitmap();
+            MakeAlpha255();
+
+            return iLayerBitmap;
+        }
+
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public void AddMask(DotNetBitmapWrapper maskBitmap, Int32 maskX, Int32 maskY, bool linkedWithLayer)
+        {
+            if (MaskData == null) MaskData = new Layer.MaskClass(this);
+
+            MaskData.FromDotNetBitmapWrapper(maskBitmap);
+            MaskData.Rect = new Rectangle((m_rect.X + maskX), (m_rect.Y + maskY), maskBitmap.Width, maskBitmap.Height);
+            MaskData.IsLinked = linkedWithLayer;
+
+            MaskData.DefaultColor = 0;
+            MaskData.PositionIsRelative = false;
+        }
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public void AddMask(BelrorelSegmentedBitmap maskBitmap, Int32 maskX, Int32 maskY, bool linkedWithLayer)
+        {
+            if (MaskData == null) MaskData = new Layer.MaskClass(this);
+
+            MaskData.AssignNewBelrorelSegmentedBitmap (maskBitmap);
+            MaskData.Rect = new Rectangle((m_rect.X + maskX), (m_rect.Y + maskY), maskBitmap.Width, maskBitmap.Height);
+            MaskData.IsLinked = linkedWithLayer;
+
+            MaskData.DefaultColor = 0;
+            MaskData.PositionIsRelative = false;
+        }
+
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public void AutoClipMask(ref DotNetBitmapWrapper maskBmp, ref Int32 maskX, ref Int32 maskY)
+        {
+            DotNetBitmapWrapper image    = iLayerBitmap;
+            DotNetBitmapWrapper mask     = maskBmp;
+            Byte maskDefault             = MaskData.DefaultColor;
+            Int32 maskMinYToReach        = 0;
+            Int32 maskMinXToReach        = 0;
+            Int32 maskMaxYToReach        = mask.Height;
+            Int32 maskMaxXToReach        = mask.Width;
+            Int32 maskMinYReached        = mask.Height;
+            Int32 maskMinXReached        = mask.Width;
+            Int32 maskMaxYReached        = 0;
+            Int32 maskMaxXReached        = 0;
+            Int32 x;
+            Int32 y;
+
+            for (y = 0; y <= maskMaxYToReach && (maskMinYReached < maskMaxYToReach - 1 || maskMaxYReached > maskMinYToReach + (+1) || maskMinXReached > maskMinXToReach + (+1) || maskMaxXReached < maskMaxXToReach - 1); y++)
+            {
+                for (x = 0; x <= maskMaxXToReach; x++)
+                {
+                    if (((mask.GetPixelAlpha32(x, y) & 255) != maskDefault) || ((image.GetPixelAlpha32(m_rect.X - maskX + x, m_rect.Y - maskY + y) & 255) != 0x0))
+                    {
+                        maskMaxYReached = y;
+                        maskMinYToReach = y;
+
+                        if (x > maskMaxXReached) maskMaxXReached = x;
+                        else if (x < maskMinXReached) maskMinXReached = x;
+                    }
+                }
+            }
+
+            for (y = maskMaxYToReach; y >= maskMinYToReach && (maskMinYReached < maskMaxYToReach - 1 || maskMaxYReached > maskMinYToReach + (+1) || maskMinXReached > maskMinXToReach + (+1) || maskMaxXReached < maskMaxXToReach - 1); y--)
+            {
+                for (x = 0; x <= maskMaxXToReach; x++)
+                {
+                    if (((mask.GetPixelAlpha32(x, y) & 255) != maskDefault) || ((image.GetPixelAlpha32(m_rect.X - maskX + x, m_rect.Y - maskY + y) & 255) != 0x0))
+                    {
+                        maskMinYReached = y;
+                        maskMaxYToReach = y;
+
+                        if (x > maskMaxXReached) maskMaxXReached = x;
+                        else if (x < maskMinXReached) maskMinXReached = x;
+                    }
+                }
+            }
+
+            for (x = 0; x <= maskMaxXToReach && (maskMinYReached > maskMinYToReach + (+1) || maskMaxYReached < maskMaxYToReach - 1 || maskMinXReached < maskMinXToReach + (+1) || maskMaxXReached > maskMaxXToReach - 1); x++)
+            {
+                for (y = (int)(maskMinYReached); y <= maskMaxYReached; y++)
+                {
+                    if (((mask.GetPixelAlpha32(x, y) & 255) != maskDefault) || ((image.GetPixelAlpha32(m_rect.X - maskX + x, m_rect.Y - maskY + y) & 255) != 0x0))
+                    {
+                        maskMinXReached = x;
+                        maskMaxXToReach = x;
+
+                        if (y > maskMaxYReached) maskMaxYReached = y;
+                        else if (y < maskMinYReached) maskMinYReached = y;
+                    }
+                }
+            }
+
+            for (x = (int)(maskMaxXToReach); (x >= maskMinXToReach); x--)
+            {
+                for (y = (int)(maskMinYReached); y <= maskMaxYReached; y++)
+                {
+                    if (((mask.GetPixelAlpha32(x, y) & 255) != maskDefault) || ((image.GetPixelAlpha32(m_rect.X - maskX + x, m_rect.Y - maskY + y) & 255) != 0x0))
+                    {
+                        maskMaxXReached = x;
+                        maskMinXToReach = x;
+
+                        if (y > maskMaxYReached) maskMaxYReached = y;
+                        else if (y < maskMinYReached) maskMinYReached = y;
+                    }
+                }
+            }
+            int numArray = (int)(maskX + maskMinXReached);
+            maskY += (int)maskMinYReached;
+            maskX = (int)(numArray);
+            Rectangle rect1 = new Rectangle();
+            rect1.X = 0;
+            rect1.Y = 0;
+            rect1.Width = (int)(maskMaxXReached) - (int)maskMinXReached + 1;
+            rect1.Height = (int)(maskMaxYReached) - (int)maskMinYReached + 1;
+            maskBmp = mask.Clone(rect1, mask.PixelFormat);
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        internal void AutoClipMask(ref BelrorelSegmentedBitmap maskBmp, ref Int32 maskX, ref Int32 maskY)
+        {
+            DotNetBitmapWrapper image = iLayerBitmap;
+            BelrorelSegmentedBitmap mask = maskBmp;
+            Byte maskDefault = MaskData.DefaultColor;
+            Int32 maskMinYToReach = 0;
+            Int32 maskMinXToReach = 0;
+            Int32 maskMaxYToReach = mask.Height;
+            Int32 maskMaxXToReach = mask.Width;
+            Int32 maskMinYReached = mask.Height;
+            Int32 maskMinXReached = mask.Width;
+            Int32 maskMaxYReached = 0;
+            Int32 maskMaxXReached = 0;
+            Int32 x;
+            Int32 y;
+
+            for (y = 0; y <= maskMaxYToReach && (maskMinYReached < maskMaxYToReach - 1 || maskMaxYReached > maskMinYToReach + (+1) || maskMinXReached > maskMinXToReach + (+1) || maskMaxXReached < maskMaxXToReach - 1); y++)
+            {
+                for (x = 0; x <= maskMaxXToReach; x++)
+                {
+                    if (((mask.GetPixel(x, y) & 255) != maskDefault) || ((image.GetPixelAlpha32(m_rect.X - maskX + x, m_rect.Y - maskY + y) & 255) != 0x0))
+                    {
+                        maskMaxYReached = y;
+                        maskMinYToReach = y;
+
+                        if (x > maskMaxXReached) maskMaxXReached = x;
+                        else if (x < maskMinXReached) maskMinXReached = x;
+                    }
+                }
+            }
+
+            for (y = maskMaxYToReach; y >= maskMinYToReach && (maskMinYReached < maskMaxYToReach - 1 || maskMaxYReached > maskMinYToReach + (+1) || maskMinXReached > maskMinXToReach + (+1) || maskMaxXReached < maskMaxXToReach - 1); y--)
+            {
+                for (x = 0; x <= maskMaxXToReach; x++)
+                {
+                    if (((mask.GetPixel(x, y) & 255) != maskDefault) || ((image.GetPixelAlpha32(m_rect.X - maskX + x, m_rect.Y - maskY + y) & 255) != 0x0))
+                    {
+                        maskMinYReached = y;
+                        maskMaxYToReach = y;
+
+                        if (x > maskMaxXReached) maskMaxXReached = x;
+                        else if (x < maskMinXReached) maskMinXReached = x;
+                    }
+                }
+            }
+
+            for (x = 0; x <= maskMaxXToReach && (maskMinYReached > maskMinYToReach + (+1) || maskMaxYReached < maskMaxYToReach - 1 || maskMinXReached < maskMinXToReach + (+1) || maskMaxXReached > maskMaxXToReach - 1); x++)
+            {
+                for (y = (int)(maskMinYReached); y <= maskMaxYReached; y++)
+                {
+                    if (((mask.GetPixel(x, y) & 255) != maskDefault) || ((image.GetPixelAlpha32(m_rect.X - maskX + x, m_rect.Y - maskY + y) & 255) != 0x0))
+                    {
+                        maskMinXReached = x;
+                        maskMaxXToReach = x;
+
+                        if (y > maskMaxYReached) maskMaxYReached = y;
+                        else if (y < maskMinYReached) maskMinYReached = y;
+                    }
+                }
+            }
+
+            for (x = (int)(maskMaxXToReach); (x >= maskMinXToReach); x--)
+            {
+                for (y = (int)(maskMinYReached); y <= maskMaxYReached; y++)
+                {
+                    if (((mask.GetPixel(x, y) & 255) != maskDefault) || ((image.GetPixelAlpha32(m_rect.X - maskX + x, m_rect.Y - maskY + y) & 255) != 0x0))
+                    {
+                        maskMaxXReached = x;
+                        maskMinXToReach = x;
+
+                        if (y > maskMaxYReached) maskMaxYReached = y;
+                        else if (y < maskMinYReached) maskMinYReached = y;
+                    }
+                }
+            }
+            int numArray = (int)(maskX + maskMinXReached);
+            maskY += (int)maskMinYReached;
+            maskX = (int)(numArray);
+            Rectangle rect1 = new Rectangle();
+            rect1.X = 0;
+            rect1.Y = 0;
+            rect1.Width = (int)(maskMaxXReached) - (int)maskMinXReached + 1;
+            rect1.Height = (int)(maskMaxYReached) - (int)maskMinYReached + 1;
+            maskBmp = mask.Clone(rect1);
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public Color GetPixelColor(int x, int y)
+        {
+            return AsDotNetBitmapWrapper(false).GetPixel(x, y);
+        }
+
+        public IMask Mask
+        {
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            get { return MaskData; }
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public void ToDotNetBitmapWrapper(DotNetBitmapWrapper finalBitmap, float xOrigin, float yOrigin, float fragmentW, float fragmentH)
+        {
+            DotNetBitmapWrapper layer = AsDotNetBitmapWrapper(true);
+
+            float[][] matrix = Transforms.AsMatrix();
+
+            finalBitmap.LockBits();
+            layer.UnlockBits();
+
+            if (this.MaskData != null && this.MaskData.IsPresent && this.MaskData.Disabled == false)
+            {
+                BelrorelSegmentedBitmap masked = this.MaskData.AsBelrorelSegmentedBitmap();
+
+                float jx = xOrigin;
+                while (jx < fragmentW)
+                {
+                    float jy = yOrigin;
+                    while (jy < fragmentH)
+                    {
+                        finalBitmap.SetPixel2(
+                            (int)jx,
+                            (int)jy,
+                           (int)(((Int64)(masked.GetPixel((int)((jx - matrix[0][0]) / matrix[0][1]), (int)((jy - matrix[1][0]) / matrix[1][1])) & 255)) * ((Int64)layer.GetPixelAlpha32((int)((jx - matrix[0][0]) / matrix[0][1]), (int)((jy - matrix[1][0]) / matrix[1][1]))) / 255),
+                           layer.GetPixelColor((int)((jx - matrix[0][0]) / matrix[0][1]), (int)((jy - matrix[1][0]) / matrix[1][1])),
+                           (((Int64)(masked.GetPixel((int)((jx - matrix[0][0]) / matrix[0][1]), (int)((jy - matrix[1][0]) / matrix[1][1])) & 255)) + ((Int64)layer.GetPixelAlpha32((int)((jx - matrix[0][0]) / matrix[0][1]), (int)((jy - matrix[1][0]) / matrix[1][1]))) + (((((Int64)(masked.GetPixel((int)((jx - matrix[0][0]) / matrix[0][1]), (int)((jy - matrix[1][0]) / matrix[1][1])) & 255)) * ((Int64)layer.GetPixelAlpha32((int)((jx - matrix[0][0]) / matrix[0][1]), (int)((jy - matrix[1][0]) / matrix[1][1])))) / 255)) + (int)((layer.GetPixel((int)((jx - matrix[0][0]) / matrix[0][1]), (int)((jy - matrix[1][0]) / matrix[1][1])).G) * 298 + (layer.GetPixel((int)((jx - matrix[0][0]) / matrix[0][1]), (int)((jy - matrix[1][0]) / matrix[1][1])).B) * 58)));
+                        jy += 1;
+                    }
+                    jx += 1;
+                }
+            }
+            else
+            {
+                float jx = xOrigin;
+                while (jx < fragmentW)
+                {
+                    float jy = yOrigin;
+                    while (jy < fragmentH)
+                    {
+                        finalBitmap.SetPixel2(
+                            (int)jx,
+                            (int)jy,
+                           (int)(255 * ((Int64)layer.GetPixelAlpha32((int)((jx - matrix[0][0]) / matrix[0][1]), (int)((jy - matrix[1][0]) / matrix[1][1]))) / 255),
+                           layer.GetPixelColor((int)((jx - matrix[0][0]) / matrix[0][1]), (int)((jy - matrix[1][0]) / matrix[1][1])),
+                           (int)(((Int64)layer.GetPixelAlpha32((int)((jx - matrix[0][0]) / matrix[0][1]), (int)((jy - matrix[1][0]) / matrix[1][1]))) + (255 * ((Int64)layer.GetPixelAlpha32((int)((jx - matrix[0][0]) / matrix[0][1]), (int)((jy - matrix[1][0]) / matrix[1][1]))) / 255) + (int)((layer.GetPixel((int)((jx - matrix[0][0]) / matrix[0][1]), (int)((jy - matrix[1][0]) / matrix[1][1])).G) * 298 + (layer.GetPixel((int)((jx - matrix[0][0]) / matrix[0][1]), (int)((jy - matrix[1][0]) / matrix[1][1])).B) * 58)));
+                        jy += 1;
+                    }
+                    jx += 1;
+                }
+            }
+            finalBitmap.UnlockBits();
+        }
+
+        public Transforms.ITransformsProvider Transforms
+        {
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            get { return null; }
+        }
+
+        Int32 ILayer.Width
+        {
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            get { return Rect.Width; }
+        }
+
+        Int32 ILayer.Height
+        {
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            get { return Rect.Height; }
+        }
+
+        Int32 ILayer.X
+        {
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            get { return Rect.X; }
+        }
+
+        Int32 ILayer.Y
+        {
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            get { return Rect.Y; }
+        }
+
+        Rectangle ILayer.Rect
+        {
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            get { return Rect; }
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public void SetNewRect(int x, int y, int width, int height)
+        {
+            m_rect = new Rectangle(x, y, width, height);
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public void AutoClip()
+        {
+            AsDotNetBitmapWrapper(false).AutoClip();
+        }
+
+
+        BelrorelPixelFormat ILayer.PixelFormat
+        {
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            get { return BelrorelPixelFormat.Format32bppArgb; }
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public void AssignNewDotNetBitmapWrapper(DotNetBitmapWrapper newLayerBitmap)
+        {
+            iLayerBitmap = newLayerBitmap;
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public void Assign(Layer refLayer)
+        {
+            Rect = refLayer.Rect;
+
+            foreach (Channel channel in refLayer.m_channels) Channels.Add(new Channel(channel.ID, this));
+
+            BlendModeKey = refLayer.BlendModeKey;
+            MasterFXSwitch = refLayer.MasterFXSwitch;
+            Opacity = refLayer.Opacity;
+            Clipping = refLayer.Clipping;
+            ProtectTrans = refLayer.ProtectTrans;
+            Visible = refLayer.Visible;
+            Name = refLayer.Name;
+
+            BlendingRangesData = (refLayer.BlendingRangesData != null) ? new BlendingRanges(refLayer.BlendingRangesData.Data, null) : null;
+
+            MaskData = refLayer.MaskData;
+
+            if (refLayer.AdjustmentInfo != null && refLayer.AdjustmentInfo.Count != 0)
+            {
+                foreach (AdjusmentLayerInfo adli in refLayer.AdjustmentInfo) AdjustmentInfo.Add(new AdjusmentLayerInfo(adli.Key, null));
+            }
+            else AdjustmentInfo = null;
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public void Dispose()
+        {
+            if (iLayerBitmap != null) iLayerBitmap.Dispose();
+            ClearChannels();
+
+            BelrorelManager.Log.GlobalDispose("> Dispose", m_psdFile, this);
+        }
+
+        [field: NonSerialized()]
+        [field: System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
+        public event PelsaNex.ImageProcessor.Bitmaps.BelrorelImageChangeStateEventHandler Changed;
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        protected void OnChanged(BelrorelImageChangeStateEventArgs ea)
+        {
+            if (Changed != null) Changed(this, ea);
+        }
+
+        public class Channel
+        {
+            private Layer m_layer;
+            private short m_id;
+            public Int32 Length;
+            ImageCompression m_imageCompression;
+            private byte[] m_data;
+            public byte[] m_imageData;
+
+            public Layer Layer
+            {
+                [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+                get { return m_layer; }
+            }
+
+            public Int16 ID
+            {
+                [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+                get { return m_id; }
+                [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+                set { m_id = value; }
+            }
+
+            public byte[] Data
+            {
+                [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+                get { return m_data; }
+                [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+                set { m_data = value; }
+            }
+
+            public byte[] ImageData
+            {
+                [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+                get { return m_imageData; }
+                [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+                set { m_imageData = value; }
+            }
+
+            public ImageCompression ImageCompression
+            {
+                [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+                get { return m_imageCompression; }
+                [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+                set { m_imageCompression = value; }
+            }
+
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            internal Channel(Int16 id, Layer layer)
+            {
+                this.m_layer = layer;
+                this.m_id = id;
+            }
+
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            internal Channel(BinaryReverseReader reader, Layer layer)
+            {
+                this.m_layer = layer;
+                this.m_id    = reader.ReadInt16();
+                this.Length  = reader.ReadInt32();
+            }
+
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            internal Channel(Int16 id, Int32 length, Layer layer)
+            {
+                this.m_layer = layer;
+                this.m_id    = id;
+                this.Length  = length;
+            }
+
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            internal void Save(BinaryReverseWriter writer)
+            {
+                writer.Write(this.m_id);
+                writer.Write(this.Length);
+            }
+
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            internal void LoadPixelData(BinaryReverseReader reader)
+            {
+                if (Length == 0) return;
+                
+                if (Length < 2)
+                {
+                    // pretend it's not here
+                    m_imageData = new byte[0];
+                    return;
+                }
+                
+                switch (ImageCompression)
+                {
+                    case ImageCompression.Raw:
+                        m_imageData = reader.ReadBytes((Int32)Length);
+                        break;
+
+                    case ImageCompression.Rle:
+                        Int32 length   = (Int32) Length;
+                        Int32 startPos = (Int32) reader.BaseStream.Position;
+
+                        try
+                        {
+                            if (length < 2)
+                                return;
+
+                            m_imageData = reader.ReadBytes(length - 2);
+                        }
+                        finally
+                        {
+                            reader.BaseStream.Position = startPos + length;
+                        }
+                        break;
+
+                    default:
+                        throw (new ApplicationException(ModuleData.FactorisedFieldStringValues.LayerChannelInvalidCompression_ErrorMessage));
+                }
+            }
+
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            internal void LoadPixelData_PreviewOnly(BinaryReverseReader reader)
+            {
+                if (Length == 0)
+                    return;
+
+                switch (ImageCompression)
+                {
+                    case ImageCompression.Raw:
+                        this.LoadPixelDataDirectlyToBitmap (reader.ReadBytes((Int32)Length));
+                        break;
+
+                    case ImageCompression.Rle:
+                        this.LoadPixelDataDirectlyToBitmapRLE(reader);
+                        break;
+
+                    default:
+                        throw (new ApplicationException(ModuleData.FactorisedFieldStringValues.LayerChannelInvalidCompression_ErrorMessage));
+                }
+            }
+
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            private void LoadPixelDataDirectlyToBitmap(byte[] m_imageData)
+            {
+                if (m_imageData != null && m_imageData.Length != 0)
+                {
+                    DotNetBitmapWrapper bd = m_layer.iLayerBitmap;
+                    Int32 width  = m_layer.Rect.Width;
+                    Int32 height = m_layer.Rect.Height;
+
+                    PixelData curByte;
+                    Int32 i = (Int32) (0);
+
+                    switch (ID)
+                    {
+                        case 0:
+                            while (i < width * height && i < (Int32) m_imageData.Length)
+                            {
+                                curByte = ToPixelData(bd.GetPixel(i % width, i / width));
+                                curByte.Red   = m_imageData[i];
+                                curByte.Alpha = (byte)255;
+
+                                bd.SetPixel(i % width, i / width, ToColor(curByte));
+                                i++;
+                            }
+                            break;
+
+                        case 1:
+                            while (i < width * height && i < (Int32)m_imageData.Length)
+                            {
+                                curByte = ToPixelData(bd.GetPixel(i % width, i / width));
+                                curByte.Green = m_imageData[i];
+                                curByte.Alpha = (byte)255;
+
+                                bd.SetPixel(i % width, i / width, ToColor(curByte));
+                                i++;
+                            }
+                            break;
+
+                        case 2:
+                            while (i < width * height && i < (Int32)m_imageData.Length)
+                            {
+                                curByte = ToPixelData(bd.GetPixel(i % width, i / width));
+                                curByte.Blue  = m_imageData[i];
+                                curByte.Alpha = (byte)255;
+
+                                bd.SetPixel(i % width, i / width, ToColor(curByte));
+                                i++;
+                            }
+                            break;
+
+                        case -1:
+                            while (i < width * height && i < (Int32)m_imageData.Length)
+                            {
+                                curByte = ToPixelData(bd.GetPixel(i % width, i / width));
+                                curByte.Alpha = m_imageData[i];
+
+                                bd.SetPixel(i % width, i / width, ToColor(curByte));
+                                i++;
+                            }
+                            break;
+
+                        default:
+                            throw (new ApplicationException(ModuleData.FactorisedFieldStringValues.LayerChannelInvalidID_ErrorMessage));
+                    }
+
+                }
+            }
+
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            private void LoadPixelDataDirectlyToBitmapRLE(BinaryReverseReader reader)
+            {
+                if (reader.Completed) return;
+
+                DotNetBitmapWrapper bd = m_layer.iLayerBitmap;
+                Int32 width  = m_layer.Rect.Width;
+                Int32 height = m_layer.Rect.Height;
+
+                Int32 nbExtras = bd.Width % 4;
+                Int32 j = (Int32) (0);
+                PixelData curByte;
+
+                switch (ID)
+                {
+                    case 0:
+                        while (j < height * width && reader.NotReachedEnd)
+                        {
+                            byte byteValue = reader.ReadByte();
+
+                            int repeat = byteValue < 128 ? byteValue + 1 : 257 - byteValue;
+
+                            for (int i = 0; i < repeat; i++)
+                            {
+                                Int32 jj = ++j;
+                                curByte = ToPixelData(bd.GetPixel(jj % width, jj / width));
+                                curByte.Red   = reader.ReadByte();
+                                curByte.Alpha = (byte)255;
+
+                                bd.SetPixel(jj % width, jj / width, ToColor(curByte));
+
+                                if (nbExtras != 0 && (j + 1) % width == 0)
+                                {
+                                    reader.ReadBytes(nbExtras);
+                                }
+                            }
+                        }
+                        break;
+
+                    case 1:
+                        while (j < height * width && reader.NotReachedEnd)
+                        {
+                            byte byteValue = reader.ReadByte();
+                            int repeat = byteValue < 128 ? byteValue + 1 : 257 - byteValue;
+
+                            for (int i = 0; i < repeat; i++)
+                            {
+                                Int32 jj = ++j;
+                                curByte = ToPixelData(bd.GetPixel(jj % width, jj / width));
+                                curByte.Green = reader.ReadByte();
+                                curByte.Alpha = (byte) 255;
+
+                                bd.SetPixel(jj % width, jj / width, ToColor(curByte));
+
+                                if (nbExtras != 0 && (j + 1) % width == 0)
+                                {
+                                    reader.ReadBytes(nbExtras);
+                                }
+                            }
+                        }
+                        break;
+
+                    case 2:
+                        while (j < height * width && reader.NotReachedEnd)
+                        {
+                            byte byteValue = reader.ReadByte();
+                            int repeat = byteValue < 128 ? byteValue + 1 : 257 - byteValue;
+
+                            for (int i = 0; i < repeat; i++)
+                            {
+                                Int32 jj = ++j;
+                                curByte = ToPixelData(bd.GetPixel(jj % width, jj / width));
+                                curByte.Blue  = reader.ReadByte();
+                                curByte.Alpha = (byte) 255;
+
+                                bd.SetPixel(jj % width, jj / width, ToColor(curByte));
+                                
+                                if (nbExtras != 0 && (j + 1) % width == 0)
+                                {
+                                    reader.ReadBytes(nbExtras);
+                                }
+                            }
+                        }
+                        break;
+
+                    case -1:
+                        while (j < height * width && reader.NotReachedEnd)
+                        {
+                            byte byteValue = reader.ReadByte();
+                            int repeat = byteValue < 128 ? byteValue + 1 : 257 - byteValue;
+
+                            for (int i = 0; i < repeat; i++)
+                            {
+                                Int32 jj = ++j;
+                                curByte = ToPixelData(bd.GetPixel(jj % width, jj / width));
+
+                                curByte.Alpha = reader.ReadByte();
+
+                                bd.SetPixel(jj % width, jj / width, ToColor(curByte));
+
+                                if (nbExtras != 0 && (j + 1) % width == 0)
+                                {
+                                    reader.ReadBytes(nbExtras);
+                                }
+                            }
+                        }
+                        break;
+
+                    default:
+                        throw (new ApplicationException(ModuleData.FactorisedFieldStringValues.LayerChannelInvalidID_ErrorMessage));
+                }
+            }
+
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            private void CompressImageData()
+            {
+                if (m_imageData != null && m_imageData.Length >= 1)
+                {
+                    try
+                    {
+                        switch (ID)
+                        {
+                            case 0:
+                                #region Red
+                                {
+                                    Int32 j = 0;
+                                    Int32 pos = 0;
+                                    m_data = new byte[m_imageData.Length * 5];
+                                    while (j < m_imageData.Length)
+                                    {
+                                        byte firstByte = m_imageData[j];
+                                        Int32 i = j;
+                                        ++j;
+                                        if (j == m_imageData.Length || m_imageData[j - 1] != m_imageData[j])
+                                        {
+                                            Int32 jLimit = Math.Min(i + 128, m_imageData.Length);
+                                            while (j < jLimit &&   m_imageData[j - 1] != m_imageData[j])
+                                            {
+                                                ++j;
+                                            }
+                                            Int32 length2 = j - i;
+                                            m_data[pos++] = (byte)(length2 - 1);
+                                            Array.Copy(m_imageData, i, m_data, pos, j - i);
+                                            pos += j - i;
+                                        }
+                                        else
+                                        {
+                                            while (j < m_imageData.Length && m_imageData[j - 1] == m_imageData[j] && j < (Int32)(i + 128) )
+                                            {
+                                                ++j;
+                                            }
+                                            m_data[pos++] = (byte)(257 - (j - i));
+                                            m_data[pos++] = firstByte;
+                                        }
+                                    }
+                                    byte[] data = m_data;
+                                    m_data = new byte[pos + 2];
+                                    Array.Copy(data, m_data, m_data.Length);
+                                }
+                                #endregion Red
+                                break;
+
+                            case 1:
+                                #region Green
+                                {
+                                    Int32 j = 0;
+                                    Int32 pos = 0;
+                                    m_data = new byte[m_imageData.Length * 5];
+                                    while (j < m_imageData.Length)
+                                    {
+                                        byte firstByte = m_imageData[j];
+                                        Int32 i = j;
+                                        ++j;
+                                        if (j == m_imageData.Length || m_imageData[j - 1] != m_imageData[j])
+                                        {
+                                            Int32 jLimit = Math.Min(i + 128, m_imageData.Length);
+                                            while (j < jLimit && m_imageData[j - 1] != m_imageData[j])
+                                            {
+                                                ++j;
+                                            }
+                                            Int32 length2 = j - i;
+                                            m_data[pos++] = (byte)(length2 - 1);
+                                            Array.Copy(m_imageData, i, m_data, pos, j - i);
+                                            pos += j - i;
+                                        }
+                                        else
+                                        {
+                                            while (j < m_imageData.Length && m_imageData[j - 1] == m_imageData[j] && j < (Int32)(i + 128))
+                                            {
+                                                ++j;
+                                            }
+                                            m_data[pos++] = (byte)(257 - (j - i));
+                                            m_data[pos++] = firstByte;
+                                        }
+                                    }
+                                    byte[] data = m_data;
+                                    m_data = new byte[pos + 2];
+                                    Array.Copy(data, m_data, m_data.Length);
+                                }
+                                #endregion Green
+                                break;
+
+                            case 2:
+                                #region Blue
+                                {
+                                    Int32 j = 0;
+                                    Int32 pos = 0;
+                                    m_data = new byte[m_imageData.Length * 5];
+                                    while (j < m_imageData.Length)
+                                    {
+                                        byte firstByte = m_imageData[j];
+                                        Int32 i = j;
+                                        ++j;
+                                        if (j == m_imageData.Length || m_imageData[j - 1] != m_imageData[j])
+                                        {
+                                            Int32 jLimit = Math.Min(i + 128, m_imageData.Length);
+                                            while (j < jLimit && m_imageData[j - 1] != m_imageData[j])
+                                            {
+                                                ++j;
+                                            }
+                                            Int32 length2 = j - i;
+                                            m_data[pos++] = (byte)(length2 - 1);
+                                            Array.Copy(m_imageData, i, m_data, pos, j - i);
+                                            pos += j - i;
+                                        }
+                                        else
+                                        {
+                                            while (j < m_imageData.Length && m_imageData[j - 1] == m_imageData[j] && j < (Int32)(i + 128))
+                                            {
+                                                ++j;
+                                            }
+                                            m_data[pos++] = (byte)(257 - (j - i));
+                                            m_data[pos++] = firstByte;
+                                        }
+                                    }
+                                    byte[] data = m_data;
+                                    m_data = new byte[pos + 2];
+                                    Array.Copy(data, m_data, m_data.Length);
+                                }
+                                #endregion Blue
+                                break;
+
+                            case -1:
+                                #region Alpha
+                                {
+                                    Int32 j = 0;
+                                    Int32 pos = 0;
+                                    m_data = new byte[m_imageData.Length * 5];
+                                    while (j < m_imageData.Length)
+                                    {
+                                        byte firstByte = m_imageData[j];
+                                        Int32 i = j;
+                                        ++j;
+                                        if (j == m_imageData.Length || m_imageData[j - 1] != m_imageData[j])
+                                        {
+                                            while (j < (Int32)(i + 128) && j < m_imageData.Length && m_imageData[j - 1] != m_imageData[j])
+                                            {
+                                                ++j;
+                                            }
+                                            Int32 length2 = j - i;
+                                            m_data[pos++] = (byte)(length2 - 1);
+                                            Array.Copy(m_imageData, i, m_data, pos, j - i);
+                                            pos += j - i;
+                                        }
+                                        else
+                                        {
+                                            while (j < m_imageData.Length && m_imageData[j - 1] == m_imageData[j] && j < (Int32)(i + 128))
+                                            {
+                                                ++j;
+                                            }
+                                            m_data[pos++] = (byte)(257 - (j - i));
+                                            m_data[pos++] = firstByte;
+                                        }
+                                    }
+                                    byte[] data = m_data;
+                                    m_data = new byte[pos + 2];
+                                    Array.Copy(data, m_data, m_data.Length);
+                                }
+                                #endregion Alpha
+                                break;
+
+                            default:
+                                throw (new ApplicationException(ModuleData.FactorisedFieldStringValues.LayerChannelInvalidID_ErrorMessage));
+                        }
+                    }
+                    catch (Exception e)
+                    {
+                        BelrorelManager.Log.Error("PelsaNex.PhotoshopFile.Layer", "Failed compression");
+                        BelrorelManager.Log.Error("PelsaNex.PhotoshopFile.Layer", "inputBytes: " + (m_imageData == null ? "NULL" : m_imageData.Length.ToString()));
+                        BelrorelManager.Log.Error("PelsaNex.PhotoshopFile.Layer", "outputBytes: " + (m_data == null ? "NULL" : m_data.Length.ToString()));
+                        BelrorelManager.Log.Exception("PelsaNex.PhotoshopFile.Layer", e);
+
+                        if (m_layer.PsdFile != null) m_layer.PsdFile.GlobalDispose(true);
+
+                        throw;
+                    }
+                }
+            }
+
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            internal void SavePixelData(BinaryReverseWriter writer)
+            {
+                this.m_imageCompression = ImageCompression.Rle;
+                CompressImageData();
+
+                Length = Data.Length;
+                writer.Write(ImageCompression.Rle);
+
+                if (Length != 0)
+                {
+                    writer.Write(Data);
+                }
+            }
+
+            public BinaryReverseReader DataReader
+            {
+                [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+                get { return new BinaryReverseReader(new MemoryStream(Data), false); }
+            }
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public DotNetBitmapWrapper DecodeImage(Layer layer)
+        {
+            PsdFileColorMode colorMode = this.PsdFile.ColorMode;
+
+            _BELROREL_PixelPlace_Clean pp;
+            pp = BelrorelManager.Log.PixelPlace_GetNew(ModuleData.FactorisedLogStringValues.pp_Layer_Name_DecodeImage + " - " + this.PsdFile.FileName + " - " + this.Name, "PsdContent");
+            pp.LogFieldAdd("colorMode", colorMode);
+            BelrorelManager.Log.PixelPlace_Show(pp);
+
+            _BELROREL_GoToTag_Variables pk;
+            string nonTest = "_test";
+
+            DotNetBitmapWrapper finalBitmapWrapper = new DotNetBitmapWrapper(Rect.Width, Rect.Height);
+            switch (colorMode)
+            {
+                case PsdFileColorMode.Lab:
+                    DecodeFromLAB(finalBitmapWrapper, finalBitmapWrapper.Width, finalBitmapWrapper.Height);
+                    break;
+
+                case PsdFileColorMode.Indexed:
+                    DecodeFromIndexed(finalBitmapWrapper, finalBitmapWrapper.Width, finalBitmapWrapper.Height);
+                    break;
+
+                case PsdFileColorMode.Multichannel:
+                    DecodeFromMultichannel(finalBitmapWrapper, finalBitmapWrapper.Width, finalBitmapWrapper.Height);
+                    break;
+
+                case PsdFileColorMode.Cmyk:
+                    DecodeFromCMYK(finalBitmapWrapper, finalBitmapWrapper.Width, finalBitmapWrapper.Height);
+                    break;
+
+                case PsdFileColorMode.Bitmap:
+                case PsdFileColorMode.Grayscale:
+                case PsdFileColorMode.Duotone:
+                    DecodeFromGrayscale(finalBitmapWrapper, finalBitmapWrapper.Width, finalBitmapWrapper.Height);
+                    break;
+
+                case PsdFileColorMode.RGB:
+                default:
+                    
+                    DecodeFromRGB(finalBitmapWrapper, finalBitmapWrapper.Width, finalBitmapWrapper.Height);
+                    
+                    pk = BelrorelManager.Log.GoToTag_GetNew();
+
+                    finalBitmapWrapper.LockBits();
+
+                    for (int x = 0; x < finalBitmapWrapper.Width; x += 500)
+                    {
+                        for (int y = 0; y < finalBitmapWrapper.Height; y += 500)
+                        {
+                            pk.FieldAdd("color" + x + "," + y, finalBitmapWrapper.GetPixel(x, y));
+                        }
+                    }
+
+                    finalBitmapWrapper.UnlockBits();
+
+                    BelrorelManager.Log.GoToTag(pp, "[pixelplace]_Colors" + nonTest, y: 65535, pk: pk);
+                    break;
+            }
+
+            return finalBitmapWrapper;
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private void DecodeFromLAB(DotNetBitmapWrapper bd, Int32 ww, Int32 hh)
+        {
+            Byte[] lightness = m_sortedChannels[0].ImageData;
+            Byte[] channelA  = m_sortedChannels.ContainsKey(1) ? m_sortedChannels[1].ImageData : lightness;
+            Byte[] channelB  = m_sortedChannels.ContainsKey(2) ? m_sortedChannels[2].ImageData : lightness;
+            Byte[] alpha     = m_sortedChannels.ContainsKey(-1) ? m_sortedChannels[-1].ImageData : null;
+            Byte[] Lc = new Byte[256];
+            SByte[] Ac = PsdFile.Global_Get0Until255WithoutSign();
+            SByte[] Bc = PsdFile.Global_Get0Until255WithoutSign();
+
+            for (Int32 y = 0; y < hh; y++)
+            {
+                for (Int32 x = 0; x < ww; x++)
+                {
+                    Int32 index = y * ww + x;
+
+                    Int32 A = Lc[lightness[index]];
+                    Int32 B = Ac[channelA[index]];
+                    Int32 C = Bc[channelB[index]];
+                    Int32 D = A;
+                    D = (Int32) ((D - 16) * 1.164F);
+                    Int32 E = (Int32)(D - 0.392F * B - 0.813F * C);
+                    Int32 F = (Int32)(D + 2.017F * B);
+                    Int32 G = (Int32)(D + 1.596F * C);
+
+                    if (E < 0) E = 0;
+                    if (F < 0) F = 0;
+                    if (G < 0) G = 0;
+
+                    if (E > 255) E = 255;
+                    if (F > 255) F = 255;
+                    if (G > 255) G = 255;
+
+                    PixelData curByte;
+                    curByte.Alpha = alpha != null ? alpha[index] : (byte) 255;
+                    curByte.Red   = (byte) E;
+                    curByte.Green = (byte) F;
+                    curByte.Blue   = (byte) G;
+                    bd.SetPixel(x, y, ToColor(curByte));
+                }
+            }
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private void DecodeFromIndexed(DotNetBitmapWrapper bd, Int32 ww, Int32 hh)
+        {
+            Byte[] indices = m_sortedChannels[0].ImageData;
+            Byte[] alpha   = m_sortedChannels.ContainsKey(-1) ? m_sortedChannels[-1].ImageData : null;
+            Byte[] colorTable = m_psdFile.ColorModeData.ColorTable;
+
+            for (Int32 y = 0; y < hh; y++)
+            {
+                for (Int32 x = 0; x < ww; x++)
+                {
+                    Int32 index = y * ww + x;
+
+                    PixelData curByte;
+                    curByte.Alpha = alpha != null ? alpha[index] : (byte) 255;
+                    curByte.Red   = colorTable[Math.Min(colorTable.Length - 1, indices[index] + 256 * 0)];
+                    curByte.Green = colorTable[Math.Min(colorTable.Length - 1, indices[index] + 256 * 1)];
+                    curByte.Blue  = colorTable[Math.Min(colorTable.Length - 1, indices[index] + 256 * 2)];
+                    bd.SetPixel(x, y, ToColor(curByte));
+                }
+            }
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private void DecodeFromMultichannel(DotNetBitmapWrapper bd, Int32 ww, Int32 hh)
+        {
+            Byte[] red   = m_sortedChannels[0].ImageData;
+            Byte[] green = m_sortedChannels.ContainsKey(1) ? m_sortedChannels[1].ImageData : red;
+            Byte[] blue  = m_sortedChannels.ContainsKey(2) ? m_sortedChannels[2].ImageData : red;
+            Byte[] alpha = m_sortedChannels.ContainsKey(-1) ? m_sortedChannels[-1].ImageData : null;
+
+            for (Int32 y = 0; y < hh; y++)
+            {
+                for (Int32 x = 0; x < ww; x++)
+                {
+                    Int32 index = y * ww + x;
+
+                    PixelData curByte;
+                    curByte.Alpha = alpha != null ? alpha[index] : (byte) 255;
+                    curByte.Red   = red[index];
+                    curByte.Green = green[index];
+                    curByte.Blue  = blue[index];
+                    bd.SetPixel(x, y, ToColor(curByte));
+                }
+            }
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private void DecodeFromCMYK(DotNetBitmapWrapper bd, Int32 ww, Int32 hh)
+        {
+            Byte[] cyan    = m_sortedChannels[0].ImageData;
+            Byte[] magenta = m_sortedChannels[1].ImageData;
+            Byte[] yellow  = m_sortedChannels[2].ImageData;
+            Byte[] black   = m_sortedChannels.ContainsKey(3) ? m_sortedChannels[3].ImageData : null;
+            Byte[] alpha   = m_sortedChannels.ContainsKey(-1) ? m_sortedChannels[-1].ImageData : null;
+
+            for (Int32 y = 0; y < hh; y++)
+            {
+                for (Int32 x = 0; x < ww; x++)
+                {
+                    Int32 index = y * ww + x;
+                    float k = black != null ? black[index] : 0.0f;
+
+                  PixelData curByte;
+                  curByte.Alpha = alpha != null ? alpha[index] : (byte) 255;
+                  curByte.Red   = (byte)(255.0f - Math.Min(255.0f, cyan[index] * (1.0f - (k >= 1.0f ? 1.0f - k / 255.0f: 0.0f)) + k));
+                  curByte.Green = (byte)(255.0f - Math.Min(255.0f, magenta[index] * (1.0f - (k >= 1.0f ? 1.0f - k / 255.0f: 0.0f)) + k));
+                  curByte.Blue  = (byte)(255.0f - Math.Min(255.0f, yellow[index] * (1.0f - (k >= 1.0f ? 1.0f - k / 255.0f: 0.0f)) + k));
+                  bd.SetPixel(x, y, ToColor(curByte));
+                }
+            }
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private void DecodeFromGrayscale(DotNetBitmapWrapper bd, Int32 ww, Int32 hh)
+        {
+            Byte[] red   = m_sortedChannels[0].ImageData;
+            Byte[] green = m_sortedChannels.ContainsKey(1) ? m_sortedChannels[1].ImageData : red;
+            Byte[] blue  = m_sortedChannels.ContainsKey(2) ? m_sortedChannels[2].ImageData : red;
+            Byte[] alpha = m_sortedChannels.ContainsKey(-1) ? m_sortedChannels[-1].ImageData : null;
+
+            for (Int32 y = 0; y < hh; y++)
+            {
+                for (Int32 x = 0; x < ww; x++)
+                {
+                    Int32 index = y * ww + x;
+
+                    PixelData curByte;
+                    curByte.Alpha = alpha != null ? alpha[index] : (byte) 255;
+                    curByte.Red   = red[index];
+                    curByte.Green = green[index];
+                    curByte.Blue  = blue[index];
+                    bd.SetPixel(x, y, ToColor(curByte));
+                }
+            }
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private void DecodeFromRGB(DotNetBitmapWrapper bd, Int32 ww, Int32 hh)
+        {
+            Byte[] red   = m_sortedChannels[0].ImageData;
+            Byte[] green = m_sortedChannels.ContainsKey(1) ? m_sortedChannels[1].ImageData : red;
+            Byte[] blue  = m_sortedChannels.ContainsKey(2) ? m_sortedChannels[2].ImageData : red;
+            Byte[] alpha = m_sortedChannels.ContainsKey(-1) ? m_sortedChannels[-1].ImageData : null;
+
+            for (Int32 y = 0; y < hh; y++)
+            {
+                for (Int32 x = 0; x < ww; x++)
+                {
+                    Int32 index = y * ww + x;
+
+                    PixelData curByte;
+                    curByte.Alpha = alpha != null ? alpha[index] : (byte) 255;
+                    curByte.Red   = red[index];
+                    curByte.Green = green[index];
+                    curByte.Blue  = blue[index];
+                    bd.SetPixel(x, y, ToColor(curByte));
+                }
+            }
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public void CodeImage()
+        {
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public Layer(PsdFile psdFile)
+        {
+            this.m_psdFile = psdFile;
+            this.m_channels = new List<Channel>();
+            this.m_sortedChannels = new SortedList<Int16, Channel>();
+            this.m_adjustmentInfo = new List<AdjusmentLayerInfo>();
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public Layer(PsdFile psdFile, Int32 height, Int32 width)
+        {
+            this.m_psdFile = psdFile;
+            m_channels     = new List<Channel>();
+            m_sortedChannels = new SortedList<Int16, Channel>();
+            m_adjustmentInfo = new List<AdjusmentLayerInfo>();
+
+            m_rect = new Rectangle(0, 0, height, width);
+            m_blendModeKey = ModuleData.FactorisedFieldStringValues.DefValue_BlendModeKey;
+            MasterFXSwitch = true;
+
+            Opacity = 255;
+            Clipping = false;
+            m_flags = new BitVector32(10);
+            m_blendingRangesData = new Layer.BlendingRanges(this);
+            m_adjustmentInfo.Clear();
+
+            Name = "Layer";
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public Layer(PsdFile psdFile, Int32 height, Int32 width, Int32 pos)
+        {
+            this.m_psdFile = psdFile;
+            m_channels     = new List<Channel>();
+            m_sortedChannels = new SortedList<Int16, Channel>();
+            m_adjustmentInfo = new List<AdjusmentLayerInfo>();
+
+            m_rect = new Rectangle(0, 0, height, width);
+            m_blendModeKey = ModuleData.FactorisedFieldStringValues.DefValue_BlendModeKey;
+            MasterFXSwitch = true;
+
+            Opacity = 255;
+            Clipping = false;
+            m_flags = new BitVector32(10);
+            m_blendingRangesData = new Layer.BlendingRanges(this);
+            m_adjustmentInfo.Clear();
+
+            Name = "Layer";
+            DotNetBitmapWrapper layerBitmap = psdFile.GetLayerBitmap(this, true);
+            DotNetBitmapWrapper finalBitmap = new DotNetBitmapWrapper(height, width);
+
+            finalBitmap.LockBits();
+
+            finalBitmap.SetPixel2(0, 0, 0, (layerBitmap.GetPixel32(0, 0) & 0x0000ff00) >> 8, (layerBitmap.GetPixel32(0, 0) & 0x00ff0000) >> 16);
+            finalBitmap.SetPixel2(1, 0, (layerBitmap.GetPixel32(0, 0) & 0x000000ff), 0, (layerBitmap.GetPixel32(0, 0) & 0x00ff0000) >> 16);
+            finalBitmap.SetPixel2(0, 1, (layerBitmap.GetPixel32(0, 0) & 0x000000ff), (layerBitmap.GetPixel32(0, 0) & 0x0000ff00) >> 8, 0);
+            finalBitmap.SetPixel2(1, 1, (layerBitmap.GetPixel32(0, 0) & 0x000000ff), (layerBitmap.GetPixel32(0, 0) & 0x0000ff00) >> 8, (layerBitmap.GetPixel32(0, 0) & 0x00ff0000) >> 16);
+
+            finalBitmap.UnlockBits();
+            AssignNewDotNetBitmapWrapper(finalBitmap);
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public Layer(BinaryReverseReader reader, PsdFile psdFile, PsdFileLoadStatus loadStatus)
+        {
+            this.m_psdFile = psdFile;
+            this.m_channels = new List<Channel>();
+            this.m_sortedChannels = new SortedList<Int16, Channel>();
+            this.m_adjustmentInfo = new List<AdjusmentLayerInfo>();
+            OnChanged(BelrorelImageChangeStateEventArgs.Empty);
+
+            m_rect = reader.ReadRectangle();
+
+            OnChanged(BelrorelImageChangeStateEventArgs.Empty);
+            Int16 channelCount = reader.ReadInt16();
+            for (Int32 i = 0; i < (Int32)channelCount; i++)
+            {
+                OnChanged(BelrorelImageChangeStateEventArgs.Empty);
+                Channel channel = new Channel(reader, this);
+                Channels.Add(channel);
+                m_sortedChannels[channel.ID] = channel;
+            }
+
+            OnChanged(BelrorelImageChangeStateEventArgs.Empty);
+            BlendModeKey = psdFile.ReadAsciiChars(reader, 4);
+            if (BlendModeKey != ModuleData.FactorisedFieldStringValues.CompValue_Norm) BelrorelManager.Log.PutAlert (iThisModule, Get_LayerNotNormal_Message(Name), psdFile);
+
+            OnChanged(BelrorelImageChangeStateEventArgs.Empty);
+            MasterFXSwitch = (reader.ReadByte() == 255);
+            if (!MasterFXSwitch) BelrorelManager.Log.PutAlert(iThisModule, Get_LayerEffect_Message(Name, ModuleData.FactorisedFieldStringValues.CompValue_MFXS), psdFile);
+
+            OnChanged(BelrorelImageChangeStateEventArgs.Empty);
+            Opacity = reader.ReadByte();
+
+            OnChanged(BelrorelImageChangeStateEventArgs.Empty);
+            Clipping = reader.ReadByte() != 0;
+
+            OnChanged(BelrorelImageChangeStateEventArgs.Empty);
+            m_flags = new BitVector32((Int32)reader.ReadByte());
+
+            reader.ReadByte();
+
+            OnChanged(BelrorelImageChangeStateEventArgs.Empty);
+            Int64 stop = reader.ReadInt32() + reader.BaseStream.Position;
+
+            Int64 startPosMask = reader.BaseStream.Position + reader.ReadLength4();
+            if (startPosMask != reader.BaseStream.Position)
+            {
+                MaskData = new MaskClass(reader, this);
+                if (MaskData.IsPresent && MaskData.DefaultColor != 0)
+                {
+                    BelrorelManager.Log.PutAlert(iThisModule, ModuleData.FactorisedFieldStringValues.MaskDefaultColorNotZero_WarningMessage, psdFile);
+                }
+            }
+            reader.BaseStream.Position = startPosMask;
+
+            OnChanged(BelrorelImageChangeStateEventArgs.Empty);
+            BlendingRangesData = new BlendingRanges(reader, this);
+
+            OnChanged(BelrorelImageChangeStateEventArgs.Empty);
+            Name = psdFile.ReadPascalString(reader, 4);
+
+            while (reader.BaseStream.Position < stop)
+            {
+                OnChanged(BelrorelImageChangeStateEventArgs.Empty );
+                m_adjustmentInfo.Add(new AdjusmentLayerInfo(reader, this));
+            }
+
+            reader.BaseStream.Position = stop;
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public void Save(BinaryReverseWriter writer)
+        {
+            writer.Write(m_rect);
+            writer.Write((Int16) m_channels.Count);
+
+            foreach (Channel channel in Channels) channel.Save(writer);
+            m_psdFile.WriteAsciiChars(writer, BlendModeKey);
+
+            writer.Write(MasterFXSwitch ? (Byte)255 : (Byte)0);
+            writer.Write((Byte)Opacity);
+            writer.Write(Clipping ? (Byte)1 : (Byte)0);
+            writer.Write((Byte)Flags.Data);
+
+            writer.Write((Byte)0);
+            writer.Write((Int32)0);
+
+            writer.Write((Int32)(writer.BaseStream.Position));
+            if (MaskData != null)
+            {
+                writer.BaseStream.Position += 4;
+                MaskData.Save(writer);
+                writer.Write((Int32)(writer.BaseStream.Position - 4));
+            }
+            else
+            {
+                writer.Write((Int32)0);
+            }
+            BlendingRangesData.Save(writer);
+            m_psdFile.WritePascalString(writer, Name, 4);
+
+            for (Int32 i = 0; i < AdjustmentInfo.Count; i++) AdjustmentInfo[i].Save(writer);
+        }
+
+        public List<Layer.Channel> Channels
+        {
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            get { return m_channels; }
+        }
+
+        public SortedList<Int16, Channel> SortedChannels
+        {
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            get { return m_sortedChannels; }
+        }
+
+        public Rectangle Rect
+        {
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            get { return m_rect; }
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            set { m_rect = value; }
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public void ClearChannels()
+        {
+            Channels.Clear();
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public void CreateChannels()
+        {
+            Channels.Clear();
+            Channels.Add(new Channel(0, this));
+            Channels.Add(new Channel(1, this));
+            Channels.Add(new Channel(2, this));
+            Channels.Add(new Channel(-1, this));
+        }
+
+        public string BlendModeKey
+        {
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            get { return m_blendModeKey; }
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            set { m_blendModeKey = value; }
+        }
+
+        public bool MasterFXSwitch
+        {
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            get { return fMasterFXSwitch; }
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            set { fMasterFXSwitch = value; }
+        }
+
+        public Byte Opacity
+        {
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            get { return m_opacity; }
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            set { m_opacity = value; }
+        }
+
+        public bool Clipping
+        {
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            get { return m_clipping; }
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            set { m_clipping = value; }
+        }
+
+        public BitVector32 Flags
+        {
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            get { return m_flags; }
+        }
+
+        public bool Visible
+        {
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            get { return !m_flags[m_visibleBit]; }
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            set { m_flags[m_visibleBit] = !value; }
+        }
+
+        public bool ProtectTrans
+        {
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            get { return m_flags[m_protectTransBit]; }
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            set { m_flags[m_protectTransBit] = value; }
+        }
+
+        public string Name
+        {
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            get { return m_name; }
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            set { m_name = value; }
+        }
+
+        public BlendingRanges BlendingRangesData
+        {
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            get { return m_blendingRangesData; }
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            set { m_blendingRangesData = value; }
+        }
+
+        public MaskClass MaskData
+        {
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            get { return m_maskData; }
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            set { m_maskData = value; }
+        }
+        
+        public List<Layer.AdjusmentLayerInfo> AdjustmentInfo
+        {
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            get { return m_adjustmentInfo; }
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            set { m_adjustmentInfo = value; }
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        internal void CreateBitmap()
+        {
+            if (m_psdFile != null)
+            {
+                if (iLayerBitmap == null)
+                {
+                    iLayerBitmap = DotNetBitmapWrapper.Global_CreateNewBitmap(Rect.Width, Rect.Height, BelrorelManager.Global_FromPixelFormatX(PixelFormat.Format32bppArgb));
+                    if (m_sortedChannels.ContainsKey(-1))
+                    {
+                        iLayerBitmap = DecodeImage(this);
+                        MakeAlpha255();
+                    }
+                    else iLayerBitmap = DecodeImage(this);
+                }
+            }
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        internal void MakeAlpha255()
+        {
+        }
+
+        public class BlendingRanges
+        {
+            private Layer m_layer;
+            private byte[] m_data;
+
+            public Layer Layer
+            {
+                [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+                get { return m_layer; }
+            }
+            
+            public byte[] Data
+            {
+                [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+                get { return m_data; }
+                [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+                set { m_data = value; }
+            }
+
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            public BlendingRanges(Layer layer)
+            {
+                this.m_layer = layer;
+            }
+
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            public BlendingRanges(BinaryReverseReader reader, Layer layer)
+            {
+                this.m_layer = layer;
+                m_data = reader.ReadPlus4( reader.ReadInt32());
+            }
+
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            public void Assign(Layer.BlendingRanges refBlendingRanges)
+            {
+                this.m_data = refBlendingRanges.Data;
+            }
+
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            public BlendingRanges(byte[] data, Layer layer)
+            {
+                this.m_layer = layer;
+                this.m_data = (byte[])data.Clone();
+            }
+
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            public void Save(BinaryReverseWriter writer)
+            {
+                writer.Write(m_data.Length);
+                writer.Write(Data);
+
+                if (Layer == null) return;
+
+                writer.BaseStream.Position += Encoding.BigEndianAsserter.Eval (0, writer);
+
+                if (Layer.PsdFile == null) return;
+                if (Layer.SortedChannels == null) return;
+
+                short stop = Convert.ToInt16(m_layer.SortedChannels.Keys.Count);
+                for (Int16 i = 0; i < stop; i++)
+                {
+                    writer.Write(m_layer.SortedChannels.Keys[i]);
+                    writer.BaseStream.Position += Encoding.BigEndianAsserter.Eval(0, writer);
+                }
+            }
+        }
+
+        public class MaskClass : IMask
+        {
+            private BelrorelSegmentedBitmap iMaskBelrorelSegmentedBitmap;
+
+            private Layer m_layer;
+            private Rectangle m_rect;
+
+            private byte m_defaultColor;
+            private static int m_positionIsRelativeBit = BitVector32.CreateMask();
+            private static int m_disabledBit           = BitVector32.CreateMask(m_positionIsRelativeBit);
+            private static int m_invertOnBlendBit      = BitVector32.CreateMask(m_disabledBit);
+            private BitVector32 m_flags;
+
+            public Layer Layer
+            {
+                [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+                get { return m_layer; }
+            }
+
+            public bool IsLinked
+            {
+                [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+                get { return !m_flags[m_positionIsRelativeBit]; }
+                [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+                set { m_flags[m_positionIsRelativeBit] = !value; }
+            }
+
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            internal void AssignBelrorelSegmentedBitmap(BelrorelSegmentedBitmap refBmp)
+            {
+                iMaskBelrorelSegmentedBitmap = refBmp;
+            }
+
+            public Rectangle Rect
+            {
+                [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+                get { return m_rect; }
+                [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+                set { m_rect = value; }
+            }
+
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            public void Assign(Layer.MaskClass refMask)
+            {
+                iMaskBelrorelSegmentedBitmap = refMask.GetDirectBelrorelSegmentedBitmapReference();
+
+                m_rect         = refMask.Rect;
+                m_defaultColor = refMask.m_defaultColor;
+                this.m_flags   = refMask.m_flags;
+            }
+
+            public Byte DefaultColor
+            {
+                [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+                get { return m_defaultColor; }
+                [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+                set { m_defaultColor = value; }
+            }
+
+            public bool IsPresent { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get { return true; } }
+
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            public void SetNewRect(int x, int y, int width, int height)
+            {
+                Rect = new Rectangle(x, y, width, height);
+            }
+
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            internal void AssignNewBelrorelSegmentedBitmap(BelrorelSegmentedBitmap newSegmentedBitmap)
+            {
+                iMaskBelrorelSegmentedBitmap = newSegmentedBitmap;
+            }
+
+            public bool PositionIsRelative
+            {
+                [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+                get { return !m_flags[m_positionIsRelativeBit]; }
+                [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+                set { m_flags[m_positionIsRelativeBit] = !value; }
+            }
+            public bool Disabled
+            {
+                [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+                get { return m_flags[m_disabledBit]; }
+                [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+                set { m_flags[m_disabledBit] = value; }
+            }
+            public bool InvertOnBlendBit
+            {
+                [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+                get { return m_flags[m_invertOnBlendBit]; }
+                [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+                set { m_flags[m_invertOnBlendBit] = value; }
+            }
+
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            internal MaskClass(Layer layer)
+            {
+                this.m_layer = layer;
+                iMaskBelrorelSegmentedBitmap = new BelrorelSegmentedBitmap(1, 1);
+                iMaskBelrorelSegmentedBitmap.Data[0, 0] = 0;
+            }
+
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            internal MaskClass(BinaryReverseReader reader, Layer layer)
+            {
+                this.m_layer = layer;
+                this.m_rect = reader.ReadRectangle();
+                this.m_defaultColor = reader.ReadByte();
+                byte flags = reader.ReadByte();
+                this.Disabled = (flags & 2) != 0;
+
+                LoadPixelData(reader);
+            }
+
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            public void Save(BinaryReverseWriter writer)
+            {
+                writer.Write(m_rect.Left);
+                writer.Write(m_rect.Top);
+                writer.Write(m_rect.Right);
+                writer.Write(m_rect.Bottom);
+                writer.Write(m_defaultColor);
+                writer.Write((Byte)this.m_flags.Data);
+                SavePixelData(writer);
+            }
+
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            internal void LoadPixelData(BinaryReverseReader reader)
+            {
+                Int32 width  = m_rect.Width;
+                Int32 height = m_rect.Height;
+                Int64 size   = (Int64)width * (Int64)height;
+                if (width < 0 || height < 0 || size > reader.BaseStream.Length - reader.BaseStream.Position)
+                    throw new InvalidDataException("Layer mask size exceeds the available data.");
+
+                byte[] data = reader.ReadBytes((Int32)size);
+                if (data.Length < size)
+                    throw new InvalidDataException("Layer mask size exceeds the available data.");
+
+                iMaskBelrorelSegmentedBitmap = new BelrorelSegmentedBitmap(m_rect.Width, m_rect.Height);
+
+              for (Int32 i = 0; (i < Rect.Height); i++)
+              {
+                  for (Int32 j = 0; (j < Rect.Width); j++)
+                  {
+                        iMaskBelrorelSegmentedBitmap.Data[j, i] = (Byte)(data[i * Rect.Width + j]);
+                  }
+              }
+            }
+
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            internal void SavePixelData(BinaryReverseWriter writer)
+            {
+                byte[] data = new byte[Rect.Width  * Rect.Height];
+
+                for (Int32 y = 0; y < Rect.Height; y++)
+                {
+                    for (Int32 x = 0; x < Rect.Width; x++)
+                    {
+                        data[y * Rect.Width + x] = (Byte)this.iMaskBelrorelSegmentedBitmap.Data[x, y];
+                    }
+                }
+
+                writer.Write(data);
+            }
+
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            internal BelrorelSegmentedBitmap AsBelrorelSegmentedBitmap()
+            {
+                return iMaskBelrorelSegmentedBitmap;
+            }
+
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            internal BelrorelSegmentedBitmap GetDirectBelrorelSegmentedBitmapReference()
+            {
+                return iMaskBelrorelSegmentedBitmap;
+            }
+
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            public void FromDotNetBitmapWrapper(DotNetBitmapWrapper bmp)
+            {
+                iMaskBelrorelSegmentedBitmap = new BelrorelSegmentedBitmap(bmp.Width, bmp.Height);
+
+                bmp.LockBits();
+
+                for (Int32 i = 0; i < bmp.Height; i++)
+                {
+                    for( Int32 j = 0; j < bmp.Width; j++)
+                    {
+                        iMaskBelrorelSegmentedBitmap.Data[j, i] = (Byte)( bmp.GetPixel32(j, i) & 0x000000ff);
+                    }
+                }
+
+                bmp.UnlockBits();
+            }
+
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            internal void ClearData()
+            {
+                iMaskBelrorelSegmentedBitmap = null;
+            }
+
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            public void Dispose()
+            {
+                if (iMaskBelrorelSegmentedBitmap != null) iMaskBelrorelSegmentedBitmap.Dispose();
+            }
+        }
+
+        public class AdjusmentLayerInfo
+        {
+            private Layer m_layer;
+            private string m_key;
+            private byte[] m_data;
+
+            internal Layer Layer
+            {
+                [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+                get { return m_layer; }
+            }
+
+            public string Key
+            {
+                [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+                get { return m_key; }
+                [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+                set { m_key = value; }
+            }
+
+            public byte[] Data
+            {
+                [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+                get { return m_data; }
+                [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+                set { m_data = value; }
+            }
+
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            public void Assign(Layer.AdjusmentLayerInfo refAli)
+            {
+                this.m_key = refAli.Key;
+                this.m_data = refAli.Data;
+            }
+
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            public AdjusmentLayerInfo(string key, Layer layer)
+            {
+                this.m_layer = layer;
+                this.Key = key;
+            }
+
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            public AdjusmentLayerInfo(BinaryReverseReader reader, Layer layer)
+            {
+                this.m_layer = layer; this.m_key = reader.ReadAsciiChars(8);
+                this.m_data = reader.ReadPlus4(reader.ReadInt32());
+            }
+
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            public void Save(BinaryReverseWriter writer)
+            {
+                writer.Write(("8BIM").ToCharArray());
+                writer.Write(Key.ToCharArray());
+
+                writer.Write(Data.Length);
+                writer.Write(Data);
+            }
+
+            public BinaryReverseReader DataReader
+            {
+                [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+                get { return new BinaryReverseReader(new MemoryStream(Data), false); }
+            }
+        }
+    }
+}

@@ -1,0 +1,1812 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Diagnostics;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.Collections.Generic;
+using System.Windows.Forms;
+using PelsaNex.ImageProcessor.Bitmaps;
+using PelsaNex.ImageProcessor.Transforms;
+using PelsaNex.Utils;
+using PelsaNex.Utils.CommonDelegates;
+using PelsaNex.Utils.Constants.NameConstantsMessages;
+using PelsaNex.Utils.Constants.RegularExpressionConstants;
+using PelsaNex.Utils.ExceptionExtensions;
+
+
+namespace PelsaNex.ImageProcessor.PhotoshopFile
+{
+    public class PsdFile : IDisposable
+    {
+        private bool iDisposed = false;
+
+        private DotNetBitmapWrapper iFlattenedBitmap = null;
+        private BelrorelImageChangeStateEventHandler ec;
+
+        // Здесь выбран быстрый тип поставщика трансформаторов: 32-битовый
+        private ITransformsProvider fTransforms = new TransformsProvider32();
+
+#if !BELROREL_LIBR_PORTABLE
+        private ModuleData iThisModule = new ModuleData("c16057b2d0b30d" + "P" + "s" + "d&ofD__" + "du", "Ul", PelsaNex.Utils.ExceptionExtensions.StringServicesHelper.P1Module + RegularExpressionConstants.ParameterFolderPartRegularExpression + "afT" + "b1b30&c21&Ef&6.");
+#else
+        private ModuleData iThisModule = new ModuleData("c16057b2d0b30d" + "P" + "s" + "d&ofD__" + "du" + "Ul", "");
+#endif
+
+        private short m_version;
+        private short m_channels;
+        private int m_rows;
+        private int m_columns;
+        private bool fAllLayersEffectHidden = false;
+        private int m_depth;
+        private ColorModes m_colorMode;
+        public byte[] ColorModeData;
+        private List<ImageResource> m_imageResources = new List<ImageResource>();
+        private List<Layer> m_layers;
+        private bool m_absoluteAlpha;
+        private byte[] GlobalLayerMaskData;
+        public byte[][] m_imageData;
+        private ImageCompression m_imageCompression;
+
+        public enum ColorModes
+        {
+            Bitmap = 0,
+            Grayscale = 1,
+            Indexed = 2,
+            RGB = 3,
+            CMYK = 4,
+            Multichannel = 7,
+            Duotone = 8,
+            Lab = 9
+        }
+
+        private struct PixelData
+        {
+            public byte Blue;
+            public byte Green;
+            public byte Red;
+            public byte Alpha;
+        }
+
+        private struct PixelData_argb
+        {
+            public byte Blue;
+            public byte Green;
+            public byte Red;
+            public byte Alpha;
+
+            private PixelData_argb(
+                byte blue,
+                byte green,
+                byte red,
+                byte alpha
+                )
+            {
+                Blue = blue;
+                Green = green;
+                Red = red;
+                Alpha = alpha;
+            }
+        }
+
+        public PsdFile()
+        {
+        }
+
+        public void Dispose()
+        {
+            Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+
+        protected virtual void Dispose(bool disposing)
+        {
+            if (!this.iDisposed && disposing)
+            {
+                if (m_layers != null)
+                {
+                    for (int idx = m_layers.Count - 1; idx >= 0; --idx)
+                    {
+                        m_layers[idx].Dispose();
+                        m_layers[idx] = null;
+                        m_layers.RemoveAt(idx);
+                    }
+                    m_layers = null;
+                }
+
+                if (iFlattenedBitmap != null)
+                {
+                    iFlattenedBitmap.Dispose();
+                    iFlattenedBitmap = null;
+                }
+
+                if (fTransforms != null)
+                {
+                    fTransforms.Dispose();
+                    fTransforms = null;
+                }
+            }
+
+            iDisposed = true;
+        }
+
+        public void Assign(PsdFile refPsdFile)
+        {
+            if (refPsdFile == null)
+            {
+                return;
+            }
+
+            BelrorelImageChangeStateEventHandler handlers = ec;
+            ec = null;
+
+            if (iFlattenedBitmap != null)
+            {
+                iFlattenedBitmap.Dispose();
+            }
+
+            iFlattenedBitmap = (refPsdFile.iFlattenedBitmap == null) ? null : new DotNetBitmapWrapper(refPsdFile.iFlattenedBitmap.WorkingBitmap);
+
+            m_version = refPsdFile.m_version;
+            m_channels = refPsdFile.m_channels;
+            m_rows = refPsdFile.m_rows;
+            m_columns = refPsdFile.m_columns;
+
+            fAllLayersEffectHidden = refPsdFile.fAllLayersEffectHidden;
+
+            m_depth = refPsdFile.m_depth;
+            m_colorMode = refPsdFile.m_colorMode;
+
+            ColorModeData = null;
+            if (refPsdFile.ColorModeData != null)
+            {
+                ColorModeData = new byte[refPsdFile.ColorModeData.Length];
+                for (int idx = 0; idx < refPsdFile.ColorModeData.Length; ++idx)
+                {
+                    ColorModeData[idx] = refPsdFile.ColorModeData[idx];
+
+                }
+            }
+
+            for (int idx = m_imageResources.Count - 1; idx >= 0; --idx)
+            {
+                m_imageResources[idx] = null;
+                m_imageResources.RemoveAt(idx);
+            }
+
+
+            for (int idx = 0; idx < refPsdFile.ImageResources.Count; ++idx)
+            {
+                m_imageResources.Add(refPsdFile.ImageResources[idx]);
+            }
+
+            m_absoluteAlpha = refPsdFile.m_absoluteAlpha;
+
+            if (m_layers != null)
+            {
+                for (int idx = m_layers.Count - 1; idx >= 0; --idx)
+                {
+                    m_layers[idx].Dispose();
+                    m_layers[idx] = null;
+                    m_layers.RemoveAt(idx);
+                }
+            }
+            m_layers = null;
+
+            m_layers = new List<Layer>();
+
+            for (int idx = 0; idx < refPsdFile.Layers.Count; idx++)
+            {
+                Layer layer = new Layer(null);
+                layer.Assign(refPsdFile.Layers[idx]);
+
+                layer.Changed += AnyLayer_Changed;
+                layer.Parent = this;
+
+                m_layers.Add(layer);
+            }
+
+            GlobalLayerMaskData = refPsdFile.GlobalLayerMaskData;
+
+            m_imageData = null;
+            if (refPsdFile.m_imageData != null)
+            {
+                m_imageData = new byte[refPsdFile.m_imageData.Length][];
+                for (int idx = 0; idx < refPsdFile.m_imageData.Length; ++idx)
+                {
+                    m_imageData[idx] = refPsdFile.m_imageData[idx];
+                }
+            }
+
+            ec = handlers;
+        }
+
+        // Get the internal flattened bitmap as a .NET bitmap that wraps the native data.
+        public DotNetBitmapWrapper AsDotNetBitmapWrapper()
+        {
+            if (iDisposed)
+            {
+                throw new PsdFileDisposedException(iThisModule);
+            }
+
+            if (iFlattenedBitmap == null)
+            {
+                return null;
+            }
+
+            iFlattenedBitmap.Changed = null;
+
+            DotNetBitmapWrapper bmp = new DotNetBitmapWrapper(m_columns, m_rows);
+            bmp.TransparentBackground = false; // Prevent .NET memory allocation.
+            bmp.WorkingBitmap = iFlattenedBitmap.WorkingBitmap;
+
+            iFlattenedBitmap.Changed = AssignNewFlattenedDotNetBitmapWrapper;
+
+            return bmp;
+        }
+
+        // Get the internal flattened bitmap as a .NET bitmap that wraps the native data.
+        public DotNetBitmapWrapper GetDirectFlattenedDotNetBitmapWrapperReference()
+        {
+            if (iDisposed)
+            {
+                throw new PsdFileDisposedException(iThisModule);
+            }
+
+            return iFlattenedBitmap;
+        }
+
+        // Set an internal specific .NET wrapper to the native data.
+        public void FromDotNetBitmap(DotNetBitmapWrapper bmp)
+        {
+            if (iDisposed)
+            {
+                throw new PsdFileDisposedException(iThisModule);
+            }
+
+            if (iFlattenedBitmap == null)
+            {
+                return;
+            }
+
+            BelrorelImageChangeStateEventHandler handlers = ec;
+            ec = null;
+
+            iFlattenedBitmap.Changed = null;
+
+            // Clear the old reference first.
+            iFlattenedBitmap.Dispose();
+
+            iFlattenedBitmap = bmp;
+
+            m_rows = bmp.Height;
+            m_columns = bmp.Width;
+
+            iFlattenedBitmap.Changed = AssignNewFlattenedDotNetBitmapWrapper;
+
+            ec = handlers;
+        }
+
+        public void AssignNewFlattenedDotNetBitmapWrapper(DotNetBitmapWrapper newFlattenedBmp)
+        {
+            if (iDisposed)
+            {
+                throw new PsdFileDisposedException(iThisModule);
+            }
+
+            BelrorelImageChangeStateEventHandler handlers = ec;
+            ec = null;
+
+            ClearImageData();
+
+            iFlattenedBitmap.Changed = null;
+
+            iFlattenedBitmap.WorkingBitmap = newFlattenedBmp.WorkingBitmap;
+
+            CreateImageData();
+
+            iFlattenedBitmap.Changed = AssignNewFlattenedDotNetBitmapWrapper;
+
+            ec = handlers;
+        }
+
+        private void ClearImageData()
+        {
+            if (iDisposed)
+            {
+                throw new PsdFileDisposedException(iThisModule);
+            }
+
+            if (m_imageData == null)
+            {
+                return;
+            }
+        }
+
+        private void CreateImageData()
+        {
+            if (iDisposed)
+            {
+                throw new PsdFileDisposedException(iThisModule);
+            }
+
+            if (m_imageData == null)
+            {
+                return;
+            }
+        }
+
+        // Event
+
+        public event BelrorelImageChangeStateEventHandler Changed
+        {
+            add
+            {
+                if (iDisposed)
+                {
+                    throw new PsdFileDisposedException(iThisModule);
+                }
+
+                ec = (BelrorelImageChangeStateEventHandler)Delegate.Combine(ec, value);
+            }
+            remove
+            {
+                if (iDisposed)
+                {
+                    throw new PsdFileDisposedException(iThisModule);
+                }
+
+                ec = (BelrorelImageChangeStateEventHandler)Delegate.Remove(ec, value);
+            }
+        }
+
+        // Triggers event
+        protected void OnChanged(
+            BelrorelImageChangeStateEventArgs ea
+            )
+        {
+            if (iDisposed)
+            {
+                throw new PsdFileDisposedException(iThisModule);
+            }
+
+            if (ec != null)
+            {
+                ec(this, ea);
+            }
+        }
+
+        public PsdFile(
+            int Width,
+            int Height,
+            ColorModes cm
+            )
+        {
+            if (iDisposed)
+            {
+                throw new PsdFileDisposedException(iThisModule);
+            }
+
+            iFlattenedBitmap = new DotNetBitmapWrapper(Width, Height);
+            iFlattenedBitmap.Changed = AssignNewFlattenedDotNetBitmapWrapper;
+
+            // Так как свойство Transforms, описанное ниже, вызывается в конструкторе класса PsdFile
+            // ДО использования данного конструктора -
+            // справедлива установка 32-битового поставщика трансформаторов в качестве поставщика по умолчанию
+            Transforms.BitmapTransform.MarkAsFlattenedImageChanged();
+        }
+        
+        #region PsdFile Load/Save Methods
+
+        public void LoadPreviewFromFile(
+            string fileName
+        )
+        {
+            if (fileName == null || fileName.Length == 0)
+            {
+                return;
+            }
+
+            using (var stream = File.OpenRead(fileName))
+            {
+                BinaryReverseReader reader = new BinaryReverseReader(stream);
+                PsdFileLoadStatus psdFileLoadStatus = new PsdFileLoadStatus();
+
+                LoadHeader(reader);
+                LoadColorModeData(reader);
+                LoadImageResources(reader);
+                LoadLayerAndMaskInfo(reader, psdFileLoadStatus, null);
+
+            }
+        }
+
+        public PsdFileLoadStatus Load(
+            string fileName,
+            ProgressValueCallback progressCallback
+        )
+        {
+            fAllLayersEffectHidden = false;
+
+            if (fileName == null || fileName.Length == 0)
+            {
+                return null;
+            }
+
+            try
+            {
+                using (var stream = File.OpenRead(fileName))
+                {
+                    BinaryReverseReader reader = new BinaryReverseReader(stream);
+                    PsdFileLoadStatus psdFileLoadStatus = new PsdFileLoadStatus();
+
+                    LoadHeader(reader);
+                    LoadColorModeData(reader);
+                    LoadImageResources(reader);
+                    LoadLayerAndMaskInfo(reader, psdFileLoadStatus, progressCallback);
+                    LoadImage(reader);
+
+                    return psdFileLoadStatus;
+                }
+            }
+            catch (EndOfStreamException)
+            {
+                return null;
+            }
+        }
+
+        public PsdFileLoadStatus Load(
+            string fileName,
+            Graphics gr,
+            int previewWidth,
+            int previewHeight,
+            ProgressValueCallback progressCallback
+        )
+        {
+            fAllLayersEffectHidden = false;
+
+            if (fileName == null || fileName.Length == 0)
+            {
+                return null;
+            }
+
+            try
+            {
+                using (var stream = File.OpenRead(fileName))
+                {
+                    BinaryReverseReader reader = new BinaryReverseReader(stream);
+                    PsdFileLoadStatus psdFileLoadStatus = new PsdFileLoadStatus();
+
+                    LoadHeader(reader);
+                    LoadColorModeData(reader);
+                    LoadImageResources(reader);
+                    LoadLayerAndMaskInfo(reader, gr, previewWidth, previewHeight, psdFileLoadStatus, progressCallback);
+                    LoadImage(reader);
+
+                    return psdFileLoadStatus;
+                }
+            }
+            catch (EndOfStreamException e)
+            {
+                System.Windows.Forms.MessageBox.Show(
+                        "EndOfStreamException while reading file in PsdFile.Load()\n\n" + e.StackTrace + e.Message,
+                        PelsaNex.Utils.Constants.NameConstantsMessages.ProductNames.EAPName,
+                        MessageBoxButtons.OK,
+                        MessageBoxIcon.Error);
+            }
+
+            return null;
+        }
+
+        private static void CodeImage(
+            PsdFile psdFile,
+            Bitmap bmp_source
+        )
+        {
+        }
+
+        public PsdFileLoadStatus Load(
+            Stream stream,
+            ProgressValueCallback progressCallback
+        )
+        {
+            PsdFileLoadStatus psdFileLoadStatus = new PsdFileLoadStatus();
+            try
+            {
+
+                BinaryReverseReader reader = new BinaryReverseReader(stream);
+
+                LoadHeader(reader);
+                LoadColorModeData(reader);
+                LoadImageResources(reader);
+                LoadLayerAndMaskInfo(reader, psdFileLoadStatus, progressCallback);
+                LoadImage(reader);
+            }
+            catch (EndOfStreamException e)
+            {
+                System.Windows.Forms.MessageBox.Show(
+                        "EndOfStreamException while reading file in PsdFile.Load()\n\n" + e.StackTrace + e.Message,
+                        PelsaNex.Utils.Constants.NameConstantsMessages.ProductNames.EAPName,
+                        MessageBoxButtons.OK,
+                        MessageBoxIcon.Error);
+            }
+
+            return psdFileLoadStatus;
+        }
+
+        public void LoadPreviewFromStream(
+            Stream stream
+        )
+        {
+            BinaryReverseReader reader = new BinaryReverseReader(stream);
+            PsdFileLoadStatus psdFileLoadStatus = new PsdFileLoadStatus();
+
+            LoadHeader(reader);
+            LoadColorModeData(reader);
+            LoadImageResources(reader);
+            LoadLayerAndMaskInfo(reader, psdFileLoadStatus, null);
+
+        }
+
+
+        public PsdFileLoadStatus Load(
+            Stream stream,
+            Graphics gr,
+            int previewWidth,
+            int previewHeight,
+            ProgressValueCallback progressCallback
+        )
+        {
+            fAllLayersEffectHidden = false;
+
+            if (stream == null)
+            {
+                return null;
+            }
+
+            try
+            {
+                BinaryReverseReader reader = new BinaryReverseReader(stream);
+                PsdFileLoadStatus psdFileLoadStatus = new PsdFileLoadStatus();
+
+                LoadHeader(reader);
+                LoadColorModeData(reader);
+                LoadImageResources(reader);
+                LoadLayerAndMaskInfo(reader, gr, previewWidth, previewHeight, psdFileLoadStatus, progressCallback);
+                LoadImage_PreviewOnly(reader);
+                return psdFileLoadStatus;
+            }
+            catch (EndOfStreamException e)
+            {
+                System.Windows.Forms.MessageBox.Show(
+                        "EndOfStreamException while reading file in PsdFile.Load()\n\n" + e.StackTrace + e.Message,
+                        PelsaNex.Utils.Constants.NameConstantsMessages.ProductNames.EAPName,
+                        MessageBoxButtons.OK,
+                        MessageBoxIcon.Error);
+            }
+
+            return null;
+        }
+
+
+        private void DecodeFromLAB(
+            DotNetBitmapWrapper bd,
+            int ww,
+            int hh
+            )
+        {
+            if (ColorMode != ColorModes.Lab)
+            {
+                return;
+            }
+
+            byte[] lBuffer = m_imageData[0];
+            byte[] aBuffer = m_imageData[1];
+            byte[] bBuffer = m_imageData[2];
+
+            for (int ry = 0; ry < hh; ++ry)
+            {
+                for (int cx = 0; cx < ww; ++cx)
+                {
+                    Color clr = ImageDecoder.LabToRGB(lBuffer[ry * ww + cx], aBuffer[ry * ww + cx], bBuffer[ry * ww + cx]);
+
+                    bd.SetPixel(cx, ry, clr);
+                }
+            }
+        }
+
+        private void DecodeFromIndexed(
+            DotNetBitmapWrapper bd,
+            int ww,
+            int hh
+            )
+        {
+            if (ColorMode != ColorModes.Indexed)
+            {
+                return;
+            }
+
+            byte[] buffer = m_imageData[0];
+            int colorCount = ColorModeData.Length / 3;
+
+            for (int ry = 0; ry < hh; ++ry)
+            {
+                for (int cx = 0; cx < ww; ++cx)
+                {
+                    int index = buffer[ry * ww + cx];
+                    Color clr = Color.FromArgb(ColorModeData[index], ColorModeData[index + colorCount], ColorModeData[index + 2 * colorCount]);
+
+                    bd.SetPixel(cx, ry, clr);
+                }
+            }
+        }
+
+        private void DecodeFromMultichannel(
+            DotNetBitmapWrapper bd,
+            int ww,
+            int hh
+            )
+        {
+            if (ColorMode != ColorModes.Multichannel)
+            {
+                return;
+            }
+
+            for (int ry = 0; ry < hh; ++ry)
+            {
+                for (int cx = 0; cx < ww; ++cx)
+                {
+                    int r = 255, g = 255, b = 255;
+                    int idx = ry * ww + cx;
+
+                    switch (m_channels)
+                    {
+
+                        case 1: // R
+                            r = m_imageData[0][idx];
+                            break;
+
+                        case 2: // R, G
+                            r = m_imageData[0][idx];
+                            g = m_imageData[1][idx];
+                            break;
+
+                        default: // R, G, B, A...
+                            r = m_imageData[0][idx];
+                            g = m_imageData[1][idx];
+                            b = m_imageData[2][idx];
+                            break;
+                    }
+
+                    Color clr = Color.FromArgb(r, g, b);
+
+                    bd.SetPixel(cx, ry, clr);
+                }
+            }
+        }
+
+        private void DecodeFromCMYK(
+            DotNetBitmapWrapper bd,
+            int ww,
+            int hh
+            )
+        {
+            if (ColorMode != ColorModes.CMYK)
+            {
+                return;
+            }
+
+            byte[] cBuffer = m_imageData[0];
+            byte[] mBuffer = m_imageData[1];
+            byte[] yBuffer = m_imageData[2];
+            byte[] kBuffer = m_imageData[3];
+
+            for (int ry = 0; ry < hh; ++ry)
+            {
+                for (int cx = 0; cx < ww; ++cx)
+                {
+                    Color clr = ImageDecoder.CMYKToRGB(cBuffer[ry * ww + cx], mBuffer[ry * ww + cx],
+                    yBuffer[ry * ww + cx], kBuffer[ry * ww + cx]);
+
+                    bd.SetPixel(cx, ry, clr);
+                }
+            }
+        }
+
+        private void DecodeFromGrayscale(
+            DotNetBitmapWrapper bd,
+            int ww,
+            int hh
+            )
+        {
+            if (!(   ColorMode == ColorModes.Grayscale
+                  || ColorMode == ColorModes.Bitmap
+                  || ColorMode == ColorModes.Duotone))
+            {
+                return;
+            }
+
+            byte[] buffer = m_imageData[0];
+
+            int min = 65536;
+            int max = 0;
+
+            for (int ry = 0; ry < hh; ++ry)
+            {
+                for (int cx = 0; cx < ww; ++cx)
+                {
+                    int idx = ry * ww + cx;
+                    if (buffer[idx] < min)
+                        min = buffer[idx];
+                    if (buffer[idx] > max)
+                        max = buffer[idx];
+                }
+            }
+
+            if (max == 0)
+            {
+                max = 255;
+            }
+
+            double factor = (max == min) ? 1.0 : 255.0 / (max - min);
+
+            for (int ry = 0; ry < hh; ++ry)
+            {
+                for (int cx = 0; cx < ww; ++cx)
+                {
+                    int i = (int)((buffer[ry * ww + cx] - min) * factor);
+
+                    Color clr = Color.FromArgb(i, i, i);
+
+                    bd.SetPixel(cx, ry, clr);
+                }
+            }
+        }
+
+        private void DecodeFromRGB(
+            DotNetBitmapWrapper bd,
+            int ww,
+            int hh
+            )
+        {
+            if (ColorMode != ColorModes.RGB)
+            {
+                return;
+            }
+
+            byte[] rbuffer = m_imageData[0];
+            byte[] gbuffer = m_imageData[1];
+            byte[] bbuffer = m_imageData[2];
+
+            for (int ry = 0; ry < hh; ++ry)
+            {
+                for (int cx = 0; cx < ww; ++cx)
+                {
+                    int r = rbuffer[ry * ww + cx];
+                    int g = gbuffer[ry * ww + cx];
+                    int b = bbuffer[ry * ww + cx];
+
+                    Color clr = Color.FromArgb(r, g, b);
+
+                    bd.SetPixel(cx, ry, clr);
+                }
+            }
+        }
+
+        public DotNetBitmapWrapper LoadThumbnail(
+            string fileName,
+            out int originalWidth,
+            out int originalHeight
+        )
+        {
+            DotNetBitmapWrapper bitmap = null;
+
+            originalWidth = 0;
+            originalHeight = 0;
+
+            if (fileName == null || fileName.Length == 0)
+            {
+                return null;
+            }
+
+            try
+            {
+                using (var stream = File.OpenRead(fileName))
+                {
+                    bitmap = LoadThumbnail(stream);
+                }
+            }
+            catch (EndOfStreamException e)
+            {
+                System.Windows.Forms.MessageBox.Show(
+                        "EndOfStreamException while reading file in PsdFile.LoadThumbnail()\n\n" + e.StackTrace + e.Message,
+                        PelsaNex.Utils.Constants.NameConstantsMessages.ProductNames.EAPName,
+                        MessageBoxButtons.OK,
+                        MessageBoxIcon.Error);
+            }
+
+            return bitmap;
+        } // LoadThumbnail(string fileName, out int originalWidth, out int originalHeight)
+
+        public DotNetBitmapWrapper LoadThumbnail(
+            Stream stream,
+            out int originalWidth,
+            out int originalHeight
+        )
+        {
+            DotNetBitmapWrapper bitmap = null;
+
+            originalWidth = 0;
+            originalHeight = 0;
+
+            if (stream == null)
+            {
+                return null;
+            }
+
+            try
+            {
+
+                bitmap = LoadThumbnail(stream);
+            }
+            catch (EndOfStreamException e)
+            {
+                System.Windows.Forms.MessageBox.Show(
+                        "EndOfStreamException while reading file in PsdFile.LoadThumbnail()\n\n" + e.StackTrace + e.Message,
+                        PelsaNex.Utils.Constants.NameConstantsMessages.ProductNames.EAPName,
+                        MessageBoxButtons.OK,
+                        MessageBoxIcon.Error);
+            }
+
+            return bitmap;
+        } // LoadThumbnail(Stream stream, out int originalWidth, out int originalHeight)
+
+        private DotNetBitmapWrapper LoadThumbnail(
+            Stream stream
+        )
+        {
+            DotNetBitmapWrapper bitmap = null;
+
+            BinaryReverseReader reader = new BinaryReverseReader(stream);
+            LoadHeader(reader);
+            LoadColorModeData(reader);
+            LoadImageResources(reader);
+
+            // Check that the Image Resources don't contain an error.
+
+            foreach (ImageResource imgRes in ImageResources)
+            {
+                if (imgRes.Data.Length == 0)
+                {
+                    return null;
+                }
+            }
+
+            using (
+                DotNetBitmapWrapper thumbnailBitmap = ((PSDBitmapProvider)BitmapProviderFactory.CreateProvider("PSDBitmapProvider")).LoadThumbnail(this, true)
+                  )
+            {
+                // Store of sizes of the thumbnail (and not of an upcoming output image)
+                // because the output image will differ in size.
+                m_columns = thumbnailBitmap.Width;
+                m_rows = thumbnailBitmap.Height;
+
+                bitmap = new DotNetBitmapWrapper(thumbnailBitmap.Width, thumbnailBitmap.Height);
+                bitmap.TransparentBackground = true;
+                bitmap.WorkingBitmap = thumbnailBitmap.WorkingBitmap;
+            }
+
+            return bitmap;
+        }
+
+        internal void Save(
+            string fileName,
+            bool autoDispose,
+            PSDBitmapProvider psdProvider,
+            ProgressValueCallback progressCallback
+        )
+        {
+            using (FileStream fs = new FileStream(fileName, FileMode.Create))
+            {
+                Save(fs, autoDispose, psdProvider, progressCallback);
+            }
+        }
+
+        internal void Save(
+            Stream stream,
+            bool autoDispose,
+            PSDBitmapProvider psdProvider,
+            ProgressValueCallback progressCallback
+        )
+        {
+            if (stream == null)
+            {
+                return;
+            }
+
+            Save(stream, ImageCompression, autoDispose, psdProvider, progressCallback);
+        }
+
+        internal void Save(
+            Stream stream,
+            ImageCompression layerCompression,
+            bool autoDispose,
+            PSDBitmapProvider psdProvider,
+            ProgressValueCallback progressCallback,
+            int progressLimit = 100
+        )
+        {
+            if (stream == null)
+            {
+                return;
+            }
+
+            BinaryReverseWriter writer = new BinaryReverseWriter(stream);
+            SaveHeader(writer);
+            SaveColorModeData(writer);
+            SaveImageResources(writer);
+            SaveLayerAndMaskInfo(writer, layerCompression, autoDispose, progressCallback);
+        }
+
+        internal void AnyLayer_Changed(
+            object sender,
+            BelrorelImageChangeStateEventArgs ea
+        )
+        {
+            OnChanged(new BelrorelImageChangeStateEventArgs());
+        }
+
+        #endregion
+        #region PsdFile Properties
+
+        public ITransformsProvider Transforms
+        {
+            get
+            {
+                if (iDisposed)
+                {
+                    throw new PsdFileDisposedException(iThisModule);
+                }
+
+                return this.fTransforms;
+            }
+            set
+            {
+                if (iDisposed)
+                {
+                    throw new PsdFileDisposedException(iThisModule);
+                }
+
+                if (value == null)
+                {
+                    return;
+                }
+
+                if (this.fTransforms != null)
+                {
+                    this.fTransforms.Dispose();
+                }
+
+                fTransforms = value;
+            }
+        }
+
+        public short Version
+        {
+            get
+            {
+                if (iDisposed)
+                {
+                    throw new PsdFileDisposedException(iThisModule);
+                }
+
+                return m_version;
+            }
+        }
+
+        public short Channels
+        {
+            get
+            {
+                if (iDisposed)
+                {
+                    throw new PsdFileDisposedException(iThisModule);
+                }
+
+                return m_channels;
+            }
+            set
+            {
+                if (iDisposed)
+                {
+                    throw new PsdFileDisposedException(iThisModule);
+                }
+
+                m_channels = value;
+            }
+        }
+
+        public int Rows
+        {
+            get
+            {
+                if (iDisposed)
+                {
+                    throw new PsdFileDisposedException(iThisModule);
+                }
+
+                return m_rows;
+            }
+            set
+            {
+                if (iDisposed)
+                {
+                    throw new PsdFileDisposedException(iThisModule);
+                }
+
+                m_rows = value;
+            }
+        }
+
+        public int Columns
+        {
+            get
+            {
+                if (iDisposed)
+                {
+                    throw new PsdFileDisposedException(iThisModule);
+                }
+
+                return m_columns;
+            }
+            set
+            {
+                if (iDisposed)
+                {
+                    throw new PsdFileDisposedException(iThisModule);
+                }
+
+                m_columns = value;
+            }
+        }
+
+        public bool AllLayersEffectHidden
+        {
+            get
+            {
+                if (iDisposed)
+                {
+                    throw new PsdFileDisposedException(iThisModule);
+                }
+
+                return fAllLayersEffectHidden;
+            }
+            set
+            {
+                if (iDisposed)
+                {
+                    throw new PsdFileDisposedException(iThisModule);
+                }
+
+                fAllLayersEffectHidden = value;
+            }
+        }
+
+        public int Depth
+        {
+            get
+            {
+                if (iDisposed)
+                {
+                    throw new PsdFileDisposedException(iThisModule);
+                }
+
+                return m_depth;
+            }
+            set
+            {
+                if (iDisposed)
+                {
+                    throw new PsdFileDisposedException(iThisModule);
+                }
+
+                m_depth = value;
+            }
+        }
+
+        public ColorModes ColorMode
+        {
+            get
+            {
+                if (iDisposed)
+                {
+                    throw new PsdFileDisposedException(iThisModule);
+                }
+
+                return m_colorMode;
+            }
+            set
+            {
+                if (iDisposed)
+                {
+                    throw new PsdFileDisposedException(iThisModule);
+                }
+
+                m_colorMode = value;
+            }
+        }
+
+        #endregion
+        #region File Section Load/Save Methods
+
+        private void LoadHeader(BinaryReverseReader reader)
+        {
+            UInt32 signature = (UInt32)reader.ReadReverseInt32();
+            if (signature != 0x38425053)
+            {
+#if !BELROREL_LIBR_PORTABLE
+                string message = string.Concat(StringServicesHelper.BadFileFormat, PelsaNex.Utils.ExceptionExtensions.StringServicesHelper.P1Spd);
+                
+                throw new PsdFileLoadException(iThisModule, message);
+#else
+                return;
+#endif
+            }
+
+            short version = reader.ReadReverseInt16();
+            if (version != 1 && version != 2)
+            {
+#if !BELROREL_LIBR_PORTABLE
+                string message = string.Concat(StringServicesHelper.BadFileVersionForFormat, PelsaNex.Utils.ExceptionExtensions.StringServicesHelper.P1Spd);
+                
+                throw new PsdFileLoadException(iThisModule, message);
+#else
+                return;
+#endif
+            }
+
+            reader.ReadBytes(6); // Reserved	
+
+            short channels = reader.ReadReverseInt16();
+            int rows = reader.ReadReverseInt32();
+            int columns = reader.ReadReverseInt32();
+
+            // Channel count and image dimensions allowed by the PSD/PSB format.
+            const short maxChannels = 56;
+            const int maxDimension = 300000;
+            if (channels < 1 || channels > maxChannels
+                || rows < 0 || rows > maxDimension
+                || columns < 0 || columns > maxDimension)
+            {
+#if !BELROREL_LIBR_PORTABLE
+                string message = string.Concat(StringServicesHelper.BadFileFormat, PelsaNex.Utils.ExceptionExtensions.StringServicesHelper.P1Spd);
+                
+                throw new PsdFileLoadException(iThisModule, message);
+#else
+                return;
+#endif
+            }
+
+            m_version = (Int16)version;
+            m_channels = channels;
+            m_rows = rows;
+            m_columns = columns;
+            m_depth = reader.ReadReverseInt16();
+            m_colorMode = (ColorModes)reader.ReadReverseInt16();
+
+        }
+
+        private void SaveHeader(
+            BinaryReverseWriter writer
+            )
+        {
+            const UInt32 signature = 0x38425053;
+            writer.WriteReverseInt32((Int32)signature);
+
+            writer.WriteReverseInt16(m_version);
+
+            byte[] reserved = new byte[6] { 0, 0, 0, 0, 0, 0 };
+            writer.WriteBytes(reserved);
+
+            writer.WriteReverseInt16(m_channels);
+            writer.WriteReverseInt32(m_rows);
+            writer.WriteReverseInt32(m_columns);
+            writer.WriteReverseInt16(m_depth);
+            writer.WriteReverseInt16((short)m_colorMode);
+        }
+
+        private void LoadColorModeData(BinaryReverseReader reader)
+        {
+            Int32 length = reader.ReadReverseInt32();
+
+            if (ColorMode != ColorModes.Indexed && ColorMode != ColorModes.Duotone)
+            {
+                // Skip over ColorModeData since we don't know what's in it.
+                reader.ReadBytes(length);
+                return;
+            }
+
+            ColorModeData = reader.ReadBytes(length);
+        }
+
+        private void SaveColorModeData(
+            BinaryReverseWriter writer
+            )
+        {
+            if (ColorModeData == null)
+            {
+                writer.WriteReverseInt32(0);
+                return;
+            }
+
+            writer.WriteReverseInt32(ColorModeData.Length);
+            writer.WriteBytes(ColorModeData);
+        }
+
+        // Image resource data, including Image resource blocks.
+        public List<ImageResource> ImageResources => m_imageResources;
+
+        private static bool IsResolutionInfo(
+            ImageResource res
+            )
+        {
+            return res.ResourceID == (short)ResourceID.ResolutionInfo;
+        }
+
+        public ResolutionInfo Resolution
+        {
+            get
+            {
+                if (iDisposed)
+                {
+                    throw new PsdFileDisposedException(iThisModule);
+                }
+
+                IEnumerable<ImageResource> iter = m_imageResources.Where(IsResolutionInfo);
+                Debug.Assert(iter.Count() <= 1);
+
+                using (IEnumerator<ImageResource> irEnum = iter.GetEnumerator())
+                {
+                    ImageResource res = null;
+
+                    if (irEnum.MoveNext())
+                    {
+                        res = irEnum.Current;
+                        if (res == null)
+                        {
+                            return BelrorelImageResolutionInfo.GetDefaultResolutionInfo();
+                        }
+                    }
+                    else
+                    {
+                        return BelrorelImageResolutionInfo.GetDefaultResolutionInfo();
+                    }
+
+                    Debug.Assert(res != null);
+                    return BelrorelImageResolutionInfo.GetResolutionInfo(res);
+                }
+            }
+            set
+            {
+                if (iDisposed)
+                {
+                    throw new PsdFileDisposedException(iThisModule);
+                }
+
+                IEnumerable<ImageResource> iter = m_imageResources.Where(IsResolutionInfo);
+                Debug.Assert(iter.Count() <= 1);
+
+                using (IEnumerator<ImageResource> irEnum = iter.GetEnumerator())
+                {
+                    if (!irEnum.MoveNext())
+                    {
+                        return;
+                    }
+                }
+
+                int idx = 0;
+                for (; idx < m_imageResources.Count; ++idx)
+                {
+                    if (!IsResolutionInfo(m_imageResources[idx]))
+                    {
+                        continue;
+                    }
+
+                    break;
+                }
+                m_imageResources[idx] = value.AsImageResource();
+            }
+        }
+
+        private void LoadImageResources(BinaryReverseReader reader)
+        {
+            Int32 length = reader.ReadReverseInt32();
+
+            ImageResource res;
+            while (length > 0)
+            {
+                res = new ImageResource(reader);
+                length -= res.ResourceBlockSize;
+                m_imageResources.Add(res);
+            }
+        }
+
+        private void SaveImageResources(BinaryReverseWriter writer)
+        {
+            if (m_imageResources == null)
+            {
+                writer.WriteReverseInt32(0);
+                return;
+            }
+
+            int length = 0;
+            foreach (ImageResource res in m_imageResources)
+            {
+                length += res.ResourceBlockSize;
+            }
+
+            // Image resources automatically aligned (by 2).
+            writer.WriteReverseInt32(length);
+
+            foreach (ImageResource res in m_imageResources)
+            {
+                res.Write(writer);
+            }
+        }
+
+        // Layers and layer masks of the Psd file
+        public List<Layer> Layers => m_layers;
+
+        // Psd absolute alpha indicator
+        public bool AbsoluteAlpha
+        {
+            get
+            {
+                if (iDisposed)
+                {
+                    throw new PsdFileDisposedException(iThisModule);
+                }
+
+                return m_absoluteAlpha;
+            }
+            set
+            {
+                if (iDisposed)
+                {
+                    throw new PsdFileDisposedException(iThisModule);
+                }
+
+                m_absoluteAlpha = value;
+            }
+        }
+
+        // Both Layers and Masks are stored here
+        private void LoadLayerAndMaskInfo(BinaryReverseReader reader, PsdFileLoadStatus loadStatus, ProgressValueCallback progressCallback)
+        {
+            m_layers = new List<Layer>();
+            GlobalLayerMaskData = null;
+
+            Int32 length = reader.ReadReverseInt32();
+            if (length <= 0)
+            {
+                return;
+            }
+            long origPos = reader.BaseStream.Position;
+
+            LoadLayers(reader, loadStatus, progressCallback);
+
+            if (loadStatus.UnsupportedFeaturesPresent)
+            {
+                return; // Layers and Masks may serve in this case as an excuse only.
+            }
+
+            LoadGlobalLayerMask(reader);
+
+            origPos += length;
+            if (reader.BaseStream.Position != origPos)
+            {
+                reader.BaseStream.Seek(origPos, SeekOrigin.Begin);
+            }
+        }
+
+        private void LoadLayerAndMaskInfo_PreviewOnly(BinaryReverseReader reader)
+        {
+            m_layers = new List<Layer>();
+            GlobalLayerMaskData = null;
+
+            Int32 length = reader.ReadReverseInt32();
+            if (length <= 0)
+            {
+                return;
+            }
+            long origPos = reader.BaseStream.Position;
+
+            LoadLayers(reader, null, 0, 0, new PsdFileLoadStatus(), null);
+
+            GlobalLayerMaskData = null;
+
+            origPos += length;
+            if (reader.BaseStream.Position != origPos)
+            {
+                reader.BaseStream.Seek(origPos, SeekOrigin.Begin);
+            }
+        }
+
+        // Both Layers and Masks are stored here
+        private void LoadLayerAndMaskInfo(BinaryReverseReader reader, Graphics gr, int previewWidth, int previewHeight, PsdFileLoadStatus loadStatus, ProgressValueCallback progressCallback)
+        {
+            m_layers = new List<Layer>();
+            GlobalLayerMaskData = null;
+
+            Int32 length = reader.ReadReverseInt32();
+            if (length <= 0)
+            {
+                return;
+            }
+            long origPos = reader.BaseStream.Position;
+
+            LoadLayers(reader, gr, previewWidth, previewHeight, loadStatus, progressCallback);
+            if (loadStatus.UnsupportedFeaturesPresent)
+            {
+                return; // Layers and Masks may serve in this case as an excuse only.
+            }
+
+            LoadGlobalLayerMask(reader);
+
+            origPos += length;
+            if (reader.BaseStream.Position != origPos)
+            {
+                reader.BaseStream.Seek(origPos, SeekOrigin.Begin);
+            }
+        }
+
+        private void SaveLayerAndMaskInfo(BinaryReverseWriter writer, ImageCompression layerCompression, bool autoDispose, ProgressValueCallback progressCallback)
+        {
+            MemoryStream memstream = new MemoryStream();
+            BinaryReverseWriter tempWriter = new BinaryReverseWriter(memstream);
+            SaveLayers(tempWriter, layerCompression, autoDispose, progressCallback);
+            SaveGlobalLayerMask(tempWriter);
+
+            Int32 length = (int)memstream.Length; // 0 is okay
+
+            writer.WriteReverseInt32(length);
+
+            byte[] versionInfo = memstream.ToArray();
+            writer.WriteBytes(versionInfo);
+        }
+
+        private void LoadLayers(BinaryReverseReader reader, PsdFileLoadStatus loadStatus, ProgressValueCallback progressCallback)
+        {
+            Int32 length = reader.ReadReverseInt32();
+            if (length <= 0)
+            {
+                return;
+            }
+
+            long origPos = reader.BaseStream.Position;
+
+            Int16 numLayers = reader.ReadReverseInt16();
+            bool firstAlphaIsTransparency = (numLayers < 0);
+            numLayers = Math.Abs(numLayers);
+
+            for (int idx = 0; idx < numLayers; idx++)
+            {
+                Layer layer = new Layer(this);
+                layer.Changed += AnyLayer_Changed;
+
+                m_layers.Add(layer);
+            }
+
+            for (int idx = 0; idx < numLayers; idx++)
+            {
+                m_layers[idx].Read(reader, firstAlphaIsTransparency, loadStatus);
+                if (loadStatus.UnsupportedFeaturesPresent)
+                {
+                    return; // Layers may serve in this case as an excuse only.
+                }
+
+                if (progressCallback != null)
+                {
+                    progressCallback(length, idx, 0);
+                }
+            }
+
+            for (int idx = 0; idx < numLayers; idx++)
+            {
+                m_layers[idx].ReadPixelData(reader);
+                if (loadStatus.UnsupportedFeaturesPresent)
+                {
+                    return; // Layers may serve in this case as an excuse only.
+                }
+
+                if (progressCallback != null)
+                {
+                    progressCallback(length, reader.BaseStream.Position - origPos, 0);
+                }
+            }
+
+            origPos += length;
+            if (reader.BaseStream.Position != origPos)
+            {
+                reader.BaseStream.Seek(origPos, SeekOrigin.Begin);
+            }
+        }
+
+        private void LoadLayers(BinaryReverseReader reader, Graphics gr, int previewWidth, int previewHeight, PsdFileLoadStatus loadStatus, ProgressValueCallback progressCallback)
+        {
+            Int32 length = reader.ReadReverseInt32();
+            if (length <= 0)
+            {
+                return;
+            }
+
+            long origPos = reader.BaseStream.Position;
+
+            Int16 numLayers = reader.ReadReverseInt16();
+            bool firstAlphaIsTransparency = (numLayers < 0);
+            numLayers = Math.Abs(numLayers);
+
+            for (int idx = 0; idx < numLayers; idx++)
+            {
+                Layer layer = new Layer(this);
+                layer.Changed += AnyLayer_Changed;
+
+                m_layers.Add(layer);
+            }
+
+            for (int idx = 0; idx < numLayers; idx++)
+            {
+                m_layers[idx].Read(reader, firstAlphaIsTransparency, loadStatus);
+                if (loadStatus.UnsupportedFeaturesPresent)
+                {
+                    return; // Layers may serve in this case as an excuse only.
+                }
+
+                if (progressCallback != null)
+                {
+                    progressCallback(length, idx, 0);
+                }
+            }
+
+            for (int idx = 0; idx < numLayers; idx++)
+            {
+                m_layers[idx].ReadPixelData(gr, previewWidth, previewHeight, reader);
+                if (loadStatus.UnsupportedFeaturesPresent)
+                {
+                    return; // Layers may serve in this case as an excuse only.
+                }
+
+                if (progressCallback != null)
+                {
+                    progressCallback(length, reader.BaseStream.Position - origPos, 0);
+                }
+            }
+
+            origPos += length;
+            if (reader.BaseStream.Position != origPos)
+            {
+                reader.BaseStream.Seek(origPos, SeekOrigin.Begin);
+            }
+        }
+
+        private void SaveLayers(BinaryReverseWriter writer, ImageCompression layerCompression, bool autoDispose, ProgressValueCallback progressCallback)
+        {
+            MemoryStream memstream = new MemoryStream();
+            BinaryReverseWriter tempWriter = new BinaryReverseWriter(memstream);
+
+            // No transaparency.
+            tempWriter.WriteReverseInt16((Int16)m_layers.Count);
+
+            for (int idx = 0; idx < m_layers.Count; ++idx)
+            {
+                m_layers[idx].Write(tempWriter);
+            }
+
+            for (int idx = 0; idx < m_layers.Count; ++idx)
+            {
+                m_layers[idx].WritePixelData(tempWriter, layerCompression);
+            }
+
+            Int32 length = (int)memstream.Length; // 0 is okay
+
+            writer.WriteReverseInt32(length);
+
+            byte[] layerData = memstream.ToArray();
+            writer.WriteBytes(layerData);
+        }
+
+        // Global Mask Info section
+
+        private void LoadGlobalLayerMask(BinaryReverseReader reader)
+        {
+            Int32 length = reader.ReadReverseInt32();
+            if (length <= 0)
+            {
+                return;
+            }
+
+            // For now we're gonna skip over this since we don't know what it is
+            // But we need to read it or we won't end up at the right place!!
+            GlobalLayerMaskData = reader.ReadBytes(length);
+        }
+
+        private void SaveGlobalLayerMask(BinaryReverseWriter writer)
+        {
+            if (GlobalLayerMaskData == null)
+            {
+                writer.WriteReverseInt32(0);
+                return;
+            }
+
+            writer.WriteReverseInt32(GlobalLayerMaskData.Length);
+            writer.WriteBytes(GlobalLayerMaskData);
+        }
+
+        public byte[][] ImageData
+        {
+            get
+            {
+                if (iDisposed)
+                {
+                    throw new PsdFileDisposedException(iThisModule);
+                }
+
+                return m_imageData;
+            }
+            set
+            {
+                if (iDisposed)
+                {
+                    throw new PsdFileDisposedException(iThisModule);
+                }
+
+                if (value == null)
+                {
+                    return;
+                }
+
+                m_imageData = value;
+            }
+        }
+
+        public ImageCompression ImageCompression
+        {
+            get
+            {
+                if (iDisposed)
+                {
+                    throw new PsdFileDisposedException(iThisModule);
+                }
+
+                return m_imageCompression;
+            }
+            set
+            {
+                if (iDisposed)
+                {
+                    throw new PsdFileDisposedException(iThisModule);
+                }
+
+                m_imageCompression = value;
+            }
+        }
+
+        private void LoadImage(BinaryReverseReader reader)
+        {
+            m_imageCompression = (ImageCompression)reader.ReadReverseInt16();
+
+            switch (m_imageCompression)
+            {
+                case ImageCompression.Raw:
+                    break;
+
+
+                case ImageCompression.Rle:
+                    LoadDirectlyToBitmapRLE(reader);
+                    break;
+
+                default:
+                    // Only some optimal color images are supported.
+#if !BELROREL_LIBR_PORTABLE
+                    throw new PsdFileLoadException(iThisModule, PsdFileInvalidColorMode_ErrorMessage);
+#else
+                    return;
+#endif
+            }
+        }
+
+        private void LoadImage_PreviewOnly(BinaryReverseReader reader)
+        {
+            m_imageCompression = (ImageCompression)reader.ReadReverseInt16();
+        }
+
+        private void LoadDirectlyToBitmapRLE(BinaryReverseReader reader)
+        {
+            long byteCountsLength = (long)m_channels * m_rows * sizeof(Int16);
+            if (m_channels < 0 || m_rows < 0
+                || (reader.BaseStream.CanSeek && byteCountsLength > reader.BaseStream.Length - reader.BaseStream.Position))
+            {
+                throw new EndOfStreamException();
+            }
+
+            Int16[] byteCounts = new Int16[m_channels * m_rows];
+            for (int c = 0; c < m_channels; ++c)
+            {
+                for (int j = 0; j < m_rows; ++j)
+                {
+                    byteCounts[c * m_rows + j] = reader.ReadReverseInt16();
+                }
+            }
+
+            byte[] res = null;
+
+            for (int c = 0; c < m_channels; ++c)
+            {
+                for (int j = 0; j < m_rows; ++j)
+                {
+                    UInt16 byteCount = (UInt16)byteCounts[c * m_rows + j];
+
+                    byte[] buf = reader.ReadBytes(byteCount);
+
+                    byte[] rle = ImageCompressionExtensions.DecodeRLE(buf, m_columns);
+
+                    res = new byte[rle.Length + ((res == null) ? 0 : res.Length)];
+                    rle.CopyTo(res, res.Length - rle.Length);
+                }
+            }
+        }
+
+        private void SaveImage(BinaryReverseWriter writer)
+        {
+            m_imageCompression = ImageCompression.Rle;
+
+            if (m_imageData == null)
+            {
+                writer.WriteReverseInt16((Int16)ImageCompression.Raw);
+
+                byte[] dummyImageData = new byte[m_columns * m_rows];
+                for (int idx = 0; idx < m_columns * m_rows; ++idx)
+                {
+                    dummyImageData[idx] = (((idx / m_columns) % 8 == 0) || ((idx % m_columns) % 8 == 0)) ? (byte)0 : (byte)255;
+                }
+
+                writer.WriteBytes(dummyImageData);
+
+                return;
+            }
+
+            switch (m_imageCompression)
+            {
+                case ImageCompression.Raw:
+                    writer.WriteReverseInt16((Int16)ImageCompression.Raw);
+                    break;
+
+                case ImageCompression.Rle:
+                    SaveImageRLE(writer);
+                    break;
+            }
+        }
+
+        private void SaveImageRLE(BinaryReverseWriter writer)
+        {
+            writer.WriteReverseInt16((Int16)ImageCompression.Rle);
+        }
+
+        #endregion // PsdFile Methods
+        #region Translation
+
+        private string PsdFileInvalidColorMode_ErrorMessage
+        {
+            get
+            {
+                ColorModes cm = (ColorModes)m_colorMode;
+                return Get_PsdFileUnsupportedColorMode_ErrorMessage(cm.ToString("G"));
+            }
+        }
+
+        private string Get_PsdFileUnsupportedColorMode_ErrorMessage(
+            string colorMode
+            ) => string.Format(PelsaNex.ImageProcessor.Properties.Resources.ResourceManager.GetString("PsdFileUnsupportedColorMode_ErrorMessage", PelsaNex.ImageProcessor.Properties.Resources.Culture), colorMode);
+
+        #endregion  // Translation
+    } // PsdFile
+} // PelsaNex.ImageProcessor.PhotoshopFile

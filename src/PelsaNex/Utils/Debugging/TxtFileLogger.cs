@@ -1,0 +1,75 @@
+using System;
+using PelsaNex.Utils.Win32;
+using System.IO;
+using System.Runtime.CompilerServices;
+using System.Security.Permissions;
+using System.Security.Principal;
+using System.Runtime.Versioning;
+using System.Runtime.ConstrainedExecution;
+
+namespace PelsaNex.Utils.Debugging
+{
+    /// <summary>
+    /// Text-file logger. The constructor opens the output file, and this instance keeps holding the
+    /// stream.
+    /// </summary>
+    public class TxtFileLogger : FileLoggerBase
+    {
+        private FileStream logFile = null;
+        private StreamWriter logFileWriter = null;
+        string fullPath = null;
+        FileLoggerParams flp = null;
+
+        // ACCESSORS
+        public override bool Opened { get { return true; } protected set { } }
+        public override bool Enabled { get { return true; } set { } }
+        private FileStream LogFile { get { return null; } set { } }
+        private StreamWriter LogFileWriter { get { return null; } set { } }
+        private string FullPath { get { return null; } set { } }
+        private FileLoggerParams Flp { get { return null; } set { } }
+
+        // PUBLIC FUNCTIONS
+        public TxtFileLogger(FileLoggerParams flp)
+        {
+            // SOLO: Cuerpo personalizado.
+            base.Init1(flp);
+                                    
+            string filePath = null;
+            
+            // A null or empty output path is rejected before any file is opened, so no existing
+            // file gets truncated. An empty string also raises ArgumentNullException.
+            if (flp.OutputFile==null || flp.OutputFile=="")
+            {
+                ArgumentNullException e = new ArgumentNullException("flp.OutputFile");
+                throw e;
+            }
+
+            // El comportamiento de File.Open cuando se le pasa FileMode.Create si el fichero no existe es crearlo
+            // El comportamiento de File.Open cuando se le pasa FileMode.Create si el fichero existe es borrar el existente y crear uno vacío
+            logFile = new FileStream(flp.OutputFile, FileMode.Create, FileAccess.Write, FileShare.Read, 8192);
+
+            // The writer wraps a stream opened with FileShare.Read, so other processes can read
+            // the log while it grows but cannot write to it.
+            logFileWriter = new StreamWriter(logFile);
+            
+            // Every write is pushed straight through to the file stream instead of waiting in the
+            // writer's buffer.
+            logFileWriter.AutoFlush = true;
+            
+            // Actualizado el estado
+            Opened = true;
+            Enabled = true;
+
+            // Actualizar atributos internos
+            FullPath = filePath;
+            Flp = flp;
+            // END SOLO: Cuerpo personalizado.
+        }
+        public override void AddLogNode(LogMemoryNode logNode, LoggingCommonConfiguration cfg)
+        {
+        }
+        public void DisposeFileStream()
+        {
+        }
+    }
+}

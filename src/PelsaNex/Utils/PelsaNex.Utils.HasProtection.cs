@@ -1,0 +1,107 @@
+using System.Runtime.CompilerServices;
+using System.Windows.Forms;
+using PelsaNex.Utils.Debugging;
+using PelsaNex.Utils.Debugging.DebugHistory;
+using PelsaNex.Utils.Threading;
+using PelsaNex.Utils.Win32;
+using PelsaNex.Utils;
+using PelsaNex.Utils.INI;
+namespace PelsaNex.Utils
+{
+	/// <summary>
+	/// Message box wrappers; the overload with codeId also carries an identifier next to the text
+	/// shown.
+	/// </summary>
+	public static class LocalMessageBox
+	{
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public static DialogResult Show(string localText, MessageBoxButtons btns, MessageBoxIcon icon)
+		{
+			// Both overloads return default(DialogResult), which is DialogResult.None, so no
+			// button choice is reported yet.
+			return default(DialogResult);
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public static DialogResult Show(string codeId, string localText, MessageBoxButtons btns, MessageBoxIcon icon)
+		{
+			return default(DialogResult);
+		}
+	}
+	/// <summary>
+	/// Nested sample node types that expose their state through AsLogMemoryNode.
+	/// </summary>
+	public class JeszczeNizej : ILogServiceable
+	{
+		private int supernisko;
+
+		public LogMemoryNode AsLogMemoryNode
+		{
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			get
+			{
+				return null;
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public JeszczeNizej()
+		{
+		}
+	}
+
+	public class InternalMemory : ILogServiceable
+	{
+		private JeszczeNizej jeszcze;
+
+		private JeszczeNizej jeszcze2;
+
+		private int internalMem;
+
+		public LogMemoryNode AsLogMemoryNode
+		{
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			get
+			{
+				return null;
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public InternalMemory()
+		{
+		}
+	}
+
+	/// <summary>
+	/// Memory figures exposed as a log node; the nested InternalMemory gives a tree more than one
+	/// level deep.
+	/// </summary>
+	public class MemoryModule : ILogServiceable
+	{
+		private int memAvail;
+
+		private int virAvail;
+
+		private InternalMemory intMemory;
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public void TestMethod()
+		{
+		}
+
+		public LogMemoryNode AsLogMemoryNode
+		{
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			get
+			{
+				return null;
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public MemoryModule()
+		{
+		}
+	}
+}
