@@ -3,6 +3,7 @@ using System;
 using System.IO;
 using System.Xml;
 using PelsaNex.Utils.Debugging;
+using PelsaNex.Utils.Debugging.DebugHistory;
 
 namespace EventAlbumMaker
 {

@@ -2,7 +2,6 @@ using System;
 using System.Resources;
 using System.Runtime.CompilerServices;
 using PelsaNex;
-using PelsaNex.General;
 
 namespace EventAlbumMaker
 {

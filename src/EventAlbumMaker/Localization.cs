@@ -1,5 +1,4 @@
 using PelsaNex.Utils.Debugging;
-using PelsaNex.Utils.Localization;
 using System.Collections.Generic;
 using System.Windows.Forms;
 

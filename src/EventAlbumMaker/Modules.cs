@@ -2,7 +2,6 @@ using System.Security;
 
 using PelsaNex.Utils.ModuleManagement;
 using PelsaNex.Utils.License;
-using PelsaNex.Utils.License.TrialEvaluation;
 using System.Collections.Specialized;
 
 namespace EventAlbumMaker

@@ -5,8 +5,6 @@ namespace EventAlbumMaker
     using PelsaNex.Utils;
     using PelsaNex.Utils.Debugging;
     using PelsaNex.Utils.Debugging.DebugHistory;
-    using PelsaNex.Utils.WindowsForm;
-    using PelsaNex.Utils.Win32.Functions;
     using System;
     using System.Diagnostics;
     using System.IO;

@@ -4,8 +4,6 @@ namespace EventAlbumMaker
     using PelsaNex.Utils;
     using PelsaNex.Utils.Debugging;
     using PelsaNex.Utils.Debugging.DebugHistory;
-    using PelsaNex.Utils.System;
-    using PelsaNex.Utils.WindowsForm;
     using System;
     using System.Drawing.Drawing2D;
     using System.Runtime.CompilerServices;

@@ -3,6 +3,11 @@ using System.Collections.Generic;
 
 namespace PelsaNex.Lng
 {
+  /// <summary>
+  /// Called for each control found under the translated one; false stops the descent below it.
+  /// </summary>
+  public delegate bool CustomTranslationMethod(string section, Control ctrl);
+
   public static partial class Lng
   {
     /// <summary>
@@ -21,11 +26,11 @@ namespace PelsaNex.Lng
     }
 
     /// <summary>
-    /// Returns null for every section and id.
+    /// The table key of an id in a section: "section.id".
     /// </summary>
     static private string makeInternalID(string section, string id)
     {
-      return null;
+      return section + "." + id;
     }
 
     /// <summary>
@@ -107,14 +112,16 @@ namespace PelsaNex.Lng
     /// <returns>Returns processed string of translation item.</returns>
     public static string GetString(string section, string id, string defText)
     {
-      // Returns null instead of defText, so callers get null even when a default text is given.
-      return null;
+      // The default text stands where the table has no translation.
+      string text;
+      if (dictionary != null && dictionary.TryGetValue(makeInternalID(section, id), out text))
+        return text;
+      return defText;
     }
 
     public static string GetStringFormat(string section, string id, string defText, params object[] paramList)
     {
-      // Returns null; paramList is not applied.
-      return null;
+      return string.Format(GetString(section, id, defText), paramList);
     }
 
 
@@ -127,8 +134,8 @@ namespace PelsaNex.Lng
     /// <returns></returns>
     public static string GetLocalString(object thisObject, string id, string defText)
     {
-      // Returns null for any thisObject and id; defText is not returned.
-      return null;
+      // The section of a local string is the name of the caller's class.
+      return GetString(thisObject.GetType().Name, id, defText);
     }
 
     /// <summary>
@@ -140,8 +147,7 @@ namespace PelsaNex.Lng
     /// <returns></returns>
     public static string GetLocalStringFormat(object thisObject, string id, string defText, params object[] paramList)
     {
-      // Returns null; paramList is ignored.
-      return null;
+      return string.Format(GetLocalString(thisObject, id, defText), paramList);
     }
 
     /// <summary>
@@ -178,14 +184,12 @@ namespace PelsaNex.Lng
     /// <returns></returns>
     public static string GetGlobalString(string id, string defText)
     {
-      // Returns null instead of defText for the global section.
-      return null;
+      return GetString("Global", id, defText);
     }
 
     public static string GetGlobalStringFormat(string id, string defText, params object[] paramList)
     {
-      // Returns null; paramList is not applied.
-      return null;
+      return string.Format(GetGlobalString(id, defText), paramList);
     }
 
 
@@ -196,8 +200,7 @@ namespace PelsaNex.Lng
     /// <returns></returns>
     public static string Ignore(string text)
     {
-      // Returns null, not the given text, so wrapping a literal in Ignore yields null at run time.
-      return null;
+      return text;
     }
 
     /// <summary>

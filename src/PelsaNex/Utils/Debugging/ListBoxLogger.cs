@@ -11,7 +11,12 @@ namespace PelsaNex.Utils.Debugging
         ListBox logListBox;
         public override bool Opened { get { return true; } protected set { } }
         public override bool Enabled { get { return true; } set { } }
-        public ListBox LogListBox { get { return null; } private set { } }
+        public ListBox LogListBox { get { return logListBox; } private set { logListBox = value; } }
+
+        public ListBoxLogger(ListBox logListBox) : base(logListBox)
+        {
+            LogListBox = logListBox;
+        }
 
         /// <summary>
         /// Base-class hook that receives one log node together with the shared configuration.

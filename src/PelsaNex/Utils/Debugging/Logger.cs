@@ -21,7 +21,7 @@ namespace PelsaNex.Utils.Debugging
     /// </summary>
     private readonly static LoggingCommonConfiguration config = new LoggingCommonConfiguration();
     /// <summary>
-    /// Collection of attached outputs; the attach and detach methods leave it unchanged.
+    /// Collection of attached outputs.
     /// </summary>
     private readonly static LoggerCollection loggers = new LoggerCollection();
 
@@ -64,6 +64,7 @@ namespace PelsaNex.Utils.Debugging
     /// <param name="log">Logger</param>
     public static void AttachLogger(LoggerBase log)
     {
+      Loggers.AppendLogger(log);
     }
 
     /// <summary>
@@ -72,6 +73,7 @@ namespace PelsaNex.Utils.Debugging
     /// <param name="logReference">Object reference or another type</param>
     public static void DetachLogger(Object logReference)
     {
+      Loggers.RemoveLogger(logReference);
     }
 
     /// <summary>
@@ -79,6 +81,7 @@ namespace PelsaNex.Utils.Debugging
     /// </summary>
     public static void DetachAllLoggers()
     {
+      Loggers.RemoveAllLoggers();
     }
 
     /// <summary>
@@ -87,6 +90,7 @@ namespace PelsaNex.Utils.Debugging
     /// <param name="str">The string.</param>
     public static void AddString(string str)
     {
+      AddString(null, str, LogLevel.Message);
     }
 
     /// <summary>
@@ -96,6 +100,7 @@ namespace PelsaNex.Utils.Debugging
     /// <param name="requiredLevel">Required level</param>
     public static void AddString(string str, LogLevel requiredLevel)
     {
+      AddString(null, str, requiredLevel);
     }
 
     /// <summary>
@@ -105,6 +110,7 @@ namespace PelsaNex.Utils.Debugging
     /// <param name="str">The string</param>
     public static void AddString(ModuleData modData, string str)
     {
+      AddString(modData, str, LogLevel.Message);
     }
 
     /// <summary>
@@ -115,6 +121,9 @@ namespace PelsaNex.Utils.Debugging
     /// <param name="requiredLevel">Required level string</param>
     public static void AddString(ModuleData modData, string str, LogLevel requiredLevel)
     {
+      if (!IsLogged(requiredLevel))
+        return;
+      AddNode(NewNode(modData, str));
     }
 
     /// <summary>
@@ -125,6 +134,7 @@ namespace PelsaNex.Utils.Debugging
     /// <param name="objectName">The object name</param>
     public static void AddStringWithObject(string str, ILogServiceable obj, string objectName)
     {
+      AddStringWithObject(str, obj, objectName, LogLevel.Message);
     }
 
     /// <summary>
@@ -136,6 +146,13 @@ namespace PelsaNex.Utils.Debugging
     /// <param name="requiredLevel">The required level string</param>
     public static void AddStringWithObject(string str, ILogServiceable obj, string objectName, LogLevel requiredLevel)
     {
+      if (!IsLogged(requiredLevel))
+        return;
+      LogMemoryNode node = NewNode(null, str);
+      LogMemoryNode objNode = obj == null ? null : obj.AsLogMemoryNode;
+      if (objNode != null)
+        node.AddChildNode(objNode, objectName);
+      AddNode(node);
     }
 
     /// <summary>
@@ -144,6 +161,18 @@ namespace PelsaNex.Utils.Debugging
     /// <param name="exc">Exception</param>
     public static void AddUnhandledException(Exception exc)
     {
+      // Unhandled exceptions are written whatever the configured level is.
+      LogMemoryNode node = NewNode(null, Config.Separator + Environment.NewLine + "Unhandled exception: " + exc.GetType().FullName);
+      for (Exception e = exc; e != null; e = e.InnerException)
+      {
+        LogMemoryNode excNode = new LogMemoryNode();
+        excNode.LogText = e.GetType().FullName;
+        excNode.AddLogEntry("Message", e.Message);
+        excNode.AddLogEntry("StackTrace", e.StackTrace ?? "");
+        node.AddChildNode(excNode, e == exc ? "Exception" : "InnerException");
+      }
+      AddNode(node);
+      Flush();
     }
 
     /// <summary>
@@ -151,6 +180,7 @@ namespace PelsaNex.Utils.Debugging
     /// </summary>
     public static void Flush()
     {
+      MemoryLog.SendToLoggers(Loggers, Config);
     }
 
     #endregion
@@ -182,11 +212,38 @@ namespace PelsaNex.Utils.Debugging
     }
 
     /// <summary>
-    /// Runs when memory-mode logging is turned off; the body is empty, so nothing is flushed or
-    /// cleared here.
+    /// Runs when memory-mode logging is turned off and sends the kept nodes to the loggers.
     /// </summary>
     private static void Config_OnMemoryModeLoggingDisabled(object sender, EventArgs eArgs)
     {
+      Flush();
+    }
+
+    private static bool IsLogged(LogLevel requiredLevel)
+    {
+      return requiredLevel != LogLevel.Disabled && requiredLevel <= Config.LoggingLevel;
+    }
+
+    private static LogMemoryNode NewNode(ModuleData modData, string str)
+    {
+      LogMemoryNode node = new LogMemoryNode();
+      node.LogText = modData == null ? str : "[" + modData.Module + "] " + str;
+      node.SimpleNode = false;
+      return node;
+    }
+
+    /// <summary>
+    /// Keeps the node in memory while memory-mode logging is on, else sends it to the loggers.
+    /// </summary>
+    internal static void AddNode(LogMemoryNode node)
+    {
+      if (Config.MemoryModeLogging)
+        MemoryLog.EnqueueNode(node);
+      else
+      {
+        Loggers.AddLogNode(node, Config);
+        node.NodeLogged = true;
+      }
     }
 
     /// <summary>
@@ -195,6 +252,7 @@ namespace PelsaNex.Utils.Debugging
     /// <param name="args">Arguments.</param>
     public static void LogTrace(params object[] args)
     {
+      AddString(null, string.Join(" ", args), LogLevel.Detailed);
     }
 
     #endregion
@@ -207,10 +265,24 @@ namespace PelsaNex.Utils.Debugging
     public static class Simple
     {
       /// <summary>
+      /// Plain text, written as it is, without extra contents.
+      /// </summary>
+      private static void Add(string text, bool withNewLine)
+      {
+        if (!IsLogged(LogLevel.Message))
+          return;
+        LogMemoryNode node = new LogMemoryNode();
+        node.LogText = text;
+        node.WithNewLine = withNewLine;
+        AddNode(node);
+      }
+
+      /// <summary>
       /// Add new line.
       /// </summary>
       public static void AddNL()
       {
+        Add("", true);
       }
 
       /// <summary>
@@ -219,6 +291,7 @@ namespace PelsaNex.Utils.Debugging
       /// <param name="str">String</param>
       public static void AddString(string str)
       {
+        Add(str, false);
       }
 
       /// <summary>
@@ -227,6 +300,7 @@ namespace PelsaNex.Utils.Debugging
       /// <param name="str">String</param>
       public static void AddStringNL(string str)
       {
+        Add(str, true);
       }
 
       /// <summary>
@@ -235,6 +309,7 @@ namespace PelsaNex.Utils.Debugging
       /// <param name="value">Int32</param>
       public static void AddInt32(int value)
       {
+        Add(value.ToString(), false);
       }
 
       /// <summary>
@@ -243,6 +318,7 @@ namespace PelsaNex.Utils.Debugging
       /// <param name="value">Int32</param>
       public static void AddInt32NL(int value)
       {
+        Add(value.ToString(), true);
       }
 
       /// <summary>
@@ -252,6 +328,7 @@ namespace PelsaNex.Utils.Debugging
       /// <param name="value">Int32.</param>
       public static void AddInt32(string str, int value)
       {
+        Add(str + value, false);
       }
 
       /// <summary>
@@ -261,6 +338,7 @@ namespace PelsaNex.Utils.Debugging
       /// <param name="value">Int32.</param>
       public static void AddInt32NL(string str, int value)
       {
+        Add(str + value, true);
       }
 
       /// <summary>
@@ -269,6 +347,7 @@ namespace PelsaNex.Utils.Debugging
       /// <param name="value">Byte</param>
       public static void AddByteInHex(byte value)
       {
+        Add(value.ToString("X"), false);
       }
 
       /// <summary>
@@ -277,6 +356,7 @@ namespace PelsaNex.Utils.Debugging
       /// <param name="value">Byte</param>
       public static void AddByteInHexWithZeros(byte value)
       {
+        Add(value.ToString("X2"), false);
       }
 
       /// <summary>
@@ -286,6 +366,7 @@ namespace PelsaNex.Utils.Debugging
       /// <param name="value">Byte</param>
       public static void AddByteInHex(string str, byte value)
       {
+        Add(str + value.ToString("X"), false);
       }
 
       /// <summary>
@@ -295,6 +376,7 @@ namespace PelsaNex.Utils.Debugging
       /// <param name="value">Byte</param>
       public static void AddByteInHexWithZeros(string str, byte value)
       {
+        Add(str + value.ToString("X2"), false);
       }
     }
     #endregion

@@ -12,17 +12,18 @@ namespace PelsaNex.Utils.Debugging
         private System.Collections.ArrayList unsynchLoggers;
         private System.Collections.ArrayList loggers;
 
-        private System.Collections.ArrayList Loggers { get { return null; } set { } }
-        public int Count { get { return 0; } }
+        private System.Collections.ArrayList Loggers { get { return loggers; } set { loggers = value; } }
+        public int Count { get { return Loggers.Count; } }
 
         public LoggerCollection()
         {
-
+            unsynchLoggers = new System.Collections.ArrayList();
+            loggers = System.Collections.ArrayList.Synchronized(unsynchLoggers);
         }
 
         public LoggerBase Get(int index)
         {
-            return null;
+            return (LoggerBase)Loggers[index];
         }
 
         /// <summary>
@@ -30,6 +31,7 @@ namespace PelsaNex.Utils.Debugging
         /// </summary>
         public void AppendLogger(LoggerBase log)
         {
+            Loggers.Add(log);
         }
 
         /// <summary>
@@ -37,10 +39,12 @@ namespace PelsaNex.Utils.Debugging
         /// </summary>
         public void RemoveLogger(Object logReference)
         {
+            Loggers.Remove(logReference);
         }
 
         public void RemoveAllLoggers()
         {
+            Loggers.Clear();
         }
 
         /// <summary>
@@ -48,6 +52,14 @@ namespace PelsaNex.Utils.Debugging
         /// </summary>
         public void AddLogNode(LogMemoryNode logNode, LoggingCommonConfiguration cfg)
         {
+            lock (Loggers.SyncRoot)
+            {
+                foreach (LoggerBase log in unsynchLoggers)
+                {
+                    if (log.Opened && log.Enabled)
+                        log.AddLogNode(logNode, cfg);
+                }
+            }
         }
     }
 }

@@ -30,9 +30,11 @@ namespace PelsaNex.Utils.Debugging
         {
             add
             {
+                ft += value;
             }
             remove
             {
+                ft -= value;
             }
         }
 
@@ -44,40 +46,48 @@ namespace PelsaNex.Utils.Debugging
         {
             get 
             { 
-                return default(LogLevel);
+                return loggingLevel;
             }
             set
             {
+                loggingLevel = value;
             }
         }
         public LogExtraContents LoggingExtraContents 
         { 
             get 
             { 
-                return default(LogExtraContents); 
+                return loggingExtraContents; 
             }
             set
             {
+                loggingExtraContents = value;
             }
         }
         public bool MemoryModeLogging
         {
             get
             {
-                return true;
+                return memoryLoggingRequest > 0;
             }
             set
             {
+                // Requests are counted, so nested on/off pairs keep memory mode until the last off.
+                if (value)
+                    memoryLoggingRequest++;
+                else if (memoryLoggingRequest > 0 && --memoryLoggingRequest == 0 && ft != null)
+                    ft(this, EventArgs.Empty);
             }
         }
         public string Separator
         {
             get
             {
-                return null;
+                return fSeparator;
             }
             set
             {
+                fSeparator = value;
             }
         }
     }

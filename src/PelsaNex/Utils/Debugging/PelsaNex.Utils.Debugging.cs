@@ -27,11 +27,16 @@ namespace PelsaNex.Utils.Debugging
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public WindowsControlLoggerBase(Control logCtrl)
 		{
+			logControl = logCtrl;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override void AddLogNode(LogMemoryNode logNode, LoggingCommonConfiguration cfg)
 		{
+			if (LogControl.InvokeRequired)
+				LogControl.Invoke(new Action(() => SynchronizedAddLogNode(logNode, cfg)));
+			else
+				SynchronizedAddLogNode(logNode, cfg);
 		}
 
 		protected Control LogControl
@@ -39,12 +44,13 @@ namespace PelsaNex.Utils.Debugging
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return null;
+				return logControl;
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
+				logControl = value;
 			}
 		}
 	}
@@ -77,6 +83,10 @@ namespace PelsaNex.Utils.Debugging
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public LogMemoryNode()
 		{
+			childNodes = new List<LogMemoryNode>();
+			logData = new NameValueCollection();
+			simpleNode = true;
+			withNewLine = true;
 		}
 
 		/// <summary>
@@ -86,22 +96,32 @@ namespace PelsaNex.Utils.Debugging
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void AddChildNode(LogMemoryNode chldNode, string objectName)
 		{
+			chldNode.ObjectName = objectName;
+			while (chldNode.Level <= Level)
+				chldNode.PushLevel();
+			ChildNodes.Add(chldNode);
+			simpleNode = false;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public LogMemoryNode GetChildNode(int index)
 		{
-			return null;
+			return ChildNodes[index];
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void PushLevel()
 		{
+			level++;
+			foreach (LogMemoryNode child in ChildNodes)
+				child.PushLevel();
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void AddLogEntry(string logEntryName, string logEntryValue)
 		{
+			LogData.Add(logEntryName, logEntryValue);
+			simpleNode = false;
 		}
 
 		/// <summary>
@@ -110,7 +130,7 @@ namespace PelsaNex.Utils.Debugging
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public string LogEntryName(int index)
 		{
-			return null;
+			return LogData.GetKey(index);
 		}
 
 		/// <summary>
@@ -119,7 +139,7 @@ namespace PelsaNex.Utils.Debugging
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public string LogEntryValue(int index)
 		{
-			return null;
+			return LogData.Get(index);
 		}
 
 		private List<LogMemoryNode> ChildNodes
@@ -127,12 +147,13 @@ namespace PelsaNex.Utils.Debugging
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return null;
+				return childNodes;
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
+				childNodes = value;
 			}
 		}
 
@@ -141,12 +162,13 @@ namespace PelsaNex.Utils.Debugging
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return null;
+				return logData;
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
+				logData = value;
 			}
 		}
 
@@ -155,12 +177,13 @@ namespace PelsaNex.Utils.Debugging
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return null;
+				return logText;
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
+				logText = value;
 			}
 		}
 
@@ -169,12 +192,13 @@ namespace PelsaNex.Utils.Debugging
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return null;
+				return valueType;
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
+				valueType = value;
 			}
 		}
 
@@ -183,12 +207,13 @@ namespace PelsaNex.Utils.Debugging
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return true;
+				return simpleNode;
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
+				simpleNode = value;
 			}
 		}
 
@@ -197,12 +222,13 @@ namespace PelsaNex.Utils.Debugging
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return true;
+				return withNewLine;
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
+				withNewLine = value;
 			}
 		}
 
@@ -211,7 +237,7 @@ namespace PelsaNex.Utils.Debugging
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return 0;
+				return ChildNodes.Count;
 			}
 		}
 
@@ -223,12 +249,13 @@ namespace PelsaNex.Utils.Debugging
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return true;
+				return nodeLogged;
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
+				nodeLogged = value;
 			}
 		}
 
@@ -237,12 +264,13 @@ namespace PelsaNex.Utils.Debugging
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return 0;
+				return level;
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
+				level = value;
 			}
 		}
 
@@ -251,12 +279,13 @@ namespace PelsaNex.Utils.Debugging
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return null;
+				return className;
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
+				className = value;
 			}
 		}
 
@@ -265,12 +294,13 @@ namespace PelsaNex.Utils.Debugging
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return null;
+				return objectName;
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
+				objectName = value;
 			}
 		}
 
@@ -279,7 +309,7 @@ namespace PelsaNex.Utils.Debugging
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return 0;
+				return LogData.Count;
 			}
 		}
 
@@ -291,7 +321,10 @@ namespace PelsaNex.Utils.Debugging
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return 0;
+				int longest = 0;
+				foreach (string key in LogData.AllKeys)
+					longest = Math.Max(longest, key.Length);
+				return longest;
 			}
 		}
 	}
@@ -313,17 +346,21 @@ namespace PelsaNex.Utils.Debugging
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public LogMemoryNodeCollection()
 		{
+			nodes = new Queue<LogMemoryNode>();
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void EnqueueNode(LogMemoryNode node)
 		{
+			lock (Nodes)
+				Nodes.Enqueue(node);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public LogMemoryNode DequeueNode()
 		{
-			return null;
+			lock (Nodes)
+				return Nodes.Count == 0 ? null : Nodes.Dequeue();
 		}
 
 		/// <summary>
@@ -333,6 +370,12 @@ namespace PelsaNex.Utils.Debugging
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void SendToLoggers(LoggerCollection loggers, LoggingCommonConfiguration cfg)
 		{
+			LogMemoryNode node;
+			while ((node = DequeueNode()) != null)
+			{
+				loggers.AddLogNode(node, cfg);
+				node.NodeLogged = true;
+			}
 		}
 
 		private Queue<LogMemoryNode> Nodes
@@ -340,12 +383,13 @@ namespace PelsaNex.Utils.Debugging
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return null;
+				return nodes;
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
+				nodes = value;
 			}
 		}
 
@@ -354,7 +398,7 @@ namespace PelsaNex.Utils.Debugging
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return 0;
+				return Nodes.Count;
 			}
 		}
 	}

@@ -11,7 +11,12 @@ namespace PelsaNex.Utils.Debugging
         TextBox logTextBox;
         public override bool Opened { get { return true; } protected set { } }
         public override bool Enabled { get { return true; } set { } }
-        public TextBox LogTextBox { get { return null; } private set { } }
+        public TextBox LogTextBox { get { return logTextBox; } private set { logTextBox = value; } }
+
+        public TextBoxLogger(TextBox logTextBox) : base(logTextBox)
+        {
+            LogTextBox = logTextBox;
+        }
 
         /// <summary>
         /// Base-class hook that receives one log node together with the shared configuration.

@@ -21,12 +21,14 @@ namespace PelsaNex.Utils.Debugging
         FileLoggerParams flp = null;
 
         // ACCESSORS
-        public override bool Opened { get { return true; } protected set { } }
-        public override bool Enabled { get { return true; } set { } }
-        private FileStream LogFile { get { return null; } set { } }
-        private StreamWriter LogFileWriter { get { return null; } set { } }
-        private string FullPath { get { return null; } set { } }
-        private FileLoggerParams Flp { get { return null; } set { } }
+        private bool opened;
+        private bool enabled;
+        public override bool Opened { get { return opened; } protected set { opened = value; } }
+        public override bool Enabled { get { return enabled; } set { enabled = value; } }
+        private FileStream LogFile { get { return logFile; } set { logFile = value; } }
+        private StreamWriter LogFileWriter { get { return logFileWriter; } set { logFileWriter = value; } }
+        private string FullPath { get { return fullPath; } set { fullPath = value; } }
+        private FileLoggerParams Flp { get { return flp; } set { flp = value; } }
 
         // PUBLIC FUNCTIONS
         public TxtFileLogger(FileLoggerParams flp)
@@ -34,7 +36,7 @@ namespace PelsaNex.Utils.Debugging
             // SOLO: Cuerpo personalizado.
             base.Init1(flp);
                                     
-            string filePath = null;
+            string filePath = flp.OutputFile;
             
             // A null or empty output path is rejected before any file is opened, so no existing
             // file gets truncated. An empty string also raises ArgumentNullException.
@@ -44,9 +46,8 @@ namespace PelsaNex.Utils.Debugging
                 throw e;
             }
 
-            // El comportamiento de File.Open cuando se le pasa FileMode.Create si el fichero no existe es crearlo
-            // El comportamiento de File.Open cuando se le pasa FileMode.Create si el fichero existe es borrar el existente y crear uno vacío
-            logFile = new FileStream(flp.OutputFile, FileMode.Create, FileAccess.Write, FileShare.Read, 8192);
+            // Create makes a new empty file; Append keeps what an earlier run wrote.
+            logFile = new FileStream(flp.OutputFile, OpenMode, FileAccess.Write, FileShare.Read, 8192);
 
             // The writer wraps a stream opened with FileShare.Read, so other processes can read
             // the log while it grows but cannot write to it.
@@ -67,9 +68,22 @@ namespace PelsaNex.Utils.Debugging
         }
         public override void AddLogNode(LogMemoryNode logNode, LoggingCommonConfiguration cfg)
         {
+            lock (this)
+            {
+                if (logNode.WithNewLine)
+                    LogFileWriter.WriteLine(FormatLogNode(logNode, cfg));
+                else
+                    LogFileWriter.Write(FormatLogNode(logNode, cfg));
+            }
         }
         public void DisposeFileStream()
         {
+            lock (this)
+            {
+                Opened = false;
+                LogFileWriter.Dispose();
+                LogFile.Dispose();
+            }
         }
     }
 }

@@ -1,3 +1,6 @@
+using System;
+using System.Threading;
+
 namespace PelsaNex.Utils.Threading
 {
     /// <summary>
@@ -11,26 +14,36 @@ namespace PelsaNex.Utils.Threading
         // PUBLIC FUNCTIONS
         public void Lock()
         {
+            Monitor.Enter(iSyncRoot);
         }
         /// <summary>
         /// Overload taking a timeout in seconds and a context text.
         /// </summary>
         public void Lock(int seconds, string context)
         {
+            if (!Monitor.TryEnter(iSyncRoot, TimeSpan.FromSeconds(seconds)))
+                throw new LockTimeoutException("Lock timeout '" + context + "' in " + iMasterObjectName);
         }
         public void Unlock()
         {
+            Monitor.Exit(iSyncRoot);
         }
         public AutoLock AutoLock(int seconds, string context)
         {
-            return default(AutoLock);
+            return new AutoLock(this, seconds, context);
         }
         /// <summary>
         /// Replaces the object used as the sync root.
         /// </summary>
         public void SetNewSyncRoot(object newSyncRoot)
         {
+            iSyncRoot = newSyncRoot ?? new object();
         }
+
+        /// <summary>
+        /// The object whose monitor is the lock.
+        /// </summary>
+        public object SyncRoot { get { return iSyncRoot; } }
 
         public LockableDefaultImplementation(string masterObjectName)
         {

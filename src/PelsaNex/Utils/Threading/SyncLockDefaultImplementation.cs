@@ -9,11 +9,14 @@ namespace PelsaNex.Utils.Threading
         private ILockable iSyncLock;
 
         // ACCESSORS
-        public ILockable SyncLock { get { return null; } }
+        public ILockable SyncLock { get { return iSyncLock; } }
 
         // PUBLIC FUNCTIONS
         public void LinkToParentISyncLock(ISyncLock parentSyncLock)
         {
+            // From now on this object is guarded by its parent's lock.
+            if (parentSyncLock != null && parentSyncLock.SyncLock != null)
+                iSyncLock = parentSyncLock.SyncLock;
         }
 
         /// <summary>

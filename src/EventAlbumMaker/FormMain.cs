@@ -1,0 +1,11 @@
+using System.Windows.Forms;
+
+namespace EventAlbumMaker
+{
+    /// <summary>
+    /// The main window.
+    /// </summary>
+    public class FormMain : Form
+    {
+    }
+}

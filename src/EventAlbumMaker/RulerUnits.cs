@@ -1,0 +1,24 @@
+namespace EventAlbumMaker
+{
+    /// <summary>
+    /// Units a ruler shows.
+    /// </summary>
+    public enum RulerUnits
+    {
+        Inches,
+        Metric
+    }
+
+    public static class RulerUnitsExtensions
+    {
+        /// <summary>
+        /// How many of baseUnits one of units is (centimetres in an inch: 2.54).
+        /// </summary>
+        public static double NormalizationConstant(this RulerUnits units, RulerUnits baseUnits)
+        {
+            if (units == baseUnits)
+                return 1.00;
+            return units == RulerUnits.Inches ? 2.54 : 1 / 2.54;
+        }
+    }
+}
