@@ -68,9 +68,9 @@ namespace EventAlbumMaker
 			Mods.Add(ModuleName.MODULE_MAKESHOP_MF.ToString(), LegalComponents.MODULE_MAKESHOP_MFLicenseID);
 		}
 
-        public static int AssemblyNumber => default;
+        public static int AssemblyNumber => assemblyNumber;
 
-        public static string AssemblyName => default;
+        public static string AssemblyName => assemblyName;
 
         /// <summary>
         /// Private accessor used only to fill the table in the static constructor.
@@ -78,13 +78,13 @@ namespace EventAlbumMaker
         static private NameValueCollection Mods => mods;
 
         static public PelsaNex.Utils.ModuleData GetInfo(string moduleName)
-        { return null; }
+        { return new PelsaNex.Utils.ModuleData(moduleName, AssemblyName, GetVersion()); }
 
         static public string GetVersion()
-        { return null; }
+        { return EventAlbumMakerApplication.Version; }
 
         static public bool IsReleaseBuild()
-        { return true; }
+        { return iDependencyChecked; }
 
         static public void CheckDependiences()
         {    }

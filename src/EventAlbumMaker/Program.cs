@@ -25,7 +25,7 @@ namespace EventAlbumMaker
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static string Global_GetIO_ErrorMessage(string exceptionMessage, Type exceptionType)
         {
-            return null;
+            return GlobalStrings.GetIO_ErrorMessage(exceptionMessage, exceptionType) ?? exceptionMessage;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining), STAThread]
@@ -76,17 +76,7 @@ namespace EventAlbumMaker
             DebugHistory.AddTrackEntry("Including Language Unit", "Initializing language files");
             Program.InitLangUnit();
             DebugHistory.AddTrackEntry("OS Version Check", "Checking for invalid OS and in case starting error message");
-            OperatingSystem oSVersion = Environment.OSVersion;
-            bool flag = false;
-            if (oSVersion.Platform == PlatformID.Win32NT)
-            {
-                // Accepts Windows NT 5.1 and later: 5.0 is rejected, 5.1 or 5.2 pass, and any
-                // major version above 5 passes.
-                if (((oSVersion.Version.Major == 5) && (oSVersion.Version.Minor >= 1)) || (oSVersion.Version.Major > 5))
-                {
-                    flag = true;
-                }
-            }
+            bool flag = IsSupportedOS(Environment.OSVersion);
             if (!flag)
             {
                 MessageBox.Show(Lng.Ignore(@"Your operating system is not supported, too old.
@@ -159,9 +149,36 @@ Aborting process..."), Lng.Ignore(@"Something is wrong..."), MessageBoxButtons.O
         {
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        private static void CurrentDomain_UnhandledException(object sender, UnhandledExceptionEventArgs e)
+        /// <summary>
+        /// Windows XP (NT 5.1) or later, or Mono on Unix.
+        /// </summary>
+        internal static bool IsSupportedOS(OperatingSystem oSVersion)
         {
+            bool flag = false;
+            if (oSVersion.Platform == PlatformID.Win32NT)
+            {
+                // Accepts Windows NT 5.1 and later: 5.0 is rejected, 5.1 or 5.2 pass, and any
+                // major version above 5 passes.
+                if (((oSVersion.Version.Major == 5) && (oSVersion.Version.Minor >= 1)) || (oSVersion.Version.Major > 5))
+                {
+                    flag = true;
+                }
+            }
+            else if (oSVersion.Platform == PlatformID.Unix && Type.GetType("Mono.Runtime") != null)
+            {
+                flag = true;
+            }
+            return flag;
+        }
+
+        /// <summary>
+        /// Exceptions of other threads: logged and shown as those of the main thread.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void CurrentDomain_UnhandledException(object sender, UnhandledExceptionEventArgs e)
+        {
+            Exception ex = e.ExceptionObject as Exception ?? new Exception(Convert.ToString(e.ExceptionObject));
+            new ThreadExceptionHandler().Application_ThreadException(sender, new ThreadExceptionEventArgs(ex));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -17,15 +17,16 @@ namespace PelsaNex.Utils
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static DialogResult Show(string localText, MessageBoxButtons btns, MessageBoxIcon icon)
 		{
-			// Both overloads return default(DialogResult), which is DialogResult.None, so no
-			// button choice is reported yet.
-			return default(DialogResult);
+			return MessageBox.Show(localText, Application.ProductName, btns, icon);
 		}
 
+		/// <summary>
+		/// The code id stands in the caption, so a user can name the message.
+		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static DialogResult Show(string codeId, string localText, MessageBoxButtons btns, MessageBoxIcon icon)
 		{
-			return default(DialogResult);
+			return MessageBox.Show(localText, Application.ProductName + " (" + codeId + ")", btns, icon);
 		}
 	}
 	/// <summary>
