@@ -68,7 +68,7 @@ namespace PelsaNex.Utils.Debugging
             if (cfg.LoggingExtraContents == LogExtraContents.InWindowsTaskManagerFormat && !logNode.SimpleNode && logNode.Level == 0)
             {
                 sb.AppendFormat("{0:yyyy-MM-dd HH:mm:ss.fff} [{1}] {2:N0} K: ", DateTime.Now,
-                    System.Threading.Thread.CurrentThread.ManagedThreadId, Environment.WorkingSet / 1024);
+                    System.Threading.Thread.CurrentThread.ManagedThreadId, System.Diagnostics.Process.GetCurrentProcess().WorkingSet64 / 1024);
             }
             string indent = new string(' ', logNode.Level * 2);
             sb.Append(indent);
