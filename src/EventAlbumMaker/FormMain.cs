@@ -26,8 +26,15 @@ namespace EventAlbumMaker
         public FormMain()
         {
             InitializeComponent();
+            InitializeAlbumArea();
+            InitializeWorkArea();
             BuildActions();
         }
+
+        // Each area sets up its controls in its own part of the class.
+        partial void InitializeAlbumArea();
+        partial void InitializeWorkArea();
+        partial void OnAlbumAreaClosing(FormClosingEventArgs e);
 
         private void InitializeComponent()
         {
@@ -98,6 +105,12 @@ namespace EventAlbumMaker
             if (GlobalConfiguration.AppWindowMaximized)
                 this.WindowState = FormWindowState.Maximized;
             base.OnLoad(e);
+        }
+
+        protected override void OnFormClosing(FormClosingEventArgs e)
+        {
+            OnAlbumAreaClosing(e);
+            base.OnFormClosing(e);
         }
 
         protected override void OnFormClosed(FormClosedEventArgs e)
