@@ -13,9 +13,9 @@ namespace PelsaNex.ImageProcessor.Algorithms
         public FloodFillManualStackOverflowException() { }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public FloodFillManualStackOverflowException(string message) { }
+        public FloodFillManualStackOverflowException(string message) : base(message) { }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public FloodFillManualStackOverflowException(string message, Exception innerException) { }
+        public FloodFillManualStackOverflowException(string message, Exception innerException) : base(message, innerException) { }
     }
 }

@@ -142,6 +142,101 @@ namespace PelsaNex.ImageProcessor.Bitmaps
 
     }
 
+    /// <summary>
+    /// An 8-bit single-plane bitmap (masks, selections), kept as one byte per pixel in
+    /// Data[x, y]. Saved and loaded in its own ".lcf" format: the signature "LCF1", the width and
+    /// the height as Int32, then the rows top to bottom.
+    /// </summary>
+    public class BelrorelSegmentedBitmap : IDisposable, ICloneable
+    {
+        private static readonly byte[] iSignature = { (byte)'L', (byte)'C', (byte)'F', (byte)'1' };
 
+        public byte[,] Data;
 
+        public BelrorelSegmentedBitmap() : this(0, 0) { }
+
+        public BelrorelSegmentedBitmap(int width, int height)
+        {
+            Data = new byte[width, height];
+        }
+
+        public int Width { get { return Data.GetLength(0); } }
+
+        public int Height { get { return Data.GetLength(1); } }
+
+        public BelrorelPixelFormat PixelFormat { get { return BelrorelPixelFormat.Format8bppIndexed; } }
+
+        /// <summary>
+        /// Outside the bitmap the value is 0.
+        /// </summary>
+        public int GetPixel(int x, int y)
+        {
+            return (x < 0 || y < 0 || x >= Width || y >= Height) ? 0 : Data[x, y];
+        }
+
+        public object Clone()
+        {
+            return Clone(new System.Drawing.Rectangle(0, 0, Width, Height));
+        }
+
+        public BelrorelSegmentedBitmap Clone(System.Drawing.Rectangle rect)
+        {
+            BelrorelSegmentedBitmap res = new BelrorelSegmentedBitmap(rect.Width, rect.Height);
+            for (int y = 0; y < rect.Height; y++)
+                for (int x = 0; x < rect.Width; x++)
+                    res.Data[x, y] = (byte)GetPixel(rect.X + x, rect.Y + y);
+            return res;
+        }
+
+        public BelrorelSegmentedBitmap Clone(System.Drawing.Rectangle rect, BelrorelPixelFormat pixelFormat)
+        {
+            return Clone(rect);
+        }
+
+        public void SaveToStream(System.IO.Stream stream)
+        {
+            System.IO.BinaryWriter w = new System.IO.BinaryWriter(stream);
+            w.Write(iSignature);
+            w.Write(Width);
+            w.Write(Height);
+            byte[] row = new byte[Width];
+            for (int y = 0; y < Height; y++)
+            {
+                for (int x = 0; x < Width; x++) row[x] = Data[x, y];
+                w.Write(row);
+            }
+            w.Flush();
+        }
+
+        public void LoadFromStream(System.IO.Stream stream)
+        {
+            System.IO.BinaryReader r = new System.IO.BinaryReader(stream);
+            byte[] sig = r.ReadBytes(4);
+            int width = r.ReadInt32(), height = r.ReadInt32();
+            if (sig.Length != 4 || sig[0] != iSignature[0] || sig[1] != iSignature[1] || sig[2] != iSignature[2] || sig[3] != iSignature[3]
+                || width < 0 || height < 0 || (long)width * height > stream.Length - stream.Position)
+                throw new System.IO.InvalidDataException("Not a segmented bitmap (.lcf) file.");
+            Data = new byte[width, height];
+            for (int y = 0; y < height; y++)
+            {
+                byte[] row = r.ReadBytes(width);
+                for (int x = 0; x < width; x++) Data[x, y] = row[x];
+            }
+        }
+
+        public void SaveToFile(string fullFilePath)
+        {
+            using (System.IO.FileStream fs = System.IO.File.Create(fullFilePath)) SaveToStream(fs);
+        }
+
+        public void LoadFromFile(string fullFilePath)
+        {
+            using (System.IO.FileStream fs = System.IO.File.OpenRead(fullFilePath)) LoadFromStream(fs);
+        }
+
+        public void Dispose()
+        {
+            Data = new byte[0, 0];
+        }
+    }
 }

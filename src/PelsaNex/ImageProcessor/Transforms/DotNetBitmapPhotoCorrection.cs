@@ -14,6 +14,11 @@ namespace PelsaNex.ImageProcessor.Transforms
         /// </summary>
         DotNetBitmapProvider iDotNetBitmapProvider = null;
 
+        internal DotNetBitmapPhotoCorrection(IBitmapProvider bitmap) : base(bitmap)
+        {
+            iDotNetBitmapProvider = bitmap as DotNetBitmapProvider;
+        }
+
         /// <summary>
         /// Applies the photo correction with the given parameters of correction.
         /// </summary>
@@ -42,16 +47,17 @@ namespace PelsaNex.ImageProcessor.Transforms
         /// Saturation (all layers) correction.
         /// </param>
         /// <param name="histoBlack">
-        /// The black position of histogram in range 0..100.
+        /// The black position of histogram in range 0..100 (0 = no correction).
         /// </param>
         /// <param name="histoGray">
-        /// The gray position of histogram in range 0..100.
+        /// The gray position of histogram in range 0..100, in percent of the way from black to white (50 = no correction).
         /// </param>
         /// <param name="histoWhite">
         /// The white position of histogram in range 0..100.
         /// </param>
         /// <param name="HistTableRGB">
         /// Histo correction table containig tables for R, G and B components, each table of 256 entries.
+        /// When not null it receives the tables the correction used.
         /// </param>
         /// <param name="mtExecution">The multithreaded execution.</param>
         /// <param name="mtPriority">The multithreaded priority.</param>
@@ -60,6 +66,40 @@ namespace PelsaNex.ImageProcessor.Transforms
             int histoBlack, int histoGray, int histoWhite, int[,] HistTableRGB, 
             MultithreadedExecution mtExecution, ThreadPriority mtPriority)
         {
+            Correct(iDotNetBitmapProvider.GetDirectDotNetBitmapWrapperReference(), yel, mag, cya, den, gam, con, allSat,
+                    histoBlack, histoGray, histoWhite, HistTableRGB, mtExecution, mtPriority);
+        }
+
+        /// <summary>
+        /// Applies the photo correction to the pixels of bmp (also used for the layers of PSD files).
+        /// Track positions are -100..100, 0 = no correction.
+        /// </summary>
+        internal void Correct (DotNetBitmapWrapper bmp, int yel, int mag, int cya, int den, int gam, int con, int allSat,
+            int histoBlack, int histoGray, int histoWhite, int[,] HistTableRGB,
+            MultithreadedExecution mtExecution, ThreadPriority mtPriority)
+        {
+            int[,] curve = new int[3, 256];
+            int[] histo = new int[256];
+            iInitializeGamCurve(yel, mag, cya, den, gam, con, allSat, curve);
+            iGenHistoCurve(histoBlack, histoGray, histoWhite, 255, histo);
+            // The histogram levels come first, then the colour curves.
+            for (int c = 0; c < 3; c++)
+                for (int v = 0; v < 256; v++)
+                {
+                    curve[c, v] = curve[c, histo[v]];
+                    if (HistTableRGB != null) HistTableRGB[c, v] = curve[c, v];
+                }
+            double sat = lgrSatTrToCProf(allSat) / 100.0;
+            using (bmp.LockBits(System.Drawing.Imaging.ImageLockMode.ReadWrite, System.Drawing.Imaging.PixelFormat.Format32bppArgb))
+            {
+                unsafe
+                {
+                    System.IntPtr bits = (System.IntPtr)bmp.LockedBitsPtr;
+                    int stride = bmp.LockedStride, width = bmp.Width;
+                    TransformsProvider.Execute(mtExecution, mtPriority, bmp.Height, PhotoCorrectionProc,
+                        (from, to) => new object[] { bits, stride, width, from, to, curve, sat });
+                }
+            }
         }
 
         /// <summary>
@@ -68,9 +108,9 @@ namespace PelsaNex.ImageProcessor.Transforms
         /// </summary>
         /// <param name="TrackPos">The slider position.</param>
         /// <returns>Value 0..200 to color profile</returns>
-        private int lgrYMCTrToCProf (int TrackPos) 
+        internal int lgrYMCTrToCProf (int TrackPos) 
         {
-            return 0;
+            return System.Math.Min(200, System.Math.Max(0, 100 + TrackPos));
         }
 
         /// <summary>
@@ -79,9 +119,9 @@ namespace PelsaNex.ImageProcessor.Transforms
         /// </summary>
         /// <param name="TrackPos">The slider position.</param>
         /// <returns>Value 0..200 to color profile</returns>
-        private int lgrDenTrToCProf (int TrackPos) 
+        internal int lgrDenTrToCProf (int TrackPos) 
         {
-            return 0;
+            return System.Math.Min(200, System.Math.Max(0, 100 + TrackPos));
         }
 
         /// <summary>
@@ -90,9 +130,9 @@ namespace PelsaNex.ImageProcessor.Transforms
         /// </summary>
         /// <param name="TrackPos">The slider position.</param>
         /// <returns>Value 0..200 to color profile</returns>
-        private int lgrConTrToCProf (int TrackPos) 
+        internal int lgrConTrToCProf (int TrackPos) 
         {
-            return 0;
+            return System.Math.Min(200, System.Math.Max(0, 100 + TrackPos));
         }
 
         /// <summary>
@@ -101,9 +141,9 @@ namespace PelsaNex.ImageProcessor.Transforms
         /// </summary>
         /// <param name="TrackPos">The slider position.</param>
         /// <returns>Value 0..200 to color profile</returns>
-        private int lgrGamTrToCProf (int TrackPos) 
+        internal int lgrGamTrToCProf (int TrackPos) 
         {
-            return 0;
+            return System.Math.Min(200, System.Math.Max(0, 100 + TrackPos));
         }
         
         /// <summary>
@@ -112,35 +152,102 @@ namespace PelsaNex.ImageProcessor.Transforms
         /// </summary>
         /// <param name="TrackPos">The slider position.</param>
         /// <returns>Value 0..200 to color profile</returns>
-        private int lgrSatTrToCProf (int TrackPos) 
+        internal int lgrSatTrToCProf (int TrackPos) 
         {
-            return 0;
+            return System.Math.Min(200, System.Math.Max(0, 100 + TrackPos));
         }
         
         /// <summary>
         /// Makes curves from average code powers, YMC, Den, Gam, Con, Sat.
         /// </summary>
-        private void iInitializeGamCurve (int yel, int mag, int cya, int density, 
+        /// <remarks>
+        /// gamCurve is [3, 256] (R, G, B). Density shifts all levels, gamma is a power on them,
+        /// each colour track a further power on its channel (cyan on red, magenta on green, yellow
+        /// on blue), and contrast stretches around the middle. Saturation is applied per pixel.
+        /// </remarks>
+        internal void iInitializeGamCurve (int yel, int mag, int cya, int density, 
                                           int gam, int con, int allSat, int[,] gamCurve) 
         {
+            int[] colourProf = { lgrYMCTrToCProf(cya), lgrYMCTrToCProf(mag), lgrYMCTrToCProf(yel) };
+            double dens = (lgrDenTrToCProf(density) - 100) * 255 / 100.0;
+            double gamma = 100.0 / System.Math.Max(1, lgrGamTrToCProf(gam));
+            double contrast = lgrConTrToCProf(con) / 100.0;
+            double[] curve = new double[256];
+            for (int c = 0; c < 3; c++)
+            {
+                double power = gamma * System.Math.Max(1, colourProf[c]) / 100.0;
+                for (int v = 0; v < 256; v++)
+                {
+                    double x = System.Math.Min(255, System.Math.Max(0, v + dens)) / 255.0;
+                    curve[v] = (System.Math.Pow(x, power) * 255 - 128) * contrast + 128;
+                }
+                iAproxCurve(curve, 256);
+                for (int v = 0; v < 256; v++) gamCurve[c, v] = (int)curve[v];
+            }
         }
         
-        private int iAproxCurve (double[] Curve, int PointCnt) 
+        /// <summary>
+        /// Rounds the first PointCnt points of the curve to whole levels in 0..255, in place.
+        /// </summary>
+        /// <returns>The number of points clipped at 0 or 255.</returns>
+        internal int iAproxCurve (double[] Curve, int PointCnt) 
         {
-            return 0;
+            int clipped = 0;
+            for (int i = 0; i < PointCnt; i++)
+            {
+                double v = System.Math.Round(Curve[i]);
+                if (v < 0 || v > 255) clipped++;
+                Curve[i] = System.Math.Min(255, System.Math.Max(0, v));
+            }
+            return clipped;
         }
         
-        private void iGenHistoCurve (int p1, int p2, int p3, int range, int[] GamCurve) 
+        /// <summary>
+        /// Generates the histogram levels curve of range + 1 points: p1 (black) and p3 (white)
+        /// are in percent of the range, p2 (gray) in percent of the way from black to white,
+        /// the level that goes to the middle.
+        /// </summary>
+        internal void iGenHistoCurve (int p1, int p2, int p3, int range, int[] GamCurve) 
         {
+            double black = p1 * range / 100.0, white = p3 * range / 100.0;
+            double power = System.Math.Log(System.Math.Min(99, System.Math.Max(1, p2)) / 100.0) / System.Math.Log(0.5);
+            for (int v = 0; v <= range; v++)
+            {
+                double t = white > black ? (v - black) / (white - black) : (v >= white ? 1 : 0);
+                GamCurve[v] = (int)System.Math.Round(System.Math.Pow(System.Math.Min(1, System.Math.Max(0, t)), power) * range);
+            }
         }
         
         /// <summary>
         /// The photo correction procedure.
         /// </summary>
         /// <param name="CorrectionParams">The parameters of the photo correction.</param>
-        private void PhotoCorrectionProc (object CorrectionParams) 
+        internal unsafe void PhotoCorrectionProc (object CorrectionParams) 
         {
-        
+            object[] p = (object[])CorrectionParams;
+            byte* bits = (byte*)(System.IntPtr)p[0];
+            int stride = (int)p[1], width = (int)p[2], from = (int)p[3], to = (int)p[4];
+            int[,] curve = (int[,])p[5];
+            double sat = (double)p[6];
+            for (int y = from; y < to; y++)
+            {
+                byte* px = bits + y * stride;
+                for (int x = 0; x < width; x++, px += 4)
+                {
+                    int r = curve[0, px[2]], g = curve[1, px[1]], b = curve[2, px[0]];
+                    if (sat != 1)
+                    {
+                        double l = 0.299 * r + 0.587 * g + 0.114 * b;
+                        r = Level(l + (r - l) * sat); g = Level(l + (g - l) * sat); b = Level(l + (b - l) * sat);
+                    }
+                    px[2] = (byte)r; px[1] = (byte)g; px[0] = (byte)b;
+                }
+            }
+        }
+
+        private static int Level (double v)
+        {
+            return (int)System.Math.Min(255, System.Math.Max(0, System.Math.Round(v)));
         }
     }
 }

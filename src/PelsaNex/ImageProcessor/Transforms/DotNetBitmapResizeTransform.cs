@@ -13,6 +13,11 @@ namespace PelsaNex.ImageProcessor.Transforms
     {
         private DotNetBitmapProvider   iDotNetBitmapProvider = null;
 
+        internal DotNetBitmapResizeTransform(IBitmapProvider bitmap) : base(bitmap)
+        {
+            iDotNetBitmapProvider = bitmap as DotNetBitmapProvider;
+        }
+
 
         /// <summary>
         /// Only forwards to the base ResizeTransform. The DotNetBitmapProvider field is not used

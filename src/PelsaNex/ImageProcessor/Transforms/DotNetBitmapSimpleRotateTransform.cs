@@ -20,6 +20,11 @@ namespace PelsaNex.ImageProcessor.Transforms
         /// </summary>
         DotNetBitmapProvider iDotNetBitmapProvider = null;
 
+        internal DotNetBitmapSimpleRotateTransform(IBitmapProvider bitmap) : base(bitmap)
+        {
+            iDotNetBitmapProvider = bitmap as DotNetBitmapProvider;
+        }
+
         /// <summary>
         /// Applies the simple rotate transformation.
         /// </summary>
@@ -28,7 +33,8 @@ namespace PelsaNex.ImageProcessor.Transforms
         /// <param name="mtPriority">The multithreaded priority.</param>
         public override void Apply (SimpleRotateMode rotateMode, MultithreadedExecution mtExecution, ThreadPriority mtPriority)
         {
-
+            // The whole bitmap moves at once, so the procedure runs as a single band.
+            TransformsProvider.Execute(mtExecution, mtPriority, 1, SimpleRotateProc, (from, to) => rotateMode);
         }
 
         /// <summary>
@@ -37,7 +43,8 @@ namespace PelsaNex.ImageProcessor.Transforms
         /// <param name="rotateParams">The parameters of rotation.</param>
         private void SimpleRotateProc (object rotateParams)
         {
-
+            iDotNetBitmapProvider.AssignNewDotNetBitmapWrapper(
+                RotateToNew(iDotNetBitmapProvider.GetDirectDotNetBitmapWrapperReference(), (SimpleRotateMode)rotateParams));
         }
     }
 }

@@ -15,6 +15,11 @@ namespace PelsaNex.ImageProcessor.Transforms
         /// </summary>
         private PSDBitmapProvider iPSDBitmapProvider = null;
 
+        internal PhotoshopFileSimpleRotateTransform(IBitmapProvider bitmap) : base(bitmap)
+        {
+            iPSDBitmapProvider = bitmap as PSDBitmapProvider;
+        }
+
         /// <summary>
         /// Applies the simple rotate transformation to the bitmap.
         /// </summary>
@@ -23,7 +28,10 @@ namespace PelsaNex.ImageProcessor.Transforms
         /// <param name="mtPriority">The multithreaded priority.</param>
         public override void Apply (SimpleRotateMode rotateMode, MultithreadedExecution mtExecution, ThreadPriority mtPriority)
         {
-
+            if (iPSDBitmapProvider.GetInternalPSDFileWrapper().Layers.Count == 0)
+                SimpleRotateOnlyBackground(rotateMode, mtExecution, mtPriority);
+            else
+                SimpleRotateAllLayers(rotateMode, mtExecution, mtPriority);
         }
 
         /// <summary>
@@ -36,7 +44,7 @@ namespace PelsaNex.ImageProcessor.Transforms
         public override DotNetBitmapWrapper ApplyToNewDotNetBitmapWrapper (SimpleRotateMode rotateMode,
             MultithreadedExecution mtExecution, ThreadPriority mtPriority)
         {
-            return null;
+            return RotateToNew(iPSDBitmapProvider.GetFlattenedDotNetBitmapWrapper(), rotateMode);
         }
 
         /// <summary>
@@ -47,7 +55,8 @@ namespace PelsaNex.ImageProcessor.Transforms
         /// <param name="mtPriority">The multithreaded priority.</param>
         private void SimpleRotateOnlyBackground (SimpleRotateMode rotateMode, MultithreadedExecution mtExecution, ThreadPriority mtPriority)
         {
-
+            PelsaNex.ImageProcessor.PhotoshopFile.PsdFile psd = iPSDBitmapProvider.GetInternalPSDFileWrapper();
+            psd.FromDotNetBitmap(RotateToNew(psd.GetDirectFlattenedDotNetBitmapWrapperReference(), rotateMode));
         }
 
         /// <summary>
@@ -58,7 +67,48 @@ namespace PelsaNex.ImageProcessor.Transforms
         /// <param name="mtPriority">The multithreaded priority.</param>
         private void SimpleRotateAllLayers (SimpleRotateMode rotateMode, MultithreadedExecution mtExecution, ThreadPriority mtPriority)
         {
+            PelsaNex.ImageProcessor.PhotoshopFile.PsdFile psd = iPSDBitmapProvider.GetInternalPSDFileWrapper();
+            bool quarter = rotateMode == SimpleRotateMode.Rotate90 || rotateMode == SimpleRotateMode.Rotate270;
+            double cx = psd.Columns / 2.0, cy = psd.Rows / 2.0;
+            // A quarter turn swaps the canvas sides; the offset moves the turned centre onto the new one.
+            double offX = quarter ? cy - cx : 0, offY = quarter ? cx - cy : 0;
+            foreach (PelsaNex.ImageProcessor.PhotoshopFile.Layer lay in psd.Layers)
+            {
+                System.Drawing.Rectangle r = lay.Rect;
+                double nx = 0, ny = 0;
+                CalcNewRect(rotateMode, cx, cy, offX, offY, r.X, r.Y, r.Width, r.Height, ref nx, ref ny);
+                if (r.Width > 0 && r.Height > 0)
+                    lay.AssignNewDotNetBitmapWrapper(RotateToNew(lay.GetDirectDotNetBitmapWrapperReference(), rotateMode));
+                lay.SetNewRect((int)System.Math.Round(nx), (int)System.Math.Round(ny), quarter ? r.Height : r.Width, quarter ? r.Width : r.Height);
+                if (lay.MaskData == null)
+                    continue;
+                r = lay.MaskData.Rect;
+                CalcNewRect(rotateMode, cx, cy, offX, offY, r.X, r.Y, r.Width, r.Height, ref nx, ref ny);
+                lay.MaskData.AssignNewBelrorelSegmentedBitmap(RotateMask(lay.MaskData.GetDirectBelrorelSegmentedBitmapReference(), rotateMode));
+                lay.MaskData.SetNewRect((int)System.Math.Round(nx), (int)System.Math.Round(ny), quarter ? r.Height : r.Width, quarter ? r.Width : r.Height);
+            }
+            SimpleRotateOnlyBackground(rotateMode, mtExecution, mtPriority);
+        }
 
+        /// <summary>
+        /// The mask turned or mirrored by the mode, as RotateToNew does with bitmaps.
+        /// </summary>
+        private static BelrorelSegmentedBitmap RotateMask (BelrorelSegmentedBitmap src, SimpleRotateMode rotateMode)
+        {
+            int w = src.Width, h = src.Height;
+            bool quarter = rotateMode == SimpleRotateMode.Rotate90 || rotateMode == SimpleRotateMode.Rotate270;
+            BelrorelSegmentedBitmap res = new BelrorelSegmentedBitmap(quarter ? h : w, quarter ? w : h);
+            for (int y = 0; y < res.Height; y++)
+                for (int x = 0; x < res.Width; x++)
+                    switch (rotateMode)
+                    {
+                        case SimpleRotateMode.Rotate90: res.Data[x, y] = src.Data[y, h - 1 - x]; break;
+                        case SimpleRotateMode.Rotate180: res.Data[x, y] = src.Data[w - 1 - x, h - 1 - y]; break;
+                        case SimpleRotateMode.Rotate270: res.Data[x, y] = src.Data[w - 1 - y, x]; break;
+                        case SimpleRotateMode.FlipHorizontal: res.Data[x, y] = src.Data[w - 1 - x, y]; break;
+                        default: res.Data[x, y] = src.Data[x, h - 1 - y]; break;
+                    }
+            return res;
         }
 
         /// <summary>
@@ -78,7 +128,22 @@ namespace PelsaNex.ImageProcessor.Transforms
         private void CalcNewRect (SimpleRotateMode rotateMode, double centerX, double centerY, double offsetX, double offsetY,
                                   int rectX, int rectY, int rectW, int rectH, ref double rotatedRectX, ref double rotatedRectY)
         {
-
+            // The new top-left corner is the turned image of the corner that ends up top-left.
+            switch (rotateMode)
+            {
+                case SimpleRotateMode.Rotate90:
+                    rotatedRectX = centerX - (rectY + rectH - centerY); rotatedRectY = centerY + (rectX - centerX); break;
+                case SimpleRotateMode.Rotate180:
+                    rotatedRectX = 2 * centerX - rectX - rectW; rotatedRectY = 2 * centerY - rectY - rectH; break;
+                case SimpleRotateMode.Rotate270:
+                    rotatedRectX = centerX + (rectY - centerY); rotatedRectY = centerY - (rectX + rectW - centerX); break;
+                case SimpleRotateMode.FlipHorizontal:
+                    rotatedRectX = 2 * centerX - rectX - rectW; rotatedRectY = rectY; break;
+                default:
+                    rotatedRectX = rectX; rotatedRectY = 2 * centerY - rectY - rectH; break;
+            }
+            rotatedRectX += offsetX;
+            rotatedRectY += offsetY;
         }
     }
 }

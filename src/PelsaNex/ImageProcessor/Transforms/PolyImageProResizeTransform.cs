@@ -2,6 +2,7 @@ namespace PelsaNex.ImageProcessor.Transforms
 {
     using PelsaNex.ImageProcessor;
     using PelsaNex.ImageProcessor.Bitmaps;
+    using PelsaNex.ImageProcessor.PolyImagePro;
     using System.Drawing;
     using System.Threading;
 
@@ -11,15 +12,24 @@ namespace PelsaNex.ImageProcessor.Transforms
     public class PolyImageProResizeTransform : ResizeTransform
     {
         PolyImageProBitmapProvider iPolyBitmapProvider = null;
+        PolyImageProTransformsProvider iOwner = null;
+
+        internal PolyImageProResizeTransform (IBitmapProvider bitmap, PolyImageProTransformsProvider owner) : base(bitmap)
+        {
+            iPolyBitmapProvider = bitmap as PolyImageProBitmapProvider;
+            iOwner = owner;
+        }
         
         /// <summary>
-        /// Applies the resize transform
+        /// Applies the resize transform: the engine resizes the provider's session bilinearly.
         /// </summary>
         /// <param name="newWidth">The new width.</param>
         /// <param name="newHeight">The new height.</param>
         public override void Apply (int newWidth, int newHeight, MultithreadedExecution mtExecution, ThreadPriority mtPriority)
         {
-
+            // The library resizes the whole session at once.
+            TransformsProvider.Execute(mtExecution, mtPriority, 1, ResizeProc, (from, to) => new Size(newWidth, newHeight));
+            iOwner.OnPolyImageProSessionValueChanged();
         }
 
         /// <summary>
@@ -28,10 +38,16 @@ namespace PelsaNex.ImageProcessor.Transforms
         /// </summary>
         private void ThrowPolyException (string functionName, uint polySession)
         {
+            throw new PolyImageProException(System.String.Format("Error (Func:{0}): {1}", functionName,
+                BelrorelEngine.PolyImageProEngine.GetLastErrorMessage(polySession)));
         }
 
         private void ResizeProc (object resizeParams) 
         {
+            Size size = (Size)resizeParams;
+            uint session = iPolyBitmapProvider.GetInternalPolyImageProSession();
+            if (!BelrorelEngine.PolyImageProEngine.Resize(session, size.Width, size.Height))
+                ThrowPolyException("Resize", session);
         }
     }
 }
