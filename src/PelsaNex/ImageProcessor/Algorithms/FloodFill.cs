@@ -27,7 +27,7 @@ namespace PelsaNex.ImageProcessor.Algorithms
             public byte Alpha;
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-            private PixelDataArgb(byte blue, byte green, byte red, byte alpha) : this() { Blue = blue; Green = green; Red = red; Alpha = alpha; }
+            private PixelDataArgb(byte blue, byte green, byte red, byte alpha) : this() { }
         }
 
         /// <summary>
@@ -129,8 +129,10 @@ namespace PelsaNex.ImageProcessor.Algorithms
                 if (removeRegion)
                     p->Alpha = 0;
                 else
-                    *p = new PixelDataArgb((byte)(c.B * (1 - k) + p->Blue * k + 0.5), (byte)(c.G * (1 - k) + p->Green * k + 0.5),
-                                           (byte)(c.R * (1 - k) + p->Red * k + 0.5), (byte)(c.A * (1 - k) + p->Alpha * k + 0.5));
+                {
+                    p->Blue = (byte)(c.B * (1 - k) + p->Blue * k + 0.5); p->Green = (byte)(c.G * (1 - k) + p->Green * k + 0.5);
+                    p->Red = (byte)(c.R * (1 - k) + p->Red * k + 0.5); p->Alpha = (byte)(c.A * (1 - k) + p->Alpha * k + 0.5);
+                }
                 if (CheckPixel(x + 1, y, w, h)) Push(x + 1, y);
                 if (CheckPixel(x - 1, y, w, h)) Push(x - 1, y);
                 if (CheckPixel(x, y + 1, w, h)) Push(x, y + 1);

@@ -21,6 +21,27 @@ namespace PelsaNex.ImageProcessor.PolyImagePro
         {
             get { return iPolyImageProEngine ?? (iPolyImageProEngine = new PolyImageProEngine()); }
         }
+
+        /// <summary>
+        /// Bitmap operations done with GDI+.
+        /// </summary>
+        public static class BitmapProcessor
+        {
+            /// <summary>
+            /// Resizes the bitmap of the wrapper in place, with high-quality bicubic interpolation.
+            /// </summary>
+            public static void ResizeInterpolated(DotNetBitmapWrapper bmp, int newWidth, int newHeight)
+            {
+                Bitmap resized = new Bitmap(Math.Max(1, newWidth), Math.Max(1, newHeight), System.Drawing.Imaging.PixelFormat.Format32bppArgb);
+                using (Graphics g = Graphics.FromImage(resized))
+                {
+                    g.InterpolationMode = InterpolationMode.HighQualityBicubic;
+                    g.PixelOffsetMode = PixelOffsetMode.HighQuality;
+                    g.DrawImage(bmp.WorkingBitmap, new Rectangle(0, 0, resized.Width, resized.Height));
+                }
+                bmp.WorkingBitmap = resized;
+            }
+        }
     }
 
     /// <summary>
@@ -95,7 +116,7 @@ namespace PelsaNex.ImageProcessor.PolyImagePro
         public unsafe DotNetBitmapWrapper ToDotNetBitmapWrapper(uint session)
         {
             int w = GetWidth(session), h = GetHeight(session);
-            byte* src;
+            byte* src = null;
             if (!PolyImageProWrapper.cGetBitsPtr(session, &src))
                 ThrowPolyException("cGetBitsPtr", session, false);
             DotNetBitmapWrapper bmp = new DotNetBitmapWrapper(w, h, PixelFormat.Format32bppArgb);
@@ -109,7 +130,7 @@ namespace PelsaNex.ImageProcessor.PolyImagePro
         public unsafe uint FromDotNetBitmapWrapper(DotNetBitmapWrapper bmp)
         {
             uint session = PolyImageProWrapper.cNewSession();
-            byte* dst;
+            byte* dst = null;
             if (!PolyImageProWrapper.cNewImage(session, (uint)bmp.Width, (uint)bmp.Height, 0) || !PolyImageProWrapper.cGetBitsPtr(session, &dst))
                 ThrowPolyException("cNewImage", session, true);
             using (bmp.LockBits(ImageLockMode.ReadOnly, PixelFormat.Format32bppArgb))
