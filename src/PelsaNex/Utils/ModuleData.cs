@@ -54,6 +54,24 @@ namespace PelsaNex.Utils
         /// </summary>
         public static class FactorisedFieldStringValues
         {
+            public static string PsdFileContainsUnsupportedFeatures_WarningMessage { get { return nameof(PsdFileContainsUnsupportedFeatures_WarningMessage); } }
+            public static string Layer_NOT_NORMAL_Message { get { return nameof(Layer_NOT_NORMAL_Message); } }
+            public static string Layer_Effect_Message { get { return nameof(Layer_Effect_Message); } }
+            public static string LayerChannelInvalidCompression_ErrorMessage { get { return nameof(LayerChannelInvalidCompression_ErrorMessage); } }
+            public static string LayerChannelInvalidID_ErrorMessage { get { return nameof(LayerChannelInvalidID_ErrorMessage); } }
+            public static string MaskDefaultColorNotZero_WarningMessage { get { return nameof(MaskDefaultColorNotZero_WarningMessage); } }
+            public static string CompValue_MFXS { get { return nameof(CompValue_MFXS); } }
+
+            /// <summary>
+            /// PSD blend-mode key of a normal layer (a format fact).
+            /// </summary>
+            public static string DefValue_BlendModeKey { get { return "norm"; } }
+            public static string CompValue_Norm { get { return "norm"; } }
+
+            public static string Global_GetInsufficientMemoryForBitmapCreate_ErrorMessage(ModuleData module, int width, int height)
+            {
+                return nameof(Global_GetInsufficientMemoryForBitmapCreate_ErrorMessage);
+            }
         }
 
         /// <summary>
@@ -61,6 +79,7 @@ namespace PelsaNex.Utils
         /// </summary>
         public static class FactorisedLogStringValues
         {
+            public static string pp_Layer_Name_DecodeImage { get { return nameof(pp_Layer_Name_DecodeImage); } }
         }
     }
 

@@ -6,8 +6,6 @@ using System.Drawing.Imaging;
 using System.IO;
 
 using PelsaNex.Utils;
-using PelsaNex.Utils.Units;
-using PelsaNex.Utils.Security;
 
 
 namespace PelsaNex.ImageProcessor.Bitmaps

@@ -179,7 +179,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
 		/// <summary>
 		/// Gets a value containing format's properties
 		/// </summary>
-		public PelsaNex.ImageProcessor.FormatProperties FormatProperties
+		public FormatProperties FormatProperties
 		{
 			get
 			{

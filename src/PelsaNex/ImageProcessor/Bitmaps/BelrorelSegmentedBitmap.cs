@@ -15,6 +15,20 @@ namespace PelsaNex.ImageProcessor.Bitmaps
 		private List<BelrorelImageChangeState>  fStates = new List<BelrorelImageChangeState>();
 		private Hashtable  iParams = new Hashtable();	
 
+		/// <summary>
+		/// Arguments with no change state.
+		/// </summary>
+		public static new readonly BelrorelImageChangeStateEventArgs Empty = new BelrorelImageChangeStateEventArgs();
+
+		public BelrorelImageChangeStateEventArgs()
+		{
+		}
+
+		public BelrorelImageChangeStateEventArgs(BelrorelImageChangeState state)
+		{
+			fStates.Add(state);
+		}
+
 		public List<BelrorelImageChangeState>  States
 		{
 			get  {  return fStates;  }
@@ -134,6 +148,28 @@ namespace PelsaNex.ImageProcessor.Bitmaps
         /// <summary>
         /// Copies the fields directly, with no further checks on the values.
         /// </summary>
+        /// <summary>
+        /// A usable resolution: 300 dpi when none is known.
+        /// </summary>
+        public void ChooseBestDpi()
+        {
+            if (fDPI == 0)
+                fDPI = 300;
+        }
+
+        /// <summary>
+        /// The PSD resolution resource when a file has none: 72 dpi.
+        /// </summary>
+        public static PelsaNex.ImageProcessor.PhotoshopFile.ResolutionInfo GetDefaultResolutionInfo()
+        {
+            return new PelsaNex.ImageProcessor.PhotoshopFile.ResolutionInfo(72);
+        }
+
+        public static PelsaNex.ImageProcessor.PhotoshopFile.ResolutionInfo GetResolutionInfo(PelsaNex.ImageProcessor.PhotoshopFile.ImageResource res)
+        {
+            return new PelsaNex.ImageProcessor.PhotoshopFile.ResolutionInfo(res);
+        }
+
         public void Assign(BelrorelImageResolutionInfo liri)
         {
             this.fDPI = liri.fDPI;
@@ -144,4 +180,62 @@ namespace PelsaNex.ImageProcessor.Bitmaps
 
 
 
+    /// <summary>
+    /// An 8-bit single-plane bitmap (masks), read and written as Data[x, y].
+    /// </summary>
+    public class BelrorelSegmentedBitmap : IDisposable
+    {
+        private byte[,] fData;
+
+        public BelrorelSegmentedBitmap() : this(0, 0)
+        {
+        }
+
+        public BelrorelSegmentedBitmap(int width, int height)
+        {
+            fData = new byte[width, height];
+        }
+
+        public byte[,] Data
+        {
+            get { return fData; }
+        }
+
+        public int Width
+        {
+            get { return fData.GetLength(0); }
+        }
+
+        public int Height
+        {
+            get { return fData.GetLength(1); }
+        }
+
+        public PelsaNex.ImageProcessor.BelrorelPixelFormat PixelFormat
+        {
+            get { return PelsaNex.ImageProcessor.BelrorelPixelFormat.Format8bppIndexed; }
+        }
+
+        /// <summary>
+        /// The value at x, y; 0 outside the bitmap.
+        /// </summary>
+        public byte GetPixel(int x, int y)
+        {
+            return (x < 0 || y < 0 || x >= Width || y >= Height) ? (byte)0 : fData[x, y];
+        }
+
+        public BelrorelSegmentedBitmap Clone(System.Drawing.Rectangle rect)
+        {
+            BelrorelSegmentedBitmap clone = new BelrorelSegmentedBitmap(rect.Width, rect.Height);
+            for (int y = 0; y < rect.Height; y++)
+                for (int x = 0; x < rect.Width; x++)
+                    clone.fData[x, y] = GetPixel(rect.X + x, rect.Y + y);
+            return clone;
+        }
+
+        public void Dispose()
+        {
+            fData = new byte[0, 0];
+        }
+    }
 }

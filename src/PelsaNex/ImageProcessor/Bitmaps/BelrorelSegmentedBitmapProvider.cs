@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using PelsaNex.Utils;
 using PelsaNex.Utils.Threading;
+using CommonDelegates = PelsaNex.Utils.CommonDelegates;
 
 namespace PelsaNex.ImageProcessor.Bitmaps
 {
@@ -360,7 +361,7 @@ internal partial class BelrorelSegmentedBitmapProvider: ISyncLock , IBitmapProvi
             // because the PixelFormat getter reads it directly.
             fPixelFormat = BelrorelPixelFormat.Format32bppPArgb;
 
-            this.iBelrorelSegmentedBitmap = new PelsaNex.ImageProcessor.BelrorelSegmentedBitmap();
+            this.iBelrorelSegmentedBitmap = new BelrorelSegmentedBitmap();
             this.iBelrorelSegmentedBitmapTransforms = new Transforms.BelrorelSegmentedBitmapTransformsProvider(this);
             // The transforms provider is built with this instance before the resolution info, sync
             // lock and provider name are set. Anything it reads from its owner during construction
@@ -369,7 +370,7 @@ internal partial class BelrorelSegmentedBitmapProvider: ISyncLock , IBitmapProvi
             this.fResolutionInfo = new BelrorelImageResolutionInfo();
             // The lock object is created per instance and bound to this provider.
             // LinkToParentISyncLock accepts a parent but leaves this field as it is.
-            this.iSyncLock = new SyncLock(this);
+            this.iSyncLock = new LockableDefaultImplementation(iModuleName);
             this.iDisposed = false;
 
             // The name is stored last, but the ProviderName getter returns null, so callers never
@@ -386,6 +387,11 @@ internal partial class BelrorelSegmentedBitmapProvider: ISyncLock , IBitmapProvi
 
         protected void OnChanged(BelrorelImageChangeStateEventArgs ea)
         {
+        }
+
+        private void OnTransformProviderChanged(object sender, EventArgs e)
+        {
+            OnChanged(new BelrorelImageChangeStateEventArgs());
         }
         #endregion
 #region Internal Interface Implementation - Methods

@@ -13,9 +13,9 @@ namespace PelsaNex.ImageProcessor.Bitmaps
         public BitmapFileNotFoundException() { }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public BitmapFileNotFoundException(string message) { }
+        public BitmapFileNotFoundException(string message) : base(message) { }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public BitmapFileNotFoundException(string message, Exception innerException) { }
+        public BitmapFileNotFoundException(string message, Exception innerException) : base(message, innerException) { }
     }
 }

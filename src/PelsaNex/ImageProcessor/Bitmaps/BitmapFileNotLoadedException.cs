@@ -13,9 +13,9 @@ namespace PelsaNex.ImageProcessor.Bitmaps
         public BitmapFileNotLoadedException() { }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public BitmapFileNotLoadedException(string message) { }
+        public BitmapFileNotLoadedException(string message) : base(message) { }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public BitmapFileNotLoadedException(string message, Exception innerException) { }
+        public BitmapFileNotLoadedException(string message, Exception innerException) : base(message, innerException) { }
     }
 }

@@ -13,9 +13,9 @@ namespace PelsaNex.ImageProcessor.Bitmaps
         public BitmapFormatNotSupportedException() { }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public BitmapFormatNotSupportedException(string message) { }
+        public BitmapFormatNotSupportedException(string message) : base(message) { }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public BitmapFormatNotSupportedException(string message, Exception innerException) { }
+        public BitmapFormatNotSupportedException(string message, Exception innerException) : base(message, innerException) { }
     }
 }

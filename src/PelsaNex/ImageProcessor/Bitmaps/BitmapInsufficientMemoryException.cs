@@ -14,9 +14,9 @@ namespace PelsaNex.ImageProcessor.Bitmaps
         public BitmapInsufficientMemoryException() { }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public BitmapInsufficientMemoryException(string message) { }
+        public BitmapInsufficientMemoryException(string message) : base(message) { }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public BitmapInsufficientMemoryException(string message, Exception innerException) { }
+        public BitmapInsufficientMemoryException(string message, Exception innerException) : base(message, innerException) { }
     }
 }

@@ -13,9 +13,9 @@ namespace PelsaNex.ImageProcessor.Bitmaps
         public BitmapLibraryNoLayersImplementedException() { }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public BitmapLibraryNoLayersImplementedException(string message) { }
+        public BitmapLibraryNoLayersImplementedException(string message) : base(message) { }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public BitmapLibraryNoLayersImplementedException(string message, Exception innerException) { }
+        public BitmapLibraryNoLayersImplementedException(string message, Exception innerException) : base(message, innerException) { }
     }
 }

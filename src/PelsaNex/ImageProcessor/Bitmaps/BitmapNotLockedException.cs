@@ -14,9 +14,9 @@ namespace PelsaNex.ImageProcessor.Bitmaps
         public BitmapNotLockedException() { }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public BitmapNotLockedException(string message) { }
+        public BitmapNotLockedException(string message) : base(message) { }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public BitmapNotLockedException(string message, Exception innerException) { }
+        public BitmapNotLockedException(string message, Exception innerException) : base(message, innerException) { }
     }
 }

@@ -13,9 +13,9 @@ namespace PelsaNex.ImageProcessor.Bitmaps
         public BitmapPropertyNotAvailableDuringLockException() { }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public BitmapPropertyNotAvailableDuringLockException(string message) { }
+        public BitmapPropertyNotAvailableDuringLockException(string message) : base(message) { }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public BitmapPropertyNotAvailableDuringLockException(string message, Exception innerException) { }
+        public BitmapPropertyNotAvailableDuringLockException(string message, Exception innerException) : base(message, innerException) { }
     }
 }

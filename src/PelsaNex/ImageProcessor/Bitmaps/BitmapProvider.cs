@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using PelsaNex.Utils;
 using PelsaNex.Utils.Threading;
+using CommonDelegates = PelsaNex.Utils.CommonDelegates;
 
 namespace PelsaNex.ImageProcessor.Bitmaps
 {
@@ -93,7 +94,7 @@ public class BitmapProvider : IDisposable, ICloneable, ISyncLock
         {
             this.fFormatProperties = null;
             this.iDisposed = false;
-            this.iSyncLock = new SyncLock(this);
+            this.iSyncLock = new LockableDefaultImplementation(iModuleName);
             this.iParentBelrorelImage = null;
             this.iOpenableFormats = new Dictionary<string, string>();
             this.iSavableFormats = new Dictionary<string, SaveFormatProperties>();
@@ -114,7 +115,7 @@ public class BitmapProvider : IDisposable, ICloneable, ISyncLock
             this.iDisposed = false;
             // Each wrapper gets its own lock object, even when it shares its library with another
             // wrapper.
-            this.iSyncLock = new SyncLock(this);
+            this.iSyncLock = new LockableDefaultImplementation(iModuleName);
             this.iParentBelrorelImage = null;
             this.iOpenableFormats = new Dictionary<string, string>();
             this.iSavableFormats = new Dictionary<string, SaveFormatProperties>();

@@ -9,7 +9,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
             switch (providerName)
             {
                 case "PSDBitmapProvider":
-                    return new PSDBitmapProvider();
+                    return new PSDBitmapProvider(providerName);
 
                 default:
                     return null;

@@ -13,9 +13,9 @@ namespace PelsaNex.ImageProcessor.Bitmaps
         public BitmapUnsupportedPixelFormatException() { }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public BitmapUnsupportedPixelFormatException(string message) { }
+        public BitmapUnsupportedPixelFormatException(string message) : base(message) { }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public BitmapUnsupportedPixelFormatException(string message, Exception innerException) { }
+        public BitmapUnsupportedPixelFormatException(string message, Exception innerException) : base(message, innerException) { }
     }
 }

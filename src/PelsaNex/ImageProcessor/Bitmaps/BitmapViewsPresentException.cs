@@ -13,9 +13,9 @@ namespace PelsaNex.ImageProcessor.Bitmaps
         public BitmapViewsPresentException() { }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public BitmapViewsPresentException(string message) { }
+        public BitmapViewsPresentException(string message) : base(message) { }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public BitmapViewsPresentException(string message, Exception innerException) { }
+        public BitmapViewsPresentException(string message, Exception innerException) : base(message, innerException) { }
     }
 }

@@ -10,7 +10,6 @@ using PelsaNex;
 using PelsaNex.Utils;
 using PelsaNex.Utils.Threading;
 using PelsaNex.Utils.IO;
-using PelsaNex.Utils.CommonControls;
 using PelsaNex.Utils.CommonDelegates;
 using PelsaNex.ImageProcessor.PolyImagePro;
 using PelsaNex.ImageProcessor.Transforms;
@@ -43,7 +42,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
         /// </summary>
         internal DotNetBitmapProvider(string providerName)
         {
-            iSyncLock = new Lock();
+            iSyncLock = new LockableDefaultImplementation(iModuleName);
             iSyncLock.LinkToParentISyncLock(this);
 
             fProviderName = providerName;
@@ -143,6 +142,10 @@ namespace PelsaNex.ImageProcessor.Bitmaps
 
         public ILoadStatus LoadFromStream(Stream stream, ProgressValueCallback progressCallback)
         {
+            iDotNetBitmap = new DotNetBitmapWrapper();
+            iDotNetBitmap.LoadImage(stream);
+            FromDotNetBitmapWrapper(iDotNetBitmap, iDotNetBitmap.ChoosePixelFormat());
+            fIsLoaded = true;
             return null;
         }
 
@@ -153,7 +156,11 @@ namespace PelsaNex.ImageProcessor.Bitmaps
         public void LoadAsThumbnailFromFile(String fullFilePath, int maxWidth, int maxHeight)
         {
             LoadFromFile(fullFilePath, (ProgressValueCallback)null);
+            FitThumbnail(maxWidth, maxHeight);
+        }
 
+        private void FitThumbnail(int maxWidth, int maxHeight)
+        {
             int w = iDotNetBitmap.Width;
             int h = iDotNetBitmap.Height;
             float r = (float) w / h;
@@ -181,6 +188,8 @@ namespace PelsaNex.ImageProcessor.Bitmaps
 
         public void LoadAsThummbnailFromStream(Stream strem, int maxWidth, int maxHeight)
         {
+            LoadFromStream(strem, null);
+            FitThumbnail(maxWidth, maxHeight);
         }
 
         public void SaveToFile(String fullFilePath, SaveFormat saveFormat, bool autoDispose,
@@ -198,6 +207,9 @@ namespace PelsaNex.ImageProcessor.Bitmaps
         public void SaveToStream(Stream stream, SaveFormat saveFormat, bool autoDispose,
             ProgressValueCallback progressCallback)
         {
+            GetFlattenedDotNetBitmapWrapper().SaveToStream(stream, saveFormat, null);
+            if (autoDispose == true)
+                Dispose();
         }
 
         public DotNetBitmapWrapper GetFlattenedDotNetBitmapWrapper()
@@ -246,7 +258,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
 
             // The loaded flag comes from the source, whose IsLoaded may ignore its own state.
             fIsLoaded = otherProvider.IsLoaded;
-            OnChanged(new BelrorelImageChangeStateEventArgs(BelrorelImageChangeStateEventType.Assigned));
+            OnChanged(new BelrorelImageChangeStateEventArgs(BelrorelImageChangeState.Assigned));
             SyncLock.ReleaseOwnerShip();
             otherProvider.SyncLock.ReleaseOwnerShip();
             return;
@@ -258,9 +270,11 @@ namespace PelsaNex.ImageProcessor.Bitmaps
             // afterwards.
             iDotNetBitmap = bmp as DotNetBitmapWrapper;
             fPixelFormat = pixelFormat;
+            if (bmp.Bitmap != null)
+                fResolutionInfo.DPI = (int)Math.Round(bmp.Bitmap.HorizontalResolution);
             // Every replacement raises Changed with the Cleared type, including the one made
             // during Assign.
-            OnChanged(new BelrorelImageChangeStateEventArgs(BelrorelImageChangeStateEventType.Cleared));
+            OnChanged(new BelrorelImageChangeStateEventArgs(BelrorelImageChangeState.Cleared));
         }
 
         #endregion
@@ -281,8 +295,8 @@ namespace PelsaNex.ImageProcessor.Bitmaps
 
         public bool IsLoaded
         {
-            get { return true; }
-            set { }
+            get { return fIsLoaded; }
+            set { fIsLoaded = value; }
         }
 
         public int Width
@@ -442,6 +456,17 @@ namespace PelsaNex.ImageProcessor.Bitmaps
         {
             if (Changed != null)
                 Changed(this, ea);
+        }
+
+        protected void OnCleared()
+        {
+            if (Cleared != null)
+                Cleared(this, EventArgs.Empty);
+        }
+
+        private void OnTransformChanged(object sender, EventArgs e)
+        {
+            OnChanged(new BelrorelImageChangeStateEventArgs());
         }
         #endregion
 

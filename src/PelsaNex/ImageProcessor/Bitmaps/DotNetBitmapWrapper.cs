@@ -6,7 +6,6 @@ using System.Runtime.InteropServices;
 using System.Threading;
 
 using PelsaNex.Utils;
-using PelsaNex.Utils.Diagnostics;
 using PelsaNex.Utils.Threading;
 
 namespace PelsaNex.ImageProcessor.Bitmaps
@@ -93,10 +92,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
         #region ICloneable
 
         /// <summary>
-        /// Clones bitmap wrapper to a new instance.
-        /// Top level clone, all .Net instance variables are null for the new instance.
-        /// only DotNetBitmapWrapper instance variables are copied.
-        /// If you want to use it, everybody should instance it, not a clone
+        /// Clones bitmap wrapper to a new instance with a copy of the pixels.
         /// </summary>
         /// <returns>ubject which represents the clone(!!).</returns>
         public object Clone()
@@ -106,9 +102,6 @@ namespace PelsaNex.ImageProcessor.Bitmaps
 
         /// <summary>
         /// Clones a bitmap wrapper to a new instance with the same rectangle and the orginal pixleformat.
-        /// Top level clone, all .Net instance variables are null for the new instance.
-        /// only DotNetBitmapWrapper instance variables are copied.
-        /// If you want to use it, everybody should instance it, not a clone
         /// </summary>
         /// <returns>new instance.</returns>
         public DotNetBitmapWrapper CloneAsDotNetBitmapWrapper()
@@ -117,10 +110,8 @@ namespace PelsaNex.ImageProcessor.Bitmaps
         }
 
         /// <summary>
-        /// Clones a bitmap wrapper to a new instance with a diffrent rectangle and if nedded different pixelformat.
-        /// Top level clone, all .Net instance variables are null for the new instance.
-        /// only DotNetBitmapWrapper instance variables are copied.
-        /// If you want to use it, everybody should instance it, not a clone
+        /// Clones a bitmap wrapper to a new instance with a diffrent rectangle and if nedded different pixelformat,
+        /// copying the pixels of rect.
         /// </summary>
         /// <param name="rect">Bounds of the underlying .net bitmap wrapper instance.</param>
         /// <param name="pixelFormat">PixelFormat of the .net bitmap wrapper instance. Can be different from the original</param>
@@ -128,6 +119,11 @@ namespace PelsaNex.ImageProcessor.Bitmaps
         public DotNetBitmapWrapper CloneAsDotNetBitmapWrapper(Rectangle rect, PixelFormat pixelFormat)
         {
             DotNetBitmapWrapper newInstance = new DotNetBitmapWrapper(rect.Width, rect.Height, pixelFormat);
+            using (Graphics g = Graphics.FromImage(newInstance.fWrappedDotNetBitmap))
+            {
+                g.CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceCopy;
+                g.DrawImage(fWrappedDotNetBitmap, new Rectangle(0, 0, rect.Width, rect.Height), rect, GraphicsUnit.Pixel);
+            }
 
             newInstance.Lines = new DotNetBitmapWrapper.LineCollection(newInstance);
             return newInstance;
@@ -161,7 +157,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
         /// <summary>
         /// Initializes a new instance of the <see cref="DotNetBitmapWrapper"/> class.
         /// </summary>
-        private DotNetBitmapWrapper() { }
+        public DotNetBitmapWrapper() { }
         
         /// <summary>
         /// Initializes a new instance of the <see cref="DotNetBitmapWrapper"/> class.
@@ -244,6 +240,14 @@ namespace PelsaNex.ImageProcessor.Bitmaps
         static DotNetBitmapWrapper()
         {
             iThisModule = Modules.GetInfo("MODULE_NAME");
+        }
+
+        /// <summary>
+        /// A new bitmap of the size and format.
+        /// </summary>
+        public static DotNetBitmapWrapper Global_CreateNewBitmap(int width, int height, BelrorelPixelFormat pixelFormat)
+        {
+            return new DotNetBitmapWrapper(width, height, ToPixelFormat(pixelFormat));
         }
         #endregion
 
@@ -523,13 +527,273 @@ namespace PelsaNex.ImageProcessor.Bitmaps
         }
         #endregion
 
+        #region Pixels and formats
+
+        /// <summary>Called with this wrapper when WorkingBitmap is replaced.</summary>
+        public delegate void DotNetBitmapWrapperChangedHandler(DotNetBitmapWrapper bmp);
+
+        /// <summary>Called with this wrapper when WorkingBitmap is replaced.</summary>
+        public DotNetBitmapWrapperChangedHandler Changed;
+
+        /// <summary>Whether the bitmap shows a transparent background.</summary>
+        public bool TransparentBackground { get; set; }
+
+        /// <summary>
+        /// The wrapped bitmap; setting it replaces the bitmap and calls Changed.
+        /// </summary>
+        public Bitmap WorkingBitmap
+        {
+            get { return fWrappedDotNetBitmap; }
+            set
+            {
+                fWrappedDotNetBitmap = value;
+                Lines = new DotNetBitmapWrapper.LineCollection(this);
+                if (Changed != null)
+                    Changed(this);
+            }
+        }
+
+        public Bitmap Bitmap
+        {
+            get { return fWrappedDotNetBitmap; }
+        }
+
+        public Size Size
+        {
+            get { return new Size(Width, Height); }
+        }
+
+        /// <summary>Fills the whole bitmap with the colour.</summary>
+        public Color BackgroundColor
+        {
+            set
+            {
+                using (Graphics g = AcquireGraphics())
+                    g.Clear(value);
+            }
+        }
+
+        /// <summary>
+        /// Draws src scaled into x, y, width, height of dst.
+        /// </summary>
+        public void DrawBitmap(DotNetBitmapWrapper dst, DotNetBitmapWrapper src, int x, int y, int width, int height)
+        {
+            dst.DrawDotNetBitmapWrapper(src, x, y, width, height, System.Drawing.Drawing2D.InterpolationMode.HighQualityBicubic);
+        }
+
+        /// <summary>
+        /// Replaces the bitmap with the image read from the stream.
+        /// </summary>
+        public void LoadImage(Stream stream)
+        {
+            MemoryStream ms = new MemoryStream();
+            stream.CopyTo(ms);
+            WorkingBitmap = new Bitmap(ms);
+        }
+
+        /// <summary>Locks the bits (32 bpp ARGB) for the pixel methods until UnlockBits.</summary>
+        public void LockBits()
+        {
+            LockBits(ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
+        }
+
+        public void UnlockBits()
+        {
+            if (iBitmapData != null)
+                new DotNetBitmapWrapperUnlocker(this).Dispose();
+        }
+
+        /// <summary>
+        /// The pixel as 0xAARRGGBB; 0 outside the bitmap.
+        /// </summary>
+        public int GetPixel32(int x, int y)
+        {
+            if (x < 0 || y < 0 || x >= Width || y >= Height)
+                return 0;
+            if (iBitmapData == null)
+                return fWrappedDotNetBitmap.GetPixel(x, y).ToArgb();
+            unsafe
+            {
+                return *(int*)(fLockedBitsPointer + fLockedStride * y + 4 * x);
+            }
+        }
+
+        public int GetPixelAlpha32(int x, int y)
+        {
+            return (GetPixel32(x, y) >> 24) & 255;
+        }
+
+        public Color GetPixelColor(int x, int y)
+        {
+            return Color.FromArgb(GetPixel32(x, y));
+        }
+
+        public void SetPixel(int x, int y, Color color)
+        {
+            if (iBitmapData == null)
+            {
+                fWrappedDotNetBitmap.SetPixel(x, y, color);
+                return;
+            }
+            unsafe
+            {
+                *(int*)(fLockedBitsPointer + fLockedStride * y + 4 * x) = color.ToArgb();
+            }
+        }
+
+        /// <summary>Sets an opaque pixel from blue, green and red.</summary>
+        public void SetPixel2(int x, int y, int blue, int green, int red)
+        {
+            SetPixel(x, y, Color.FromArgb(255, red & 255, green & 255, blue & 255));
+        }
+
+        /// <summary>Sets the pixel to the colour with the alpha; weight is not used.</summary>
+        public void SetPixel2(int x, int y, int alpha, Color color, long weight)
+        {
+            if (x >= 0 && y >= 0 && x < Width && y < Height)
+                SetPixel(x, y, Color.FromArgb(Math.Max(0, Math.Min(255, alpha)), color));
+        }
+
+        /// <summary>Crops the bitmap to the bounds of its non-transparent pixels.</summary>
+        public void AutoClip()
+        {
+            int minX = Width, minY = Height, maxX = -1, maxY = -1;
+            for (int y = 0; y < Height; y++)
+                for (int x = 0; x < Width; x++)
+                    if (GetPixelAlpha32(x, y) != 0)
+                    {
+                        minX = Math.Min(minX, x); maxX = Math.Max(maxX, x);
+                        minY = Math.Min(minY, y); maxY = Math.Max(maxY, y);
+                    }
+            if (maxX >= 0)
+                WorkingBitmap = CloneAsDotNetBitmapWrapper(Rectangle.FromLTRB(minX, minY, maxX + 1, maxY + 1), PixelFormat).fWrappedDotNetBitmap;
+        }
+
+        /// <summary>The BelrorelPixelFormat of the bitmap.</summary>
+        public BelrorelPixelFormat ChoosePixelFormat()
+        {
+            return fWrappedDotNetBitmap == null ? BelrorelPixelFormat.Undefined : FromPixelFormat(PixelFormat);
+        }
+
+        public static BelrorelPixelFormat FromPixelFormat(PixelFormat pf)
+        {
+            switch (pf)
+            {
+                case PixelFormat.Format8bppIndexed: return BelrorelPixelFormat.Format8bppIndexed;
+                case PixelFormat.Format24bppRgb: return BelrorelPixelFormat.Format24bppRgb;
+                case PixelFormat.Format32bppPArgb: return BelrorelPixelFormat.Format32bppPArgb;
+                default: return BelrorelPixelFormat.Format32bppArgb;
+            }
+        }
+
+        public static PixelFormat ToPixelFormat(BelrorelPixelFormat pf)
+        {
+            switch (pf)
+            {
+                case BelrorelPixelFormat.Format8bppIndexed: return PixelFormat.Format8bppIndexed;
+                case BelrorelPixelFormat.Format24bppRgb: return PixelFormat.Format24bppRgb;
+                case BelrorelPixelFormat.Format32bppPArgb: return PixelFormat.Format32bppPArgb;
+                default: return PixelFormat.Format32bppArgb;
+            }
+        }
+
+        /// <summary>Makes target a copy of this bitmap.</summary>
+        public void CopyTo(DotNetBitmapWrapper target)
+        {
+            target.WorkingBitmap = CloneAsDotNetBitmapWrapper().fWrappedDotNetBitmap;
+        }
+
+        /// <summary>Draws the fragment x, y, width, height of this bitmap over the whole of target.</summary>
+        public void CopyTo(DotNetBitmapWrapper target, int x, int y, int width, int height)
+        {
+            target.DrawDotNetBitmapWrapper(this, new Rectangle(0, 0, target.Width, target.Height), new Rectangle(x, y, width, height), GraphicsUnit.Pixel);
+        }
+
+        /// <summary>A gray 8-bit indexed copy.</summary>
+        public DotNetBitmapWrapper ToGrayScale()
+        {
+            Bitmap gray = new Bitmap(Width, Height, PixelFormat.Format8bppIndexed);
+            ColorPalette palette = gray.Palette;
+            for (int i = 0; i < 256; i++)
+                palette.Entries[i] = Color.FromArgb(i, i, i);
+            gray.Palette = palette;
+            BitmapData data = gray.LockBits(new Rectangle(0, 0, Width, Height), ImageLockMode.WriteOnly, PixelFormat.Format8bppIndexed);
+            byte[] row = new byte[data.Stride];
+            for (int y = 0; y < Height; y++)
+            {
+                for (int x = 0; x < Width; x++)
+                {
+                    Color c = GetPixelColor(x, y);
+                    row[x] = (byte)((c.R * 299 + c.G * 587 + c.B * 114) / 1000);
+                }
+                Marshal.Copy(row, 0, data.Scan0 + data.Stride * y, data.Stride);
+            }
+            gray.UnlockBits(data);
+            return new DotNetBitmapWrapper { fWrappedDotNetBitmap = gray, Lines = null };
+        }
+
+        /// <summary>Makes every pixel opaque (32 bpp ARGB).</summary>
+        public void SaturateAlphaChannel()
+        {
+            Bitmap argb = new Bitmap(Width, Height, PixelFormat.Format32bppArgb);
+            using (Graphics g = Graphics.FromImage(argb))
+            {
+                g.Clear(Color.White);
+                g.DrawImage(fWrappedDotNetBitmap, new Rectangle(0, 0, Width, Height));
+            }
+            WorkingBitmap = argb;
+        }
+
+        /// <summary>
+        /// Saves in the format of the file's extension (the save format's when it names one).
+        /// </summary>
+        public void SaveToFile(PelsaNex.Utils.IO.NeedFile file, SaveFormat saveFormat)
+        {
+            using (FileStream fs = new FileStream(file.FullPath, FileMode.Create))
+                SaveToStream(fs, saveFormat, Path.GetExtension(file.FullPath));
+        }
+
+        /// <summary>
+        /// Saves as the save format's first extension, else as extension; JPG with the format's quality.
+        /// </summary>
+        public void SaveToStream(Stream stream, SaveFormat saveFormat, string extension)
+        {
+            foreach (string ext in saveFormat.Extensions)
+            {
+                extension = ext;
+                break;
+            }
+            ImageFormat format;
+            switch ((extension ?? string.Empty).ToLowerInvariant())
+            {
+                case ".jpg":
+                case ".jpeg":
+                    ImageCodecInfo codec = Array.Find(ImageCodecInfo.GetImageEncoders(), c => c.FormatID == ImageFormat.Jpeg.Guid);
+                    EncoderParameters parameters = new EncoderParameters(1);
+                    parameters.Param[0] = new EncoderParameter(System.Drawing.Imaging.Encoder.Quality, (long)saveFormat.ImageFormatSettings.JPGSaveQuality);
+                    using (Bitmap rgb = new Bitmap(fWrappedDotNetBitmap))
+                        rgb.Save(stream, codec, parameters);
+                    return;
+                case ".bmp": format = ImageFormat.Bmp; break;
+                case ".gif": format = ImageFormat.Gif; break;
+                case ".tif":
+                case ".tiff": format = ImageFormat.Tiff; break;
+                case ".ico": format = ImageFormat.Icon; break;
+                case ".png": format = ImageFormat.Png; break;
+                default: throw new BitmapFormatNotSupportedException(extension);
+            }
+            fWrappedDotNetBitmap.Save(stream, format);
+        }
+
+        #endregion
+
         #region Properties
         /// <summary>
         /// Gets the width of the bitmap.
         /// </summary>
         public int Width
         {
-            get { return fWrappedDotNetBitmap.Width; }
+            get { return fWrappedDotNetBitmap == null ? 0 : fWrappedDotNetBitmap.Width; }
         }
 
         /// <summary>
@@ -537,7 +801,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
         /// </summary>
         public int Height
         {
-            get { return fWrappedDotNetBitmap.Height; }
+            get { return fWrappedDotNetBitmap == null ? 0 : fWrappedDotNetBitmap.Height; }
         }
 
         /// <summary>
@@ -1518,6 +1782,17 @@ namespace PelsaNex.ImageProcessor.Bitmaps
                     }
                 }
             }
+        }
+    }
+
+    /// <summary>
+    /// A bitmap read from a file (the preview sizes are not used).
+    /// </summary>
+    public class DotNetBitmapWrapperFile : DotNetBitmapWrapper
+    {
+        public DotNetBitmapWrapperFile(string fullFilePath, int previewHeight, int previewWidth, int x, int y, bool preview)
+            : base(fullFilePath)
+        {
         }
     }
 }

@@ -13,9 +13,9 @@ namespace PelsaNex.ImageProcessor.Bitmaps
         public InternalBitmapLibraryException() { }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public InternalBitmapLibraryException(string message) { }
+        public InternalBitmapLibraryException(string message) : base(message) { }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public InternalBitmapLibraryException(string message, Exception innerException) { }
+        public InternalBitmapLibraryException(string message, Exception innerException) : base(message, innerException) { }
     }
 }

@@ -13,9 +13,9 @@ namespace PelsaNex.ImageProcessor.Bitmaps
         public InvalidBitmapLibraryNameException() { }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public InvalidBitmapLibraryNameException(string message) { }
+        public InvalidBitmapLibraryNameException(string message) : base(message) { }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public InvalidBitmapLibraryNameException(string message, Exception innerException) { }
+        public InvalidBitmapLibraryNameException(string message, Exception innerException) : base(message, innerException) { }
     }
 }

@@ -5,10 +5,9 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using PelsaNex.Utils.Threading;
+using CommonDelegates = PelsaNex.Utils.CommonDelegates;
 using PelsaNex.Utils;
-using PelsaNex.ShortCuts;
 using PelsaNex.ImageProcessor.Transforms;
-using PelsaNex.ResourceManager;
 using DWORD = System.UInt32;
 using PelsaNex.ImageProcessor.PhotoshopFile;
 
@@ -153,7 +152,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
         {
             if (parentSyncLock == null)
             {
-                iSyncLock = new SyncLocker();
+                iSyncLock = new LockableDefaultImplementation(iModuleName);
                 return;
             }
 
@@ -169,7 +168,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
         internal PSDBitmapProvider(String providerName)
         {
             this.fProviderName = providerName;
-            iSyncLock = new SyncLocker();
+            iSyncLock = new LockableDefaultImplementation(iModuleName);
             iPhotoshopFileTransforms = new PhotoshopFileTransformsProvider(this);
         }
 
@@ -273,12 +272,12 @@ namespace PelsaNex.ImageProcessor.Bitmaps
 
         public ILoadStatus LoadFromFile(String fullFilePath, CommonDelegates.ProgressValueCallback progressCallback)
         {
-            throw new Exception("To do!");
+            return LoadFromFile(fullFilePath, null, 0, 0, progressCallback);
         }
 
         /// <summary>
         /// The FileStream is opened only to check that the file exists and is larger than 4 bytes.
-        /// PsdFile then reads the file by its path on its own.
+        /// PsdFile then reads the whole file by its path on its own (no preview is made).
         /// </summary>
         public ILoadStatus LoadFromFile(String fullFilePath, Graphics gr, Int32 previewWidth, Int32 previewHeight, CommonDelegates.ProgressValueCallback progressCallback)
         {
@@ -294,7 +293,9 @@ namespace PelsaNex.ImageProcessor.Bitmaps
                     if (bitmapFile.Length <= 4)
                         throw new Exception("Image file is too small!");
 
-                    psdWrapper = new PsdFile( fullFilePath );
+                    psdWrapper = new PsdFile();
+                    if (psdWrapper.Load(fullFilePath, progressCallback) == null)
+                        throw new PsdFileLoadException(iThisModule, "The PSD file is corrupt!");
 
                     // If the PSD file has groups (more than 8 logical images or [logical or not] layers) a proper PSDBitmapProvider instance should
                     // be loaded upon call to BelrorelImage.LoadFromFile(), not this!!! So here I won't take care about validating the number
@@ -309,25 +310,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
                     if (psdWrapper.Height != psdWrapper.BaseLayer.Rect.Height)
                         throw new Exception("The PSD file is corrupt!");
 
-                    // State changes only after validation passes, so a rejected file leaves the
-                    // provider as it was.
-                    this.fProviderName = iModuleName;
-                    this.fOriginalHeight = psdWrapper.BaseLayer.Rect.Height;
-                    this.fOriginalWidth = psdWrapper.BaseLayer.Rect.Width;
-                    this.fIsLoaded = true;
-                    this.iLoadedAsThumbnail = false;
-
-                    // The provider takes ownership of the wrapper here. Dispose later unsubscribes
-                    // from it and disposes it.
-                    iPSDWrapper = psdWrapper;
-                    iPSDWrapper.Linker = this;
-                    iPSDWrapper.Changed += iPSDWrapper_Changed;
-                    // The parent link is cleared on every load.
-                    fParentBelrorelImage = null;
-                    LoadResolutionInfo();
-
-
-                    return new BelrorelLoadingStatus(new IBelrorelImageFormat[] { psdWrapper });
+                    return TakeLoaded(psdWrapper);
                 }
                 finally
                 {
@@ -355,21 +338,110 @@ namespace PelsaNex.ImageProcessor.Bitmaps
             }
         }
 
-        [Obsolete("Method not supported for access from the file system.")]
+        /// <summary>
+        /// State changes only after validation passes, so a rejected file leaves the provider as it
+        /// was.
+        /// </summary>
+        private ILoadStatus TakeLoaded(PsdFile psdWrapper)
+        {
+                    this.fProviderName = iModuleName;
+                    this.fOriginalHeight = psdWrapper.BaseLayer.Rect.Height;
+                    this.fOriginalWidth = psdWrapper.BaseLayer.Rect.Width;
+                    this.fIsLoaded = true;
+                    this.iLoadedAsThumbnail = false;
+
+                    // The provider takes ownership of the wrapper here. Dispose later unsubscribes
+                    // from it and disposes it.
+                    iPSDWrapper = psdWrapper;
+                    iPSDWrapper.Linker = this;
+                    iPSDWrapper.Changed += iPSDWrapper_Changed;
+                    // The parent link is cleared on every load.
+                    fParentBelrorelImage = null;
+                    LoadResolutionInfo();
+
+
+                    return new BelrorelLoadingStatus(new IBelrorelImageFormat[] { psdWrapper });
+        }
+
         public ILoadStatus LoadFromStream(Stream stream, CommonDelegates.ProgressValueCallback progressCallback)
         {
-            throw new Exception("Not supported.");
+            PsdFile psdWrapper = new PsdFile();
+            If_Lock(this.iSyncLock);
+            try
+            {
+                psdWrapper.Load(stream, progressCallback);
+                return TakeLoaded(psdWrapper);
+            }
+            catch
+            {
+                psdWrapper.Dispose();
+                throw;
+            }
+            finally
+            {
+                If_Unlock(this.iSyncLock);
+            }
         }
 
         public void LoadAsThummbnailFromStream(Stream stream, Int32 maxWidth, Int32 maxHeight)
         {
-            throw new Exception("To do!");
+            LoadFromStream(stream, null);
+            iThumbnailBitmap = FitThumbnail(GetFlattenedDotNetBitmapWrapper(), maxWidth, maxHeight);
+            iLoadedAsThumbnail = true;
         }
 
         /// <summary>
-        /// Loads and validates the full PSD, but keeps only a blank maxWidth by maxHeight bitmap as
-        /// the thumbnail. Its bits stay locked and its Scan0 is wrapped directly. The loaded
-        /// psdWrapper is never stored in iPSDWrapper.
+        /// The bitmap resized (aspect kept) to fit in maxWidth x maxHeight.
+        /// </summary>
+        private static DotNetBitmapWrapper FitThumbnail(DotNetBitmapWrapper bmp, Int32 maxWidth, Int32 maxHeight)
+        {
+            float r = Math.Min((float)maxWidth / bmp.Width, (float)maxHeight / bmp.Height);
+            PelsaNex.ImageProcessor.PolyImagePro.BelrorelEngine.BitmapProcessor.ResizeInterpolated(bmp, (int)(bmp.Width * r), (int)(bmp.Height * r));
+            return bmp;
+        }
+
+        internal static bool IsThumbnailResource(ImageResource res)
+        {
+            return res.ResourceID == (short)ImageResourceType.ThumbnailRes2 || res.ResourceID == (short)ImageResourceType.ThumbnailRes;
+        }
+
+        /// <summary>
+        /// The thumbnail resource of the file (a JPEG after a 28-byte header), else the composite
+        /// image fitted in 160 x 160 when fromComposite is set.
+        /// </summary>
+        internal DotNetBitmapWrapper LoadThumbnail(PsdFile psdFile, Boolean fromComposite)
+        {
+            ImageResource res = psdFile.ImageResources.Find(IsThumbnailResource);
+            if (res != null)
+                return new DotNetBitmapWrapper(new MemoryStream(res.Data, 28, res.Data.Length - 28));
+            if (!fromComposite)
+                return null;
+            DotNetBitmapWrapper bmp = null;
+            psdFile.GetFlattenedBitmap(ref bmp, 0, 0, psdFile.Width, psdFile.Height);
+            return FitThumbnail(bmp, 160, 160);
+        }
+
+        private void LoadResolutionInfo()
+        {
+            fResolutionInfo = new BelrorelImageResolutionInfo();
+            fResolutionInfo.DPI = iPSDWrapper.Resolution.HDpi;
+        }
+
+        private static void If_Lock(ILockable syncLock)
+        {
+            if (syncLock != null)
+                syncLock.Lock();
+        }
+
+        private static void If_Unlock(ILockable syncLock)
+        {
+            if (syncLock != null)
+                syncLock.Unlock();
+        }
+
+        /// <summary>
+        /// Loads and validates the full PSD and keeps its composite, fitted in maxWidth by maxHeight,
+        /// as the thumbnail.
         /// </summary>
         public void LoadAsThumbnailFromFile(String fullFilePath, Int32 maxWidth, Int32 maxHeight)
         {
@@ -385,7 +457,9 @@ namespace PelsaNex.ImageProcessor.Bitmaps
                     if (bitmapFile.Length <= 4)
                         throw new Exception("Image file is too small!");
 
-                    psdWrapper = new PsdFile(fullFilePath);
+                    psdWrapper = new PsdFile();
+                    if (psdWrapper.Load(fullFilePath, null) == null)
+                        throw new PsdFileLoadException(iThisModule, "The PSD file is corrupt!");
 
                     // If the PSD file has groups (more than 8 logical images or [logical or not] layers) a proper PSDBitmapProvider instance should
                     // be loaded upon call to BelrorelImage.LoadFromFile(), not this!!! So here I won't take care about validating the number
@@ -408,12 +482,10 @@ namespace PelsaNex.ImageProcessor.Bitmaps
                     // save and makes GetFlattenedDotNetBitmapWrapper return the thumbnail.
                     this.iLoadedAsThumbnail = true;
 
-                    PixelFormat pixelFrmt = WinAPI.BelrorelPixelFormat2PixelFormat(fPixelFormat);
-                    Bitmap bmp = new Bitmap(maxWidth, maxHeight, pixelFrmt);
-                    BitmapData bmpData = bmp.LockBits(new Rectangle(0, 0, bmp.Width, bmp.Height), ImageLockMode.ReadWrite, pixelFrmt);
-
-                    iThumbnailBitmap = new DotNetBitmapWrapper(false, maxWidth, maxHeight, pixelFrmt,
-                        KnownDPI.ImageNativeResolution.ImageResolution, KnownDPI.ImageNativeResolution.ImageResolution, bmpData.Scan0, WinAPI.BytesPerLine(maxWidth, pixelFrmt));
+                    iPSDWrapper = psdWrapper;
+                    DotNetBitmapWrapper flattened = null;
+                    psdWrapper.GetFlattenedBitmap(ref flattened, 0, 0, psdWrapper.Width, psdWrapper.Height);
+                    iThumbnailBitmap = FitThumbnail(flattened, maxWidth, maxHeight);
 
                     fParentBelrorelImage = null;
                     LoadResolutionInfo();
@@ -457,7 +529,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
                     throw new Exception("Cannot Save PSD if it was loaded as a thumbnail. Please report this error to the developers.");
 
                 int jpgQuality = saveFormat.ImageFormatSettings.JPGSaveQuality;
-                iPSDWrapper.SaveToFile( fullFilePath, autoDispose, saveFormat.Extensions.Contains(".png", StringComparer.CurrentCultureIgnoreCase), jpgQuality);
+                iPSDWrapper.Save(fullFilePath, autoDispose, this, progressCallback);
             }
             finally
             {
@@ -483,7 +555,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
 
 
                 int jpgQuality = saveFormat.ImageFormatSettings.JPGSaveQuality;
-                iPSDWrapper.SaveToStream(stream, autoDispose, saveFormat.Extensions.Contains(".png", StringComparer.CurrentCultureIgnoreCase), jpgQuality);
+                iPSDWrapper.Save(stream, autoDispose, this, progressCallback);
             }
             finally
             {
@@ -536,14 +608,44 @@ namespace PelsaNex.ImageProcessor.Bitmaps
                 iPSDWrapper.GetFlattenedBitmap(ref finalBitmap, xOrigin, yOrigin, this.iPSDWrapper.Width, this.iPSDWrapper.Height);
         }
 
+        /// <summary>
+        /// Takes the flattened image of the other provider as a one-layer PSD.
+        /// </summary>
         public void Assign(IBitmapProvider otherProvider)
         {
-            throw new Exception("");
+            if (Object.ReferenceEquals(this, otherProvider))
+                return;
+
+            FromDotNetBitmapWrapper(otherProvider.GetFlattenedDotNetBitmapWrapper(), otherProvider.PixelFormat);
         }
 
+        /// <summary>
+        /// Makes an RGB PSD of the bitmap, with the bitmap as its one layer.
+        /// </summary>
         public void FromDotNetBitmapWrapper(DotNetBitmapWrapper bmp, BelrorelPixelFormat pixelFormat)
         {
-            throw new Exception("To do!");
+            PsdFile psdWrapper = new PsdFile(bmp.Width, bmp.Height, PsdFile.ColorModes.RGB);
+            Layer layer = new Layer(psdWrapper, bmp.Width, bmp.Height);
+            layer.FromDotNetBitmapWrapper(bmp.CloneAsDotNetBitmapWrapper());
+            layer.Changed += psdWrapper.AnyLayer_Changed;
+            psdWrapper.Layers.Add(layer);
+            psdWrapper.FromDotNetBitmap(bmp.CloneAsDotNetBitmapWrapper());
+
+            If_Lock(this.iSyncLock);
+            try
+            {
+                if (iPSDWrapper != null)
+                {
+                    iPSDWrapper.Changed -= iPSDWrapper_Changed;
+                    iPSDWrapper.Dispose();
+                }
+                TakeLoaded(psdWrapper);
+            }
+            finally
+            {
+                If_Unlock(this.iSyncLock);
+            }
+            OnChanged(new BelrorelImageChangeStateEventArgs(BelrorelImageChangeState.Assigned));
         }
 
         public Object Clone()
@@ -574,14 +676,13 @@ namespace PelsaNex.ImageProcessor.Bitmaps
 
         #region Methods to be implemented
         /// <summary>
-        /// Always reports zero layers. As a result, the visibility check in
-        /// MergeToDotNetBitmapWrapperDefault finds nothing visible.
+        /// The layers of the loaded PSD, index 0 at the bottom.
         /// </summary>
         public Int32 Count
         {
             get
             {
-                return 0;
+                return (iPSDWrapper == null || iPSDWrapper.Layers == null) ? 0 : iPSDWrapper.Layers.Count;
             }
         }
 
@@ -589,7 +690,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
         {
             get
             {
-                return null;
+                return iPSDWrapper.Layers[index];
             }
         }
 
@@ -601,7 +702,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
                 if (!this.fIsLoaded)
                     throw new Exception("Cannot call MergeAsDotNetBitmapWrapper() from non Loaded image!");
 
-                return null;
+                return GetFlattenedDotNetBitmapWrapper();
             }
             finally
             {
@@ -651,11 +752,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
                                                         Single fragmentW, Single fragmentH, Int32 editedLayerIndex, LayerEditParams lep, Boolean doNotUseVirtualMode, MaskOversize mo)
         {
             // Photo Corrections
-            if (lep.Brightness.Enabled || lep.Contrast.Enabled ||
-                lep.Saturation.Enabled || lep.Levels.Enabled || lep.ColorBalance.Enabled ||
-                lep.Hsl.Enabled || lep.ChannelMixer.Enabled || lep.Sepia.Enabled ||
-                lep.Negative.Enabled || lep.FindEdges.Enabled || lep.Contour.Enabled ||
-                lep.Emboss.Enabled || lep.Gamma.Enabled)
+            if (!lep.ArePhotoCorrectionsZero())
 
             {
                 if (doNotUseVirtualMode)
@@ -667,7 +764,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
 
 
             // Blending
-            if (lep.BlendingMode.Enabled && lep.BlendingMode.Data != BlendModeEnum.bmNormal)
+            if (lep.BlendingMode && !lep.AreBlendingParamsZero())
             {
                 MergeToDotNetBitmapWrapperWithBlending(considerLayerVisibility, finalBitmap, xOriginOffset, yOriginOffset, fragmentW, fragmentH,
                                                 editedLayerIndex, lep, doNotUseVirtualMode, mo);
@@ -697,7 +794,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
                                                             Single fragmentW, Single fragmentH, Int32 editedLayerIndex, LayerEditParams lep, Boolean doNotUseVirtualMode, MaskOversize mo)
         {
             // A hidden edited layer is skipped when visibility is taken into account.
-            if (considerLayerVisibility && editedLayerIndex > -1 && !lep.Visible.Data)
+            if (considerLayerVisibility && editedLayerIndex > -1 && !this[editedLayerIndex].Visible)
                 return;
         }
 
@@ -761,27 +858,52 @@ namespace PelsaNex.ImageProcessor.Bitmaps
 
         public void RemoveAt(Int32 index)
         {
-            throw new Exception("RemoveAt: Not supported in PSD single layer images!");
+            Layer layer = iPSDWrapper.Layers[index];
+            iPSDWrapper.Layers.RemoveAt(index);
+            layer.Changed -= iPSDWrapper.AnyLayer_Changed;
+            layer.Dispose();
+            iPSDWrapper.LayersChanged(BelrorelImageChangeState.LayerDeleted);
         }
 
+        /// <summary>
+        /// Swaps the layer with the one above it; the top layer stays.
+        /// </summary>
         public void MoveUp(Int32 index)
         {
-            throw new Exception("MoveUp: Not supported in PSD single layer images!");
+            if (index + 1 < Count)
+                SwapLayers(index, index + 1);
         }
 
         public void MoveDown(Int32 index)
         {
-            throw new Exception("MoveDown: Not supported in PSD single layer images!");
+            if (index > 0)
+                SwapLayers(index, index - 1);
+        }
+
+        private void SwapLayers(Int32 a, Int32 b)
+        {
+            Layer layer = iPSDWrapper.Layers[a];
+            iPSDWrapper.Layers[a] = iPSDWrapper.Layers[b];
+            iPSDWrapper.Layers[b] = layer;
+            iPSDWrapper.LayersChanged(BelrorelImageChangeState.LayerMoved);
         }
 
         public void Add(DotNetBitmapWrapper layerBitmap, String layerName, Point insertPoint)
         {
-            throw new Exception("Add: Not supported in PSD single layer images!");
+            Add(layerBitmap, layerName, Count, insertPoint);
         }
 
+        /// <summary>
+        /// Inserts the bitmap as a new layer at insertAt, its top-left corner at insertPoint.
+        /// </summary>
         public void Add(DotNetBitmapWrapper layerBitmap, String layerName, Int32 insertAt, Point insertPoint)
         {
-            throw new Exception("Add: Not supported in PSD single layer images!");
+            Layer layer = new Layer(iPSDWrapper, layerBitmap.Width, layerBitmap.Height) { Name = layerName };
+            layer.SetNewRect(insertPoint.X, insertPoint.Y, layerBitmap.Width, layerBitmap.Height);
+            layer.FromDotNetBitmapWrapper(layerBitmap);
+            layer.Changed += iPSDWrapper.AnyLayer_Changed;
+            iPSDWrapper.Layers.Insert(insertAt, layer);
+            iPSDWrapper.LayersChanged(BelrorelImageChangeState.LayerAdded);
         }
 
         /// <summary>

@@ -11,7 +11,6 @@ using PelsaNex;
 using PelsaNex.Utils;
 using PelsaNex.Utils.Threading;
 using PelsaNex.Utils.IO;
-using PelsaNex.Utils.CommonControls;
 using PelsaNex.Utils.CommonDelegates;
 using PelsaNex.ImageProcessor.PolyImagePro;
 using PelsaNex.ImageProcessor.Transforms;
@@ -44,7 +43,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
         /// </summary>
         internal PolyImageProBitmapProvider(string providerName)
         {
-            iSyncLock = new Lock();
+            iSyncLock = new LockableDefaultImplementation("Bitmaps.PolyImageProBitmapProvider");
             iSyncLock.LinkToParentISyncLock(this);
 
             fProviderName = providerName;
@@ -254,7 +253,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
                 // The defaults are set again so the newly cloned session gets RGBA pixels and line
                 // width 1.
                 SetPolyImageProDefaultSessionParams();
-                OnChanged(new BelrorelImageChangeStateEventArgs(BelrorelImageChangeStateEventType.Assigned));
+                OnChanged(new BelrorelImageChangeStateEventArgs(BelrorelImageChangeState.Assigned));
                 SyncLock.ReleaseOwnerShip();
                 otherProvider.SyncLock.ReleaseOwnerShip();
                 return;
@@ -272,7 +271,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
 
                 fIsLoaded = dotNetBitmapProviderSource.IsLoaded;
                 SetPolyImageProDefaultSessionParams();
-                OnChanged(new BelrorelImageChangeStateEventArgs(BelrorelImageChangeStateEventType.Assigned));
+                OnChanged(new BelrorelImageChangeStateEventArgs(BelrorelImageChangeState.Assigned));
                 SyncLock.ReleaseOwnerShip();
                 otherProvider.SyncLock.ReleaseOwnerShip();
                 return;
@@ -479,6 +478,11 @@ namespace PelsaNex.ImageProcessor.Bitmaps
         {
             if (Changed != null)
                 Changed(this, ea);
+        }
+
+        private void OnPolyImageProSessionChanged(object sender, EventArgs e)
+        {
+            OnChanged(new BelrorelImageChangeStateEventArgs());
         }
 
         #endregion

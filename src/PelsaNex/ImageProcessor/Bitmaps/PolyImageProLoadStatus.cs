@@ -1,3 +1,4 @@
+using PelsaNex.Utils;
 using System.Collections.Generic;
 
 namespace PelsaNex.ImageProcessor.Bitmaps

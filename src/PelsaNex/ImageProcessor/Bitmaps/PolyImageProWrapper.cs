@@ -4,7 +4,12 @@ using System.Runtime.InteropServices;
 namespace PelsaNex.ImageProcessor.Bitmaps
 {
 	internal static partial class PolyImageProWrapper
-	{        
+	{
+        /// <summary>
+        /// Progress callback of the native load and save calls.
+        /// </summary>
+        internal delegate bool ProgressCallBack(UInt32 callbackArg, Int32 percent);
+
         #region External Functions        
         /// <summary>
         /// This is the value handed to the library in the static constructor. It is a compile-time

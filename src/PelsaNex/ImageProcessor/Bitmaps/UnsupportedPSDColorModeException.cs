@@ -14,9 +14,9 @@ namespace PelsaNex.ImageProcessor.Bitmaps
         public UnsupportedPSDColorModeException() { }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public UnsupportedPSDColorModeException(string message) { }
+        public UnsupportedPSDColorModeException(string message) : base(message) { }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public UnsupportedPSDColorModeException(string message, Exception innerException) { }
+        public UnsupportedPSDColorModeException(string message, Exception innerException) : base(message, innerException) { }
     }
 }

@@ -14,9 +14,9 @@ namespace PelsaNex.ImageProcessor.Bitmaps
         public UnsupportedPSDFeatureException() { }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public UnsupportedPSDFeatureException(string message) { }
+        public UnsupportedPSDFeatureException(string message) : base(message) { }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public UnsupportedPSDFeatureException(string message, Exception innerException) { }
+        public UnsupportedPSDFeatureException(string message, Exception innerException) : base(message, innerException) { }
     }
 }

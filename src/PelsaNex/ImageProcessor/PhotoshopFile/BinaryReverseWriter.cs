@@ -16,6 +16,40 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
         /// </summary>
         public bool            AutoFlush;
 
+        public BinaryReverseWriter(Stream stream)
+            : base(stream, Encoding.ASCII, true)
+        {
+        }
+
+        /// <summary>
+        /// Big-endian writes under the names PsdFile uses.
+        /// </summary>
+        public void WriteReverseInt16(Int16 val)
+        {
+            Write(val);
+        }
+
+        public void WriteReverseInt32(Int32 val)
+        {
+            Write(val);
+        }
+
+        public void WriteBytes(byte[] bytes)
+        {
+            Write(bytes);
+        }
+
+        /// <summary>
+        /// A PSD rectangle: top, left, bottom, right.
+        /// </summary>
+        public void Write(System.Drawing.Rectangle rect)
+        {
+            Write(rect.Top);
+            Write(rect.Left);
+            Write(rect.Bottom);
+            Write(rect.Right);
+        }
+
         /// <summary>
         /// Stores a string as a Pascal-one (the first byte is the string length and the rest are the string characters).
         /// </summary>

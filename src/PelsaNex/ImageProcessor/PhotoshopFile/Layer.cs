@@ -144,6 +144,8 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void FromDotNetBitmapWrapper(DotNetBitmapWrapper bmp)
         {
+            m_rect = new Rectangle(m_rect.X, m_rect.Y, bmp.Width, bmp.Height);
+            AssignNewDotNetBitmapWrapper(bmp);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -266,7 +268,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
             rect1.Y = 0;
             rect1.Width = (int)(maskMaxXReached) - (int)maskMinXReached + 1;
             rect1.Height = (int)(maskMaxYReached) - (int)maskMinYReached + 1;
-            maskBmp = mask.Clone(rect1, mask.PixelFormat);
+            maskBmp = mask.CloneAsDotNetBitmapWrapper(rect1, mask.PixelFormat);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -480,6 +482,12 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
         public void AssignNewDotNetBitmapWrapper(DotNetBitmapWrapper newLayerBitmap)
         {
             iLayerBitmap = newLayerBitmap;
+            CodeImage();
+        }
+
+        internal PsdFile Parent
+        {
+            set { m_psdFile = value; }
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -613,25 +621,27 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
                 {
                     // pretend it's not here
                     m_imageData = new byte[0];
+                    reader.ReadPlus4(Length);
                     return;
                 }
-                
+
+                Int32 startPos = (Int32) reader.BaseStream.Position;
+                ImageCompression = (ImageCompression)reader.ReadInt16();
+                Rectangle rect = PlaneRect;
+
                 switch (ImageCompression)
                 {
                     case ImageCompression.Raw:
-                        m_imageData = reader.ReadBytes((Int32)Length);
+                        m_imageData = reader.ReadPlus4(rect.Width * rect.Height);
+                        reader.BaseStream.Position = startPos + Length;
                         break;
 
                     case ImageCompression.Rle:
                         Int32 length   = (Int32) Length;
-                        Int32 startPos = (Int32) reader.BaseStream.Position;
 
                         try
                         {
-                            if (length < 2)
-                                return;
-
-                            m_imageData = reader.ReadBytes(length - 2);
+                            m_imageData = ImageCompressionExtensions.DecodeRLEPlane(reader, rect.Width, rect.Height);
                         }
                         finally
                         {
@@ -853,170 +863,11 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
                 {
                     try
                     {
-                        switch (ID)
-                        {
-                            case 0:
-                                #region Red
-                                {
-                                    Int32 j = 0;
-                                    Int32 pos = 0;
-                                    m_data = new byte[m_imageData.Length * 5];
-                                    while (j < m_imageData.Length)
-                                    {
-                                        byte firstByte = m_imageData[j];
-                                        Int32 i = j;
-                                        ++j;
-                                        if (j == m_imageData.Length || m_imageData[j - 1] != m_imageData[j])
-                                        {
-                                            Int32 jLimit = Math.Min(i + 128, m_imageData.Length);
-                                            while (j < jLimit &&   m_imageData[j - 1] != m_imageData[j])
-                                            {
-                                                ++j;
-                                            }
-                                            Int32 length2 = j - i;
-                                            m_data[pos++] = (byte)(length2 - 1);
-                                            Array.Copy(m_imageData, i, m_data, pos, j - i);
-                                            pos += j - i;
-                                        }
-                                        else
-                                        {
-                                            while (j < m_imageData.Length && m_imageData[j - 1] == m_imageData[j] && j < (Int32)(i + 128) )
-                                            {
-                                                ++j;
-                                            }
-                                            m_data[pos++] = (byte)(257 - (j - i));
-                                            m_data[pos++] = firstByte;
-                                        }
-                                    }
-                                    byte[] data = m_data;
-                                    m_data = new byte[pos + 2];
-                                    Array.Copy(data, m_data, m_data.Length);
-                                }
-                                #endregion Red
-                                break;
+                        if (ID < -2 || ID > 3)
+                            throw (new ApplicationException(ModuleData.FactorisedFieldStringValues.LayerChannelInvalidID_ErrorMessage));
 
-                            case 1:
-                                #region Green
-                                {
-                                    Int32 j = 0;
-                                    Int32 pos = 0;
-                                    m_data = new byte[m_imageData.Length * 5];
-                                    while (j < m_imageData.Length)
-                                    {
-                                        byte firstByte = m_imageData[j];
-                                        Int32 i = j;
-                                        ++j;
-                                        if (j == m_imageData.Length || m_imageData[j - 1] != m_imageData[j])
-                                        {
-                                            Int32 jLimit = Math.Min(i + 128, m_imageData.Length);
-                                            while (j < jLimit && m_imageData[j - 1] != m_imageData[j])
-                                            {
-                                                ++j;
-                                            }
-                                            Int32 length2 = j - i;
-                                            m_data[pos++] = (byte)(length2 - 1);
-                                            Array.Copy(m_imageData, i, m_data, pos, j - i);
-                                            pos += j - i;
-                                        }
-                                        else
-                                        {
-                                            while (j < m_imageData.Length && m_imageData[j - 1] == m_imageData[j] && j < (Int32)(i + 128))
-                                            {
-                                                ++j;
-                                            }
-                                            m_data[pos++] = (byte)(257 - (j - i));
-                                            m_data[pos++] = firstByte;
-                                        }
-                                    }
-                                    byte[] data = m_data;
-                                    m_data = new byte[pos + 2];
-                                    Array.Copy(data, m_data, m_data.Length);
-                                }
-                                #endregion Green
-                                break;
-
-                            case 2:
-                                #region Blue
-                                {
-                                    Int32 j = 0;
-                                    Int32 pos = 0;
-                                    m_data = new byte[m_imageData.Length * 5];
-                                    while (j < m_imageData.Length)
-                                    {
-                                        byte firstByte = m_imageData[j];
-                                        Int32 i = j;
-                                        ++j;
-                                        if (j == m_imageData.Length || m_imageData[j - 1] != m_imageData[j])
-                                        {
-                                            Int32 jLimit = Math.Min(i + 128, m_imageData.Length);
-                                            while (j < jLimit && m_imageData[j - 1] != m_imageData[j])
-                                            {
-                                                ++j;
-                                            }
-                                            Int32 length2 = j - i;
-                                            m_data[pos++] = (byte)(length2 - 1);
-                                            Array.Copy(m_imageData, i, m_data, pos, j - i);
-                                            pos += j - i;
-                                        }
-                                        else
-                                        {
-                                            while (j < m_imageData.Length && m_imageData[j - 1] == m_imageData[j] && j < (Int32)(i + 128))
-                                            {
-                                                ++j;
-                                            }
-                                            m_data[pos++] = (byte)(257 - (j - i));
-                                            m_data[pos++] = firstByte;
-                                        }
-                                    }
-                                    byte[] data = m_data;
-                                    m_data = new byte[pos + 2];
-                                    Array.Copy(data, m_data, m_data.Length);
-                                }
-                                #endregion Blue
-                                break;
-
-                            case -1:
-                                #region Alpha
-                                {
-                                    Int32 j = 0;
-                                    Int32 pos = 0;
-                                    m_data = new byte[m_imageData.Length * 5];
-                                    while (j < m_imageData.Length)
-                                    {
-                                        byte firstByte = m_imageData[j];
-                                        Int32 i = j;
-                                        ++j;
-                                        if (j == m_imageData.Length || m_imageData[j - 1] != m_imageData[j])
-                                        {
-                                            while (j < (Int32)(i + 128) && j < m_imageData.Length && m_imageData[j - 1] != m_imageData[j])
-                                            {
-                                                ++j;
-                                            }
-                                            Int32 length2 = j - i;
-                                            m_data[pos++] = (byte)(length2 - 1);
-                                            Array.Copy(m_imageData, i, m_data, pos, j - i);
-                                            pos += j - i;
-                                        }
-                                        else
-                                        {
-                                            while (j < m_imageData.Length && m_imageData[j - 1] == m_imageData[j] && j < (Int32)(i + 128))
-                                            {
-                                                ++j;
-                                            }
-                                            m_data[pos++] = (byte)(257 - (j - i));
-                                            m_data[pos++] = firstByte;
-                                        }
-                                    }
-                                    byte[] data = m_data;
-                                    m_data = new byte[pos + 2];
-                                    Array.Copy(data, m_data, m_data.Length);
-                                }
-                                #endregion Alpha
-                                break;
-
-                            default:
-                                throw (new ApplicationException(ModuleData.FactorisedFieldStringValues.LayerChannelInvalidID_ErrorMessage));
-                        }
+                        Rectangle rect = PlaneRect;
+                        m_data = ImageCompressionExtensions.EncodeRLEPlane(m_imageData, rect.Width, rect.Height);
                     }
                     catch (Exception e)
                     {
@@ -1035,16 +886,28 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             internal void SavePixelData(BinaryReverseWriter writer)
             {
-                this.m_imageCompression = ImageCompression.Rle;
-                CompressImageData();
+                writer.Write((Int16)ImageCompression.Rle);
 
-                Length = Data.Length;
-                writer.Write(ImageCompression.Rle);
-
-                if (Length != 0)
+                if (Data != null)
                 {
                     writer.Write(Data);
                 }
+            }
+
+            // RLE-packs the channel so that its Length (with the compression tag) is known before the
+            // layer record is written.
+            internal void PrepareSave()
+            {
+                this.m_imageCompression = ImageCompression.Rle;
+                m_data = null;
+                CompressImageData();
+                Length = 2 + (Data == null ? 0 : Data.Length);
+            }
+
+            // The rectangle of the channel's plane: the mask's for the user mask (-2), else the layer's.
+            private Rectangle PlaneRect
+            {
+                get { return (ID == -2 && m_layer.MaskData != null) ? m_layer.MaskData.Rect : m_layer.Rect; }
             }
 
             public BinaryReverseReader DataReader
@@ -1057,7 +920,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public DotNetBitmapWrapper DecodeImage(Layer layer)
         {
-            PsdFileColorMode colorMode = this.PsdFile.ColorMode;
+            PsdFile.ColorModes colorMode = this.PsdFile.ColorMode;
 
             _BELROREL_PixelPlace_Clean pp;
             pp = BelrorelManager.Log.PixelPlace_GetNew(ModuleData.FactorisedLogStringValues.pp_Layer_Name_DecodeImage + " - " + this.PsdFile.FileName + " - " + this.Name, "PsdContent");
@@ -1070,29 +933,29 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
             DotNetBitmapWrapper finalBitmapWrapper = new DotNetBitmapWrapper(Rect.Width, Rect.Height);
             switch (colorMode)
             {
-                case PsdFileColorMode.Lab:
+                case PsdFile.ColorModes.Lab:
                     DecodeFromLAB(finalBitmapWrapper, finalBitmapWrapper.Width, finalBitmapWrapper.Height);
                     break;
 
-                case PsdFileColorMode.Indexed:
+                case PsdFile.ColorModes.Indexed:
                     DecodeFromIndexed(finalBitmapWrapper, finalBitmapWrapper.Width, finalBitmapWrapper.Height);
                     break;
 
-                case PsdFileColorMode.Multichannel:
+                case PsdFile.ColorModes.Multichannel:
                     DecodeFromMultichannel(finalBitmapWrapper, finalBitmapWrapper.Width, finalBitmapWrapper.Height);
                     break;
 
-                case PsdFileColorMode.Cmyk:
+                case PsdFile.ColorModes.CMYK:
                     DecodeFromCMYK(finalBitmapWrapper, finalBitmapWrapper.Width, finalBitmapWrapper.Height);
                     break;
 
-                case PsdFileColorMode.Bitmap:
-                case PsdFileColorMode.Grayscale:
-                case PsdFileColorMode.Duotone:
+                case PsdFile.ColorModes.Bitmap:
+                case PsdFile.ColorModes.Grayscale:
+                case PsdFile.ColorModes.Duotone:
                     DecodeFromGrayscale(finalBitmapWrapper, finalBitmapWrapper.Width, finalBitmapWrapper.Height);
                     break;
 
-                case PsdFileColorMode.RGB:
+                case PsdFile.ColorModes.RGB:
                 default:
                     
                     DecodeFromRGB(finalBitmapWrapper, finalBitmapWrapper.Width, finalBitmapWrapper.Height);
@@ -1167,7 +1030,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
         {
             Byte[] indices = m_sortedChannels[0].ImageData;
             Byte[] alpha   = m_sortedChannels.ContainsKey(-1) ? m_sortedChannels[-1].ImageData : null;
-            Byte[] colorTable = m_psdFile.ColorModeData.ColorTable;
+            Byte[] colorTable = m_psdFile.ColorModeData;
 
             for (Int32 y = 0; y < hh; y++)
             {
@@ -1286,6 +1149,64 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void CodeImage()
         {
+            Int32 width = iLayerBitmap.Width;
+            Int32 height = iLayerBitmap.Height;
+            bool gray = m_psdFile != null && m_psdFile.ColorMode == PsdFile.ColorModes.Grayscale;
+            Int16[] ids = gray ? new Int16[] { 0, -1 } : new Int16[] { 0, 1, 2, -1 };
+
+            Channel maskChannel = m_sortedChannels.ContainsKey(-2) ? m_sortedChannels[-2] : null;
+            ClearChannels();
+            m_sortedChannels.Clear();
+            foreach (Int16 id in ids)
+            {
+                Channel channel = new Channel(id, this) { ImageData = new byte[width * height] };
+                Channels.Add(channel);
+                m_sortedChannels[id] = channel;
+            }
+            if (maskChannel != null)
+            {
+                Channels.Add(maskChannel);
+                m_sortedChannels[-2] = maskChannel;
+            }
+
+            for (Int32 y = 0; y < height; y++)
+            {
+                for (Int32 x = 0; x < width; x++)
+                {
+                    Color color = iLayerBitmap.GetPixelColor(x, y);
+                    Int32 index = y * width + x;
+                    m_sortedChannels[0].ImageData[index] = gray ? (byte)((color.R * 299 + color.G * 587 + color.B * 114) / 1000) : color.R;
+                    if (!gray)
+                    {
+                        m_sortedChannels[1].ImageData[index] = color.G;
+                        m_sortedChannels[2].ImageData[index] = color.B;
+                    }
+                    m_sortedChannels[-1].ImageData[index] = color.A;
+                }
+            }
+        }
+
+        // Reads the pixel data of every channel (the channel records give their lengths), then the
+        // mask from the user mask channel (-2).
+        internal void ReadPixelData(BinaryReverseReader reader)
+        {
+            foreach (Channel channel in Channels)
+            {
+                channel.LoadPixelData(reader);
+            }
+
+            if (MaskData != null && m_sortedChannels.ContainsKey(-2))
+            {
+                MaskData.LoadPixelData(m_sortedChannels[-2].ImageData);
+            }
+        }
+
+        internal void WritePixelData(BinaryReverseWriter writer, ImageCompression compression)
+        {
+            foreach (Channel channel in Channels)
+            {
+                channel.SavePixelData(writer);
+            }
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -1311,7 +1232,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
 
             Opacity = 255;
             Clipping = false;
-            m_flags = new BitVector32(10);
+            m_flags = new BitVector32(8);
             m_blendingRangesData = new Layer.BlendingRanges(this);
             m_adjustmentInfo.Clear();
 
@@ -1332,7 +1253,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
 
             Opacity = 255;
             Clipping = false;
-            m_flags = new BitVector32(10);
+            m_flags = new BitVector32(8);
             m_blendingRangesData = new Layer.BlendingRanges(this);
             m_adjustmentInfo.Clear();
 
@@ -1373,8 +1294,9 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
             }
 
             OnChanged(BelrorelImageChangeStateEventArgs.Empty);
+            psdFile.ReadAsciiChars(reader, 4); // "8BIM"
             BlendModeKey = psdFile.ReadAsciiChars(reader, 4);
-            if (BlendModeKey != ModuleData.FactorisedFieldStringValues.CompValue_Norm) BelrorelManager.Log.PutAlert (iThisModule, Get_LayerNotNormal_Message(Name), psdFile);
+            if (BlendModeKey != ModuleData.FactorisedFieldStringValues.CompValue_Norm) BelrorelManager.Log.PutAlert (iThisModule, Get_LayerNotNormal_Message(BlendModeKey), psdFile);
 
             OnChanged(BelrorelImageChangeStateEventArgs.Empty);
             MasterFXSwitch = (reader.ReadByte() == 255);
@@ -1423,10 +1345,23 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void Save(BinaryReverseWriter writer)
         {
+            if (MaskData != null && MaskData.AsBelrorelSegmentedBitmap() != null)
+            {
+                if (!m_sortedChannels.ContainsKey(-2))
+                {
+                    Channel maskChannel = new Channel(-2, this);
+                    Channels.Add(maskChannel);
+                    m_sortedChannels[-2] = maskChannel;
+                }
+                m_sortedChannels[-2].ImageData = MaskData.GetPixelData();
+            }
+            foreach (Channel channel in Channels) channel.PrepareSave();
+
             writer.Write(m_rect);
             writer.Write((Int16) m_channels.Count);
 
             foreach (Channel channel in Channels) channel.Save(writer);
+            m_psdFile.WriteAsciiChars(writer, "8BIM");
             m_psdFile.WriteAsciiChars(writer, BlendModeKey);
 
             writer.Write(MasterFXSwitch ? (Byte)255 : (Byte)0);
@@ -1435,23 +1370,23 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
             writer.Write((Byte)Flags.Data);
 
             writer.Write((Byte)0);
-            writer.Write((Int32)0);
 
-            writer.Write((Int32)(writer.BaseStream.Position));
-            if (MaskData != null)
+            using (new LengthWriter(writer))
             {
-                writer.BaseStream.Position += 4;
-                MaskData.Save(writer);
-                writer.Write((Int32)(writer.BaseStream.Position - 4));
-            }
-            else
-            {
-                writer.Write((Int32)0);
-            }
-            BlendingRangesData.Save(writer);
-            m_psdFile.WritePascalString(writer, Name, 4);
+                if (MaskData != null)
+                {
+                    writer.Write((Int32)20);
+                    MaskData.Save(writer);
+                }
+                else
+                {
+                    writer.Write((Int32)0);
+                }
+                BlendingRangesData.Save(writer);
+                m_psdFile.WritePascalString(writer, Name, 4);
 
-            for (Int32 i = 0; i < AdjustmentInfo.Count; i++) AdjustmentInfo[i].Save(writer);
+                for (Int32 i = 0; i < AdjustmentInfo.Count; i++) AdjustmentInfo[i].Save(writer);
+            }
         }
 
         public List<Layer.Channel> Channels
@@ -1533,7 +1468,11 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get { return !m_flags[m_visibleBit]; }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-            set { m_flags[m_visibleBit] = !value; }
+            set
+            {
+                m_flags[m_visibleBit] = !value;
+                OnChanged(new BelrorelImageChangeStateEventArgs(BelrorelImageChangeState.LayerVisibilityChanged));
+            }
         }
 
         public bool ProtectTrans
@@ -1647,22 +1586,9 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             public void Save(BinaryReverseWriter writer)
             {
-                writer.Write(m_data.Length);
-                writer.Write(Data);
-
-                if (Layer == null) return;
-
-                writer.BaseStream.Position += Encoding.BigEndianAsserter.Eval (0, writer);
-
-                if (Layer.PsdFile == null) return;
-                if (Layer.SortedChannels == null) return;
-
-                short stop = Convert.ToInt16(m_layer.SortedChannels.Keys.Count);
-                for (Int16 i = 0; i < stop; i++)
-                {
-                    writer.Write(m_layer.SortedChannels.Keys[i]);
-                    writer.BaseStream.Position += Encoding.BigEndianAsserter.Eval(0, writer);
-                }
+                byte[] data = m_data ?? new byte[0];
+                writer.Write(data.Length);
+                writer.Write(data);
             }
         }
 
@@ -1775,35 +1701,26 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
                 this.m_layer = layer;
                 this.m_rect = reader.ReadRectangle();
                 this.m_defaultColor = reader.ReadByte();
-                byte flags = reader.ReadByte();
-                this.Disabled = (flags & 2) != 0;
-
-                LoadPixelData(reader);
+                this.m_flags = new BitVector32(reader.ReadByte());
+                // The pixels are in the user mask channel (-2) of the layer.
             }
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             public void Save(BinaryReverseWriter writer)
             {
-                writer.Write(m_rect.Left);
-                writer.Write(m_rect.Top);
-                writer.Write(m_rect.Right);
-                writer.Write(m_rect.Bottom);
+                writer.Write(m_rect);
                 writer.Write(m_defaultColor);
                 writer.Write((Byte)this.m_flags.Data);
-                SavePixelData(writer);
+                writer.Write((Int16)0);
             }
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-            internal void LoadPixelData(BinaryReverseReader reader)
+            internal void LoadPixelData(byte[] data)
             {
                 Int32 width  = m_rect.Width;
                 Int32 height = m_rect.Height;
                 Int64 size   = (Int64)width * (Int64)height;
-                if (width < 0 || height < 0 || size > reader.BaseStream.Length - reader.BaseStream.Position)
-                    throw new InvalidDataException("Layer mask size exceeds the available data.");
-
-                byte[] data = reader.ReadBytes((Int32)size);
-                if (data.Length < size)
+                if (width < 0 || height < 0 || data == null || data.Length < size)
                     throw new InvalidDataException("Layer mask size exceeds the available data.");
 
                 iMaskBelrorelSegmentedBitmap = new BelrorelSegmentedBitmap(m_rect.Width, m_rect.Height);
@@ -1818,7 +1735,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
             }
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-            internal void SavePixelData(BinaryReverseWriter writer)
+            internal byte[] GetPixelData()
             {
                 byte[] data = new byte[Rect.Width  * Rect.Height];
 
@@ -1830,7 +1747,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
                     }
                 }
 
-                writer.Write(data);
+                return data;
             }
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -1928,8 +1845,8 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             public void Save(BinaryReverseWriter writer)
             {
-                writer.Write(("8BIM").ToCharArray());
-                writer.Write(Key.ToCharArray());
+                // Key holds the signature and the key ("8BIMluni").
+                writer.Write(System.Text.Encoding.ASCII.GetBytes(Key));
 
                 writer.Write(Data.Length);
                 writer.Write(Data);

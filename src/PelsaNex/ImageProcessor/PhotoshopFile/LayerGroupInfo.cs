@@ -1,4 +1,3 @@
-using PelsaNex.ImageProcessor.IO;
 
 namespace PelsaNex.ImageProcessor.PhotoshopFile
 {

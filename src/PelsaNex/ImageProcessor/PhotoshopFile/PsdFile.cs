@@ -17,7 +17,7 @@ using PelsaNex.Utils.ExceptionExtensions;
 
 namespace PelsaNex.ImageProcessor.PhotoshopFile
 {
-    public class PsdFile : IDisposable
+    public class PsdFile : IDisposable, IBelrorelImageFormat
     {
         private bool iDisposed = false;
 
@@ -47,6 +47,9 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
         private byte[] GlobalLayerMaskData;
         public byte[][] m_imageData;
         private ImageCompression m_imageCompression;
+        private PsdFileLoadStatus iLoadStatus;
+        private bool iLayersChanged;
+        private Layer iBaseLayer;
 
         public enum ColorModes
         {
@@ -321,8 +324,11 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
             {
                 return;
             }
+
+            m_imageData = null;
         }
 
+        // Builds the image data planes of the flattened bitmap (RGB or Grayscale, over white).
         private void CreateImageData()
         {
             if (iDisposed)
@@ -330,10 +336,32 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
                 throw new PsdFileDisposedException(iThisModule);
             }
 
-            if (m_imageData == null)
+            if (iFlattenedBitmap == null || (m_colorMode != ColorModes.RGB && m_colorMode != ColorModes.Grayscale))
             {
                 return;
             }
+
+            m_channels = (short)(m_colorMode == ColorModes.Grayscale ? 1 : 3);
+            m_imageData = new byte[m_channels][];
+            for (int c = 0; c < m_channels; ++c)
+            {
+                m_imageData[c] = new byte[m_columns * m_rows];
+            }
+
+            iFlattenedBitmap.LockBits();
+            for (int y = 0; y < m_rows; ++y)
+            {
+                for (int x = 0; x < m_columns; ++x)
+                {
+                    Color clr = iFlattenedBitmap.GetPixelColor(x, y);
+                    int[] rgb = { clr.R, clr.G, clr.B };
+                    for (int c = 0; c < m_channels; ++c)
+                    {
+                        m_imageData[c][y * m_columns + x] = (byte)((rgb[c] * clr.A + 255 * (255 - clr.A)) / 255);
+                    }
+                }
+            }
+            iFlattenedBitmap.UnlockBits();
         }
 
         // Event
@@ -390,6 +418,14 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
             iFlattenedBitmap = new DotNetBitmapWrapper(Width, Height);
             iFlattenedBitmap.Changed = AssignNewFlattenedDotNetBitmapWrapper;
 
+            m_version = 1;
+            m_depth = 8;
+            m_columns = Width;
+            m_rows = Height;
+            m_colorMode = cm;
+            m_channels = (short)(cm == ColorModes.Grayscale ? 1 : 3);
+            m_layers = new List<Layer>();
+
             // Так как свойство Transforms, описанное ниже, вызывается в конструкторе класса PsdFile
             // ДО использования данного конструктора -
             // справедлива установка 32-битового поставщика трансформаторов в качестве поставщика по умолчанию
@@ -432,12 +468,13 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
                 return null;
             }
 
+            FileName = fileName;
             try
             {
                 using (var stream = File.OpenRead(fileName))
                 {
                     BinaryReverseReader reader = new BinaryReverseReader(stream);
-                    PsdFileLoadStatus psdFileLoadStatus = new PsdFileLoadStatus();
+                    PsdFileLoadStatus psdFileLoadStatus = iLoadStatus = new PsdFileLoadStatus();
 
                     LoadHeader(reader);
                     LoadColorModeData(reader);
@@ -474,7 +511,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
                 using (var stream = File.OpenRead(fileName))
                 {
                     BinaryReverseReader reader = new BinaryReverseReader(stream);
-                    PsdFileLoadStatus psdFileLoadStatus = new PsdFileLoadStatus();
+                    PsdFileLoadStatus psdFileLoadStatus = iLoadStatus = new PsdFileLoadStatus();
 
                     LoadHeader(reader);
                     LoadColorModeData(reader);
@@ -509,7 +546,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
             ProgressValueCallback progressCallback
         )
         {
-            PsdFileLoadStatus psdFileLoadStatus = new PsdFileLoadStatus();
+            PsdFileLoadStatus psdFileLoadStatus = iLoadStatus = new PsdFileLoadStatus();
             try
             {
 
@@ -881,6 +918,13 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
                 }
             }
 
+            // Without a thumbnail resource the thumbnail is made from the composite image.
+            if (!ImageResources.Exists(PSDBitmapProvider.IsThumbnailResource))
+            {
+                reader.BaseStream.Seek(reader.ReadReverseInt32(), SeekOrigin.Current);
+                LoadImage(reader);
+            }
+
             using (
                 DotNetBitmapWrapper thumbnailBitmap = ((PSDBitmapProvider)BitmapProviderFactory.CreateProvider("PSDBitmapProvider")).LoadThumbnail(this, true)
                   )
@@ -892,7 +936,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
 
                 bitmap = new DotNetBitmapWrapper(thumbnailBitmap.Width, thumbnailBitmap.Height);
                 bitmap.TransparentBackground = true;
-                bitmap.WorkingBitmap = thumbnailBitmap.WorkingBitmap;
+                bitmap.WorkingBitmap = new Bitmap(thumbnailBitmap.WorkingBitmap);
             }
 
             return bitmap;
@@ -940,11 +984,19 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
                 return;
             }
 
+            if (iLayersChanged || m_imageData == null)
+            {
+                MergeLayers();
+                CreateImageData();
+            }
+
             BinaryReverseWriter writer = new BinaryReverseWriter(stream);
             SaveHeader(writer);
             SaveColorModeData(writer);
             SaveImageResources(writer);
             SaveLayerAndMaskInfo(writer, layerCompression, autoDispose, progressCallback);
+            SaveImage(writer);
+            writer.Flush();
         }
 
         internal void AnyLayer_Changed(
@@ -952,7 +1004,66 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
             BelrorelImageChangeStateEventArgs ea
         )
         {
-            OnChanged(new BelrorelImageChangeStateEventArgs());
+            iLayersChanged = true;
+            OnChanged(ea);
+        }
+
+        // Layers were added, removed or moved: the composite is made again from them.
+        internal void LayersChanged(BelrorelImageChangeState state)
+        {
+            AnyLayer_Changed(this, new BelrorelImageChangeStateEventArgs(state));
+        }
+
+        // Draws the visible layers (with their opacity) over a transparent bitmap of the image size
+        // and takes it as the flattened bitmap.
+        internal void MergeLayers()
+        {
+            if (m_layers == null || (m_layers.Count == 0 && iFlattenedBitmap != null))
+            {
+                return;
+            }
+
+            DotNetBitmapWrapper merged = new DotNetBitmapWrapper(m_columns, m_rows, PixelFormat.Format32bppArgb);
+            using (Graphics g = merged.AcquireGraphics())
+            {
+                foreach (Layer layer in m_layers)
+                {
+                    if (!layer.Visible || layer.Rect.Width <= 0 || layer.Rect.Height <= 0)
+                    {
+                        continue;
+                    }
+
+                    ImageAttributes attributes = new ImageAttributes();
+                    attributes.SetColorMatrix(new ColorMatrix { Matrix33 = layer.Opacity / 255f });
+                    g.DrawImage(layer.AsDotNetBitmapWrapper(false).WorkingBitmap, layer.Rect, 0, 0, layer.Rect.Width, layer.Rect.Height, GraphicsUnit.Pixel, attributes);
+                }
+            }
+
+            iFlattenedBitmap = merged;
+            iFlattenedBitmap.Changed = AssignNewFlattenedDotNetBitmapWrapper;
+            iLayersChanged = false;
+        }
+
+        // Draws the flattened image at x, y with the size width x height into bmp (a new bitmap of
+        // that size when bmp is null).
+        public void GetFlattenedBitmap(ref DotNetBitmapWrapper bmp, float x, float y, int width, int height)
+        {
+            if (iDisposed)
+            {
+                throw new PsdFileDisposedException(iThisModule);
+            }
+
+            if (iLayersChanged || iFlattenedBitmap == null)
+            {
+                MergeLayers();
+            }
+
+            if (bmp == null)
+            {
+                bmp = new DotNetBitmapWrapper(width, height, PixelFormat.Format32bppArgb);
+            }
+
+            iFlattenedBitmap.CopyTo(bmp, (int)x, (int)y, width, height);
         }
 
         #endregion
@@ -988,6 +1099,95 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
 
                 fTransforms = value;
             }
+        }
+
+        public int Width => m_columns;
+
+        public int Height => m_rows;
+
+        // The whole image as a layer (its rectangle).
+        public Layer BaseLayer
+        {
+            get
+            {
+                if (iBaseLayer == null || iBaseLayer.Rect.Width != m_columns || iBaseLayer.Rect.Height != m_rows)
+                {
+                    iBaseLayer = new Layer(this) { Rect = new Rectangle(0, 0, m_columns, m_rows) };
+                }
+
+                return iBaseLayer;
+            }
+        }
+
+        // The provider that holds this file.
+        internal PSDBitmapProvider Linker { get; set; }
+
+        // The file last loaded from.
+        public string FileName { get; private set; }
+
+        public ILoadStatus LoadStatus => iLoadStatus;
+
+        // A feature of the file that is not supported: listed in the load status.
+        internal void AddAlert(string feature)
+        {
+            if (iLoadStatus != null)
+            {
+                iLoadStatus.SetUnsupportedFeaturesMainMessage(ModuleData.FactorisedFieldStringValues.PsdFileContainsUnsupportedFeatures_WarningMessage);
+                iLoadStatus.AddUnsupportedFeatureToTheList(feature);
+            }
+        }
+
+        internal void GlobalDispose(bool disposing)
+        {
+            Dispose(disposing);
+        }
+
+        internal DotNetBitmapWrapper GetLayerBitmap(Layer layer, bool masked)
+        {
+            return layer.AsDotNetBitmapWrapper(masked);
+        }
+
+        // Lab a and b values: byte 0..255 stands for -128..127.
+        internal static sbyte[] Global_Get0Until255WithoutSign()
+        {
+            sbyte[] values = new sbyte[256];
+            for (int idx = 0; idx < 256; ++idx)
+            {
+                values[idx] = (sbyte)(idx - 128);
+            }
+
+            return values;
+        }
+
+        internal string ReadAsciiChars(BinaryReverseReader reader, int count)
+        {
+            return reader.ReadAsciiChars(count);
+        }
+
+        internal void WriteAsciiChars(BinaryReverseWriter writer, string s)
+        {
+            writer.WriteBytes(System.Text.Encoding.ASCII.GetBytes(s));
+        }
+
+        // A Pascal string padded (with its length byte) to a multiple of padding.
+        internal string ReadPascalString(BinaryReverseReader reader, int padding)
+        {
+            int length = reader.ReadByte();
+            string s = reader.ReadAsciiChars(length);
+            reader.ReadBytes((padding - (length + 1) % padding) % padding);
+            return s;
+        }
+
+        internal void WritePascalString(BinaryReverseWriter writer, string s, int padding)
+        {
+            s = s ?? string.Empty;
+            if (s.Length > 255)
+            {
+                s = s.Substring(0, 255);
+            }
+
+            writer.WritePascalString(s);
+            writer.WriteBytes(new byte[(padding - (s.Length + 1) % padding) % padding]);
         }
 
         public short Version
@@ -1210,7 +1410,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
             writer.WriteReverseInt16(m_channels);
             writer.WriteReverseInt32(m_rows);
             writer.WriteReverseInt32(m_columns);
-            writer.WriteReverseInt16(m_depth);
+            writer.WriteReverseInt16((short)m_depth);
             writer.WriteReverseInt16((short)m_colorMode);
         }
 
@@ -1249,7 +1449,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
             ImageResource res
             )
         {
-            return res.ResourceID == (short)ResourceID.ResolutionInfo;
+            return res.ResourceID == (short)ImageResourceType.ResolutionInfo;
         }
 
         public ResolutionInfo Resolution
@@ -1262,7 +1462,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
                 }
 
                 IEnumerable<ImageResource> iter = m_imageResources.Where(IsResolutionInfo);
-                Debug.Assert(iter.Count() <= 1);
+                System.Diagnostics.Debug.Assert(iter.Count() <= 1);
 
                 using (IEnumerator<ImageResource> irEnum = iter.GetEnumerator())
                 {
@@ -1281,7 +1481,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
                         return BelrorelImageResolutionInfo.GetDefaultResolutionInfo();
                     }
 
-                    Debug.Assert(res != null);
+                    System.Diagnostics.Debug.Assert(res != null);
                     return BelrorelImageResolutionInfo.GetResolutionInfo(res);
                 }
             }
@@ -1293,7 +1493,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
                 }
 
                 IEnumerable<ImageResource> iter = m_imageResources.Where(IsResolutionInfo);
-                Debug.Assert(iter.Count() <= 1);
+                System.Diagnostics.Debug.Assert(iter.Count() <= 1);
 
                 using (IEnumerator<ImageResource> irEnum = iter.GetEnumerator())
                 {
@@ -1490,15 +1690,10 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
 
             for (int idx = 0; idx < numLayers; idx++)
             {
-                Layer layer = new Layer(this);
+                Layer layer = new Layer(reader, this, loadStatus);
                 layer.Changed += AnyLayer_Changed;
 
                 m_layers.Add(layer);
-            }
-
-            for (int idx = 0; idx < numLayers; idx++)
-            {
-                m_layers[idx].Read(reader, firstAlphaIsTransparency, loadStatus);
                 if (loadStatus.UnsupportedFeaturesPresent)
                 {
                     return; // Layers may serve in this case as an excuse only.
@@ -1547,15 +1742,10 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
 
             for (int idx = 0; idx < numLayers; idx++)
             {
-                Layer layer = new Layer(this);
+                Layer layer = new Layer(reader, this, loadStatus);
                 layer.Changed += AnyLayer_Changed;
 
                 m_layers.Add(layer);
-            }
-
-            for (int idx = 0; idx < numLayers; idx++)
-            {
-                m_layers[idx].Read(reader, firstAlphaIsTransparency, loadStatus);
                 if (loadStatus.UnsupportedFeaturesPresent)
                 {
                     return; // Layers may serve in this case as an excuse only.
@@ -1569,7 +1759,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
 
             for (int idx = 0; idx < numLayers; idx++)
             {
-                m_layers[idx].ReadPixelData(gr, previewWidth, previewHeight, reader);
+                m_layers[idx].ReadPixelData(reader);
                 if (loadStatus.UnsupportedFeaturesPresent)
                 {
                     return; // Layers may serve in this case as an excuse only.
@@ -1598,12 +1788,18 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
 
             for (int idx = 0; idx < m_layers.Count; ++idx)
             {
-                m_layers[idx].Write(tempWriter);
+                m_layers[idx].Save(tempWriter);
             }
 
             for (int idx = 0; idx < m_layers.Count; ++idx)
             {
                 m_layers[idx].WritePixelData(tempWriter, layerCompression);
+            }
+
+            // The layer info length is rounded up to an even number of bytes.
+            if (memstream.Length % 2 == 1)
+            {
+                tempWriter.Write((byte)0);
             }
 
             Int32 length = (int)memstream.Length; // 0 is okay
@@ -1697,11 +1893,18 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
             switch (m_imageCompression)
             {
                 case ImageCompression.Raw:
+                    m_imageData = new byte[m_channels][];
+                    for (int c = 0; c < m_channels; ++c)
+                    {
+                        m_imageData[c] = reader.ReadPlus4(m_columns * m_rows);
+                    }
+                    DecodeImageData();
                     break;
 
 
                 case ImageCompression.Rle:
                     LoadDirectlyToBitmapRLE(reader);
+                    DecodeImageData();
                     break;
 
                 default:
@@ -1737,22 +1940,37 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
                 }
             }
 
-            byte[] res = null;
+            m_imageData = new byte[m_channels][];
 
             for (int c = 0; c < m_channels; ++c)
             {
+                m_imageData[c] = new byte[m_columns * m_rows];
                 for (int j = 0; j < m_rows; ++j)
                 {
                     UInt16 byteCount = (UInt16)byteCounts[c * m_rows + j];
 
-                    byte[] buf = reader.ReadBytes(byteCount);
+                    byte[] buf = reader.ReadPlus4(byteCount);
 
                     byte[] rle = ImageCompressionExtensions.DecodeRLE(buf, m_columns);
 
-                    res = new byte[rle.Length + ((res == null) ? 0 : res.Length)];
-                    rle.CopyTo(res, res.Length - rle.Length);
+                    rle.CopyTo(m_imageData[c], j * m_columns);
                 }
             }
+        }
+
+        // The flattened bitmap of the image data planes, by colour mode.
+        private void DecodeImageData()
+        {
+            iFlattenedBitmap = new DotNetBitmapWrapper(m_columns, m_rows);
+            iFlattenedBitmap.LockBits();
+            DecodeFromRGB(iFlattenedBitmap, m_columns, m_rows);
+            DecodeFromGrayscale(iFlattenedBitmap, m_columns, m_rows);
+            DecodeFromCMYK(iFlattenedBitmap, m_columns, m_rows);
+            DecodeFromLAB(iFlattenedBitmap, m_columns, m_rows);
+            DecodeFromIndexed(iFlattenedBitmap, m_columns, m_rows);
+            DecodeFromMultichannel(iFlattenedBitmap, m_columns, m_rows);
+            iFlattenedBitmap.UnlockBits();
+            iFlattenedBitmap.Changed = AssignNewFlattenedDotNetBitmapWrapper;
         }
 
         private void SaveImage(BinaryReverseWriter writer)
@@ -1778,6 +1996,10 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
             {
                 case ImageCompression.Raw:
                     writer.WriteReverseInt16((Int16)ImageCompression.Raw);
+                    foreach (byte[] plane in m_imageData)
+                    {
+                        writer.WriteBytes(plane);
+                    }
                     break;
 
                 case ImageCompression.Rle:
@@ -1786,9 +2008,22 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
             }
         }
 
+        // Row byte counts of all channels, then the PackBits rows of all channels.
         private void SaveImageRLE(BinaryReverseWriter writer)
         {
             writer.WriteReverseInt16((Int16)ImageCompression.Rle);
+
+            byte[][] planes = new byte[m_channels][];
+            for (int c = 0; c < m_channels; ++c)
+            {
+                planes[c] = ImageCompressionExtensions.EncodeRLEPlane(m_imageData[c], m_columns, m_rows);
+                writer.Write(planes[c], 0, m_rows * 2);
+            }
+
+            for (int c = 0; c < m_channels; ++c)
+            {
+                writer.Write(planes[c], m_rows * 2, planes[c].Length - m_rows * 2);
+            }
         }
 
         #endregion // PsdFile Methods

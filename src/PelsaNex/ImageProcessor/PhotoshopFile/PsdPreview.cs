@@ -1,5 +1,4 @@
 using System.Drawing;
-using PelsaNex.ImageProcessor.IO;
 
 namespace PelsaNex.ImageProcessor.PhotoshopFile
 {

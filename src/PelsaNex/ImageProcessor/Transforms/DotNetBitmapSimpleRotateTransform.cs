@@ -6,7 +6,6 @@ namespace PelsaNex.ImageProcessor.Transforms
 	using PelsaNex.ImageProcessor.Algorithms;
     using PelsaNex.ImageProcessor.Bitmaps;
 	using PelsaNex.ImageProcessor.PhotoshopFile;
-    using PelsaNex.ImageProcessor.Lzw;
 	using System.Drawing;
 	using System.Drawing.Imaging;
 	

@@ -1,6 +1,5 @@
 using System;
 using PelsaNex.ImageProcessor.Bitmaps;
-using PelsaNex.ResourceManager;
 
 namespace PelsaNex.ImageProcessor.Transforms
 {
