@@ -15,6 +15,20 @@ namespace PelsaNex.ImageProcessor.Bitmaps
 		private List<BelrorelImageChangeState>  fStates = new List<BelrorelImageChangeState>();
 		private Hashtable  iParams = new Hashtable();	
 
+		/// <summary>
+		/// Arguments with no change state.
+		/// </summary>
+		public static new readonly BelrorelImageChangeStateEventArgs Empty = new BelrorelImageChangeStateEventArgs();
+
+		public BelrorelImageChangeStateEventArgs()
+		{
+		}
+
+		public BelrorelImageChangeStateEventArgs(BelrorelImageChangeState state)
+		{
+			fStates.Add(state);
+		}
+
 		public List<BelrorelImageChangeState>  States
 		{
 			get  {  return fStates;  }
@@ -134,6 +148,28 @@ namespace PelsaNex.ImageProcessor.Bitmaps
         /// <summary>
         /// Copies the fields directly, with no further checks on the values.
         /// </summary>
+        /// <summary>
+        /// A usable resolution: 300 dpi when none is known.
+        /// </summary>
+        public void ChooseBestDpi()
+        {
+            if (fDPI == 0)
+                fDPI = 300;
+        }
+
+        /// <summary>
+        /// The PSD resolution resource when a file has none: 72 dpi.
+        /// </summary>
+        public static PelsaNex.ImageProcessor.PhotoshopFile.ResolutionInfo GetDefaultResolutionInfo()
+        {
+            return new PelsaNex.ImageProcessor.PhotoshopFile.ResolutionInfo(72);
+        }
+
+        public static PelsaNex.ImageProcessor.PhotoshopFile.ResolutionInfo GetResolutionInfo(PelsaNex.ImageProcessor.PhotoshopFile.ImageResource res)
+        {
+            return new PelsaNex.ImageProcessor.PhotoshopFile.ResolutionInfo(res);
+        }
+
         public void Assign(BelrorelImageResolutionInfo liri)
         {
             this.fDPI = liri.fDPI;
