@@ -247,10 +247,10 @@ namespace PelsaNex.ImageProcessor.Bitmaps
         public void LoadFromStream(System.IO.Stream stream)
         {
             System.IO.BinaryReader r = new System.IO.BinaryReader(stream);
-            byte[] sig = r.ReadBytes(4);
-            int width = r.ReadInt32(), height = r.ReadInt32();
-            if (sig.Length != 4 || sig[0] != iSignature[0] || sig[1] != iSignature[1] || sig[2] != iSignature[2] || sig[3] != iSignature[3]
-                || width < 0 || height < 0 || (long)width * height > stream.Length - stream.Position)
+            byte[] head = r.ReadBytes(12);
+            int width = head.Length == 12 ? BitConverter.ToInt32(head, 4) : -1, height = head.Length == 12 ? BitConverter.ToInt32(head, 8) : -1;
+            if (width < 0 || height < 0 || head[0] != iSignature[0] || head[1] != iSignature[1] || head[2] != iSignature[2] || head[3] != iSignature[3]
+                || (long)width * height > stream.Length - stream.Position)
                 throw new System.IO.InvalidDataException("Not a segmented bitmap (.lcf) file.");
             Data = new byte[width, height];
             for (int y = 0; y < height; y++)

@@ -60,41 +60,47 @@ internal partial class BelrorelSegmentedBitmapProvider: ISyncLock , IBitmapProvi
 
         public void FillOpenableFormats(Dictionary<string, string> openableFormats)
         {
+            openableFormats.Add(cFilesFilter, cFilesFilterSpec);
         }
 
         public void FillSavableFormats(Dictionary<string, SaveFormatProperties> savableFormats)
         {
+            savableFormats.Add(cFilesFilter, new SaveFormatProperties(cFilesFilterSpec, new string[] { ".lcf" }, false, 0, 1.0f, false, false, false, false));
         }
 
-        /// <summary>
-        /// Dispose leaves iDisposed false and releases nothing, so calling it more than once has no
-        /// effect.
-        /// </summary>
+        /// <summary>The own format of segmented bitmaps (see BelrorelSegmentedBitmap).</summary>
+        private const string cFilesFilter = "*.lcf", cFilesFilterSpec = "Segmented bitmap";
+
         public void Dispose()
         {
+            Dispose(true);
         }
 
         public void Clear()
         {
+            iBelrorelSegmentedBitmap = new BelrorelSegmentedBitmap();
+            fIsLoaded = false;
+            if (iCleared != null) iCleared(this, EventArgs.Empty);
         }
 
-        /// <summary>
-        /// Returns null rather than a status object, so callers must check for null before reading
-        /// any load result.
-        /// </summary>
         public ILoadStatus LoadFromFile(string fullFilePath, CommonDelegates.ProgressValueCallback progressCallback)
         {
-            return null;
+            using (System.IO.FileStream fs = System.IO.File.OpenRead(fullFilePath))
+                return LoadFromStream(fs, progressCallback);
         }
 
+        /// <summary>The whole bitmap is loaded; the preview size is not used.</summary>
         public ILoadStatus LoadFromFile(string fullFilePath, Graphics gr, int previewWidth, int previewHeight, CommonDelegates.ProgressValueCallback progressCallback)
         {
-            return null;
+            return LoadFromFile(fullFilePath, progressCallback);
         }
 
         public ILoadStatus LoadFromStream(System.IO.Stream stream, CommonDelegates.ProgressValueCallback progressCallback)
         {
-            return null;
+            BelrorelSegmentedBitmap bmp = new BelrorelSegmentedBitmap();
+            bmp.LoadFromStream(stream);
+            AssignNewBelrorelSegmentedBitmap(bmp);
+            return new BelrorelLoadingStatus(new IBelrorelImageFormat[0]);
         }
 
         public void LoadAsThumbnailFromFile(string fullFilePath, int maxWidth, int maxHeight)
@@ -105,42 +111,76 @@ internal partial class BelrorelSegmentedBitmapProvider: ISyncLock , IBitmapProvi
         {
         }
 
+        /// <summary>Saves in the own format (.lcf) whatever the save format.</summary>
         public void SaveToFile(string fullFilePath, SaveFormat saveFormat, bool autoDispose, CommonDelegates.ProgressValueCallback progressCallback)
         {
+            iBelrorelSegmentedBitmap.SaveToFile(fullFilePath);
+            if (autoDispose) Dispose();
         }
 
         public void SaveToStream(System.IO.Stream stream, SaveFormat saveFormat, bool autoDispose, CommonDelegates.ProgressValueCallback progressCallback)
         {
+            iBelrorelSegmentedBitmap.SaveToStream(stream);
+            if (autoDispose) Dispose();
         }
 
         /// <summary>
-        /// Always returns null. Callers expecting a bitmap to draw or dispose must handle null.
+        /// A new gray bitmap: each value becomes an opaque pixel of that level.
         /// </summary>
         public DotNetBitmapWrapper GetFlattenedDotNetBitmapWrapper()
         {
-            return null;
+            BelrorelSegmentedBitmap seg = iBelrorelSegmentedBitmap;
+            DotNetBitmapWrapper bmp = new DotNetBitmapWrapper(seg.Width, seg.Height, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
+            using (bmp.LockBits(System.Drawing.Imaging.ImageLockMode.WriteOnly, System.Drawing.Imaging.PixelFormat.Format32bppArgb))
+                unsafe
+                {
+                    for (int y = 0; y < seg.Height; y++)
+                        for (int x = 0; x < seg.Width; x++)
+                            ((uint*)bmp.Lines[y])[x] = 0xff000000u | (uint)(seg.Data[x, y] * 0x010101);
+                }
+            return bmp;
         }
 
         public void ToDotNetBitmapWrapper(DotNetBitmapWrapper finalBitmap, float xOrigin, float yOrigin, float fragmentW, float fragmentH)
         {
+            using (DotNetBitmapWrapper bmp = GetFlattenedDotNetBitmapWrapper())
+                finalBitmap.DrawDotNetBitmapWrapper(bmp, new Rectangle(0, 0, finalBitmap.Width, finalBitmap.Height),
+                    xOrigin, yOrigin, fragmentW, fragmentH, GraphicsUnit.Pixel, null);
         }
 
         public void Assign(IBitmapProvider otherProvider)
         {
+            FromDotNetBitmapWrapper(otherProvider.GetFlattenedDotNetBitmapWrapper(), otherProvider.PixelFormat);
         }
 
+        /// <summary>
+        /// Takes the gray level (the mean of red, green and blue) of each pixel.
+        /// </summary>
         public void FromDotNetBitmapWrapper(DotNetBitmapWrapper bmp, BelrorelPixelFormat pixelFormat)
         {
+            BelrorelSegmentedBitmap seg = new BelrorelSegmentedBitmap(bmp.Width, bmp.Height);
+            using (bmp.LockBits(System.Drawing.Imaging.ImageLockMode.ReadOnly, System.Drawing.Imaging.PixelFormat.Format32bppArgb))
+                unsafe
+                {
+                    for (int y = 0; y < seg.Height; y++)
+                        for (int x = 0; x < seg.Width; x++)
+                        {
+                            byte* p = bmp.Lines[y] + x * 4;
+                            seg.Data[x, y] = (byte)((p[0] + p[1] + p[2] + 1) / 3);
+                        }
+                }
+            AssignNewBelrorelSegmentedBitmap(seg);
         }
 
         public BelrorelImage ParentBelrorelImage
         {
             get
             {
-                return null;
+                return fParentBelrorelImage;
             }
             set
             {
+                fParentBelrorelImage = value;
             }
         }
 
@@ -148,10 +188,11 @@ internal partial class BelrorelSegmentedBitmapProvider: ISyncLock , IBitmapProvi
         {
             get
             {
-                return null;
+                return fProviderName;
             }
             set
             {
+                fProviderName = value;
             }
         }
 
@@ -159,13 +200,11 @@ internal partial class BelrorelSegmentedBitmapProvider: ISyncLock , IBitmapProvi
         {
             get
             {
-                // This getter reports loaded for every instance, even though the constructor sets
-                // fIsLoaded to false. The setter discards its value, so the flag cannot be toggled
-                // from outside.
-                return true;
+                return fIsLoaded;
             }
             set
             {
+                fIsLoaded = value;
             }
         }
 
@@ -173,7 +212,7 @@ internal partial class BelrorelSegmentedBitmapProvider: ISyncLock , IBitmapProvi
         {
             get
             {
-                return 0;
+                return iBelrorelSegmentedBitmap.Width;
             }
         }
 
@@ -181,7 +220,7 @@ internal partial class BelrorelSegmentedBitmapProvider: ISyncLock , IBitmapProvi
         {
             get
             {
-                return 0;
+                return iBelrorelSegmentedBitmap.Height;
             }
         }
 
@@ -189,8 +228,6 @@ internal partial class BelrorelSegmentedBitmapProvider: ISyncLock , IBitmapProvi
         {
             get
             {
-                // PixelFormat is the one public property here that reads instance state. Width,
-                // Height and the original sizes always return 0.
                 return fPixelFormat;
             }
         }
@@ -199,7 +236,7 @@ internal partial class BelrorelSegmentedBitmapProvider: ISyncLock , IBitmapProvi
         {
             get
             {
-                return 0;
+                return Width;
             }
         }
 
@@ -207,7 +244,7 @@ internal partial class BelrorelSegmentedBitmapProvider: ISyncLock , IBitmapProvi
         {
             get
             {
-                return 0;
+                return Height;
             }
         }
 
@@ -215,7 +252,7 @@ internal partial class BelrorelSegmentedBitmapProvider: ISyncLock , IBitmapProvi
         {
             get
             {
-                return null;
+                return iBelrorelSegmentedBitmapTransforms;
             }
         }
 
@@ -223,34 +260,31 @@ internal partial class BelrorelSegmentedBitmapProvider: ISyncLock , IBitmapProvi
         {
             get
             {
-                return null;
+                return fResolutionInfo;
             }
         }
 
-        /// <summary>
-        /// The add and remove accessors discard the handler, so subscribers are never called and
-        /// iCleared stays unassigned.
-        /// </summary>
         public event EventHandler Cleared
         {
             add
             {
+                iCleared += value;
             }
             remove
             {
+                iCleared -= value;
             }
         }
 
-        /// <summary>
-        /// Handlers passed here are not stored in iChanged, so OnChanged has nothing to raise.
-        /// </summary>
         public event BelrorelImageChangeStateEventHandler Changed
         {
             add
             {
+                iChanged += value;
             }
             remove
             {
+                iChanged -= value;
             }
         }
 
@@ -261,7 +295,7 @@ internal partial class BelrorelSegmentedBitmapProvider: ISyncLock , IBitmapProvi
         {
             get
             {
-                return null;
+                return iSyncLock;
             }
         }
 
@@ -273,13 +307,12 @@ internal partial class BelrorelSegmentedBitmapProvider: ISyncLock , IBitmapProvi
 
         #region ICloneable Members
 
-        /// <summary>
-        /// Clone returns null rather than a copy, so any cast or member access on the result needs
-        /// a null check.
-        /// </summary>
         public object Clone()
         {
-            return null;
+            BelrorelSegmentedBitmapProvider res = new BelrorelSegmentedBitmapProvider(fProviderName) { ParentBelrorelImage = fParentBelrorelImage };
+            res.AssignNewBelrorelSegmentedBitmap((BelrorelSegmentedBitmap)iBelrorelSegmentedBitmap.Clone());
+            res.fIsLoaded = fIsLoaded;
+            return res;
         }
 
         #endregion
@@ -373,8 +406,6 @@ internal partial class BelrorelSegmentedBitmapProvider: ISyncLock , IBitmapProvi
             this.iSyncLock = new LockableDefaultImplementation(iModuleName);
             this.iDisposed = false;
 
-            // The name is stored last, but the ProviderName getter returns null, so callers never
-            // see this value through the property.
             this.fProviderName = providerName;
         }
 
@@ -383,10 +414,16 @@ internal partial class BelrorelSegmentedBitmapProvider: ISyncLock , IBitmapProvi
         /// </summary>
         protected virtual void Dispose(bool disposing)
         {
+            if (iDisposed)
+                return;
+            iDisposed = true;
+            if (disposing)
+                iBelrorelSegmentedBitmap.Dispose();
         }
 
         protected void OnChanged(BelrorelImageChangeStateEventArgs ea)
         {
+            if (iChanged != null) iChanged(this, ea);
         }
 
         private void OnTransformProviderChanged(object sender, EventArgs e)
@@ -396,20 +433,16 @@ internal partial class BelrorelSegmentedBitmapProvider: ISyncLock , IBitmapProvi
         #endregion
 #region Internal Interface Implementation - Methods
 
-        /// <summary>
-        /// Returns null instead of the iBelrorelSegmentedBitmap created in the constructor, so no caller
-        /// gets that storage object through this method.
-        /// </summary>
         public BelrorelSegmentedBitmap GetDirectBelrorelSegmentedBitmapReference()
         {
-            return null;
+            return iBelrorelSegmentedBitmap;
         }
 
-        /// <summary>
-        /// The argument is ignored, so the existing segmented bitmap reference stays in place.
-        /// </summary>
         public void AssignNewBelrorelSegmentedBitmap(BelrorelSegmentedBitmap newBelrorelSegmentedBitmap)
         {
+            iBelrorelSegmentedBitmap = newBelrorelSegmentedBitmap;
+            fIsLoaded = true;
+            OnChanged(new BelrorelImageChangeStateEventArgs(BelrorelImageChangeState.Assigned));
         }
 
 

@@ -214,8 +214,8 @@ namespace PelsaNex.ImageProcessor.Bitmaps
         }
 
 		/// <summary>
-		/// The whole scale 0..200, where 100 nominal count (no shift) with step 1 
-        /// from 0 to 100, and step 2 from 100 to 200. 
+		/// The black position of the histogram in 0..100 percent of the levels (0 = no shift);
+        /// the gray position is in percent of the way from black to white (50 = no shift).
 		/// </summary>
         public int HistoBlackPos
 		{
@@ -328,6 +328,17 @@ namespace PelsaNex.ImageProcessor.Bitmaps
         /// </summary>
         public void SetToZero()
 		{
+			fMoveOffsetX = fMoveOffsetY = 0;
+			fAngleDegrees = fLeftOffset = fTopOffset = fRightOffset = fBottomOffset = 0;
+			fYellowCorrection = fMagentaCorrection = fCyanCorrection = 0;
+			fDensityCorrection = fGammaCorrection = fContrastCorrection = fSaturationCorrection = 0;
+			// The histogram levels untouched: black at 0, gray half way, white at 100 percent.
+			fHistoBlackPos = 0;
+			fHistoGrayPos = 50;
+			fHistoWhitePos = 100;
+			fHistoTable = null;
+			fLayerBlendingRadius = fLayerBlendingMaskOversize = 0;
+			fLayerOpacity = 100;
 		}
 	}
 }

@@ -124,7 +124,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
         /// </summary>
         public ILoadStatus LoadFromFile(String fullFilePath, ProgressValueCallback progressCallback)
         {
-            BelrorelEngine.PolyImageProEngine.LoadFromFile(fullFilePath, progressCallback);
+            iPolyImageProSession = BelrorelEngine.PolyImageProEngine.LoadFromFile(fullFilePath, progressCallback);
             PolyImageProLoadStatus polyImageProLoadStatus = new PolyImageProLoadStatus();
             return polyImageProLoadStatus;
         }
@@ -136,7 +136,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
         public ILoadStatus LoadFromFile(String fullFilePath, Graphics gr, int previewWidth,
             int previewHeight, ProgressValueCallback progressCallback)
         {
-            BelrorelEngine.PolyImageProEngine.LoadFromFile(fullFilePath, gr, previewWidth, previewHeight, progressCallback);
+            iPolyImageProSession = BelrorelEngine.PolyImageProEngine.LoadFromFile(fullFilePath, gr, previewWidth, previewHeight, progressCallback);
             PolyImageProLoadStatus polyImageProLoadStatus = new PolyImageProLoadStatus();
             return polyImageProLoadStatus;
         }
@@ -149,7 +149,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
         public void LoadAsThumbnailFromFile(String fullFilePath, int maxWidth, int maxHeight)
         {
             // Only this load path sets the loaded flag.
-            BelrorelEngine.PolyImageProEngine.LoadAsThumbnailFromFile(fullFilePath, maxWidth, maxHeight);
+            iPolyImageProSession = BelrorelEngine.PolyImageProEngine.LoadAsThumbnailFromFile(fullFilePath, maxWidth, maxHeight);
             fIsLoaded = true;
         }
 
@@ -182,7 +182,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
 
         public DotNetBitmapWrapper GetFlattenedDotNetBitmapWrapper()
         {
-            return null;
+            return BelrorelEngine.PolyImageProEngine.ToDotNetBitmapWrapper(iPolyImageProSession);
         }
 
         /// <summary>
@@ -285,6 +285,10 @@ namespace PelsaNex.ImageProcessor.Bitmaps
 
         public void FromDotNetBitmapWrapper(DotNetBitmapWrapper bmp, BelrorelPixelFormat pixelFormat)
         {
+            iPolyImageProSession = BelrorelEngine.PolyImageProEngine.FromDotNetBitmapWrapper(bmp);
+            fPixelFormat = pixelFormat;
+            fIsLoaded = true;
+            SetPolyImageProDefaultSessionParams();
         }
 
         #endregion
