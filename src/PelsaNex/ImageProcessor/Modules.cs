@@ -121,9 +121,8 @@ namespace PelsaNex.ImageProcessor
     /// <returns></returns>
     public static ModuleData GetInfo(string moduleName)
     {
-      // Returns null for any moduleName, including one present in the table, so callers must
-      // handle a null ModuleData.
-      return null;
+      // The module of this assembly, with the version the modules table lists for it.
+      return new ModuleData(moduleName, assemblyName, Mods[assemblyName]);
     }
 
     /// <summary>
@@ -132,8 +131,7 @@ namespace PelsaNex.ImageProcessor
     /// <returns></returns>
     public static string GetVersion()
     {
-      // Returns null, not the version listed for this assembly in the modules table.
-      return null;
+      return Mods[assemblyName];
     }
 
     /// <summary>

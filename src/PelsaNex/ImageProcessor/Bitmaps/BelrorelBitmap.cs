@@ -71,6 +71,10 @@ namespace PelsaNex.ImageProcessor.Bitmaps
 		/// </summary>
 		private BelrorelBitmap(BitmapProvider bitmapProvider)
 		{
+			iBitmapProvider.Changed -= iBitmapProvider_Changed;
+			iBitmapProvider = bitmapProvider;
+			iBitmapProvider.SetParentBelrorelImage(this);
+			iBitmapProvider.Changed += iBitmapProvider_Changed;
 		}
 
 		/// <summary>
@@ -79,6 +83,8 @@ namespace PelsaNex.ImageProcessor.Bitmaps
 		/// </summary>
 		public void Create(int width, int height, BelrorelPixelFormat pixelFormat)
 		{
+			iBitmapProvider.Create(width, height, pixelFormat);
+			OnCreated(EventArgs.Empty);
 		}
 
 		/// <summary>
@@ -87,6 +93,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
 		/// </summary>
 		protected override void Dispose(bool disposing)
 		{
+			base.Dispose(disposing);
 		}
 
 		/// <summary>
@@ -94,12 +101,14 @@ namespace PelsaNex.ImageProcessor.Bitmaps
 		/// </summary>
 		public PelsaNex.Utils.ILoadStatus LoadFromFile(string fullFilePath)
 		{
-			return null;
+			return LoadFromFile(fullFilePath, (PelsaNex.Utils.CommonDelegates.ProgressValueCallback)null);
 		}
 
 		public PelsaNex.Utils.ILoadStatus LoadFromFile(string fullFilePath, PelsaNex.Utils.CommonDelegates.ProgressValueCallback progressCallback)
 		{
-			return null;
+			PelsaNex.Utils.ILoadStatus status = iBitmapProvider.LoadFromFile(fullFilePath, progressCallback);
+			IsChanged = false;
+			return status;
 		}
 
 		/// <summary>
@@ -108,7 +117,9 @@ namespace PelsaNex.ImageProcessor.Bitmaps
 		/// </summary>
 		public PelsaNex.Utils.ILoadStatus LoadFromFile(string fullFilePath, System.Drawing.Graphics gr, int previewWidth, int previewHeight, PelsaNex.Utils.CommonDelegates.ProgressValueCallback progressCallback)
 		{
-			return null;
+			PelsaNex.Utils.ILoadStatus status = iBitmapProvider.LoadFromFile(fullFilePath, gr, previewWidth, previewHeight, progressCallback);
+			IsChanged = false;
+			return status;
 		}
 
 		/// <summary>
@@ -117,23 +128,30 @@ namespace PelsaNex.ImageProcessor.Bitmaps
 		/// </summary>
 		public PelsaNex.Utils.ILoadStatus LoadFromStream(System.IO.Stream stream, string fullFilePath, PelsaNex.Utils.CommonDelegates.ProgressValueCallback progressCallback)
 		{
-			return null;
+			PelsaNex.Utils.ILoadStatus status = iBitmapProvider.LoadFromStream(stream, fullFilePath, progressCallback);
+			IsChanged = false;
+			return status;
 		}
 
 		public void SaveToFile(string fullFilePath)
 		{
+			SaveToFile(fullFilePath, SaveFormat.Automatic, null);
 		}
 
 		public void SaveToFile(string fullFilePath, PelsaNex.Utils.CommonDelegates.ProgressValueCallback progressCallback)
 		{
+			SaveToFile(fullFilePath, SaveFormat.Automatic, progressCallback);
 		}
 
 		public void SaveToFile(string fullFilePath, SaveFormat saveFormat)
 		{
+			SaveToFile(fullFilePath, saveFormat, null);
 		}
 
 		public void SaveToFile(string fullFilePath, SaveFormat saveFormat, PelsaNex.Utils.CommonDelegates.ProgressValueCallback progressCallback)
 		{
+			iBitmapProvider.SaveToFile(fullFilePath, saveFormat, false, progressCallback);
+			IsChanged = false;
 		}
 
 		/// <summary>
@@ -142,6 +160,8 @@ namespace PelsaNex.ImageProcessor.Bitmaps
 		/// </summary>
 		public void SaveToStream(System.IO.Stream stream, string fullFilePath, SaveFormat saveFormat, bool autoDispose, PelsaNex.Utils.CommonDelegates.ProgressValueCallback progressCallback)
 		{
+			iBitmapProvider.SaveToStream(stream, fullFilePath, saveFormat, autoDispose, progressCallback);
+			IsChanged = false;
 		}
 
 		/// <summary>
@@ -151,11 +171,13 @@ namespace PelsaNex.ImageProcessor.Bitmaps
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void SaveToFileWithAutoDispose(string fullFilePath, SaveFormat saveFormat)
 		{
+			SaveToFileWithAutoDispose(fullFilePath, saveFormat, null);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void SaveToFileWithAutoDispose(string fullFilePath, SaveFormat saveFormat, PelsaNex.Utils.CommonDelegates.ProgressValueCallback progressCallback)
 		{
+			iBitmapProvider.SaveToFile(fullFilePath, saveFormat, true, progressCallback);
 		}
 
 		/// <summary>
@@ -163,7 +185,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
 		/// </summary>
 		public bool IsFormatOpenable(string fileName)
 		{
-			return true;
+			return iBitmapProvider.IsFormatOpenable(Path.GetExtension(fileName));
 		}
 
 		/// <summary>
@@ -171,7 +193,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
 		/// </summary>
 		public bool IsFormatSavable(string fileName)
 		{
-			return true;
+			return iBitmapProvider.IsFormatSavable(Path.GetExtension(fileName));
 		}
 
 		/// <summary>
@@ -180,7 +202,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
 		/// <returns>True if the file can be saved with layers.</returns>
 		public bool IsFormatSavableWithLayers(string fullFilePath)
 		{
-			return true;
+			return iBitmapProvider.IsFormatSavableWithLayers(Path.GetExtension(fullFilePath));
 		}
 
 		/// <summary>
@@ -188,9 +210,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
 		/// </summary>
 		public bool IsFormatSavebleWithLayers(SaveFormat saveFormat)
 		{
-			// Variant of the previous check that takes a SaveFormat instead of a path. Its name is
-			// spelled differently from the path-based method.
-			return true;
+			return iBitmapProvider.IsFormatSavebleWithLayers(saveFormat);
 		}
 
 		/// <summary>
@@ -198,6 +218,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
 		/// </summary>
 		public void FromBelrorelSegmentedBitmap(BelrorelSegmentedBitmap belrorelSegmentedBitmap, BelrorelPixelFormat pixelFormat)
 		{
+			iBitmapProvider.FromBelrorelSegmentedBitmap(belrorelSegmentedBitmap, pixelFormat);
 		}
 
 		/// <summary>
@@ -208,7 +229,9 @@ namespace PelsaNex.ImageProcessor.Bitmaps
 		/// <returns>A new BelrorelBitmap object.</returns>
 		public static BelrorelBitmap CreateFromBelrorelSegmentedBitmap(BelrorelSegmentedBitmap belrorelSegmentedBitmap, BelrorelPixelFormat pixelFormat)
 		{
-			return null;
+			BelrorelBitmap bitmap = new BelrorelBitmap();
+			bitmap.FromBelrorelSegmentedBitmap(belrorelSegmentedBitmap, pixelFormat);
+			return bitmap;
 		}
 
 		/// <summary>
@@ -218,6 +241,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
 		/// <param name="pixelFormat">Output bitmap pixel format</param>
 		public void FromDotNetBitmapWrapper(DotNetBitmapWrapper dotNetBitmap, BelrorelPixelFormat pixelFormat)
 		{
+			iBitmapProvider.FromDotNetBitmapWrapper(dotNetBitmap, pixelFormat);
 		}
 
 		/// <summary>
@@ -228,7 +252,9 @@ namespace PelsaNex.ImageProcessor.Bitmaps
 		/// <returns>A new BelrorelBitmap object.</returns>
 		public static BelrorelBitmap CreateFromDotNetBitmapWrapper(DotNetBitmapWrapper dotNetBitmap, BelrorelPixelFormat pixelFormat)
 		{
-			return null;
+			BelrorelBitmap bitmap = new BelrorelBitmap();
+			bitmap.FromDotNetBitmapWrapper(dotNetBitmap, pixelFormat);
+			return bitmap;
 		}
 
 		/// <summary>
@@ -237,7 +263,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
 		/// </summary>
 		public override object Clone()
 		{
-			return null;
+			return new BelrorelBitmap((BitmapProvider)iBitmapProvider.Clone());
 		}
 
 		/// <summary>
@@ -248,8 +274,54 @@ namespace PelsaNex.ImageProcessor.Bitmaps
 		{
 			get
 			{
-				return null;
+				return iBitmapProvider.Layers;
 			}
+		}
+
+		/// <summary>
+		/// An empty bitmap, for callers that need a "no bitmap" value.
+		/// </summary>
+		public static readonly BelrorelBitmap Empty = new BelrorelBitmap();
+
+		/// <summary>
+		/// Number of layers (0 for images without layers).
+		/// </summary>
+		public int LayerCount
+		{
+			get { return Layers == null ? 0 : Layers.Count; }
+		}
+
+		/// <summary>
+		/// The layers, index 0 at the bottom.
+		/// </summary>
+		public BelrorelLayerCollection BelrorelLayer
+		{
+			get { return new BelrorelLayerCollection(Layers); }
+		}
+
+		/// <summary>
+		/// Removes the layer; the Changed event tells of it (LayerDeleted).
+		/// </summary>
+		public void DeleteLayer(int layerIndex)
+		{
+			Layers.RemoveAt(layerIndex);
+		}
+
+		/// <summary>
+		/// Saves to the stream in the format (a layered PSD for .psd).
+		/// </summary>
+		public void Save(Stream stream, SaveFormat saveFormat, bool autoDispose, PelsaNex.Utils.CommonDelegates.ProgressValueCallback progressCallback)
+		{
+			SaveToStream(stream, null, saveFormat, autoDispose, progressCallback);
+		}
+
+		/// <summary>
+		/// A flattened copy of source shrunk (aspect kept) to fit in maxWidth x maxHeight.
+		/// </summary>
+		public BelrorelBitmap MaxDimension(BelrorelBitmap source, int maxWidth, int maxHeight)
+		{
+			DotNetBitmapWrapper bmp = PSDBitmapProvider.FitThumbnail(source.AsDotNetBitmapWrapper(), maxWidth, maxHeight);
+			return CreateFromDotNetBitmapWrapper(bmp, bmp.ChoosePixelFormat());
 		}
 
 		/// <summary>
@@ -259,8 +331,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
 		/// <returns>A System.Drawing.Imaging.PixelFormat constant.</returns>
 		public static PixelFormat BelrorelPixelFormatToDotNetPixelFormat(BelrorelPixelFormat belrorelFormat)
 		{
-			// Static, so a pixel format can be converted without an BelrorelBitmap instance.
-			return default(PixelFormat);
+			return DotNetBitmapWrapper.ToPixelFormat(belrorelFormat);
 		}
 	}
 }

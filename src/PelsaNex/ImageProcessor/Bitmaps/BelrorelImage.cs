@@ -99,6 +99,8 @@ namespace PelsaNex.ImageProcessor.Bitmaps
 		/// </example>
 		public void Dispose()
 		{
+			Dispose(true);
+			GC.SuppressFinalize(this);
 		}
 		/// <summary>
 		/// Member required by the ISyncLock interface this class implements.
@@ -107,7 +109,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
 		{
 			get
 			{
-				return null;
+				return iSyncLock;
 			}
 		}
 		/// <summary>
@@ -116,12 +118,17 @@ namespace PelsaNex.ImageProcessor.Bitmaps
 		/// </summary>
 		public void LinkToParentISyncLock(PelsaNex.Utils.Threading.ISyncLock parentSyncLock)
 		{
+			iSyncLock.LinkToParentISyncLock(parentSyncLock);
 		}
 		/// <summary>
 		/// Initializes a new instance of the BelrorelImage class.
 		/// </summary>
 		public BelrorelImage()
 		{
+			iSyncLock = new LockableDefaultImplementation(GetType().Name);
+			iBitmapProvider = new BitmapProvider();
+			iBitmapProvider.SetParentBelrorelImage(this);
+			iBitmapProvider.Changed += iBitmapProvider_Changed;
 		}
 		/// <summary>
 		/// Releases the unmanaged resources used by the System.Component and optionally releases the managed resources.
@@ -129,12 +136,20 @@ namespace PelsaNex.ImageProcessor.Bitmaps
 		/// <param name="disposing">true to release both managed and unmanaged resources; false to release only unmanaged resources.</param>
 		protected virtual void Dispose(bool disposing)
 		{
+			if (iDisposed)
+				return;
+			iDisposed = true;
+			if (disposing)
+				iBitmapProvider.Dispose();
+			OnDisposed(EventArgs.Empty);
 		}
 		/// <summary>
 		/// Clear an BelrorelImage disposing a BitmapProvider
 		/// </summary>
 		public void Clear()
 		{
+			iBitmapProvider.Clear();
+			OnCleared(EventArgs.Empty);
 		}
 		/// <summary>
 		/// Gets if an BelrorelImage instance is loaded.
@@ -143,7 +158,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
 		{
 			get
 			{
-				return true;
+				return iBitmapProvider.IsLoaded;
 			}
 		}
 		/// <summary>
@@ -153,7 +168,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
 		{
 			get
 			{
-				return 0;
+				return iBitmapProvider.Width;
 			}
 		}
 		/// <summary>
@@ -163,7 +178,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
 		{
 			get
 			{
-				return 0;
+				return iBitmapProvider.Height;
 			}
 		}
 		/// <summary>
@@ -173,7 +188,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
 		{
 			get
 			{
-				return default(PelsaNex.ImageProcessor.BelrorelPixelFormat);
+				return iBitmapProvider.PixelFormat;
 			}
 		}
 		/// <summary>
@@ -183,7 +198,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
 		{
 			get
 			{
-				return null;
+				return iBitmapProvider.FormatProperties;
 			}
 		}
 		/// <summary>
@@ -193,7 +208,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
 		{
 			get
 			{
-				return null;
+				return iBitmapProvider.ResolutionInfo;
 			}
 		}
 		/// <summary>
@@ -207,10 +222,12 @@ namespace PelsaNex.ImageProcessor.Bitmaps
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			add
 			{
+				iDisposedHandler += value;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			remove
 			{
+				iDisposedHandler -= value;
 			}
 		}
 		/// <summary>
@@ -219,6 +236,8 @@ namespace PelsaNex.ImageProcessor.Bitmaps
 		/// <param name="ea">Event arguments.</param>
 		protected virtual void OnDisposed(System.EventArgs ea)
 		{
+			if (iDisposedHandler != null)
+				iDisposedHandler(this, ea);
 		}
 		/// <summary>
 		/// Event for image cleaning.
@@ -228,10 +247,12 @@ namespace PelsaNex.ImageProcessor.Bitmaps
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			add
 			{
+				iClearedHandler += value;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			remove
 			{
+				iClearedHandler -= value;
 			}
 		}
 		/// <summary>
@@ -240,6 +261,8 @@ namespace PelsaNex.ImageProcessor.Bitmaps
 		/// <param name="ea">Event arguments.</param>
 		protected virtual void OnCleared(System.EventArgs ea)
 		{
+			if (iClearedHandler != null)
+				iClearedHandler(this, ea);
 		}
 		/// <summary>
 		/// Event for creating new image.
@@ -250,10 +273,12 @@ namespace PelsaNex.ImageProcessor.Bitmaps
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			add
 			{
+				iCreatedHandler += value;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			remove
 			{
+				iCreatedHandler -= value;
 			}
 		}
 		/// <summary>
@@ -262,6 +287,8 @@ namespace PelsaNex.ImageProcessor.Bitmaps
 		/// <param name="ea">Event arguments.</param>
 		protected virtual void OnCreated(System.EventArgs ea)
 		{
+			if (iCreatedHandler != null)
+				iCreatedHandler(this, ea);
 		}
 		/// <summary>
 		/// Event for image changing.
@@ -271,10 +298,12 @@ namespace PelsaNex.ImageProcessor.Bitmaps
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			add
 			{
+				iChangedHandler += value;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			remove
 			{
+				iChangedHandler -= value;
 			}
 		}
 		/// <summary>
@@ -283,18 +312,23 @@ namespace PelsaNex.ImageProcessor.Bitmaps
 		/// <param name="ea">Event arguments.</param>
 		protected virtual void OnChanged(BelrorelImageChangeStateEventArgs ea)
 		{
+			if (iChangedHandler != null)
+				iChangedHandler(this, ea);
 		}
 		/// <summary>
 		/// Triggers the Changed event.
 		/// </summary>
 		public void TriggerChangedEvent(BelrorelImageChangeStateEventArgs ea)
 		{
+			OnChanged(ea);
 		}
 		/// <summary>
 		/// Handles the Changed event of the iBitmapProvider.
 		/// </summary>
 		protected void iBitmapProvider_Changed(object sender, BelrorelImageChangeStateEventArgs e)
 		{
+			IsChanged = true;
+			OnChanged(e);
 		}
 		/// <summary>
 		/// Gets a set of transforms for a BelrorelImage instance.
@@ -304,7 +338,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
 			// Transform set exposed for this image through the ITransformsProvider interface.
 			get
 			{
-				return null;
+				return iBitmapProvider.Transforms;
 			}
 		}
 		/// <summary>
@@ -314,7 +348,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public virtual DotNetBitmapWrapper AsDotNetBitmapWrapper()
 		{
-			return null;
+			return iBitmapProvider.AsDotNetBitmapWrapper();
 		}
 		/// <summary>
 		/// Copies this image including layers into an existing DotNetBitmapWrapper optionally scaling and placing it onto a surface.
@@ -323,6 +357,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public virtual void ToDotNetBitmapWrapper(DotNetBitmapWrapper finalBitmap, float xOrigin, float yOrigin, float fragmentW, float fragmentH)
 		{
+			iBitmapProvider.ToDotNetBitmapWrapper(finalBitmap, xOrigin, yOrigin, fragmentW, fragmentH);
 		}
 		/// <summary>
 		/// Export this image into JPG file
@@ -331,6 +366,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public virtual void ExportAsJPG(string filePath)
 		{
+			iBitmapProvider.ExportAsJPG(filePath);
 		}
 		/// <summary>
 		/// Export this image into JPG file with thumbnail dimetions
@@ -341,6 +377,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public virtual void ExportAsJPGThumbnail(string filePath, int boxWidth, int boxHeight)
 		{
+			iBitmapProvider.ExportAsJPGThumbnail(filePath, boxWidth, boxHeight);
 		}
 		/// <summary>
 		/// Indicates change status of the image
@@ -351,10 +388,11 @@ namespace PelsaNex.ImageProcessor.Bitmaps
 			// themselves.
 			get
 			{
-				return true;
+				return fIsChanged;
 			}
 			set
 			{
+				fIsChanged = value;
 			}
 		}
 	}

@@ -4,35 +4,61 @@ using System.IO;
 namespace PelsaNex.ImageProcessor.Bitmaps
 {
 	/// <summary>
-	/// Thumbnail image; the shown members keep no state of their own.
+	/// Small image of a file, loaded fitted in a box.
 	/// </summary>
 	public class BelrorelThumbnail : BelrorelImage
 	{
     /// <summary>
-    /// Body is empty: the file is not read and the image stays as it was.
+    /// An empty thumbnail, for callers that need a "no thumbnail" value.
     /// </summary>
-    public void LoadFromFile(string fullFilePath, int maxWidth, int maxHeight)
-    {
-    }
+    public static readonly BelrorelThumbnail Empty = new BelrorelThumbnail();
 
-    public void LoadFromStream(Stream stream, string fullFilePath, int maxWidth, int maxHeight)
+    /// <summary>
+    /// Side of the box a thumbnail made by the file constructor fits in.
+    /// </summary>
+    public const int DefaultMaxDimension = 256;
+
+    public BelrorelThumbnail()
     {
     }
 
     /// <summary>
-    /// Returns null, so a caller that casts or uses the clone must handle null.
+    /// The thumbnail of the file, fitted in DefaultMaxDimension (the resize is high-quality bicubic
+    /// whatever the quality asked).
+    /// </summary>
+    public BelrorelThumbnail(string fullFilePath, System.Drawing.Drawing2D.InterpolationMode quality)
+    {
+      LoadFromFile(fullFilePath, DefaultMaxDimension, DefaultMaxDimension);
+    }
+
+    /// <summary>
+    /// Loads a small image of the file, fitted in maxWidth x maxHeight.
+    /// </summary>
+    public void LoadFromFile(string fullFilePath, int maxWidth, int maxHeight)
+    {
+      iBitmapProvider.LoadAsThumbnailFromFile(fullFilePath, maxWidth, maxHeight);
+    }
+
+    public void LoadFromStream(Stream stream, string fullFilePath, int maxWidth, int maxHeight)
+    {
+      iBitmapProvider.LoadAsThumbnailFromStream(stream, fullFilePath, maxWidth, maxHeight);
+    }
+
+    /// <summary>
+    /// A thumbnail with a copy of the pixels.
     /// </summary>
     public override Object Clone()
     {
-      return null;
+      BelrorelThumbnail clone = new BelrorelThumbnail();
+      clone.iBitmapProvider.FromDotNetBitmapWrapper(AsDotNetBitmapWrapper(), PixelFormat);
+      return clone;
     }
 
     public int OriginalImageWidth
     {
       get
       {
-        // Reports 0 whatever was loaded.
-        return 0;
+        return iBitmapProvider.OriginalImageWidth;
       }
     }
 
@@ -40,7 +66,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
     {
       get
       {
-        return 0;
+        return iBitmapProvider.OriginalImageHeight;
       }
     }
   }

@@ -62,11 +62,15 @@ public class BitmapProvider : IDisposable, ICloneable, ISyncLock
 
         public void Dispose()
         {
+            Dispose(true);
+            GC.SuppressFinalize(this);
         }
 
         public object Clone()
         {
-            return null;
+            BitmapProvider clone = new BitmapProvider((IBitmapProvider)((ICloneable)iBitmapLibrary).Clone());
+            clone.iBitmapLibrary.Changed += clone.iBitmapLibrary_Changed;
+            return clone;
         }
 
         #endregion
@@ -76,12 +80,13 @@ public class BitmapProvider : IDisposable, ICloneable, ISyncLock
         {
             get
             {
-                return null;
+                return iSyncLock;
             }
         }
 
         public void LinkToParentISyncLock(PelsaNex.Utils.Threading.ISyncLock parentSyncLock)
         {
+            iSyncLock.LinkToParentISyncLock(parentSyncLock);
         }
 
         #endregion
@@ -98,6 +103,8 @@ public class BitmapProvider : IDisposable, ICloneable, ISyncLock
             this.iParentBelrorelImage = null;
             this.iOpenableFormats = new Dictionary<string, string>();
             this.iSavableFormats = new Dictionary<string, SaveFormatProperties>();
+
+            FillFormats();
 
             // Create runs after the lock and format dictionaries exist, so it may use them. It is
             // called with zero size and an Unknown format, and it leaves iBitmapLibrary
@@ -121,12 +128,53 @@ public class BitmapProvider : IDisposable, ICloneable, ISyncLock
             this.iSavableFormats = new Dictionary<string, SaveFormatProperties>();
 
             // The template is stored by reference, not copied, so both wrappers share the same
-            // provider state. The format dictionaries start empty instead of being copied from it.
+            // provider state. The format dictionaries are filled again, not copied.
             this.iBitmapLibrary = bitmapProvider;
+            FillFormats();
+        }
+
+        /// <summary>
+        /// The formats the .NET and PSD providers open and save.
+        /// </summary>
+        private void FillFormats()
+        {
+            foreach (IBitmapProvider provider in new IBitmapProvider[] { AcquireDefaultDotNetBitmapProvider(), BitmapProviderFactory.CreateProvider("PSDBitmapProvider") })
+            {
+                provider.FillOpenableFormats(iOpenableFormats);
+                provider.FillSavableFormats(iSavableFormats);
+                provider.Dispose();
+            }
+        }
+
+        /// <summary>
+        /// The provider that saves in the format: the loaded one when it takes the format, else a new
+        /// one that takes over the flattened image.
+        /// </summary>
+        private IBitmapProvider AcquireSaver(string fullFilePath, SaveFormat saveFormat)
+        {
+            string extension = fullFilePath == null ? null : System.IO.Path.GetExtension(fullFilePath);
+            if (GetSupportingLibraryName(AccessMode.Save, extension, saveFormat) == iBitmapLibrary.GetType().Name)
+                return iBitmapLibrary;
+
+            IBitmapProvider saver = AcquireProvider(AccessMode.Save, extension, saveFormat);
+            saver.Assign(iBitmapLibrary);
+            return saver;
+        }
+
+        private void FinishSave(IBitmapProvider saver, bool autoDispose)
+        {
+            if (saver != iBitmapLibrary)
+                saver.Dispose();
+            if (autoDispose)
+                Clear();
         }
 
         internal void Create(int width, int height, BelrorelPixelFormat pixelFormat)
         {
+            if (width <= 0 || height <= 0)
+                return;
+
+            FromDotNetBitmapWrapper(DotNetBitmapWrapper.Global_CreateNewBitmap(width, height, pixelFormat), pixelFormat);
         }
 
         /// <summary>
@@ -134,107 +182,135 @@ public class BitmapProvider : IDisposable, ICloneable, ISyncLock
         /// </summary>
         protected virtual void Dispose(bool disposing)
         {
+            if (iDisposed)
+                return;
+
+            iDisposed = true;
+            if (disposing)
+                Clear();
         }
 
         internal void Clear()
         {
+            if (iBitmapLibrary != null)
+            {
+                iBitmapLibrary.Changed -= iBitmapLibrary_Changed;
+                iBitmapLibrary.Dispose();
+                iBitmapLibrary = null;
+            }
         }
 
         /// <summary>
-        /// Returns true for every extension, including null or empty strings, so this check never
-        /// blocks a load.
+        /// True when one of the providers opens files with the extension.
         /// </summary>
         internal bool IsFormatOpenable(string fileExtension)
         {
-            return true;
+            return GetSupportingLibraryName(AccessMode.Load, fileExtension, null) != null;
         }
 
         /// <summary>
-        /// Like IsFormatOpenable, this accepts any extension, whether or not iSavableFormats holds
-        /// an entry for it.
+        /// True when one of the providers saves files with the extension.
         /// </summary>
         internal bool IsFormatSavable(string fileExtension)
         {
-            return true;
+            return GetSupportingLibraryName(AccessMode.Save, fileExtension, null) != null;
         }
 
         internal bool IsFormatSavableWithLayers(string fileExtension)
         {
-            return true;
+            string ext = (fileExtension ?? string.Empty).ToLowerInvariant();
+            SaveFormatProperties properties;
+            return (iSavableFormats.TryGetValue(ext, out properties) || iSavableFormats.TryGetValue("*" + ext, out properties)) && properties.SavesLayers;
         }
 
         /// <summary>
-        /// Overload that takes a SaveFormat instead of an extension. It also answers true for every
-        /// value, including an automatic format choice.
+        /// Overload that takes a SaveFormat instead of an extension.
         /// </summary>
         internal bool IsFormatSavebleWithLayers(SaveFormat saveFormat)
         {
-            return true;
+            return IsFormatSavableWithLayers(GetExtensionFromSaveFormat(saveFormat, null));
         }
 
         public event BelrorelImageChangeStateEventHandler Changed
         {
             add
             {
+                iChanged += value;
             }
             remove
             {
+                iChanged -= value;
             }
         }
 
         protected virtual void OnChanged(BelrorelImageChangeStateEventArgs ea)
         {
+            if (iChanged != null)
+                iChanged(this, ea);
         }
 
         private void iBitmapLibrary_Changed(object sender, BelrorelImageChangeStateEventArgs ea)
         {
+            OnChanged(ea);
         }
 
 
         /// <summary>
-        /// Returns null; callers must treat a null status as possible.
+        /// Loads with the provider of the file's extension; its load status comes back (null from the .NET provider).
         /// </summary>
         internal ILoadStatus LoadFromFile(string fullFilePath, CommonDelegates.ProgressValueCallback progressCallback)
         {
-            return null;
+            CheckAndInitializeForLoad(fullFilePath);
+            return iBitmapLibrary.LoadFromFile(fullFilePath, progressCallback);
         }
 
         internal ILoadStatus LoadFromFile(string fullFilePath, Graphics gr, int previewWidth, int previewHeight, CommonDelegates.ProgressValueCallback progressCallback)
         {
-            return null;
+            CheckAndInitializeForLoad(fullFilePath);
+            return iBitmapLibrary.LoadFromFile(fullFilePath, gr, previewWidth, previewHeight, progressCallback);
         }
 
         /// <summary>
-        /// The path passed alongside the stream is not used for format detection here, since the
-        /// method does nothing.
+        /// The path passed alongside the stream chooses the provider by its extension.
         /// </summary>
         internal ILoadStatus LoadFromStream(System.IO.Stream stream, string fullFilePath, CommonDelegates.ProgressValueCallback progressCallback)
         {
-            return null;
+            CheckAndInitializeForLoad(fullFilePath);
+            return iBitmapLibrary.LoadFromStream(stream, progressCallback);
         }
 
         internal void LoadAsThumbnailFromFile(string fullFilePath, int maxWidth, int maxHeight)
         {
+            CheckAndInitializeForLoad(fullFilePath);
+            iBitmapLibrary.LoadAsThumbnailFromFile(fullFilePath, maxWidth, maxHeight);
         }
 
         internal void LoadAsThumbnailFromStream(System.IO.Stream stream, string fullFilePath, int maxWidth, int maxHeight)
         {
+            CheckAndInitializeForLoad(fullFilePath);
+            iBitmapLibrary.LoadAsThummbnailFromStream(stream, maxWidth, maxHeight);
         }
 
         /// <summary>
-        /// Overload without a progress callback. It does nothing, as does the overload it would
-        /// pair with.
+        /// Overload without a progress callback.
         /// </summary>
         internal void SaveToFile(string fullFilePath, SaveFormat saveFormat, bool autoDispose)
         {
+            SaveToFile(fullFilePath, saveFormat, autoDispose, null);
         }
 
         internal void SaveToFile(string fullFilePath, SaveFormat saveFormat, bool autoDispose, CommonDelegates.ProgressValueCallback progressCallback)
         {
+            IBitmapProvider saver = AcquireSaver(fullFilePath, saveFormat);
+            saver.SaveToFile(fullFilePath, saveFormat, autoDispose && saver == iBitmapLibrary, progressCallback);
+            FinishSave(saver, autoDispose);
         }
 
         internal void SaveToStream(System.IO.Stream stream, string fullFilePath, SaveFormat saveFormat, bool autoDispose, CommonDelegates.ProgressValueCallback progressCallback)
         {
+            IBitmapProvider saver = AcquireSaver(fullFilePath, saveFormat);
+            saver.SaveToStream(stream, saveFormat, autoDispose && saver == iBitmapLibrary, progressCallback);
+            FinishSave(saver, autoDispose);
         }
 
         /// <summary>
@@ -242,41 +318,60 @@ public class BitmapProvider : IDisposable, ICloneable, ISyncLock
         /// </summary>
         public virtual void ExportAsJPG(string filePath)
         {
+            SaveToFile(filePath, SaveFormat.Jpg, false);
         }
 
 
         public virtual void ExportAsJPGThumbnail(string filePath, int boxWidth, int boxHeight)
         {
+            DotNetBitmapWrapper bmp = PSDBitmapProvider.FitThumbnail(AsDotNetBitmapWrapper(), boxWidth, boxHeight);
+            bmp.SaveToFile(new PelsaNex.Utils.IO.NeedFile(filePath), SaveFormat.Jpg);
+            bmp.Dispose();
         }
 
         internal DotNetBitmapWrapper AsDotNetBitmapWrapper()
         {
-            return null;
+            return iBitmapLibrary.GetFlattenedDotNetBitmapWrapper();
         }
 
         internal void FromDotNetBitmapWrapper(DotNetBitmapWrapper dotNetBmp, BelrorelPixelFormat pixelFormat)
         {
+            Clear();
+            iBitmapLibrary = AcquireDefaultDotNetBitmapProvider();
+            iBitmapLibrary.Changed += iBitmapLibrary_Changed;
+            iBitmapLibrary.FromDotNetBitmapWrapper(dotNetBmp, pixelFormat);
+            iBitmapLibrary.IsLoaded = true;
         }
 
         internal void FromBelrorelSegmentedBitmap(BelrorelSegmentedBitmap belrorelSegmentedBitmap, BelrorelPixelFormat pixelFormat)
         {
+            DotNetBitmapWrapper bmp = new DotNetBitmapWrapper(belrorelSegmentedBitmap.Width, belrorelSegmentedBitmap.Height, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
+            bmp.LockBits();
+            for (int y = 0; y < bmp.Height; y++)
+                for (int x = 0; x < bmp.Width; x++)
+                {
+                    byte v = belrorelSegmentedBitmap.Data[x, y];
+                    bmp.SetPixel(x, y, Color.FromArgb(v, v, v));
+                }
+            bmp.UnlockBits();
+            FromDotNetBitmapWrapper(bmp, pixelFormat);
         }
 
         internal void ToDotNetBitmapWrapper(DotNetBitmapWrapper finalBitmap, float xOrigin, float yOrigin, float fragmentW, float fragmentH)
         {
+            iBitmapLibrary.ToDotNetBitmapWrapper(finalBitmap, xOrigin, yOrigin, fragmentW, fragmentH);
         }
 
 
 
         /// <summary>
-        /// Returns null, so callers must check for null before using layer operations through this
-        /// wrapper.
+        /// The layers of the provider; null when it has no layers interface.
         /// </summary>
         internal PelsaNex.ImageProcessor.Bitmaps.ILayers Layers
         {
             get
             {
-                return null;
+                return iBitmapLibrary as ILayers;
             }
         }
 
@@ -289,7 +384,7 @@ public class BitmapProvider : IDisposable, ICloneable, ISyncLock
         {
             get
             {
-                return 0;
+                return iBitmapLibrary == null ? 0 : iBitmapLibrary.Width;
             }
         }
 
@@ -297,7 +392,7 @@ public class BitmapProvider : IDisposable, ICloneable, ISyncLock
         {
             get
             {
-                return 0;
+                return iBitmapLibrary == null ? 0 : iBitmapLibrary.Height;
             }
         }
 
@@ -308,10 +403,8 @@ public class BitmapProvider : IDisposable, ICloneable, ISyncLock
         {
             get
             {
-                // This getter requires iBitmapLibrary to be set. Only the private copy constructor
-                // assigns it, so on an instance made by the public constructor this line throws
-                // NullReferenceException.
-                return this.iBitmapLibrary.PixelFormat;
+                // Unknown until a bitmap is loaded or created.
+                return this.iBitmapLibrary == null ? BelrorelPixelFormat.Unknown : this.iBitmapLibrary.PixelFormat;
             }
 
         }
@@ -324,7 +417,7 @@ public class BitmapProvider : IDisposable, ICloneable, ISyncLock
         {
             get
             {
-                return true;
+                return iBitmapLibrary != null && iBitmapLibrary.IsLoaded;
             }
         }
 
@@ -332,7 +425,7 @@ public class BitmapProvider : IDisposable, ICloneable, ISyncLock
         {
             get
             {
-                return 0;
+                return iBitmapLibrary == null ? 0 : iBitmapLibrary.OriginalWidth;
             }
         }
 
@@ -340,7 +433,7 @@ public class BitmapProvider : IDisposable, ICloneable, ISyncLock
         {
             get
             {
-                return 0;
+                return iBitmapLibrary == null ? 0 : iBitmapLibrary.OriginalHeight;
             }
         }
 
@@ -348,7 +441,7 @@ public class BitmapProvider : IDisposable, ICloneable, ISyncLock
         {
             get
             {
-                return null;
+                return fFormatProperties ?? (fFormatProperties = new FormatProperties());
             }
         }
 
@@ -356,7 +449,7 @@ public class BitmapProvider : IDisposable, ICloneable, ISyncLock
         {
             get
             {
-                return null;
+                return iBitmapLibrary == null ? null : iBitmapLibrary.ResolutionInfo;
             }
         }
 
@@ -364,61 +457,82 @@ public class BitmapProvider : IDisposable, ICloneable, ISyncLock
         {
             get
             {
-                return null;
+                return iBitmapLibrary == null ? null : iBitmapLibrary.Transforms;
             }
         }
 #endregion 
 #region Private Static Methods
 
         /// <summary>
-        /// Returns null for any access mode, extension or format, so no library name is ever
-        /// resolved.
+        /// The provider name for the extension (or the save format's), from the providers' format lists; null
+        /// when none takes it.
         /// </summary>
         private string GetSupportingLibraryName(AccessMode am, string fileExtension, SaveFormat saveFormat)
         {
+            // The PSD provider lists its format by extension (".psd"), the .NET one by filter ("*.jpg").
+            string ext = (GetExtensionFromSaveFormat(saveFormat, fileExtension) ?? string.Empty).ToLowerInvariant();
+            ICollection<string> formats = am == AccessMode.Load ? (ICollection<string>)iOpenableFormats.Keys : iSavableFormats.Keys;
+            if (formats.Contains(ext))
+                return "PSDBitmapProvider";
+            if (formats.Contains("*" + ext))
+                return "DotNetBitmapProvider";
             return null;
         }
 
         /// <summary>
-        /// Returns null, so no provider is selected for a given mode or format.
+        /// A new provider for the mode and extension; BitmapFormatNotSupportedException when none takes it.
         /// </summary>
         private IBitmapProvider AcquireProvider(AccessMode am, string fileExtension, SaveFormat saveFormat)
         {
-            return null;
+            string libraryName = GetSupportingLibraryName(am, fileExtension, saveFormat);
+            if (libraryName == null)
+                throw new BitmapFormatNotSupportedException(iNotSupportedName + " " + fileExtension);
+            if (libraryName == "DotNetBitmapProvider")
+                return AcquireDefaultDotNetBitmapProvider();
+            return BitmapProviderFactory.CreateProvider(libraryName);
         }
 
         private IBitmapProvider AcquireDefaultDotNetBitmapProvider()
         {
-            return null;
+            return new DotNetBitmapProvider("DotNetBitmapProvider");
         }
 
         private IBitmapProvider AcquireDefaultBelrorelSegmentedBitmapProvider()
         {
-            return null;
+            return new BelrorelSegmentedBitmapProvider("BelrorelSegmentedBitmapProvider");
         }
 
 
 
         /// <summary>
-        /// Returns null and ignores the fallback extension passed in.
+        /// The save format's first extension, else the fallback (an automatic format names none).
         /// </summary>
         private string GetExtensionFromSaveFormat(SaveFormat saveFormat, string defaultRetExtensionIfAuto)
         {
-            return null;
+            if (saveFormat != null)
+                foreach (string ext in saveFormat.Extensions)
+                    return ext;
+            return defaultRetExtensionIfAuto;
         }
         #endregion
         #region Private Methods
         
         private void CheckAndInitializeForLoad(string fullFilePath)
         {
+            IBitmapProvider provider = AcquireProvider(AccessMode.Load, System.IO.Path.GetExtension(fullFilePath), null);
+            Clear();
+            iBitmapLibrary = provider;
+            iBitmapLibrary.ParentBelrorelImage = iParentBelrorelImage;
+            iBitmapLibrary.Changed += iBitmapLibrary_Changed;
         }
 
         #endregion
         /// <summary>
-        /// The argument is ignored, and iParentBelrorelImage stays null as set in the constructors.
+        /// The image this provider belongs to; the next loaded library gets it as its parent.
         /// </summary>
         public void SetParentBelrorelImage(BelrorelImage parentBelrorelImage)
         {
+            iParentBelrorelImage = parentBelrorelImage;
         }
 
         /// <summary>

@@ -391,12 +391,13 @@ namespace PelsaNex.ImageProcessor.Bitmaps
         }
 
         /// <summary>
-        /// The bitmap resized (aspect kept) to fit in maxWidth x maxHeight.
+        /// The bitmap shrunk (aspect kept) to fit in maxWidth x maxHeight.
         /// </summary>
-        private static DotNetBitmapWrapper FitThumbnail(DotNetBitmapWrapper bmp, Int32 maxWidth, Int32 maxHeight)
+        internal static DotNetBitmapWrapper FitThumbnail(DotNetBitmapWrapper bmp, Int32 maxWidth, Int32 maxHeight)
         {
-            float r = Math.Min((float)maxWidth / bmp.Width, (float)maxHeight / bmp.Height);
-            PelsaNex.ImageProcessor.PolyImagePro.BelrorelEngine.BitmapProcessor.ResizeInterpolated(bmp, (int)(bmp.Width * r), (int)(bmp.Height * r));
+            float r = Math.Min(1f, Math.Min((float)maxWidth / bmp.Width, (float)maxHeight / bmp.Height));
+            if (r < 1f)
+                PelsaNex.ImageProcessor.PolyImagePro.BelrorelEngine.BitmapProcessor.ResizeInterpolated(bmp, (int)(bmp.Width * r), (int)(bmp.Height * r));
             return bmp;
         }
 
