@@ -270,7 +270,8 @@ namespace PelsaNex.ImageProcessor.Bitmaps
             // afterwards.
             iDotNetBitmap = bmp as DotNetBitmapWrapper;
             fPixelFormat = pixelFormat;
-            if (bmp.Bitmap != null)
+            // A file without a resolution keeps the default.
+            if (bmp.Bitmap != null && bmp.Bitmap.HorizontalResolution >= 1)
                 fResolutionInfo.DPI = (int)Math.Round(bmp.Bitmap.HorizontalResolution);
             // Every replacement raises Changed with the Cleared type, including the one made
             // during Assign.

@@ -478,7 +478,8 @@ namespace PelsaNex.ImageProcessor.Bitmaps
         public Color GetPixel(int x, int y)
         {
             // a - alpha, r - red, g - green, b - blue, combined as 0xaarrggbb.
-            return System.Drawing.Color.FromArgb(WrappedDotNetBitmap.GetPixel(x, y).ToArgb());
+            // Read through the locked bits while LockBits() holds them.
+            return System.Drawing.Color.FromArgb(GetPixel32(x, y));
         }
 
         #endregion

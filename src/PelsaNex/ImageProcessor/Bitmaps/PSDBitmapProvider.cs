@@ -78,19 +78,18 @@ namespace PelsaNex.ImageProcessor.Bitmaps
         }
         public Int32 Width
         {
-            // Reads from the loaded PSD's base layer, so this throws if no file has been loaded.
-            // After loading, it is the same value as OriginalWidth, because loading checks that
-            // the two sizes agree.
+            // Reads from the loaded PSD's base layer (the thumbnail's size when loaded as one), so this
+            // throws if no file has been loaded.
             get
             {
-                return this.iPSDWrapper.BaseLayer.Rect.Width;
+                return (iThumbnailBitmap != null && iLoadedAsThumbnail) ? iThumbnailBitmap.Width : this.iPSDWrapper.BaseLayer.Rect.Width;
             }
         }
         public Int32 Height
         {
             get
             {
-                return this.iPSDWrapper.BaseLayer.Rect.Height;
+                return (iThumbnailBitmap != null && iLoadedAsThumbnail) ? iThumbnailBitmap.Height : this.iPSDWrapper.BaseLayer.Rect.Height;
             }
         }
         public Int32 OriginalWidth

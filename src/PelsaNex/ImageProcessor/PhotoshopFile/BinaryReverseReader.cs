@@ -204,6 +204,26 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
         }
 
         /// <summary>
+        /// Inflates a zlib plane of rows x columns bytes; with prediction each byte is the difference
+        /// to the one before it in the row.
+        /// </summary>
+        public static byte[] DecodeZip(byte[] data, int columns, int rows, bool prediction)
+        {
+            byte[] plane = new byte[columns * rows];
+            using (var inflater = new System.IO.Compression.DeflateStream(new MemoryStream(data, 2, data.Length - 2), System.IO.Compression.CompressionMode.Decompress))
+            {
+                int read, pos = 0;
+                while (pos < plane.Length && (read = inflater.Read(plane, pos, plane.Length - pos)) > 0)
+                    pos += read;
+            }
+            if (prediction)
+                for (int y = 0; y < rows; y++)
+                    for (int x = 1; x < columns; x++)
+                        plane[y * columns + x] += plane[y * columns + x - 1];
+            return plane;
+        }
+
+        /// <summary>
         /// Reads a PSD RLE plane (row byte counts, then the rows) of rows x columns bytes.
         /// </summary>
         public static byte[] DecodeRLEPlane(BinaryReverseReader reader, int columns, int rows)

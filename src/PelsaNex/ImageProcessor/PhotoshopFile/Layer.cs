@@ -649,6 +649,11 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
                         }
                         break;
 
+                    case ImageCompression.Zip:
+                    case ImageCompression.ZipPrediction:
+                        m_imageData = ImageCompressionExtensions.DecodeZip(reader.ReadPlus4(Length - 2), rect.Width, rect.Height, ImageCompression == ImageCompression.ZipPrediction);
+                        break;
+
                     default:
                         throw (new ApplicationException(ModuleData.FactorisedFieldStringValues.LayerChannelInvalidCompression_ErrorMessage));
                 }
@@ -1299,7 +1304,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
             if (BlendModeKey != ModuleData.FactorisedFieldStringValues.CompValue_Norm) BelrorelManager.Log.PutAlert (iThisModule, Get_LayerNotNormal_Message(BlendModeKey), psdFile);
 
             OnChanged(BelrorelImageChangeStateEventArgs.Empty);
-            MasterFXSwitch = (reader.ReadByte() == 255);
+            MasterFXSwitch = true; // The PSD layer record has no byte for it: opacity follows the blend key.
             if (!MasterFXSwitch) BelrorelManager.Log.PutAlert(iThisModule, Get_LayerEffect_Message(Name, ModuleData.FactorisedFieldStringValues.CompValue_MFXS), psdFile);
 
             OnChanged(BelrorelImageChangeStateEventArgs.Empty);
@@ -1364,7 +1369,6 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
             m_psdFile.WriteAsciiChars(writer, "8BIM");
             m_psdFile.WriteAsciiChars(writer, BlendModeKey);
 
-            writer.Write(MasterFXSwitch ? (Byte)255 : (Byte)0);
             writer.Write((Byte)Opacity);
             writer.Write(Clipping ? (Byte)1 : (Byte)0);
             writer.Write((Byte)Flags.Data);

@@ -108,11 +108,14 @@ namespace PelsaNex.Log
             }
 
             /// <summary>
-            /// An alert about a file: written to the log with the file it concerns.
+            /// An alert about a file: written to the log and listed in the load status of the PSD file.
             /// </summary>
             public static void PutAlert(PelsaNex.Utils.ModuleData module, string text, object file)
             {
                 PelsaNex.Utils.Debugging.Logger.AddString(module, text);
+                PelsaNex.ImageProcessor.PhotoshopFile.PsdFile psdFile = file as PelsaNex.ImageProcessor.PhotoshopFile.PsdFile;
+                if (psdFile != null)
+                    psdFile.AddAlert(text);
             }
 
             public static _BELROREL_PixelPlace_Clean PixelPlace_GetNew(string name, string group)

@@ -1,0 +1,292 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Text;
+using PelsaNex.ImageProcessor;
+using PelsaNex.ImageProcessor.Bitmaps;
+using PelsaNex.ImageProcessor.PhotoshopFile;
+using PelsaNex.Utils;
+using Xunit;
+
+namespace EventAlbumMaker.Tests
+{
+    public class ImageLibraryTests : IDisposable
+    {
+        private readonly string iDir = Path.Combine(Path.GetTempPath(), "eam-img-" + Guid.NewGuid().ToString("N"));
+
+        public ImageLibraryTests() { Directory.CreateDirectory(iDir); }
+        public void Dispose() { Directory.Delete(iDir, true); }
+
+        private string PathOf(string name) { return Path.Combine(iDir, name); }
+
+        // A 4x2 RGB PSD written from the format's definition: "Bottom" (red, whole image) and
+        // "Top" (blue, 2x1 at x=1), RLE channels and an RLE composite.
+        private static byte[] HandMadePsd(string topBlendKey = "norm")
+        {
+            var ms = new MemoryStream();
+            var w = new BinaryWriter(ms);
+            Action<int> i16 = v => { w.Write((byte)(v >> 8)); w.Write((byte)v); };
+            Action<int> i32 = v => { i16(v >> 16); i16(v & 0xffff); };
+            Action<string> ascii = s => w.Write(Encoding.ASCII.GetBytes(s));
+            Func<int, int, byte, byte[]> rlePlane = (cols, rows, v) =>
+            {
+                var p = new MemoryStream();
+                byte[] row = cols == 1 ? new byte[] { 0, v } : new byte[] { (byte)(1 - cols), v };
+                for (int r = 0; r < rows; r++) { p.WriteByte(0); p.WriteByte((byte)row.Length); }
+                for (int r = 0; r < rows; r++) p.Write(row, 0, row.Length);
+                return p.ToArray();
+            };
+            var layers = new[]
+            {
+                new { Name = "Bottom", L = 0, T = 0, R = 4, B = 2, Rgb = new byte[] { 255, 0, 0 }, Key = "norm" },
+                new { Name = "Top", L = 1, T = 0, R = 3, B = 1, Rgb = new byte[] { 0, 0, 255 }, Key = topBlendKey },
+            };
+            var info = new MemoryStream();
+            var saved = w; w = new BinaryWriter(info);
+            i16(layers.Length);
+            var data = new List<byte[]>();
+            foreach (var l in layers)
+            {
+                i32(l.T); i32(l.L); i32(l.B); i32(l.R);
+                i16(4);
+                foreach (int id in new[] { -1, 0, 1, 2 })
+                {
+                    byte[] plane = rlePlane(l.R - l.L, l.B - l.T, id < 0 ? (byte)255 : l.Rgb[id]);
+                    data.Add(plane);
+                    i16(id); i32(plane.Length + 2);
+                }
+                ascii("8BIM"); ascii(l.Key);
+                w.Write((byte)255); w.Write((byte)0); w.Write((byte)0); w.Write((byte)0);
+                int pad = (4 - (l.Name.Length + 1) % 4) % 4;
+                i32(4 + 4 + 1 + l.Name.Length + pad);
+                i32(0); i32(0);
+                w.Write((byte)l.Name.Length); ascii(l.Name); w.Write(new byte[pad]);
+            }
+            foreach (byte[] plane in data) { i16(1); w.Write(plane); }
+            if (info.Length % 2 == 1) w.Write((byte)0);
+            byte[] infoBytes = info.ToArray();
+            w = saved;
+            ascii("8BPS"); i16(1); w.Write(new byte[6]); i16(3); i32(2); i32(4); i16(8); i16(3);
+            i32(0); i32(0);
+            i32(infoBytes.Length + 8); i32(infoBytes.Length); w.Write(infoBytes); i32(0);
+            i16(1);
+            byte[][] composite = { new byte[] { 255, 0, 0, 255, 255, 255, 255, 255 }, new byte[8], new byte[] { 0, 255, 255, 0, 0, 0, 0, 0 } };
+            var rows = composite.SelectMany(c => new[] { ImageCompressionExtensions.EncodeRLE(c, 0, 4), ImageCompressionExtensions.EncodeRLE(c, 4, 4) }).ToList();
+            foreach (byte[] r in rows) i16(r.Length);
+            foreach (byte[] r in rows) w.Write(r);
+            return ms.ToArray();
+        }
+
+        private string Write(string name, byte[] bytes)
+        {
+            File.WriteAllBytes(PathOf(name), bytes);
+            return PathOf(name);
+        }
+
+        private static Color LayerPixel(BelrorelBitmap bmp, int layer, int x, int y)
+        {
+            return ((Layer)bmp.Layers[layer]).AsDotNetBitmapWrapper(false).GetPixel(x, y);
+        }
+
+        private static void AssertRgb(int r, int g, int b, Color c)
+        {
+            Assert.Equal(new[] { r, g, b }, new int[] { c.R, c.G, c.B });
+        }
+
+        private static void AssertHandMadeLayers(BelrorelBitmap bmp)
+        {
+            Assert.Equal(4, bmp.Width);
+            Assert.Equal(2, bmp.Height);
+            Assert.Equal(2, bmp.LayerCount);
+            Assert.Equal("Bottom", bmp.BelrorelLayer[0].BelrorelName.Name);
+            Assert.Equal("Top", bmp.BelrorelLayer[1].BelrorelName.Name);
+            Assert.True(bmp.BelrorelLayer[1].IsVisible);
+            Assert.Equal(new Rectangle(1, 0, 2, 1), bmp.Layers[1].Rect);
+            AssertRgb(255, 0, 0, LayerPixel(bmp, 0, 3, 1));
+            AssertRgb(0, 0, 255, LayerPixel(bmp, 1, 1, 0));
+            using (DotNetBitmapWrapper flat = bmp.AsDotNetBitmapWrapper())
+            {
+                AssertRgb(0, 0, 255, flat.GetPixel(2, 0));
+                AssertRgb(255, 0, 0, flat.GetPixel(0, 0));
+                AssertRgb(255, 0, 0, flat.GetPixel(2, 1));
+            }
+        }
+
+        [Fact]
+        public void HandMadeTwoLayerRlePsdOpensAndRoundTripsThroughTheLibrary()
+        {
+            using (var bmp = new BelrorelBitmap())
+            {
+                ILoadStatus status = bmp.LoadFromFile(Write("hand.psd", HandMadePsd()));
+                Assert.False(status.UnsupportedFeaturesPresent);
+                Assert.Equal(BelrorelPixelFormat.Format32bppArgb, bmp.PixelFormat);
+                Assert.Equal(72, bmp.ResolutionInfo.DPI);
+                AssertHandMadeLayers(bmp);
+
+                var saved = new MemoryStream();
+                bmp.Save(saved, SaveFormat.Psd, false, null);
+                saved.Position = 0;
+                using (var again = new BelrorelBitmap())
+                {
+                    again.LoadFromStream(saved, "again.psd", null);
+                    AssertHandMadeLayers(again);
+                }
+            }
+        }
+
+        [Fact]
+        public void LayerDeleteMoveAndVisibilityRaiseChangesAndReachTheSavedFile()
+        {
+            using (var bmp = new BelrorelBitmap())
+            {
+                bmp.LoadFromFile(Write("ops.psd", HandMadePsd()));
+                var states = new List<BelrorelImageChangeState>();
+                bmp.Changed += (s, e) => states.AddRange(e.States);
+
+                bmp.BelrorelLayer.Reverse(1, -1);
+                Assert.Equal("Top", bmp.BelrorelLayer[0].BelrorelName.Name);
+                bmp.BelrorelLayer.Reverse(0, 1);
+                Assert.Equal("Top", bmp.BelrorelLayer[1].BelrorelName.Name);
+                bmp.BelrorelLayer[1].IsVisible = false;
+                using (DotNetBitmapWrapper flat = bmp.AsDotNetBitmapWrapper())
+                    AssertRgb(255, 0, 0, flat.GetPixel(2, 0));
+                bmp.DeleteLayer(0);
+                Assert.Equal(new[] { BelrorelImageChangeState.LayerMoved, BelrorelImageChangeState.LayerMoved,
+                    BelrorelImageChangeState.LayerVisibilityChanged, BelrorelImageChangeState.LayerDeleted }, states.ToArray());
+                Assert.True(bmp.IsChanged);
+
+                bmp.SaveToFile(PathOf("ops-saved.psd"));
+                using (var again = new BelrorelBitmap())
+                {
+                    again.LoadFromFile(PathOf("ops-saved.psd"));
+                    Assert.Equal(1, again.LayerCount);
+                    Assert.False(again.BelrorelLayer[0].IsVisible);
+                    using (DotNetBitmapWrapper flat = again.AsDotNetBitmapWrapper())
+                        AssertRgb(255, 255, 255, flat.GetPixel(2, 0));
+                }
+            }
+        }
+
+        private static string Run(string program, string args)
+        {
+            var psi = new ProcessStartInfo(program, args) { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
+            using (Process p = Process.Start(psi))
+            {
+                string output = p.StandardOutput.ReadToEnd() + p.StandardError.ReadToEnd();
+                p.WaitForExit();
+                return output;
+            }
+        }
+
+        [Fact]
+        public void ImageMagickPsdOpensWithItsLayersAndOpensInImageMagickAfterSaving()
+        {
+            if (!File.Exists("/usr/bin/convert"))
+                return; // ImageMagick is not installed.
+            using (var red = new Bitmap(8, 6)) using (Graphics g = Graphics.FromImage(red)) { g.Clear(Color.Red); red.Save(PathOf("a.png")); }
+            using (var blue = new Bitmap(5, 4)) using (Graphics g = Graphics.FromImage(blue)) { g.Clear(Color.FromArgb(255, 0, 0, 200)); blue.Save(PathOf("b.png")); }
+            Run("/usr/bin/convert", string.Format("{0} ( {0} -set label Red ) ( {1} -set label Blue -repage +2+1 ) -type TrueColorAlpha {2}",
+                PathOf("a.png"), PathOf("b.png"), PathOf("im.psd")));
+
+            using (var bmp = new BelrorelBitmap())
+            {
+                bmp.LoadFromFile(PathOf("im.psd"));
+                Assert.Equal(2, bmp.LayerCount);
+                Assert.Equal("Red", bmp.BelrorelLayer[0].BelrorelName.Name);
+                Assert.Equal("Blue", bmp.BelrorelLayer[1].BelrorelName.Name);
+                Assert.Equal(new Rectangle(2, 1, 5, 4), bmp.Layers[1].Rect);
+                AssertRgb(0, 0, 200, LayerPixel(bmp, 1, 4, 3));
+                AssertRgb(255, 0, 0, LayerPixel(bmp, 0, 7, 5));
+
+                bmp.SaveToFile(PathOf("lib.psd"), SaveFormat.Psd);
+            }
+            string info = Run("/usr/bin/convert", PathOf("lib.psd") + " -format \"%l %wx%h%X%Y %[pixel:p{1,1}];\" info:");
+            Assert.Contains("Red 8x6+0+0 srgba(255,0,0,1);", info);
+            Assert.Contains("Blue 5x4+2+1 srgba(0,0,200,1);", info);
+        }
+
+        [Fact]
+        public void JpgSavesWithTheQualityAskedAndOpensAgain()
+        {
+            var noise = new DotNetBitmapWrapper(64, 48, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
+            var random = new Random(3);
+            for (int y = 0; y < 48; y++)
+                for (int x = 0; x < 64; x++)
+                    noise.SetPixel(x, y, Color.FromArgb(random.Next(256), random.Next(256), random.Next(256)));
+            using (BelrorelBitmap bmp = BelrorelBitmap.CreateFromDotNetBitmapWrapper(noise, BelrorelPixelFormat.Format24bppRgb))
+            {
+                var sizes = new List<long>();
+                foreach (int quality in new[] { 10, 95 })
+                {
+                    SaveFormat jpg = SaveFormat.Jpg;
+                    jpg.ImageFormatSettings.JPGSaveQuality = quality;
+                    var ms = new MemoryStream();
+                    bmp.Save(ms, jpg, false, null);
+                    sizes.Add(ms.Length);
+                    File.WriteAllBytes(PathOf("q" + quality + ".jpg"), ms.ToArray());
+                }
+                Assert.True(sizes[1] > sizes[0] * 2, string.Join(",", sizes));
+            }
+            using (var jpgBmp = new BelrorelBitmap())
+            {
+                jpgBmp.LoadFromFile(PathOf("q95.jpg"));
+                Assert.Equal(64, jpgBmp.Width);
+                Assert.Equal(48, jpgBmp.Height);
+                Assert.Equal(BelrorelPixelFormat.Format24bppRgb, jpgBmp.PixelFormat);
+                Assert.Equal(0, jpgBmp.LayerCount);
+                Assert.True(jpgBmp.ResolutionInfo.DPI > 0);
+
+                foreach (string ext in new[] { ".png", ".bmp", ".gif", ".tif", ".psd" })
+                {
+                    jpgBmp.SaveToFile(PathOf("copy" + ext));
+                    using (var copy = new BelrorelBitmap())
+                    {
+                        copy.LoadFromFile(PathOf("copy" + ext));
+                        Assert.Equal(new Size(64, 48), new Size(copy.Width, copy.Height));
+                    }
+                }
+            }
+        }
+
+        [Fact]
+        public void ThumbnailsAndMaxDimensionFitTheBox()
+        {
+            string psd = Write("thumb.psd", HandMadePsd());
+            using (var thumb = new BelrorelThumbnail())
+            {
+                thumb.LoadFromFile(psd, 2, 2);
+                Assert.Equal(new Size(2, 1), new Size(thumb.Width, thumb.Height));
+                Assert.Equal(4, thumb.OriginalImageWidth);
+            }
+            int w, h;
+            using (DotNetBitmapWrapper small = new PsdFile().LoadThumbnail(psd, out w, out h))
+                Assert.True(small.Width <= 160 && small.Height <= 160 && small.Width == 2 * small.Height);
+
+            using (var big = BelrorelBitmap.CreateFromDotNetBitmapWrapper(new DotNetBitmapWrapper(64, 32), BelrorelPixelFormat.Format32bppArgb))
+            using (BelrorelBitmap fitted = new BelrorelBitmap().MaxDimension(big, 16, 16))
+                Assert.Equal(new Size(16, 8), new Size(fitted.Width, fitted.Height));
+        }
+
+        [Fact]
+        public void CorruptOrTruncatedPsdGivesTheLibrarysExceptionAndUnsupportedFeaturesAreListed()
+        {
+            byte[] good = HandMadePsd();
+            byte[] badSignature = (byte[])good.Clone();
+            badSignature[0] = (byte)'X';
+            Assert.Throws<PsdFileLoadException>(() => new BelrorelBitmap().LoadFromFile(Write("bad.psd", badSignature)));
+            Assert.Throws<PsdFileLoadException>(() => new BelrorelBitmap().LoadFromFile(Write("cut.psd", good.Take(good.Length - 20).ToArray())));
+            Assert.Throws<BitmapFormatNotSupportedException>(() => new BelrorelBitmap().LoadFromFile(Write("x.xyz", good)));
+
+            using (var bmp = new BelrorelBitmap())
+            {
+                ILoadStatus status = bmp.LoadFromFile(Write("mul.psd", HandMadePsd("mul ")));
+                Assert.True(status.UnsupportedFeaturesPresent);
+                Assert.Single(status.UnsupportedFeaturesList);
+                Assert.Equal(2, bmp.LayerCount);
+            }
+        }
+    }
+}
