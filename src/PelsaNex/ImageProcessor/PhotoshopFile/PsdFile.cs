@@ -279,11 +279,13 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
 
             // Clear the old reference first.
             iFlattenedBitmap.Dispose();
+            ClearImageData();
 
             iFlattenedBitmap = bmp;
 
             m_rows = bmp.Height;
             m_columns = bmp.Width;
+            CreateImageData();
 
             iFlattenedBitmap.Changed = AssignNewFlattenedDotNetBitmapWrapper;
 

@@ -33,18 +33,20 @@ namespace PelsaNex.ImageProcessor.Transforms
 		public override void Apply(int yel, int mag, int cya, int den, int gam, int con, int allSat, int histoBlack, int histoGray, int histoWhite, int[,] HistTableRGB, MultithreadedExecution mtExecution, System.Threading.ThreadPriority mtPriority)
 		{
 			PelsaNex.ImageProcessor.PhotoshopFile.PsdFile psd = iPSDBitmapProvider.GetInternalPSDFileWrapper();
-			System.Collections.Generic.List<DotNetBitmapWrapper> targets = new System.Collections.Generic.List<DotNetBitmapWrapper>();
-			if (LayerIndex >= 0)
-				targets.Add(psd.Layers[LayerIndex].GetDirectDotNetBitmapWrapperReference());
-			else
-			{
-				foreach (PelsaNex.ImageProcessor.PhotoshopFile.Layer layer in psd.Layers)
-					targets.Add(layer.GetDirectDotNetBitmapWrapperReference());
-				targets.Add(psd.GetDirectFlattenedDotNetBitmapWrapperReference());
-			}
-			foreach (DotNetBitmapWrapper bmp in targets)
-				if (bmp != null)
+			for (int i = 0; i < psd.Layers.Count; i++)
+				if (LayerIndex < 0 || LayerIndex == i)
+				{
+					DotNetBitmapWrapper bmp = psd.Layers[i].GetDirectDotNetBitmapWrapperReference();
 					iLayerCorrection.Correct(bmp, yel, mag, cya, den, gam, con, allSat, histoBlack, histoGray, histoWhite, HistTableRGB, mtExecution, mtPriority);
+					// Assigning the bitmap again codes its channels for saving.
+					psd.Layers[i].AssignNewDotNetBitmapWrapper(bmp);
+				}
+			DotNetBitmapWrapper flat = psd.GetDirectFlattenedDotNetBitmapWrapperReference();
+			if (LayerIndex < 0 && flat != null)
+			{
+				iLayerCorrection.Correct(flat, yel, mag, cya, den, gam, con, allSat, histoBlack, histoGray, histoWhite, HistTableRGB, mtExecution, mtPriority);
+				psd.AssignNewFlattenedDotNetBitmapWrapper(flat);
+			}
 		}
 		private int lgrYMCTrToCProf(int TrackPos)
 		{
