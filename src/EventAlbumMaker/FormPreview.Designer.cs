@@ -1,17 +1,5 @@
 using System.Windows.Forms;
 using System.Drawing.Imaging;
-
-using USERSOFTServLib;
-using UserSoftServlibProject;
-using UserProjectPackageLib;
-using ModulePackageLib;
-using UserModulePackageLib;
-using CollageMakerLib;
-using UserJobPackageLib;
-using AlbumPackageLib;
-using VipErrorPackageLib;
-using PackageDefinitionsLib;
-using PackageUtilities;
 using System.ComponentModel;
 
 using PelsaNex.Utils;
@@ -28,6 +16,9 @@ namespace EventAlbumMaker
 
 		protected override void Dispose(bool disposing)
 		{
+			if (disposing && components != null)
+				components.Dispose();
+			base.Dispose(disposing);
 		}
 
 
@@ -39,6 +30,20 @@ namespace EventAlbumMaker
 		/// </summary>
 		private void InitializeComponent()
 		{
+			this.components = new Container();
+			this.iPreviewForm = new PictureBox();
+			this.SuspendLayout();
+			this.iPreviewForm.Dock = DockStyle.Fill;
+			this.iPreviewForm.SizeMode = PictureBoxSizeMode.Zoom;
+			this.iPreviewForm.BackColor = System.Drawing.Color.Black;
+			this.iPreviewForm.Name = "iPreviewForm";
+			this.ClientSize = new System.Drawing.Size(800, 600);
+			this.Controls.Add(this.iPreviewForm);
+			this.KeyPreview = true;
+			this.StartPosition = FormStartPosition.CenterScreen;
+			this.Name = "FormPreview";
+			this.Text = "Preview";
+			this.ResumeLayout(false);
 		}
 		#endregion
     }

@@ -11,6 +11,7 @@ namespace EventAlbumMaker
         /// Constructs the form
         /// </summary>
         public FormStatus()
+            : this(false)
         {
         }
 
@@ -19,6 +20,8 @@ namespace EventAlbumMaker
         /// </summary>
         public FormStatus(bool useProgress)
         {
+            InitializeComponent();
+            this.progressBarMain.Visible = useProgress;
         }
 
         #region "App API's"
@@ -49,13 +52,24 @@ namespace EventAlbumMaker
             // to windows created afterwards.
             get
             {
-                return null;
+                CreateParams cp = base.CreateParams;
+                cp.Style = (cp.Style | WS_CLIPCHILDREN) & ~(WS_MINIMIZEBOX | WS_MAXIMIZEBOX | WS_SYSMENU);
+                cp.ClassStyle |= CS_DBLCLKS;
+                return cp;
             }
         }
         #endregion
 
         protected override void OnPaint(PaintEventArgs e)
         {
+            base.OnPaint(e);
+            e.Graphics.DrawRectangle(System.Drawing.Pens.SteelBlue, 0, 0, this.Width - 1, this.Height - 1);
+        }
+
+        protected override void OnResize(System.EventArgs e)
+        {
+            base.OnResize(e);
+            UpdateRegion();
         }
 
         /// <summary>
@@ -64,6 +78,7 @@ namespace EventAlbumMaker
         /// </summary>
         private void UpdateRegion()
         {
+            this.Region = new System.Drawing.Region(new System.Drawing.Rectangle(0, 0, this.Width, this.Height));
         }
 
         private System.ComponentModel.IContainer components;
@@ -77,10 +92,12 @@ namespace EventAlbumMaker
         {
             get
             {
-                return null;
+                return label1.Text;
             }
             set
             {
+                label1.Text = value;
+                label1.Refresh();
             }
         }
 
@@ -90,14 +107,39 @@ namespace EventAlbumMaker
         /// </summary>
         public void ProcessProgress(int percent)
         {
+            progressBarMain.Value = percent;
+            progressBarMain.Refresh();
         }
 
         protected override void Dispose(bool disposing)
         {
+            if (disposing && components != null)
+                components.Dispose();
+            base.Dispose(disposing);
         }
 
         private void InitializeComponent()
         {
+            this.components = new System.ComponentModel.Container();
+            this.label1 = new Label();
+            this.progressBarMain = new ProgressBar();
+            this.SuspendLayout();
+            this.label1.Location = new System.Drawing.Point(12, 12);
+            this.label1.Size = new System.Drawing.Size(296, 20);
+            this.label1.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
+            this.label1.Name = "label1";
+            this.progressBarMain.Location = new System.Drawing.Point(12, 40);
+            this.progressBarMain.Size = new System.Drawing.Size(296, 16);
+            this.progressBarMain.Name = "progressBarMain";
+            this.ClientSize = new System.Drawing.Size(320, 68);
+            this.Controls.Add(this.label1);
+            this.Controls.Add(this.progressBarMain);
+            this.FormBorderStyle = FormBorderStyle.None;
+            this.ShowInTaskbar = false;
+            this.StartPosition = FormStartPosition.CenterScreen;
+            this.TopMost = true;
+            this.Name = "FormStatus";
+            this.ResumeLayout(false);
         }
 	}
 }

@@ -150,6 +150,7 @@ namespace EventAlbumMaker
         public RulerPanel()
         {
             InitializeComponent();
+            this.ContextMenuStrip = this.contextMenuStrip1;
 
             // Double buffering together with AllPaintingInWmPaint and UserPaint lets the ruler
             // paint without flicker, and ResizeRedraw repaints the whole control on every resize.
@@ -161,6 +162,12 @@ namespace EventAlbumMaker
 
         private void toolStripMenuItemInches_Click(object sender, EventArgs e)
         {
+            this.RulerUnits = RulerUnits.Inches;
+            if (bf != null) bf(this, EventArgs.Empty);
+        }
+
+        private void SetInches()
+        {
             fRulerUnits = RulerUnits.Inches;
             iUnitModifier = fRulerUnits.NormalizationConstant(RulerUnits.Metric);
             // Inches use a quarter of the width per label step.
@@ -170,6 +177,12 @@ namespace EventAlbumMaker
         }
 
         private void toolStripMenuItemCentimeters_Click(object sender, EventArgs e)
+        {
+            this.RulerUnits = RulerUnits.Metric;
+            if (bf != null) bf(this, EventArgs.Empty);
+        }
+
+        private void SetCentimeters()
         {
             fRulerUnits = RulerUnits.Metric;
             iUnitModifier = fRulerUnits.NormalizationConstant(RulerUnits.Metric);
@@ -186,7 +199,7 @@ namespace EventAlbumMaker
         }
 
         /// <summary>
-        /// The setter ignores the value. Units change only through the context menu.
+        /// Units of the ruler; the context menu sets them too and then raises RulerUnitsChanged.
         /// </summary>
         public RulerUnits RulerUnits
         {
@@ -196,11 +209,12 @@ namespace EventAlbumMaker
             }
             set
             {
+                if (value == RulerUnits.Inches) SetInches(); else SetCentimeters();
             }
         }
 
         /// <summary>
-        /// The handlers are stored in bf.
+        /// The handlers are stored in bf; raised when the user picks units from the context menu.
         /// </summary>
         public event System.EventHandler RulerUnitsChanged
         {
@@ -239,9 +253,9 @@ namespace EventAlbumMaker
                 for (int i = 0; i <= max; ++i)
                 {
                     int markHeight;
-                    // a is truncated to an int, so the remainder against 1 is always 0. Every tick
-                    // therefore gets height 4.
-                    int a = (int)(new Decimal(iUnitModifier) * i);
+                    // A tick is drawn where the position passes a tenth of a unit.
+                    double a = Math.Floor(this.CalcPositionInUnit(i) * 10) / 10;
+                    if (i > 0 && a == Math.Floor(this.CalcPositionInUnit(i - 1) * 10) / 10) continue;
 
                     if (Math.IEEERemainder(a, 1) == 0)
                         markHeight = 4;
@@ -254,20 +268,20 @@ namespace EventAlbumMaker
 
                     if (!iDrawOnlyMouseMarkers)
                     {
-                        // A label is drawn only where CalcPositionInUnit(i).TruePosition(1) is
-                        // true, and it is skipped entirely during a marker-only redraw.
-                        if (this.CalcPositionInUnit(i).TruePosition(1))
+                        // A label is drawn where the position passes a whole unit, and it is skipped
+                        // entirely during a marker-only redraw.
+                        if (markHeight == 4)
                         {
                             if (this.fRulerUnits != RulerUnits.Inches)
                             {
-                                gr.DrawString(Math.Round(this.CalcPositionInUnit(i - 3), 3).ToString("0.0 cm", MakerGlobals.UsCulture), iNumbersFont, Brushes.Black, i, 20);
+                                gr.DrawString(Math.Round(a).ToString("0 cm", MakerGlobals.UsCulture), iNumbersFont, Brushes.Black, i, 20);
                             }
                             else
                             {
                                 using (Brush brush = new SolidBrush(Color.Black))
                                     using (StringFormat stf = new StringFormat(StringFormatFlags.LineLimit))
                                     {
-                                        string modText = Math.Round(this.CalcPositionInUnit(i), 2).ToString("F2", MakerGlobals.UsCulture);
+                                        string modText = Math.Round(a).ToString("F0", MakerGlobals.UsCulture);
                                         gr.DrawString(modText, iNumbersFont, brush, i - 25, 20, stf);
                                     }
                             }
@@ -290,7 +304,8 @@ namespace EventAlbumMaker
                 for (int i = 0; i <= max; ++i)
                 {
                     int markHeight;
-                    int a = (int)(new Decimal(iUnitModifier) * i);
+                    double a = Math.Floor(this.CalcPositionInUnit(i) * 10) / 10;
+                    if (i > 0 && a == Math.Floor(this.CalcPositionInUnit(i - 1) * 10) / 10) continue;
 
                     if (Math.IEEERemainder(a, 1) == 0)
                         markHeight = 4;
@@ -303,9 +318,9 @@ namespace EventAlbumMaker
 
                     if (!iDrawOnlyMouseMarkers)
                     {
-                        if (this.CalcPositionInUnit(i).TruePosition(1))
+                        if (markHeight == 4)
                         {
-                            gr.DrawString(fRulerUnits.ToString(this.CalcPositionInUnit(i)), iNumbersFont, Brushes.Black, 0.0f, (float)i);
+                            gr.DrawString(fRulerUnits.ToString(Math.Round(a)), iNumbersFont, Brushes.Black, 0.0f, (float)i);
                         }
                     }
                 }
@@ -318,22 +333,27 @@ namespace EventAlbumMaker
             return;
         }
         
+        /// <summary>
+        /// Image pixel under a ruler pixel, from the zoom (percent) and view origin given to SetData.
+        /// </summary>
         public int CalcPositionInPixels(int pointInPixels)
         {
-            return pointInPixels;
+            if (iZoom <= 0) return pointInPixels;
+            float origin = fOrientation == RulerOrientation.Horizontal ? iOriginXOffset : iOriginYOffset;
+            return (int)Math.Floor(pointInPixels * 100.0 / iZoom + origin);
         }
 
         /// <summary>
-        /// Pixels are converted to units as (pixels / iPixelsOnText) * 2 * iUnitModifier. For
-        /// example, with 100 pixels, 50 pixels per text and a modifier of 1, the result is 4.
+        /// A ruler pixel in the ruler's units: its image pixel through the DPI in inches, then
+        /// centimetres divided by iUnitModifier (centimetres in one unit).
         /// </summary>
         public double CalcPositionInUnit(int positionInPixels)
         {
-            return (positionInPixels / iPixelsOnText) * 2.0f * iUnitModifier;
+            return CalcPositionInPixels(positionInPixels) / (double)iDPI * 2.54 / iUnitModifier;
         }
 
         /// <summary>
-        /// The setter ignores the value, so the orientation stays horizontal.
+        /// Horizontal or vertical drawing of the ruler.
         /// </summary>
         public RulerOrientation Orientation
         {
@@ -343,6 +363,8 @@ namespace EventAlbumMaker
             }
             set
             {
+                fOrientation = value;
+                Invalidate();
             }
         }
 
@@ -404,6 +426,7 @@ namespace EventAlbumMaker
                 this.iImageHeightInPixels = imageHeightInPixels;
                 this.iDPI = dpi;
             }
+            Invalidate();
             return;
         }
 

@@ -9,6 +9,15 @@ namespace EventAlbumMaker
         Metric
     }
 
+    /// <summary>
+    /// Direction a ruler is drawn in.
+    /// </summary>
+    public enum RulerOrientation
+    {
+        Horizontal,
+        Vertical
+    }
+
     public static class RulerUnitsExtensions
     {
         /// <summary>
@@ -19,6 +28,14 @@ namespace EventAlbumMaker
             if (units == baseUnits)
                 return 1.00;
             return units == RulerUnits.Inches ? 2.54 : 1 / 2.54;
+        }
+
+        /// <summary>
+        /// A value in these units as a short label.
+        /// </summary>
+        public static string ToString(this RulerUnits units, double value)
+        {
+            return value.ToString(units == RulerUnits.Inches ? "0\"" : "0", PelsaNex.Utils.MakerGlobals.UsCulture);
         }
     }
 }

@@ -34,7 +34,8 @@ namespace PelsaNex.Controls.Forms
 		/// <summary>Holds value of the Enabled property</summary>
 		protected bool fEnabled;
 		/// <summary>
-		/// These four fields are declared but only assigned their defaults in this class.
+		/// iDragging is set while the form is moved by its caption or move grip; the other three
+		/// are declared but only assigned their defaults in this class.
 		/// </summary>
 		private IntPtr iIntPtr;
 		private bool iDragFullWindows;
@@ -42,6 +43,8 @@ namespace PelsaNex.Controls.Forms
 		private bool iDragging;
 		/// <summary>Indicates that the form is being resized with one of the sizing grips</summary>
 		protected bool iResizing;
+		/// <summary>Screen point of the mouse at the last move or resize step</summary>
+		private Point iDragStart;
 
 		/// <summary>Constructor</summary>
 		public FloatingToolForm()
@@ -53,8 +56,8 @@ namespace PelsaNex.Controls.Forms
 		/// <summary>Loads the cursors used above the grip bars</summary>
 		static FloatingToolForm()
 		{
-			// Loaded once for all instances from resources next to FloatingToolFormResFinder;
-			// WndProc falls back to default handling while either is null.
+			// Loaded once for all instances from the resources DockCursor.cur and MoveFormCursor.cur
+			// found through FloatingToolFormResFinder.
 			iDockCursor = new Cursor(typeof(FloatingToolFormResFinder), "DockCursor.cur");
 			iMoveFormCursor = new Cursor(typeof(FloatingToolFormResFinder), "MoveFormCursor.cur");
 		}
@@ -304,7 +307,30 @@ namespace PelsaNex.Controls.Forms
 		{
 			// forward mouse down, store 'this'
 			FloatingToolForm_MouseDown (sender, e);
+			this.iDragging = e.Button == MouseButtons.Left;
+			this.iDragStart = Control.MousePosition;
 		}// ** end pbMove_MouseDown
+
+		/// <summary>Moves or resizes the form by the mouse step while a grip is held</summary>
+		private void Grip_MouseMove(object sender, MouseEventArgs e)
+		{
+			if (!this.iDragging && !this.iResizing)
+				return;
+			Point p = Control.MousePosition;
+			Size step = new Size(p.X - this.iDragStart.X, p.Y - this.iDragStart.Y);
+			this.iDragStart = p;
+			if (this.iDragging)
+				this.Location += step;
+			else
+				this.Size = new Size(Math.Max(this.Width + step.Width, 2 * this.pbSizingGrip.Width),
+					Math.Max(this.Height + step.Height, this.pnlMove.Height + this.pnlStatusBar.Height));
+		}
+
+		private void Grip_MouseUp(object sender, MouseEventArgs e)
+		{
+			this.iDragging = false;
+			this.iResizing = false;
+		}
 
 		/// <summary>MSDN:
 		/// <remarks>
@@ -323,13 +349,14 @@ namespace PelsaNex.Controls.Forms
         // Forwarders for the ResizeGrip event handlers
         private void pbSizingGrip_MouseDown(object sender, MouseEventArgs e)
         {
-            // Set by either sizing grip and never cleared in this class.
-            this.iResizing = true;
+            // Set by either sizing grip while resizing is enabled, cleared on mouse up.
+            this.iResizing = this.fResizeEnabled && e.Button == MouseButtons.Left;
+            this.iDragStart = Control.MousePosition;
         }
 
         private void pnlStatusSizingGrip_MouseDown(object sender, MouseEventArgs e)
         {
-            this.iResizing = true;
+            pbSizingGrip_MouseDown(sender, e);
         }
 
 		/// <summary>Gets and sets caption for the tool form</summary>
@@ -411,7 +438,14 @@ namespace PelsaNex.Controls.Forms
         /// control and all it's children controls</summary>
         private Control LoacateToolFormContainer(Control parent)
         {
-            // Always returns null.
+            if (parent is ToolFormContainer)
+                return parent;
+            foreach (Control child in parent.Controls)
+            {
+                Control found = LoacateToolFormContainer(child);
+                if (found != null)
+                    return found;
+            }
             return null;
         }// ** end of method LoacateToolFormContainer
         #endregion private MEMBERS FORWARDING TOWARDS THE TOOLFORMCONTAINER OBJECT
@@ -486,6 +520,8 @@ namespace PelsaNex.Controls.Forms
 			this.pnlStatusSizingGrip.Size = new System.Drawing.Size(16, 16);
 			this.pnlStatusSizingGrip.TabIndex = 0;
 			this.pnlStatusSizingGrip.MouseDown += new System.Windows.Forms.MouseEventHandler(this.pnlStatusSizingGrip_MouseDown);
+			this.pnlStatusSizingGrip.MouseMove += new System.Windows.Forms.MouseEventHandler(this.Grip_MouseMove);
+			this.pnlStatusSizingGrip.MouseUp += new System.Windows.Forms.MouseEventHandler(this.Grip_MouseUp);
 			// 
 			// pbSizingGrip
 			// 
@@ -496,6 +532,8 @@ namespace PelsaNex.Controls.Forms
 			this.pbSizingGrip.Size = new System.Drawing.Size(16, 16);
 			this.pbSizingGrip.TabIndex = 1;
 			this.pbSizingGrip.MouseDown += new System.Windows.Forms.MouseEventHandler(this.pbSizingGrip_MouseDown);
+			this.pbSizingGrip.MouseMove += new System.Windows.Forms.MouseEventHandler(this.Grip_MouseMove);
+			this.pbSizingGrip.MouseUp += new System.Windows.Forms.MouseEventHandler(this.Grip_MouseUp);
 			// 
 			// pnlMove
 			// 
@@ -515,6 +553,8 @@ namespace PelsaNex.Controls.Forms
 			this.pbMove.Size = new System.Drawing.Size(16, 16);
 			this.pbMove.TabIndex = 0;
 			this.pbMove.MouseDown += new System.Windows.Forms.MouseEventHandler(this.pbMove_MouseDown);
+			this.pbMove.MouseMove += new System.Windows.Forms.MouseEventHandler(this.Grip_MouseMove);
+			this.pbMove.MouseUp += new System.Windows.Forms.MouseEventHandler(this.Grip_MouseUp);
 			// 
 			// lblFormCaption
 			// 
@@ -526,6 +566,9 @@ namespace PelsaNex.Controls.Forms
 			this.lblFormCaption.TabIndex = 1;
 			this.lblFormCaption.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
 			this.lblFormCaption.MouseEnter += new System.EventHandler(this.lblFormCaption_MouseEnter);
+			this.lblFormCaption.MouseDown += new System.Windows.Forms.MouseEventHandler(this.pbMove_MouseDown);
+			this.lblFormCaption.MouseMove += new System.Windows.Forms.MouseEventHandler(this.Grip_MouseMove);
+			this.lblFormCaption.MouseUp += new System.Windows.Forms.MouseEventHandler(this.Grip_MouseUp);
 			// 
 			// FloatingToolForm
 			// 

@@ -296,10 +296,10 @@ namespace PelsaNex.Controls.Imaging
                 (originalImageSizeW != 0 ? videoBoxSizeW / originalImageSizeW : 1.0);
             double videoBoxSizeToOriginalImageSizeYRatio =
                 (originalImageSizeH != 0 ? videoBoxSizeH / originalImageSizeH : 1.0);
-            // Width uses the Y ratio and height the X ratio as written; the result is then capped
-            // at the preview size less one.
-            double maxX = Convert.ToDouble(this.PreviewBoxWidth * videoBoxSizeToOriginalImageSizeYRatio - 1);
-            double maxY = Convert.ToDouble(this.PreviewBoxHeight * videoBoxSizeToOriginalImageSizeXRatio - 1);
+            // Width uses the X ratio and height the Y ratio; the result is then capped at the
+            // preview size less one.
+            double maxX = Convert.ToDouble(this.PreviewBoxWidth * videoBoxSizeToOriginalImageSizeXRatio - 1);
+            double maxY = Convert.ToDouble(this.PreviewBoxHeight * videoBoxSizeToOriginalImageSizeYRatio - 1);
             // Abs and Min keep the outline inside the preview; for example a 0.5 ratio on a 160
             // wide preview gives w = 79.
             int w = (int)Math.Round(Math.Min(Math.Abs(maxX), PreviewBoxWidth - 1), 0, MidpointRounding.AwayFromZero);
@@ -309,6 +309,14 @@ namespace PelsaNex.Controls.Imaging
             Rectangle rc = new Rectangle((int)(-0.5 + Math.Min(0.0, (double)origX) * (-1.0)),
                 (int)(-0.5 + Math.Min(0.0, (double)origY) * (-1.0)), (int)w, (int)h);
             this.iPreviewRect = rc;
+            // The zoom track bar follows the box's zoom without zooming it again.
+            if (this.iImageBox != null)
+            {
+                this.iSuspendTrackBarZoomEvent = true;
+                this.trackbarZoom.Value = Math.Max(this.trackbarZoom.Minimum, Math.Min(this.trackbarZoom.Maximum, (int)this.iImageBox.ZoomPercent));
+                this.lblDynZoom.Text = new UtilZoom().ToPercent(this.iImageBox.ZoomPercent / 100.0f);
+                this.iSuspendTrackBarZoomEvent = false;
+            }
             // Update next control - mode information
             if (this.iStatusInfoControl != null)
             {

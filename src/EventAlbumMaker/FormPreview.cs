@@ -1,18 +1,6 @@
 using System.Windows.Forms;
 using System.Drawing.Imaging;
 
-using USERSOFTServLib;
-using UserSoftServlibProject;
-using UserProjectPackageLib;
-using ModulePackageLib;
-using UserModulePackageLib;
-using CollageMakerLib;
-using UserJobPackageLib;
-using AlbumPackageLib;
-using VipErrorPackageLib;
-using PackageDefinitionsLib;
-using PackageUtilities;
-
 using PelsaNex.Utils;
 using PelsaNex.Utils.Debugging;
 
@@ -24,6 +12,7 @@ namespace EventAlbumMaker
 
         public FormPreview()
         {
+            InitializeComponent();
         }
     }
 }
