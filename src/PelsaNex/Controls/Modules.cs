@@ -49,6 +49,8 @@ namespace PelsaNex.Controls {
 			Mods.Add("PelsaNex.PChart.PChartDll", "1.11.6.20");
 			Mods.Add("PelsaNex.PChart.PChartFontMetrics", "1.0.0.3");
 			Mods.Add("PelsaNex.PChart.Utils", "1.0.0.3");
+			// Its own version: that of the assembly these controls are built into.
+			Mods.Add(assemblyName, typeof(Modules).Assembly.GetName().Version.ToString());
 		}
 
 		#endregion Construction
@@ -122,7 +124,17 @@ namespace PelsaNex.Controls {
 			return iDependencyChecked;
 		}
 
+		/// <summary>
+		/// Checks every loaded assembly named in the list against the version listed for it;
+		/// DependencyChecker reports an older one through Asserter.
+		/// </summary>
 		public static void CheckDependiences() {
+			foreach (Assembly loaded in AppDomain.CurrentDomain.GetAssemblies()) {
+				System.Reflection.AssemblyName name = loaded.GetName();
+				if (name.Name != assemblyName && Mods.Get(name.Name) != null)
+					DependencyChecker.Check(Mods.Get(name.Name), name.Version.ToString(), IsReleaseBuild(), IsReleaseBuild(),
+						assemblyName, name.Name, GetInfo(name.Name));
+			}
 		}
 		#endregion Methods
 	}

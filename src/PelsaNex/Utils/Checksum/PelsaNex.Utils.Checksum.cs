@@ -23,27 +23,44 @@ namespace PelsaNex.Utils.Checksum
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static int ComputeChecksum(int initial, byte[] data, int start, int length)
 		{
-			// Every overload returns zero whatever the input, so no caller can yet rely on a real
-			// checksum.
-			return default(int);
+			// A new checksum starts from initial = 1; passing an earlier result continues it.
+			uint s1 = (uint)initial & 0xFFFF, s2 = (uint)initial >> 16;
+			while (length > 0)
+			{
+				int n = length < NMax ? length : NMax;
+				length -= n;
+				while (n-- > 0)
+				{
+					s1 += data[start++];
+					s2 += s1;
+				}
+				s1 %= Base;
+				s2 %= Base;
+			}
+			return (int)((s2 << 16) | s1);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static int ComputeChecksum(int initial, byte[] data)
 		{
-			return default(int);
+			return ComputeChecksum(initial, data, 0, data.Length);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static int ComputeChecksum(Stream stream)
 		{
-			return default(int);
+			byte[] buffer = new byte[8192];
+			int checksum = 1, read;
+			while ((read = stream.Read(buffer, 0, buffer.Length)) > 0)
+				checksum = ComputeChecksum(checksum, buffer, 0, read);
+			return checksum;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static int ComputeChecksum(string path)
 		{
-			return default(int);
+			using (FileStream stream = File.OpenRead(path))
+				return ComputeChecksum(stream);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

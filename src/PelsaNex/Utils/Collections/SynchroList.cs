@@ -15,19 +15,24 @@ namespace PelsaNex.Utils.Collections
         private string iListObjectName;
 
         // ACCESSORS
-        public ILockable SyncLock { get { return null; } }
+        public ILockable SyncLock { get { return iSyncLock; } }
 
         // PUBLIC FUNCTIONS
         public void LinkToParentISyncLock(ISyncLock parentSyncLock)
         {
+            iSyncLock.LinkToParentISyncLock(parentSyncLock);
         }
+        /// <summary>
+        /// Enumerates a copy taken under the lock, so other threads may change the list meanwhile.
+        /// </summary>
         public IEnumerator<T> GetEnumerator()
         {
-            return null;
+            using (Lock())
+                return new List<T>(iDotNetList).GetEnumerator();
         }
         IEnumerator IEnumerable.GetEnumerator()
         {
-            return null;
+            return GetEnumerator();
         }
         /// <summary>
         /// The list name is also given to the lock, so it identifies this list's lock.
@@ -48,15 +53,28 @@ namespace PelsaNex.Utils.Collections
             iDotNetList = new List<T>(capacity);
             iSyncLock = new LockableDefaultImplementation(listObjectName);
         }
+        private AutoLock Lock()
+        {
+            return iSyncLock.AutoLock(LockExtensions.DefaultTimeoutSeconds, iListObjectName);
+        }
         public void SynchroAdd(T item)
         {
+            using (Lock())
+                iDotNetList.Add(item);
         }
         public void SynchroClear()
         {
+            using (Lock())
+                iDotNetList.Clear();
         }
-        public int SynchroCount { get { return 0; } }
+        public int SynchroCount { get { using (Lock()) return iDotNetList.Count; } }
+        /// <summary>
+        /// The action runs for each item while the lock is held.
+        /// </summary>
         public void SynchroForEach(Action<T> action)
         {
+            using (Lock())
+                iDotNetList.ForEach(action);
         }
         /// <summary>
         /// The indexer reads and writes the inner list directly without taking the lock. An index
@@ -69,7 +87,7 @@ namespace PelsaNex.Utils.Collections
         }
         IEnumerator<T> IEnumerable<T>.GetEnumerator()
         {
-            return null;
+            return GetEnumerator();
         }
     }
 }

@@ -14,21 +14,39 @@ namespace PelsaNex.Utils.Debugging
         FileLoggerParams flp = null;
 
         // ACCESSORS
-        public override bool Opened { get { return true; } protected set { } }
-        public override bool Enabled { get { return true; } set { } }
-        private FileStream LogFile { get { return null; } set { } }
-        private BinaryWriter LogFileWriter { get { return null; } set { } }
-        private string FullPath { get { return null; } set { } }
-        private FileLoggerParams Flp { get { return null; } set { } }
+        private bool opened;
+        private bool enabled;
+        public override bool Opened { get { return opened; } protected set { opened = value; } }
+        public override bool Enabled { get { return enabled; } set { enabled = value; } }
+        private FileStream LogFile { get { return logFile; } set { logFile = value; } }
+        private BinaryWriter LogFileWriter { get { return logFileWriter; } set { logFileWriter = value; } }
+        private string FullPath { get { return fullPath; } set { fullPath = value; } }
+        private FileLoggerParams Flp { get { return flp; } set { flp = value; } }
 
         // PUBLIC FUNCTIONS
         public BinFileLogger(FileLoggerParams flp)
         {
+            base.Init1(flp);
+            LogFile = new FileStream(flp.OutputFile, OpenMode, FileAccess.Write, FileShare.Read, 8192);
+            LogFileWriter = new BinaryWriter(LogFile);
+            Opened = true;
+            Enabled = true;
             // Actualizar atributos internos
+            FullPath = flp.OutputFile;
             this.flp = flp;
         }
+        /// <summary>
+        /// Each node is one record: the time in ticks and the node's text as a length-prefixed
+        /// string, so BinaryReader.ReadInt64 and ReadString read it back.
+        /// </summary>
         public override void AddLogNode(LogMemoryNode logNode, LoggingCommonConfiguration cfg)
         {
+            lock (this)
+            {
+                LogFileWriter.Write(System.DateTime.Now.Ticks);
+                LogFileWriter.Write(FormatLogNode(logNode, cfg));
+                LogFileWriter.Flush();
+            }
         }
     }
 }

@@ -9,8 +9,9 @@ namespace PelsaNex.Utils.Debugging
     public class ListBoxLogger : WindowsControlLoggerBase
     {
         ListBox logListBox;
-        public override bool Opened { get { return true; } protected set { } }
-        public override bool Enabled { get { return true; } set { } }
+        bool enabled = true;
+        public override bool Opened { get { return !logListBox.IsDisposed; } protected set { } }
+        public override bool Enabled { get { return enabled; } set { enabled = value; } }
         public ListBox LogListBox { get { return logListBox; } private set { logListBox = value; } }
 
         public ListBoxLogger(ListBox logListBox) : base(logListBox)
@@ -23,6 +24,9 @@ namespace PelsaNex.Utils.Debugging
         /// </summary>
         protected override void SynchronizedAddLogNode(LogMemoryNode logNode, LoggingCommonConfiguration cfg)
         {
+            // One item per line of the node's text; the last line is kept in view.
+            LogListBox.Items.AddRange(FormatLogNode(logNode, cfg).Split(new string[] { System.Environment.NewLine }, System.StringSplitOptions.None));
+            LogListBox.TopIndex = LogListBox.Items.Count - 1;
         }
     }
 }

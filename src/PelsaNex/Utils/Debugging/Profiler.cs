@@ -15,6 +15,8 @@ namespace PelsaNex.Utils.Debugging
         public ProfilerData(long ticks, long ms)
             : this()
         {
+            Ticks = ticks;
+            Milliseconds = ms;
         }
 
         public long Ticks;
@@ -42,16 +44,32 @@ namespace PelsaNex.Utils.Debugging
 
         private static Stopwatch iStopWatch;
 
+        /// <summary>
+        /// Keeps the start time under the name; Ticks are TimeSpan ticks (100 ns).
+        /// </summary>
         public static void StartProfiling(string profilerName)
         {
+            if (iStopWatch == null)
+                iStopWatch = Stopwatch.StartNew();
+            TimeSpan now = iStopWatch.Elapsed;
+            iCounters[profilerName] = new ProfilerData(now.Ticks, (long)now.TotalMilliseconds);
         }
 
         /// <summary>
-        /// Returns a zeroed ProfilerData.
+        /// Returns the time since StartProfiling of the same name and forgets that start. A name
+        /// that was never started throws KeyNotFoundException.
         /// </summary>
         public static ProfilerData EndProfiling(string profilerName, EndProfilingMode endMode)
         {
-            return new ProfilerData();
+            long ticks = iStopWatch.Elapsed.Ticks - iCounters[profilerName].Ticks;
+            iCounters.Remove(profilerName);
+            ProfilerData data = new ProfilerData(ticks, ticks / TimeSpan.TicksPerMillisecond);
+            string text = profilerName + ": " + data.Milliseconds + " ms (" + data.Ticks + " ticks)";
+            if (endMode == EndProfilingMode.MessageBox || endMode == EndProfilingMode.MessageBoxAndWriteToLog)
+                System.Windows.Forms.MessageBox.Show(text, profilerName);
+            if (endMode == EndProfilingMode.WriteToLog || endMode == EndProfilingMode.MessageBoxAndWriteToLog)
+                Logger.AddString(text);
+            return data;
         }
     }
 }

@@ -9,8 +9,9 @@ namespace PelsaNex.Utils.Debugging
     public class TextBoxLogger : WindowsControlLoggerBase
     {
         TextBox logTextBox;
-        public override bool Opened { get { return true; } protected set { } }
-        public override bool Enabled { get { return true; } set { } }
+        bool enabled = true;
+        public override bool Opened { get { return !logTextBox.IsDisposed; } protected set { } }
+        public override bool Enabled { get { return enabled; } set { enabled = value; } }
         public TextBox LogTextBox { get { return logTextBox; } private set { logTextBox = value; } }
 
         public TextBoxLogger(TextBox logTextBox) : base(logTextBox)
@@ -23,6 +24,7 @@ namespace PelsaNex.Utils.Debugging
         /// </summary>
         protected override void SynchronizedAddLogNode(LogMemoryNode logNode, LoggingCommonConfiguration cfg)
         {
+            LogTextBox.AppendText(FormatLogNode(logNode, cfg) + (logNode.WithNewLine ? System.Environment.NewLine : ""));
         }
     }
 }

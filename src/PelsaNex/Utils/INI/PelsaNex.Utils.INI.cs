@@ -37,12 +37,13 @@ namespace PelsaNex.Utils.INI
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void IniWriteValue(string Section, string Key, string Value)
 		{
+			WritePrivateProfileString(Section, Key, Value, this.fPath);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public string IniReadValue(string Section, string Key)
 		{
-			return null;
+			return IniReadValue(Section, Key, "");
 		}
 
 		/// <summary>
@@ -51,7 +52,9 @@ namespace PelsaNex.Utils.INI
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public string IniReadValue(string sSection, string sKey, string sDef)
 		{
-			return null;
+			StringBuilder value = new StringBuilder(255);
+			GetPrivateProfileString(sSection, sKey, sDef, value, value.Capacity, this.fPath);
+			return value.ToString();
 		}
 	}
 }

@@ -14,13 +14,19 @@ namespace PelsaNex.Utils.SystemInformation
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static Boolean IsWindows2000()
         {
-            return true;
+            return IsWindowsVersion(5, 0);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static Boolean IsVista()
         {
-            return true;
+            return IsWindowsVersion(6, 0);
+        }
+
+        private static Boolean IsWindowsVersion(int major, int minor)
+        {
+            OperatingSystem os = Environment.OSVersion;
+            return os.Platform == PlatformID.Win32NT && os.Version.Major == major && os.Version.Minor == minor;
         }
     }
 }

@@ -22,12 +22,16 @@ namespace PelsaNex.Utils.Win32
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static unsafe void* Alloc(int size)
 		{
-			return null;
+			void* result = Functions.HeapAlloc(ph, Defines.HEAP_ZERO_MEMORY, size);
+			if (result == null)
+				throw new System.OutOfMemoryException();
+			return result;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static unsafe void Copy(void* src, void* dst, int count)
 		{
+			System.Buffer.MemoryCopy(src, dst, count, count);
 		}
 
 		/// <summary>
@@ -36,6 +40,8 @@ namespace PelsaNex.Utils.Win32
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static unsafe void Free(void* block)
 		{
+			if (!Functions.HeapFree(ph, 0, block))
+				throw new System.InvalidOperationException();
 		}
 
 		/// <summary>
@@ -45,13 +51,19 @@ namespace PelsaNex.Utils.Win32
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static unsafe void* ReAlloc(void* block, int size)
 		{
-			return null;
+			void* result = Functions.HeapReAlloc(ph, Defines.HEAP_ZERO_MEMORY, block, size);
+			if (result == null)
+				throw new System.OutOfMemoryException();
+			return result;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static unsafe int SizeOf(void* block)
 		{
-			return default(int);
+			int result = Functions.HeapSize(ph, 0, block);
+			if (result == -1)
+				throw new System.InvalidOperationException();
+			return result;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -68,6 +80,13 @@ namespace PelsaNex.Utils
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static void Start(string applicationPath, string applicationParameters, string applicationWorkingDirectory, bool waitForExit)
 		{
+			System.Diagnostics.ProcessStartInfo info = new System.Diagnostics.ProcessStartInfo(applicationPath, applicationParameters);
+			info.WorkingDirectory = applicationWorkingDirectory;
+			using (System.Diagnostics.Process process = System.Diagnostics.Process.Start(info))
+			{
+				if (waitForExit)
+					process.WaitForExit();
+			}
 		}
 
 		/// <summary>
@@ -76,12 +95,28 @@ namespace PelsaNex.Utils
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static bool IsProcessRunning(string processPartialName)
 		{
-			return true;
+			return FindProcess(processPartialName, false) != null;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static void ActivateProcessByName(string processPartialName)
 		{
+			System.Diagnostics.Process process = FindProcess(processPartialName, true);
+			if (process != null)
+				PelsaNex.Os.Windows.SetWindowToForeground(process.MainWindowHandle);
+		}
+
+		/// <summary>
+		/// First process whose name contains the text, optionally only one with a main window.
+		/// </summary>
+		private static System.Diagnostics.Process FindProcess(string processPartialName, bool withWindow)
+		{
+			foreach (System.Diagnostics.Process process in System.Diagnostics.Process.GetProcesses())
+			{
+				if (process.ProcessName.Contains(processPartialName) && (!withWindow || process.MainWindowHandle != System.IntPtr.Zero))
+					return process;
+			}
+			return null;
 		}
 	}
 }
