@@ -21,10 +21,18 @@ namespace MelnoLia.CustomLookControls
         /// <param name="Properties"></param>
         protected override void PostFilterProperties(IDictionary Properties)
         {
+            base.PostFilterProperties(Properties);
+            // The look comes from the button's own images, so the standard appearance goes.
+            foreach (string name in new string[] { "BackColor", "BackgroundImage", "BackgroundImageLayout", "FlatStyle",
+                "FlatAppearance", "UseVisualStyleBackColor" })
+                Properties.Remove(name);
         }
 
         protected override void PostFilterEvents(IDictionary events)
         {
+            base.PostFilterEvents(events);
+            foreach (string name in new string[] { "BackColorChanged", "BackgroundImageChanged", "BackgroundImageLayoutChanged", "Paint" })
+                events.Remove(name);
         }
 
 		/// <summary>

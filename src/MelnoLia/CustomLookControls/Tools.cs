@@ -15,7 +15,7 @@ namespace MelnoLia.CustomLookControls
         /// <param name="transparentColor">Color</param>
         public static Region CreateRegionFromBitmap(Bitmap bmp, Color transparentColor)
         {
-            return null;
+            return GenRegion.CreateRegionFromBitmap(bmp, transparentColor);
         }
 
         /// <summary>
@@ -24,7 +24,7 @@ namespace MelnoLia.CustomLookControls
         /// </summary>
         public static Region CreateRegionFromBitmap(Bitmap bmp)
         {
-            return null;
+            return GenRegion.CreateRegionFromBitmap(bmp);
         }
     }
 }
