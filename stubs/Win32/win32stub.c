@@ -85,7 +85,7 @@ int WritePrivateProfileString(const char *sec, const char *key, const char *val,
             if (!key) continue;
             name = key_of(copy, &v);
             if (name && strcasecmp(name, key) == 0) {
-                if (val && !done) fprintf(o, "%s=%s\n", key, val);
+                if (val && !done) fprintf(o, "%s=%s\n", name, val);
                 done = 1;
                 continue;
             }
