@@ -19,7 +19,42 @@ namespace PelsaNex.Controls.Containers {
 			base.Dispose(disposing);
 		}
 
-		private void InitializeComponent() {}
+		private void InitializeComponent() {
+			this.trackBar1 = new System.Windows.Forms.TrackBar();
+			this.lblValue = new System.Windows.Forms.Label();
+			((System.ComponentModel.ISupportInitialize)(this.trackBar1)).BeginInit();
+			this.SuspendLayout();
+			// 
+			// trackBar1
+			// 
+			this.trackBar1.Location = new System.Drawing.Point(0, 0);
+			this.trackBar1.Maximum = 100;
+			this.trackBar1.Name = "trackBar1";
+			this.trackBar1.Size = new System.Drawing.Size(160, 45);
+			this.trackBar1.TabIndex = 0;
+			this.trackBar1.TickFrequency = 10;
+			this.trackBar1.ValueChanged += new System.EventHandler(this.trackBar1_ValueChanged);
+			this.trackBar1.MouseUp += new System.Windows.Forms.MouseEventHandler(this.trackBar1_MouseUp);
+			// 
+			// lblValue
+			// 
+			this.lblValue.Location = new System.Drawing.Point(160, 12);
+			this.lblValue.Name = "lblValue";
+			this.lblValue.Size = new System.Drawing.Size(40, 20);
+			this.lblValue.TabIndex = 1;
+			this.lblValue.Text = "0%";
+			this.lblValue.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
+			// 
+			// TransparentPanelTransparencyTrackBar
+			// 
+			this.Controls.Add(this.lblValue);
+			this.Controls.Add(this.trackBar1);
+			this.Name = "TransparentPanelTransparencyTrackBar";
+			this.Size = new System.Drawing.Size(200, 45);
+			((System.ComponentModel.ISupportInitialize)(this.trackBar1)).EndInit();
+			this.ResumeLayout(false);
+			this.PerformLayout();
+		}
 
 		public IWindowsFormsEditorService EditorService {
 			get { return this.fEditorService; }
