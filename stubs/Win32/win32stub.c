@@ -159,9 +159,17 @@ int SetWindowPos(void *hwnd, void *after, int x, int y, int cx, int cy, int flag
 int SetForegroundWindow(void *hwnd) { return 1; }
 int ShowWindow(void *hwnd, int cmd) { return 0; }
 int IsIconic(void *hwnd) { return 0; }
+/* An empty text, ended for both narrow and wide characters. */
+static int empty_text(char *buf, int size)
+{
+    if (size > 0) buf[0] = 0;
+    if (size > 1) buf[1] = 0;
+    return 0;
+}
+
 int IsWindowVisible(unsigned int hwnd) { return 0; }
-int GetClassName(unsigned int hwnd, char *buf, int size) { if (size > 0) *buf = 0; return 0; }
-int GetWindowText(unsigned int hwnd, char *buf, int size) { if (size > 0) *buf = 0; return 0; }
+int GetClassName(unsigned int hwnd, char *buf, int size) { return empty_text(buf, size); }
+int GetWindowText(unsigned int hwnd, char *buf, int size) { return empty_text(buf, size); }
 int EnumChildWindows(unsigned int hwnd, EnumProc proc, int lParam) { return 1; }
 int EnumThreadWindows(unsigned int thread, EnumProc proc, int lParam) { return 1; }
 
