@@ -86,8 +86,16 @@ namespace EventAlbumMaker
         static public bool IsReleaseBuild()
         { return iDependencyChecked; }
 
+        /// <summary>
+        /// The program needs its image library at its own version; the libraries check theirs.
+        /// </summary>
         static public void CheckDependiences()
-        {    }
+        {
+            PelsaNex.Utils.DependencyChecker.Check(GetVersion(), PelsaNex.ImageProcessor.Modules.GetVersion(), IsReleaseBuild(),
+                PelsaNex.ImageProcessor.Modules.IsReleaseBuild(), AssemblyName, PelsaNex.ImageProcessor.Modules.AssemblyName, GetInfo("Modules"));
+            PelsaNex.ImageProcessor.Modules.CheckDependiences();
+            PelsaNex.Controls.Modules.CheckDependiences();
+        }
 
         private static int assemblyNumber;
         private static string assemblyName;
