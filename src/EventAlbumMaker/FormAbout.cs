@@ -6,7 +6,7 @@ namespace EventAlbumMaker
     using System.Drawing;
     using System.Windows.Forms;
     using System.ComponentModel;
-    using PelsaNex.Controls.Containers;
+    using PelsaNex.Lng;
 
     public class FormAbout : Form
     {
@@ -218,13 +218,18 @@ namespace EventAlbumMaker
         private LIC3.LicenceObject licObject = null;
         
         /// <summary>
-        /// demoVersion is ignored. The licence object is stored before the controls are built.
+        /// The demo version shows that in place of the licence's serial number. The licence object
+        /// is stored before the controls are built.
         /// </summary>
         public FormAbout(bool demoVersion, LIC3.LicenceObject licObject)
         {
             this.licObject = licObject;
             
             InitializeComponent();
+            Lng.AutoTranslate(this);
+            lblDynEAMVersion.Text = EventAlbumMakerApplication.Version;
+            lblDynReleased.Text = EventAlbumMakerApplication.Date;
+            lblDynSerialNumber.Text = demoVersion ? Lng.GetLocalString(this, "DemoVersion", "Demo version") : licObject.SerialNumber;
         }
 
         private void lblConstWWW_Click(object sender, EventArgs e)

@@ -1,8 +1,9 @@
 using System;
 using System.ComponentModel;
+using System.Drawing;
 using System.Windows.Forms;
 using PelsaNex;
-using PelsaNex.ImageProcessor.FileHelpers;
+using PelsaNex.Lng;
 using PelsaNex.Controls.Buttons;
 using PelsaNex.Controls.Imaging;
 
@@ -32,12 +33,94 @@ namespace EventAlbumMaker
         /// <param name="disposing"></param>
         protected override void Dispose(bool disposing)
         {
+            if (disposing && components != null)
+                components.Dispose();
+            base.Dispose(disposing);
         }
 
         #region Windows Form Designer generated code
 
         private void InitializeComponent()
         {
+            this.components = new System.ComponentModel.Container();
+            this.listboxLanguages = new System.Windows.Forms.ListBox();
+            this.label2 = new System.Windows.Forms.Label();
+            this.lblConstWhatDoYouWantToDo = new System.Windows.Forms.Label();
+            this.btnOK = new PelsaNex.Controls.Buttons.AquaButton();
+            this.pnlCloseWindow = new System.Windows.Forms.Panel();
+            this.pbCloseWindow = new PelsaNex.Controls.Imaging.TransparentPictureBox();
+            this.pnlCloseWindow.SuspendLayout();
+            this.SuspendLayout();
+            //
+            // listboxLanguages
+            //
+            this.listboxLanguages.Location = new System.Drawing.Point(20, 70);
+            this.listboxLanguages.Name = "listboxLanguages";
+            this.listboxLanguages.Size = new System.Drawing.Size(260, 108);
+            this.listboxLanguages.TabIndex = 0;
+            this.listboxLanguages.SelectedIndexChanged += new System.EventHandler(this.listboxLanguages_SelectedIndexChanged);
+            //
+            // label2
+            //
+            this.label2.AutoSize = true;
+            this.label2.Font = new System.Drawing.Font("Microsoft Sans Serif", 12F, System.Drawing.FontStyle.Bold);
+            this.label2.Location = new System.Drawing.Point(16, 12);
+            this.label2.Name = "label2";
+            this.label2.Text = "Language";
+            //
+            // lblConstWhatDoYouWantToDo
+            //
+            this.lblConstWhatDoYouWantToDo.Location = new System.Drawing.Point(17, 42);
+            this.lblConstWhatDoYouWantToDo.Name = "lblConstWhatDoYouWantToDo";
+            this.lblConstWhatDoYouWantToDo.Size = new System.Drawing.Size(263, 22);
+            this.lblConstWhatDoYouWantToDo.Text = "Select the language of the program:";
+            //
+            // btnOK
+            //
+            this.btnOK.Location = new System.Drawing.Point(190, 190);
+            this.btnOK.Name = "btnOK";
+            this.btnOK.Size = new System.Drawing.Size(90, 28);
+            this.btnOK.TabIndex = 1;
+            this.btnOK.Text = "OK";
+            this.btnOK.Click += new System.EventHandler(this.btnOK_Click);
+            //
+            // pnlCloseWindow
+            //
+            this.pnlCloseWindow.BackColor = System.Drawing.Color.IndianRed;
+            this.pnlCloseWindow.Controls.Add(this.pbCloseWindow);
+            this.pnlCloseWindow.Cursor = System.Windows.Forms.Cursors.Hand;
+            this.pnlCloseWindow.Location = new System.Drawing.Point(276, 4);
+            this.pnlCloseWindow.Name = "pnlCloseWindow";
+            this.pnlCloseWindow.Size = new System.Drawing.Size(20, 20);
+            this.pnlCloseWindow.MouseClick += new System.Windows.Forms.MouseEventHandler(this.pnlCloseWindow_MouseClick);
+            //
+            // pbCloseWindow
+            //
+            this.pbCloseWindow.Location = new System.Drawing.Point(2, 2);
+            this.pbCloseWindow.Name = "pbCloseWindow";
+            this.pbCloseWindow.Size = new System.Drawing.Size(16, 16);
+            this.pbCloseWindow.MouseClick += new System.Windows.Forms.MouseEventHandler(this.pbCloseWindow_MouseClick);
+            //
+            // FormLanguageSelection
+            //
+            this.AcceptButton = this.btnOK;
+            this.BackColor = System.Drawing.Color.White;
+            this.ClientSize = new System.Drawing.Size(300, 232);
+            this.Controls.Add(this.pnlCloseWindow);
+            this.Controls.Add(this.btnOK);
+            this.Controls.Add(this.lblConstWhatDoYouWantToDo);
+            this.Controls.Add(this.label2);
+            this.Controls.Add(this.listboxLanguages);
+            this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;
+            this.Name = "FormLanguageSelection";
+            this.ShowInTaskbar = false;
+            this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
+            this.Text = "Language";
+            this.Shown += new System.EventHandler(this.LanguageSelectionForm_Shown);
+            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.LanguageSelectionForm_FormClosing);
+            this.pnlCloseWindow.ResumeLayout(false);
+            this.ResumeLayout(false);
+            this.PerformLayout();
         }
         #endregion
 
@@ -46,6 +129,10 @@ namespace EventAlbumMaker
         /// </summary>
         public FormLanguageSelection()
         {
+            InitializeComponent();
+            listboxLanguages.Items.AddRange(Localization.GetLanguageNames());
+            iTempLang = Localization.SelectedLanguageName;
+            Lng.AutoTranslate(this);
         }
 
         /// <summary>
@@ -54,6 +141,9 @@ namespace EventAlbumMaker
         /// <param name="e"></param>
         protected override void OnPaint(PaintEventArgs e)
         {
+            base.OnPaint(e);
+            // The window has no border of its own: a frame is drawn round it.
+            e.Graphics.DrawRectangle(Pens.SteelBlue, 0, 0, ClientSize.Width - 1, ClientSize.Height - 1);
         }
 
         /// <summary>
@@ -62,10 +152,12 @@ namespace EventAlbumMaker
         /// </summary>
         public void SelectLanguageOnStartup(string langName)
         {
+            Localization.SelectLanguage(langName);
         }
 
         private void LanguageSelectionForm_Shown(object sender, EventArgs e)
         {
+            listboxLanguages.SelectedItem = Localization.SelectedLanguageName;
         }
 
         /// <summary>
@@ -74,6 +166,10 @@ namespace EventAlbumMaker
         /// </summary>
         private void listboxLanguages_SelectedIndexChanged(object sender, EventArgs e)
         {
+            if (listboxLanguages.SelectedItem == null)
+                return;
+            Localization.SelectLanguage((string)listboxLanguages.SelectedItem);
+            Lng.AutoTranslate(this);
         }
 
         /// <summary>
@@ -81,6 +177,8 @@ namespace EventAlbumMaker
         /// </summary>
         private void LanguageSelectionForm_FormClosing(object sender, FormClosingEventArgs e)
         {
+            if (iTempLang != null)
+                Localization.SelectLanguage(iTempLang);
         }
 
         /// <summary>
@@ -88,6 +186,10 @@ namespace EventAlbumMaker
         /// </summary>
         private void btnOK_Click(object sender, EventArgs e)
         {
+            iTempLang = null;
+            GlobalConfiguration.CurrentLanguage = Localization.SelectedLanguageName;
+            DialogResult = DialogResult.OK;
+            Close();
         }
 
         /// <summary>
@@ -96,10 +198,12 @@ namespace EventAlbumMaker
         /// </summary>
         private void pnlCloseWindow_MouseClick(object sender, MouseEventArgs e)
         {
+            Close();
         }
 
         private void pbCloseWindow_MouseClick(object sender, MouseEventArgs e)
         {
+            Close();
         }
     }
 }

@@ -27,6 +27,7 @@ namespace EventAlbumMaker
         {
             InitializeComponent();
             BuildActions();
+            StartApplication();
         }
 
         private void InitializeComponent()

@@ -1,5 +1,9 @@
+using PelsaNex.Lng;
 using PelsaNex.Utils.Debugging;
+using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 
 namespace EventAlbumMaker
@@ -14,22 +18,41 @@ namespace EventAlbumMaker
             UpdateDictionary();
         }
 
-        static public int LanguagesCount { get; }
+        static public int LanguagesCount { get { return iLanguages.Count; } }
 
         static public string[] GetLanguageNames()
-        { return null; }
+        { return iLanguages.Keys.OrderBy(name => name).ToArray(); }
 
+        /// <summary>
+        /// Each Languages\<name>.lng file beside the program is a language of that name.
+        /// </summary>
         static private void UpdateDictionary()
         {
+            iLanguages.Clear();
+            string folder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, Lng.Ignore("Languages"));
+            if (Directory.Exists(folder))
+                foreach (string file in Directory.GetFiles(folder, Lng.Ignore("*.lng")))
+                    iLanguages[Path.GetFileNameWithoutExtension(file)] = file;
         }
 
+        /// <summary>
+        /// Loads the language into Lng; an unknown name (as before any choice) selects English.
+        /// </summary>
         static public void SelectLanguage(string langName)
         {
+            if (langName == null || !iLanguages.ContainsKey(langName))
+                langName = Lng.Ignore("English");
+            string path;
+            if (!iLanguages.TryGetValue(langName, out path))
+                return;
+            Lng.Initialize(path);
+            fSelectedLanguageName = langName;
+            fSelectedLanguageFilePath = path;
         }
 
-        static public string SelectedLanguageName { get; }
+        static public string SelectedLanguageName { get { return fSelectedLanguageName; } }
 
-        static public string SelectedLanguageFilePath { get; }
+        static public string SelectedLanguageFilePath { get { return fSelectedLanguageFilePath; } }
 
         private static void IgnoreBlockStart() { }
         private static void IgnoreBlockEnd() { }

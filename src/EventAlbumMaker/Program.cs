@@ -147,6 +147,9 @@ Aborting process..."), Lng.Ignore(@"Something is wrong..."), MessageBoxButtons.O
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static void InitLangUnit()
         {
+            // The language kept in the settings (English the first time).
+            using (FormLanguageSelection languageSelection = new FormLanguageSelection())
+                languageSelection.SelectLanguageOnStartup(GlobalConfiguration.CurrentLanguage);
         }
 
         /// <summary>

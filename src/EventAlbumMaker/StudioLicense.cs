@@ -6,7 +6,9 @@ using System.Management;
 using System.Windows.Forms;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
-using PelsaNex.Tools;
+using System.Runtime.Serialization.Formatters.Binary;
+using System.Text;
+using PelsaNex.Lng;
 
 namespace EventAlbumMaker
 {
@@ -83,7 +85,7 @@ namespace EventAlbumMaker
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static string EncryptElementToString(byte[] element, Rfc2898DeriveBytes secretKey)
         {
-            return null;
+            return Convert.ToBase64String(EncryptData(secretKey, element));
         }
 
         /// <summary>
@@ -92,7 +94,9 @@ namespace EventAlbumMaker
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static string DecryptElementToString(byte[] element, Rfc2898DeriveBytes secretKey)
         {
-            return null;
+            int count;
+            byte[] data = DecryptData(secretKey, element, out count);
+            return Encoding.UTF8.GetString(data, 0, count);
         }
 
         /// <summary>
@@ -101,7 +105,13 @@ namespace EventAlbumMaker
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static byte[] EncryptData(Rfc2898DeriveBytes secretKey, byte[] element)
         {
-            return null;
+            using (Rijndael cipher = Rijndael.Create())
+            using (MemoryStream output = new MemoryStream())
+            {
+                using (CryptoStream stream = new CryptoStream(output, cipher.CreateEncryptor(secretKey.GetBytes(32), secretKey.GetBytes(16)), CryptoStreamMode.Write))
+                    stream.Write(element, 0, element.Length);
+                return output.ToArray();
+            }
         }
 
         /// <summary>
@@ -110,6 +120,7 @@ namespace EventAlbumMaker
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static void EncryptDataAndSaveToFile(Rfc2898DeriveBytes secretKey, byte[] element, string path)
         {
+            File.WriteAllBytes(path, EncryptData(secretKey, element));
         }
 
         /// <summary>
@@ -118,8 +129,16 @@ namespace EventAlbumMaker
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static byte[] DecryptData(Rfc2898DeriveBytes secretKey, byte[] element, out int DecryptedCount)
         {
-            DecryptedCount = 0;
-            return null;
+            byte[] data = new byte[element.Length];
+            using (Rijndael cipher = Rijndael.Create())
+            using (CryptoStream stream = new CryptoStream(new MemoryStream(element), cipher.CreateDecryptor(secretKey.GetBytes(32), secretKey.GetBytes(16)), CryptoStreamMode.Read))
+            {
+                int read;
+                DecryptedCount = 0;
+                while ((read = stream.Read(data, DecryptedCount, data.Length - DecryptedCount)) > 0)
+                    DecryptedCount += read;
+            }
+            return data;
         }
 
         /// <summary>
@@ -128,7 +147,10 @@ namespace EventAlbumMaker
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static byte[] DecryptDataFromFile(Rfc2898DeriveBytes secretKey, string path)
         {
-            return null;
+            int count;
+            byte[] data = DecryptData(secretKey, File.ReadAllBytes(path), out count);
+            Array.Resize(ref data, count);
+            return data;
         }
 
         /// <summary>
@@ -137,7 +159,7 @@ namespace EventAlbumMaker
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static string CodeLicense(string lic)
         {
-            return null;
+            return EncryptElementToString(Encoding.UTF8.GetBytes(LicMarker + lic), new StudioLicense().GenerateSecretKey());
         }
 
         /// <summary>
@@ -146,7 +168,8 @@ namespace EventAlbumMaker
         [MethodImpl(MethodImplOptions.NoInlining)]
         private string DecodeLicense()
         {
-            return null;
+            string lic = DecryptElementToString(Convert.FromBase64String(codedLicense), GenerateSecretKey());
+            return lic.StartsWith(LicMarker) ? lic.Substring(LicMarker.Length) : "";
         }
 
         /// <summary>
@@ -155,7 +178,13 @@ namespace EventAlbumMaker
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static StudioLicense GetFromHasp()
         {
-            return null;
+            HaspEx hasp = new HaspEx();
+            using ((IDisposable)hasp)
+            {
+                // The licence lies in the dongle: without a valid key there is nothing to read.
+                byte[] data = hasp.IsValid() ? hasp.ReadMemory() : null;
+                return data == null ? null : FromBytes(new StudioLicense().DecryptElementToBytes(data));
+            }
         }
 
         /// <summary>
@@ -165,7 +194,27 @@ namespace EventAlbumMaker
         public static StudioLicense GetFromFile(string path, out string message)
         {
             message = null;
-            return null;
+            try
+            {
+                return FromBytes(new StudioLicense().DecryptElementFromFileToBytes(path));
+            }
+            catch (Exception ex)
+            {
+                message = Lng.GetGlobalString("StudioLicenseUnreadable", "The studio licence file cannot be read: ") + ex.Message;
+                return null;
+            }
+        }
+
+        /// <summary>
+        /// The decrypted licence: LicMarker2, then the serialised StudioLicense.
+        /// </summary>
+        private static StudioLicense FromBytes(byte[] data)
+        {
+            byte[] marker = Encoding.UTF8.GetBytes(LicMarker2);
+            if (data.Length < marker.Length || !data.Take(marker.Length).SequenceEqual(marker))
+                throw new InvalidDataException(Lng.GetGlobalString("StudioLicenseNoMarker", "not a studio licence"));
+            using (MemoryStream stream = new MemoryStream(data, marker.Length, data.Length - marker.Length))
+                return (StudioLicense)new BinaryFormatter().Deserialize(stream);
         }
 
         /// <summary>
@@ -174,6 +223,17 @@ namespace EventAlbumMaker
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static void SaveToFile(string path, string labData, string urlData, string lic)
         {
+            StudioLicense studio = new StudioLicense();
+            studio.LabolatoryData = labData;
+            studio.SendingURL = urlData;
+            studio.CodedLicense = CodeLicense(lic);
+            using (MemoryStream stream = new MemoryStream())
+            {
+                byte[] marker = Encoding.UTF8.GetBytes(LicMarker2);
+                stream.Write(marker, 0, marker.Length);
+                new BinaryFormatter().Serialize(stream, studio);
+                studio.EncryptElementToFile(stream.ToArray(), path);
+            }
         }
 
         /// <summary>
@@ -182,7 +242,7 @@ namespace EventAlbumMaker
         [MethodImpl(MethodImplOptions.NoInlining)]
         public byte[] EncryptElementToBytes(byte[] element)
         {
-            return null;
+            return EncryptData(GenerateSecretKey(), element);
         }
 
         /// <summary>
@@ -191,6 +251,7 @@ namespace EventAlbumMaker
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void EncryptElementToFile(byte[] element, string path)
         {
+            EncryptDataAndSaveToFile(GenerateSecretKey(), element, path);
         }
 
         /// <summary>
@@ -199,7 +260,7 @@ namespace EventAlbumMaker
         [MethodImpl(MethodImplOptions.NoInlining)]
         public Rfc2898DeriveBytes GenerateSecretKey()
         {
-            return null;
+            return new Rfc2898DeriveBytes(filePass, Encoding.UTF8.GetBytes(passSalt));
         }
 
         /// <summary>
@@ -208,7 +269,10 @@ namespace EventAlbumMaker
         [MethodImpl(MethodImplOptions.NoInlining)]
         public byte[] DecryptElementToBytes(byte[] element)
         {
-            return null;
+            int count;
+            byte[] data = DecryptData(GenerateSecretKey(), element, out count);
+            Array.Resize(ref data, count);
+            return data;
         }
 
         /// <summary>
@@ -217,7 +281,7 @@ namespace EventAlbumMaker
         [MethodImpl(MethodImplOptions.NoInlining)]
         public byte[] DecryptElementFromFileToBytes(string path)
         {
-            return null;
+            return DecryptDataFromFile(GenerateSecretKey(), path);
         }
 
         /// <summary>
@@ -228,11 +292,12 @@ namespace EventAlbumMaker
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return labolatoryData;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
+                labolatoryData = value;
             }
         }
 
@@ -244,11 +309,12 @@ namespace EventAlbumMaker
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return sendingUrl;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
+                sendingUrl = value;
             }
         }
 
@@ -260,11 +326,12 @@ namespace EventAlbumMaker
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return codedLicense;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             private set
             {
+                codedLicense = value;
             }
         }
 
@@ -276,7 +343,7 @@ namespace EventAlbumMaker
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return license ?? (license = DecodeLicense());
             }
         }
     }
@@ -316,6 +383,21 @@ namespace EventAlbumMaker
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public pxCryptoStream(Stream stream, CryptoStreamMode mode, string keyCode)
 		{
+			crStream = stream;
+			crMode = mode;
+			hashKey = Encoding.UTF8.GetBytes(keyCode);
+			hashKeyLength = hashKey.Length;
+			subBuffer = new byte[4096];
+		}
+
+		/// <summary>
+		/// Each byte is XOR-ed with the key byte of its place in the wrapped stream, so the same call
+		/// both codes and decodes.
+		/// </summary>
+		private void ApplyKey(byte[] buffer, int offset, int count, long streamPosition)
+		{
+			for (int i = 0; i < count; i++)
+				buffer[offset + i] ^= hashKey[(int)((streamPosition + i) % hashKeyLength)];
 		}
 
 		public override bool CanRead
@@ -350,7 +432,7 @@ namespace EventAlbumMaker
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return 0L;
+				return crStream.Length - trimStart - trimEnd;
 			}
 		}
 
@@ -359,33 +441,40 @@ namespace EventAlbumMaker
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return 0L;
+				return crStream.Position - trimStart;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
+				crStream.Position = value + trimStart;
 			}
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override void Flush()
 		{
+			crStream.Flush();
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override long Seek(long offset, SeekOrigin origin)
 		{
-			return 0L;
+			Position = offset + (origin == SeekOrigin.Begin ? 0 : origin == SeekOrigin.Current ? Position : Length);
+			return Position;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override void SetLength(long value)
 		{
+			crStream.SetLength(value + trimStart + trimEnd);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		protected override void Dispose(bool disposing)
 		{
+			if (disposing)
+				crStream.Dispose();
+			base.Dispose(disposing);
 		}
 
 		/// <summary>
@@ -395,18 +484,34 @@ namespace EventAlbumMaker
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public int ReadAtPosition([In, Out] byte[] buffer, int beginPosition, int count)
 		{
-			return 0;
+			long position = Position;
+			Position = beginPosition;
+			int read = Read(buffer, 0, count);
+			Position = position;
+			return read;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override int Read([In, Out] byte[] buffer, int offset, int count)
 		{
-			return 0;
+			long streamPosition = crStream.Position;
+			int read = crStream.Read(buffer, offset, (int)Math.Max(0, Math.Min(count, Length - Position)));
+			ApplyKey(buffer, offset, read, streamPosition);
+			return read;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override void Write(byte[] buffer, int offset, int count)
 		{
+			while (count > 0)
+			{
+				int part = Math.Min(count, subBuffer.Length);
+				Buffer.BlockCopy(buffer, offset, subBuffer, 0, part);
+				ApplyKey(subBuffer, 0, part, crStream.Position);
+				crStream.Write(subBuffer, 0, part);
+				offset += part;
+				count -= part;
+			}
 		}
 
 		/// <summary>
@@ -416,6 +521,8 @@ namespace EventAlbumMaker
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void SetTrim(int start, int end)
 		{
+			trimStart = start;
+			trimEnd = end;
 		}
 	}
 }

@@ -1,5 +1,7 @@
 using System.Windows.Forms;
 using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
 
 namespace PelsaNex.Lng
 {
@@ -11,18 +13,19 @@ namespace PelsaNex.Lng
   public static partial class Lng
   {
     /// <summary>
-    /// Translation table; starts null, and nothing shown assigns it, so readers must not assume it
-    /// is filled.
+    /// Translation table ("section.id" -> text); null until Initialize or the first translation.
     /// </summary>
     static private Dictionary<string, string> dictionary = null;
 
     #region Internal methods
 
     /// <summary>
-    /// Empty body, so it never fails on an uninitialized table.
+    /// Translating before Initialize keeps the designed texts: the table starts empty.
     /// </summary>
     static private void checkInitialization()
     {
+      if (dictionary == null)
+        dictionary = new Dictionary<string, string>();
     }
 
     /// <summary>
@@ -40,8 +43,8 @@ namespace PelsaNex.Lng
     /// <returns></returns>
     static private string changeBreakLines(ref string str)
     {
-      // Returns null and leaves str unchanged even though it is passed by ref.
-      return null;
+      str = str.Replace("\r\n", "\n").Replace('\r', '\n');
+      return str;
     }
 
     /// <summary>
@@ -51,12 +54,28 @@ namespace PelsaNex.Lng
     /// <returns>Name of object.</returns>
     static private string getObjectName(object obj)
     {
-      // Returns null for every object, so no name can be derived from it.
-      return null;
+      // The designer gives each component the name of its field.
+      PropertyInfo name = obj == null ? null : obj.GetType().GetProperty("Name", typeof(string));
+      return name == null ? null : (string)name.GetValue(obj, null);
     }
 
+    /// <summary>
+    /// Sets each writable string property of obj that the table holds under thisObject's section:
+    /// Text as "name", any other as "name.Property".
+    /// </summary>
     static private void autoTranslateStringTypeProperites(Control thisObject, object obj)
     {
+      string name = getObjectName(obj);
+      if (string.IsNullOrEmpty(name))
+        return;
+      foreach (PropertyInfo property in obj.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance))
+      {
+        if (property.PropertyType != typeof(string) || !property.CanWrite || property.GetIndexParameters().Length > 0)
+          continue;
+        string text;
+        if (dictionary.TryGetValue(makeInternalID(thisObject.Name, property.Name == "Text" ? name : name + "." + property.Name), out text))
+          property.SetValue(obj, text, null);
+      }
     }
 
     #endregion
@@ -69,6 +88,20 @@ namespace PelsaNex.Lng
     /// <param name="lngFileName"></param>
     public static void Initialize(string lngFileName)
     {
+      // Plain text: "[section]" lines, "id=text" lines ("\n" in a text is a line break), ";" comments.
+      Dictionary<string, string> table = new Dictionary<string, string>();
+      string text = File.ReadAllText(lngFileName);
+      string section = "";
+      foreach (string line in changeBreakLines(ref text).Split('\n'))
+      {
+        string entry = line.Trim();
+        int equals = entry.IndexOf('=');
+        if (entry.StartsWith("[") && entry.EndsWith("]"))
+          section = entry.Substring(1, entry.Length - 2);
+        else if (equals > 0 && !entry.StartsWith(";"))
+          table[makeInternalID(section, entry.Substring(0, equals).Trim())] = entry.Substring(equals + 1).Replace("\\n", "\n");
+      }
+      dictionary = table;
     }
 
     /// <summary>
@@ -77,6 +110,18 @@ namespace PelsaNex.Lng
     /// <param name="thisObject"></param>
     public static void AutoTranslate(Control thisObject)
     {
+      // The form itself and every component its fields hold (controls, menu items, columns...).
+      checkInitialization();
+      autoTranslateStringTypeProperites(thisObject, thisObject);
+      foreach (FieldInfo field in thisObject.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public))
+      {
+        if (typeof(System.ComponentModel.Component).IsAssignableFrom(field.FieldType))
+        {
+          object component = field.GetValue(thisObject);
+          if (component != null && component != thisObject)
+            autoTranslateStringTypeProperites(thisObject, component);
+        }
+      }
     }
 
     /// <summary>
@@ -87,6 +132,10 @@ namespace PelsaNex.Lng
     /// <param name="translationMethod">Method that is called when the object for translation is found.</param>
     public static void CustomTranslate(Control thisObject, Control firstCtrl, CustomTranslationMethod translationMethod)
     {
+      checkInitialization();
+      if (translationMethod(thisObject.Name, firstCtrl))
+        foreach (Control ctrl in firstCtrl.Controls)
+          CustomTranslate(thisObject, ctrl, translationMethod);
     }
 
     /// <summary>
@@ -97,8 +146,8 @@ namespace PelsaNex.Lng
     /// <returns>True means translate and continue get nested controls. False cancel getting nested control controls.</returns>
     public static bool DefaultCustomTranslationMethod(string section, Control ctrl)
     {
-      // Returning true means the control is translated and its nested controls are visited; false
-      // stops the descent below it. This version always returns true.
+      // The control's Text is looked up by its name; its nested controls are visited too.
+      ctrl.Text = GetString(section, getObjectName(ctrl), ctrl.Text);
       return true;
     }
 
@@ -159,8 +208,8 @@ namespace PelsaNex.Lng
     /// <returns></returns>
     public static string GetCodedString(string codeId, string localText, string stringAfterCode)
     {
-      // Returns null; neither localText nor stringAfterCode is returned.
-      return null;
+      // The code "$NL$" in the text stands for stringAfterCode.
+      return GetString("Coded", codeId, localText).Replace(Ignore("$NL$"), stringAfterCode);
     }
 
     /// <summary>
@@ -171,8 +220,7 @@ namespace PelsaNex.Lng
     /// <returns></returns>
     public static string GetCodedStringNL(string codeId, string localText)
     {
-      // Returns null; localText is not returned.
-      return null;
+      return GetCodedString(codeId, localText, "\n");
     }
 
 
@@ -225,6 +273,7 @@ namespace PelsaNex.Lng
     /// <param name="bindText"></param>
     public static void StringBinder(ref string bindTarget, string bindText)
     {
+      bindTarget = GetGlobalString(bindText, bindText);
     }
 
 
@@ -236,6 +285,7 @@ namespace PelsaNex.Lng
     /// <param name="bindText"></param>
     public static void ToolTipBinder(System.Windows.Forms.ToolTip bindTargetToolTip, System.Windows.Forms.Control bindTargetControl, string bindText)
     {
+      bindTargetToolTip.SetToolTip(bindTargetControl, GetGlobalString(bindText, bindText));
     }
 
 
@@ -246,6 +296,9 @@ namespace PelsaNex.Lng
     /// <param name="items"></param>
     public static void ComboBoxBinder(System.Windows.Forms.ComboBox cmb, params object[] items)
     {
+      cmb.Items.Clear();
+      foreach (object item in items)
+        cmb.Items.Add(item is string ? GetGlobalString((string)item, (string)item) : item);
     }
 
     #endregion
