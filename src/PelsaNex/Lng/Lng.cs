@@ -94,10 +94,10 @@ namespace PelsaNex.Lng
       string section = "";
       foreach (string line in changeBreakLines(ref text).Split('\n'))
       {
-        string entry = line.Trim();
+        string entry = line.TrimStart();
         int equals = entry.IndexOf('=');
-        if (entry.StartsWith("[") && entry.EndsWith("]"))
-          section = entry.Substring(1, entry.Length - 2);
+        if (entry.StartsWith("[") && entry.TrimEnd().EndsWith("]"))
+          section = entry.Trim().Substring(1, entry.Trim().Length - 2);
         else if (equals > 0 && !entry.StartsWith(";"))
           table[makeInternalID(section, entry.Substring(0, equals).Trim())] = entry.Substring(equals + 1).Replace("\\n", "\n");
       }
