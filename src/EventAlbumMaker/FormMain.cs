@@ -26,9 +26,16 @@ namespace EventAlbumMaker
         public FormMain()
         {
             InitializeComponent();
+            InitializeAlbumArea();
+            InitializeWorkArea();
             BuildActions();
             StartApplication();
         }
+
+        // Each area sets up its controls in its own part of the class.
+        partial void InitializeAlbumArea();
+        partial void InitializeWorkArea();
+        partial void OnAlbumAreaClosing(FormClosingEventArgs e);
 
         private void InitializeComponent()
         {
@@ -99,6 +106,12 @@ namespace EventAlbumMaker
             if (GlobalConfiguration.AppWindowMaximized)
                 this.WindowState = FormWindowState.Maximized;
             base.OnLoad(e);
+        }
+
+        protected override void OnFormClosing(FormClosingEventArgs e)
+        {
+            OnAlbumAreaClosing(e);
+            base.OnFormClosing(e);
         }
 
         protected override void OnFormClosed(FormClosedEventArgs e)
