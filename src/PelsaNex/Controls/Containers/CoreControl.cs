@@ -13,7 +13,6 @@ using System.Runtime.CompilerServices;
 using PelsaNex.Utils;
 using PelsaNex.Utils.Threading;
 using PelsaNex.Utils.Design;
-using PelsaNex.Controls.DataGridViews;
 
 namespace PelsaNex.Controls.Containers
 {
@@ -1848,7 +1847,7 @@ namespace PelsaNex.Controls.Containers
 
             Uri filenameUriConverter = new Uri(filename);
             string path = filenameUriConverter.LocalPath;
-            string fileName = path.Substring(path.LastIndexOf('\\') + 1);
+            string fileName = Path.GetFileName(path);
 
             item.File_Name = fileName;
 
@@ -1885,6 +1884,7 @@ namespace PelsaNex.Controls.Containers
                 item.ExtFile = sourceDIR != (Project.ProjectDir + @"\" + Info.CatName);
 
                 SingleElementList.Insert(position, item);
+                Info.InProject = SingleElementList.Count;
 
                 if (Template.TemplateInEditionNbr == 0)
                 {
@@ -1976,7 +1976,7 @@ namespace PelsaNex.Controls.Containers
                         Uri filenameUriConverter = new Uri(file);
                         string path = filenameUriConverter.LocalPath;
 
-                        string fileName = path.Substring(path.LastIndexOf('\\') + 1);
+                        string fileName = Path.GetFileName(path);
 
                         string sourceDIR = Path.GetDirectoryName(path);
 
@@ -2000,6 +2000,7 @@ namespace PelsaNex.Controls.Containers
                         item.NewInProject = true;
                         item.ExtFile = sourceDIR != (Project.ProjectDir + @"\" + Info.CatName);
 
+                        Info.InProject = SingleElementList.Count + 1;
                         if (SingleElementList.Count <= 0)
                         {
                             SingleElementList.Add(item);
@@ -2030,45 +2031,23 @@ namespace PelsaNex.Controls.Containers
             using (Info.AutoLock())
             using (SingleElementList.AutoLock())
             {
-                string source = Path.GetFullPath(Info.ProjectDir + @"\" + Info.CatName + @"\" + SingleElementList[pos].File_Name);
-                if (Save.EncryptionOn(Info.ProjectDir)) source += Save.ENCRYPTED;
-                string destination = Path.GetFullPath(Info.ProjectDir + @"\" + Info.CatName + @"\" +
-                    Path.GetFileNameWithoutExtension(SingleElementList[pos].File_Name) + "[CLONE]" + Path.GetExtension(SingleElementList[pos].File_Name));
-                if (Save.EncryptionOn(Info.ProjectDir)) destination += Save.ENCRYPTED;
-                string backupSource = Info.ProjectDir + @"\" + Save.DIR + @"\" + Save.BACKUP + @"\" + Info.CatName + @"\"
-                    + SingleElementList[pos].File_Name;
-                if (Save.EncryptionOn(Info.ProjectDir)) backupSource += Save.ENCRYPTED;
-                string backupDestination = Info.ProjectDir + @"\" + Save.DIR + @"\" + Save.BACKUP + @"\" + Info.CatName + @"\"
-                    + Path.GetFileNameWithoutExtension(SingleElementList[pos].File_Name) + "[CLONE]" + Path.GetExtension(SingleElementList[pos].File_Name);
-                if (Save.EncryptionOn(Info.ProjectDir)) backupDestination += Save.ENCRYPTED;
-
-                while (File.Exists(source))
-                {
-                    source = Info.ProjectDir + @"\" + Info.CatName + @"\" +
-                        (Path.GetFileNameWithoutExtension(source) + "[CLONE]") + Path.GetExtension(source);
-                    if (Save.EncryptionOn(Info.ProjectDir)) destination += Save.ENCRYPTED;
-                    backupSource = Info.ProjectDir + @"\" + Save.DIR + @"\" + Save.BACKUP + @"\" + Info.CatName + @"\" +
-                        (Path.GetFileNameWithoutExtension(backupSource) + "[CLONE]") + Path.GetExtension(backupSource);
-                    if (Save.EncryptionOn(Info.ProjectDir)) backupSource += Save.ENCRYPTED;
-
-                }
-                while (File.Exists(destination))
-                {
-                    destination = Info.ProjectDir + @"\" + Info.CatName + @"\" +
-                        (Path.GetFileNameWithoutExtension(destination) + "[CLONE]") + Path.GetExtension(destination);
-                    if (Save.EncryptionOn(Info.ProjectDir)) destination += Save.ENCRYPTED;
-                    backupDestination = Info.ProjectDir + @"\" + Save.DIR + @"\" + Save.BACKUP + @"\" + Info.CatName + @"\" +
-                        (Path.GetFileNameWithoutExtension(backupDestination) + "[CLONE]") + Path.GetExtension(backupDestination);
-                    if (Save.EncryptionOn(Info.ProjectDir)) backupDestination += Save.ENCRYPTED;
-                }
+                string enc = Save.EncryptionOn(Info.ProjectDir) ? Save.ENCRYPTED : "";
+                string catDir = Info.ProjectDir + @"\" + Info.CatName + @"\";
+                string backupDir = Info.ProjectDir + @"\" + Save.DIR + @"\" + Save.BACKUP + @"\" + Info.CatName + @"\";
+                string name = SingleElementList[pos].File_Name;
+                string clone = name;
+                //kolejna wolna nazwa: a[CLONE].jpg, a[CLONE][CLONE].jpg...
+                do
+                    clone = Path.GetFileNameWithoutExtension(clone) + "[CLONE]" + Path.GetExtension(name);
+                while (File.Exists(catDir + clone + enc) || SingleElementList.Exists(x => x.File_Name == clone));
 
                 SingleElementList.Insert(pos,
                     new cSingleElement
                     {
-                        File_Orginal_Path = source,
-                        IsFile_Backup = true,
-                        File_Backup_Name = backupSource,
-                        File_Name = destination,
+                        File_Orginal_Path = SingleElementList[pos].File_Orginal_Path,
+                        IsFile_Backup = false,
+                        File_Backup_Name = "",
+                        File_Name = clone,
 
                         InUse = 0,
                         PicturesUsedOnList = new List<string>(),
@@ -2077,9 +2056,11 @@ namespace PelsaNex.Controls.Containers
                         LastModificationTime = DateTime.Now
                     }
                    );
+                Info.InProject = SingleElementList.Count;
 
-                Save.CopyFile(SingleElementList[pos + 1].File_Orginal_Path, source);
-                Save.CopyFile(Save.GetBackUpDir_Item(Info.CatName + @"\" + SingleElementList[pos + 1].File_Name), backupSource);
+                Save.CopyFile(catDir + name + enc, catDir + clone + enc);
+                if (File.Exists(backupDir + name + enc))
+                    Save.CopyFile(backupDir + name + enc, backupDir + clone + enc);
             }
         }
 
@@ -2093,11 +2074,92 @@ namespace PelsaNex.Controls.Containers
 
         private CoreControl.ReturnState iLoadProjectFromXml(string file)
         {
+            if (!File.Exists(file))
+            {
+                //nowy projekt: katalogi i pusty plik projektu
+                Project.ProjectCreateTime = DateTime.Now;
+                foreach (cElementsInfo info in new[] { Template.Info, Picture.Info, Ornament.Info })
+                    Directory.CreateDirectory(Project.ProjectDir + @"\" + info.CatName);
+                this.iSaveProjectToXml(file);
+            }
+            else
+            {
+                XmlDocument doc = new XmlDocument();
+                try
+                {
+                    doc.Load(file);
+                    XmlElement p = doc.DocumentElement["Project"];
+                    Version fileVersion = new Version(doc.DocumentElement.GetAttribute("Version"));
+                    if (fileVersion > new Version(Project.Version))
+                    {
+                        MessageBox.Show(Get_ProjectOldVersion_ErrorMessage(fileVersion.ToString(), Project.Version), ProjectVersion_ErrorMessage);
+                        return CoreControl.ReturnState.Error;
+                    }
+                    Project.ProjectName = p["Name"].InnerText;
+                    Project.ProjectDescription = p["Description"].InnerText;
+                    Project.ProjectAuthor = p["Author"].InnerText;
+                    Project.ProjectEmail = p["Email"].InnerText;
+                    Project.ProjectWidth = float.Parse(p["Width"].InnerText, System.Globalization.CultureInfo.InvariantCulture);
+                    Project.ProjectHeight = float.Parse(p["Height"].InnerText, System.Globalization.CultureInfo.InvariantCulture);
+                    Project.ProjectDPI = int.Parse(p["DPI"].InnerText);
+                    Project.ProjectUnits = int.Parse(p["Units"].InnerText);
+                    Project.ProjectResize = p["Resize"].InnerText == "true";
+                    Project.ProjectCreateTime = DateTime.ParseExact(p["CreateTime"].InnerText, Const.File.XMLTimePrecision, System.Globalization.CultureInfo.InvariantCulture);
+                    Project.ProjectLastModificationTime = DateTime.ParseExact(p["LastModificationTime"].InnerText, Const.File.XMLTimePrecision, System.Globalization.CultureInfo.InvariantCulture);
+                    Template.ReadFromXml(doc);
+                    Picture.ReadFromXml(doc);
+                    Ornament.ReadFromXml(doc);
+                }
+                catch (Exception ex)
+                {
+                    Debug.ger(ex.ToString());
+                    MessageBox.Show(ProjectFile_ErrorMessage);
+                    return CoreControl.ReturnState.Error;
+                }
+            }
+            Template.Info.InProject = Template.iTemplateList.Count;
+            Picture.Info.InProject = Picture.iPictureList.Count;
+            Ornament.Info.InProject = Ornament.iOrnamentList.Count;
+            iProjectExist = true;
+            this.CoreWatcher_WatchProjectDir(Project.ProjectDir);
             return CoreControl.ReturnState.OK;
         }
 
         private void iSaveProjectToXml(string file)
         {
+            CoreWatcher_OFF();
+            try
+            {
+                using (XmlTextWriter xw = new XmlTextWriter(file, System.Text.Encoding.UTF8))
+                {
+                    xw.Formatting = Formatting.Indented;
+                    xw.WriteStartDocument();
+                    xw.WriteStartElement("Evnedex");
+                    xw.WriteAttributeString("Version", Project.Version);
+                    xw.WriteStartElement("Project");
+                    xw.WriteElementString("Name", Project.ProjectName);
+                    xw.WriteElementString("Description", Project.ProjectDescription ?? "");
+                    xw.WriteElementString("Author", Project.ProjectAuthor ?? "");
+                    xw.WriteElementString("Email", Project.ProjectEmail ?? "");
+                    xw.WriteElementString("Width", Project.ProjectWidth.ToString(System.Globalization.CultureInfo.InvariantCulture));
+                    xw.WriteElementString("Height", Project.ProjectHeight.ToString(System.Globalization.CultureInfo.InvariantCulture));
+                    xw.WriteElementString("DPI", Project.ProjectDPI.ToString());
+                    xw.WriteElementString("Units", Project.ProjectUnits.ToString());
+                    xw.WriteElementString("Resize", Project.ProjectResize ? "true" : "false");
+                    xw.WriteElementString("CreateTime", Project.ProjectCreateTime.ToString(Const.File.XMLTimePrecision, System.Globalization.CultureInfo.InvariantCulture));
+                    xw.WriteElementString("LastModificationTime", Project.ProjectLastModificationTime.ToString(Const.File.XMLTimePrecision, System.Globalization.CultureInfo.InvariantCulture));
+                    xw.WriteEndElement();
+                    Template.WriteToXml(xw);
+                    Picture.WriteToXml(xw);
+                    Ornament.WriteToXml(xw);
+                    xw.WriteEndElement();
+                }
+                Project.ProjectChanged = false;
+            }
+            finally
+            {
+                if (iProjectExist) CoreWatcher_ON();
+            }
         }
 
         //--- Operations on items on top level: new, open, close, load, save 
@@ -2149,6 +2211,11 @@ namespace PelsaNex.Controls.Containers
             Project.ProjectLastModificationTime = presentTime;
 
             this.iSaveProjectToXml(Project.ProjectDir + @"\" + Project.ProjectName + ".Evnedex");
+            CoreWatcher_OFF();
+            iProjectExist = false;
+            iCoreWatcher.Changed -= iCoreWatcher_Changed;
+            iCoreWatcher.Created -= iCoreWatcher_Created;
+            iCoreWatcher.Renamed -= iCoreWatcher_Renamed;
         }
 
         public bool IsProjectOpen()
@@ -2175,6 +2242,7 @@ namespace PelsaNex.Controls.Containers
         private void CoreWatcher_WatchProjectDir(String dir)
         {
             iCoreWatcher.Path = dir;
+            iCoreWatcher.IncludeSubdirectories = true;
             /* Watch for changes in LastAccess and LastWrite times, and
                the renaming of files or directories. */
             iCoreWatcher.NotifyFilter = NotifyFilters.LastAccess
@@ -2244,7 +2312,7 @@ namespace PelsaNex.Controls.Containers
                 restoreFileFromBackup = true;
             }
 
-            string iDirCut = iDir.Substring(iDir.LastIndexOf('\\') + 1);
+            string iDirCut = Path.GetFileName(iDir);
             string iFileNameWithoutExt = System.IO.Path.GetFileNameWithoutExtension(iFile);
             string iFilePath = "";
 
@@ -2349,6 +2417,7 @@ namespace PelsaNex.Controls.Containers
             }
             else
             {
+                using (iPointPicList.AutoLock())
                 if (!iPointPicList.Exists(x => x.File_Name.Equals(iFile)))
                 {
                     cSingleElement iTempSingEleAdditional = new cSingleElement();

@@ -1,0 +1,97 @@
+using System;
+using System.IO;
+using System.Threading;
+using PelsaNex.Controls.Containers;
+using PelsaNex.Utils.Design;
+using Xunit;
+
+namespace EventAlbumMaker.Tests
+{
+    public class AlbumCoreTests
+    {
+        private static string NewFile(string dir, string name, int seed)
+        {
+            string path = Path.Combine(dir, name);
+            byte[] data = new byte[1000 + seed];
+            new Random(seed).NextBytes(data);
+            File.WriteAllBytes(path, data);
+            return path;
+        }
+
+        private static CoreControl NewAlbum(out string dir, out string src, bool encrypted = false)
+        {
+            string root = StartupTests.TempDir();
+            src = Directory.CreateDirectory(Path.Combine(root, "src")).FullName;
+            dir = Path.Combine(root, "album");
+            Directory.CreateDirectory(dir);
+            if (encrypted) Save.SetEncryption(dir, true);
+            CoreControl core = new CoreControl();
+            core.ProjectNew(dir, "Trip");
+            return core;
+        }
+
+        [Fact]
+        public void AnAlbumIsSavedAndLoadedBackWithFilesInEachList()
+        {
+            CoreControl core = NewAlbum(out string dir, out string src);
+            core.Project.ProjectDescription = "Summer";
+            core.Project.ProjectDPI = 300;
+            core.Template.Add(NewFile(src, "page1.psd", 1));
+            core.Picture.Insert(0, new[] { NewFile(src, "a.jpg", 2), NewFile(src, "b.png", 3) });
+            core.Ornament.Add(NewFile(src, "star.png", 4));
+            core.ProjectClose();
+
+            CoreControl again = new CoreControl();
+            Assert.Equal(CoreControl.ReturnState.OK, again.ProjectLoad(Path.Combine(dir, "Trip.Evnedex")));
+            Assert.Equal("Trip", again.Project.ProjectName);
+            Assert.Equal("Summer", again.Project.ProjectDescription);
+            Assert.Equal(300, again.Project.ProjectDPI);
+            Assert.Equal(new[] { "page1.psd" }, again.Template.iTemplateList.ConvertAll(x => x.File_Name));
+            Assert.Equal(new[] { "a.jpg", "b.png" }, again.Picture.iPictureList.ConvertAll(x => x.File_Name));
+            Assert.Equal(new[] { "star.png" }, again.Ornament.iOrnamentList.ConvertAll(x => x.File_Name));
+            again.ProjectClose();
+        }
+
+        [Fact]
+        public void ImportCopiesIntoTheAlbumAndItsBackupFolder()
+        {
+            CoreControl core = NewAlbum(out string dir, out string src);
+            string a = NewFile(src, "a.jpg", 5);
+            core.Picture.Insert(0, new[] { a });
+            Assert.Equal(File.ReadAllBytes(a), File.ReadAllBytes(Path.Combine(dir, "Pictures", "a.jpg")));
+            Assert.Equal(File.ReadAllBytes(a), File.ReadAllBytes(Path.Combine(dir, Save.DIR, Save.BACKUP, "Pictures", "a.jpg")));
+            core.Picture.Copy(0);
+            Assert.Equal(new[] { "a[CLONE].jpg", "a.jpg" }, core.Picture.iPictureList.ConvertAll(x => x.File_Name));
+            Assert.True(File.Exists(Path.Combine(dir, "Pictures", "a[CLONE].jpg")));
+            core.ProjectClose();
+        }
+
+        [Fact]
+        public void EncryptedAlbumStoresEncryptedFilesThatDecryptToTheOriginal()
+        {
+            CoreControl core = NewAlbum(out string dir, out string src, encrypted: true);
+            string a = NewFile(src, "a.jpg", 6);
+            core.Picture.Insert(0, a);
+            byte[] stored = File.ReadAllBytes(Path.Combine(dir, "Pictures", "a.jpg" + Save.ENCRYPTED));
+            Assert.NotEqual(File.ReadAllBytes(a), stored);
+            Assert.Equal(File.ReadAllBytes(a), Save.Decrypt(stored));
+            stored[stored.Length / 2] ^= 0xFF;
+            Assert.Throws<InvalidDataException>(() => Save.Decrypt(stored));
+            Assert.Throws<InvalidDataException>(() => Save.Decrypt(File.ReadAllBytes(a)));
+            core.ProjectClose();
+        }
+
+        [Fact]
+        public void AFileAddedToTheAlbumFolderOnDiskIsListedAndReported()
+        {
+            CoreControl core = NewAlbum(out string dir, out string src);
+            core.Picture.Insert(0, NewFile(src, "a.jpg", 7));
+            ManualResetEvent seen = new ManualResetEvent(false);
+            core.PictureChanged += (s, e) => { if ((e as CoreControl.CoreEventArgs)?.ForceReloadFilePaths == "new.jpg") seen.Set(); };
+            NewFile(Path.Combine(dir, "Pictures"), "new.jpg", 8);
+            Assert.True(seen.WaitOne(10000));
+            Assert.Contains(core.Picture.iPictureList, x => x.File_Name == "new.jpg");
+            core.ProjectClose();
+        }
+    }
+}
