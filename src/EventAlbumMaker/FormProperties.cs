@@ -7,7 +7,7 @@ namespace EventAlbumMaker
     using System.Drawing;
 
     /// <summary>
-    /// coreLink is public and is not read anywhere in this form.
+    /// Shows the properties of the album in coreLink; OK writes the editable ones back.
     /// </summary>
     public class FormProperties : Form
     {
@@ -50,15 +50,38 @@ namespace EventAlbumMaker
         
         private void PropertiesForm_Activated(object sender, EventArgs e)
         {
-            return;
+            if (coreLink == null || this.Tag != null)
+                return;
+            this.Tag = coreLink.Project; //wczytane raz, kolejne aktywacje nie kasuja zmian
+            PelsaNex.Controls.Containers.CoreControl.cProject p = coreLink.Project;
+            tbProjectName.Text = p.ProjectName;
+            rtbProjectDescription.Text = p.ProjectDescription;
+            tbProjectAuthor.Text = p.ProjectAuthor;
+            tbProjectEmail.Text = p.ProjectEmail;
+            textBoxAlbumWidth.Text = p.ProjectWidth.ToString();
+            textBoxAlbumHeight.Text = p.ProjectHeight.ToString();
+            textBoxAlbumDpi.Text = p.ProjectDPI.ToString();
+            textBoxAlbumUnits.Text = ((PelsaNex.Controls.Containers.CoreControl.iUnits)p.ProjectUnits).ToString();
+            textBoxAlbumCreationTime.Text = p.ProjectCreateTime.ToString();
+            textBoxAlbumLastModTime.Text = p.ProjectLastModificationTime.ToString();
+            chkResizeAlbum.Checked = p.ProjectResize;
         }
         
         /// <summary>
-        /// OK only closes the dialog through its DialogResult. It saves nothing.
+        /// OK writes name, description, author, e-mail and the resize flag to the album.
         /// </summary>
         private void button1_Click(object sender, EventArgs e)
         {
-            return;
+            if (coreLink == null)
+                return;
+            PelsaNex.Controls.Containers.CoreControl.cProject p = coreLink.Project;
+            if (tbProjectName.Text.Trim().Length > 0)
+                p.ProjectName = tbProjectName.Text.Trim();
+            p.ProjectDescription = rtbProjectDescription.Text;
+            p.ProjectAuthor = tbProjectAuthor.Text;
+            p.ProjectEmail = tbProjectEmail.Text;
+            p.ProjectResize = chkResizeAlbum.Checked;
+            p.ProjectChanged = true;
         }
 
         /// <summary>
