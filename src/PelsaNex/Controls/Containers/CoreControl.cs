@@ -331,6 +331,14 @@ namespace PelsaNex.Controls.Containers
                 get { return fFileBackupPath; }
                 set { fFileBackupPath = value; }
             }
+
+            //flagi obrotu trzymane w elemencie listy
+            internal cSingleElement Element = new cSingleElement();
+            public bool fsec { get { return Element.fsec; } set { Element.fsec = value; } }
+            public bool fr90 { get { return Element.fr90; } set { Element.fr90 = value; } }
+            public bool fr180 { get { return Element.fr180; } set { Element.fr180 = value; } }
+            public bool fr270 { get { return Element.fr270; } set { Element.fr270 = value; } }
+            public int Rotation { get { return (fr90 ? 90 : 0) + (fr180 ? 180 : 0) + (fr270 ? 270 : 0); } }
             #endregion
         }
 
@@ -367,6 +375,8 @@ namespace PelsaNex.Controls.Containers
             private bool fNewInProject;          //jezeli ramka jest nowa w projekcie
             private bool fIsDeleted;
             private bool fExtFile;
+            public bool fsec, fr90, fr180, fr270;   //obrot
+            public bool IsLocked;
 
             #endregion Fields
 
@@ -448,6 +458,12 @@ namespace PelsaNex.Controls.Containers
             {
                 get { return fExtFile; }
                 set { fExtFile = value; }
+            }
+
+            public string Flags //flagi obrotu w XML
+            {
+                get { return (fsec ? "fsec " : "") + (fr90 ? "fr90 " : "") + (fr180 ? "fr180 " : "") + (fr270 ? "fr270" : ""); }
+                set { fsec = value.Contains("fsec"); fr90 = value.Contains("fr90"); fr180 = value.Contains("fr180"); fr270 = value.Contains("fr270"); }
             }
             #endregion Properties
 
@@ -733,6 +749,7 @@ namespace PelsaNex.Controls.Containers
                         xw.WriteElementString("File_Backup_Name", template.File_Backup_Name);
                         xw.WriteElementString("PicturesUsedOnList", string.Join("\n", template.PicturesUsedOnList));
                         xw.WriteElementString("NewInProject", template.NewInProject ? "true" : "false");
+                        xw.WriteElementString("Flags", template.Flags);
                         const string iNode = "File_Orginal_Path";
                         String iString = template.File_Orginal_Path;//zmienna pomocnicza bo jest property a nie da sie uzyc z referencja
                         xw.WriteElementString(iNode, Save.XML_encode(iString));
@@ -762,6 +779,7 @@ namespace PelsaNex.Controls.Containers
                             template.PicturesUsedOnList.AddRange(node["PicturesUsedOnList"].InnerText.Split(new char[] { '\n' }, StringSplitOptions.RemoveEmptyEntries));
                         template.PicturesUsedOnListTemp = new List<string>(template.PicturesUsedOnList);
                         template.NewInProject = node["NewInProject"] != null && node["NewInProject"].InnerText == "true";
+                        template.Flags = node["Flags"] != null ? node["Flags"].InnerText : "";
                         template.File_Orginal_Path = node["File_Orginal_Path"] != null ? node["File_Orginal_Path"].InnerText : "";
                         DateTime curTime = DateTime.Now;
                         template.CreateTime = curTime;
@@ -842,6 +860,7 @@ namespace PelsaNex.Controls.Containers
                     fileData.NewInProject = item.NewInProject;
                     fileData.ExtFile = item.ExtFile;
                     fileData.CreateTime = item.CreateTime;
+                    fileData.Element = item;
 
                     fileData.IsFileBackup = item.IsFile_Backup;
                     if (fileData.IsFileBackup)
@@ -876,6 +895,7 @@ namespace PelsaNex.Controls.Containers
                         fileData.NewInProject = item.NewInProject;
                         fileData.ExtFile = item.ExtFile;
                         fileData.CreateTime = item.CreateTime;
+                        fileData.Element = item;
 
                         fileData.IsFileBackup = item.IsFile_Backup;
                         if (fileData.IsFileBackup)
@@ -1024,6 +1044,7 @@ namespace PelsaNex.Controls.Containers
                         xw.WriteElementString("File_Backup_Name", picture.File_Backup_Name);
                         xw.WriteElementString("PicturesUsedOnList", string.Join("\n", picture.PicturesUsedOnList));
                         xw.WriteElementString("NewInProject", picture.NewInProject ? "true" : "false");
+                        xw.WriteElementString("Flags", picture.Flags);
                         const string iNode = "File_Orginal_Path";
                         String iString = picture.File_Orginal_Path;//zmienna pomocnicza bo jest property a nie da sie uzyc z referencja
                         xw.WriteElementString(iNode, Save.XML_encode(iString));
@@ -1053,6 +1074,7 @@ namespace PelsaNex.Controls.Containers
                             picture.PicturesUsedOnList.AddRange(node["PicturesUsedOnList"].InnerText.Split(new char[] { '\n' }, StringSplitOptions.RemoveEmptyEntries));
                         picture.PicturesUsedOnListTemp = new List<string>(picture.PicturesUsedOnList);
                         picture.NewInProject = node["NewInProject"] != null && node["NewInProject"].InnerText == "true";
+                        picture.Flags = node["Flags"] != null ? node["Flags"].InnerText : "";
                         picture.File_Orginal_Path = node["File_Orginal_Path"] != null ? node["File_Orginal_Path"].InnerText : "";
                         DateTime curTime = DateTime.Now;
                         picture.CreateTime = curTime;
@@ -1120,6 +1142,7 @@ namespace PelsaNex.Controls.Containers
                     fileData.NewInProject = item.NewInProject;
                     fileData.ExtFile = item.ExtFile;
                     fileData.CreateTime = item.CreateTime;
+                    fileData.Element = item;
 
 
                     fileData.IsFileBackup = item.IsFile_Backup;
@@ -1410,6 +1433,7 @@ namespace PelsaNex.Controls.Containers
                         xw.WriteElementString("File_Backup_Name", ornament.File_Backup_Name);
                         xw.WriteElementString("PicturesUsedOnList", string.Join("\n", ornament.PicturesUsedOnList));
                         xw.WriteElementString("NewInProject", ornament.NewInProject ? "true" : "false");
+                        xw.WriteElementString("Flags", ornament.Flags);
                         const string iNode = "File_Orginal_Path";
                         String iString = ornament.File_Orginal_Path;//zmienna pomocnicza bo jest property a nie da sie uzyc z referencja
                         xw.WriteElementString(iNode, Save.XML_encode(iString));
@@ -1439,6 +1463,7 @@ namespace PelsaNex.Controls.Containers
                             ornament.PicturesUsedOnList.AddRange(node["PicturesUsedOnList"].InnerText.Split(new char[] { '\n' }, StringSplitOptions.RemoveEmptyEntries));
                         ornament.PicturesUsedOnListTemp = new List<string>(ornament.PicturesUsedOnList);
                         ornament.NewInProject = node["NewInProject"] != null && node["NewInProject"].InnerText == "true";
+                        ornament.Flags = node["Flags"] != null ? node["Flags"].InnerText : "";
                         ornament.File_Orginal_Path = node["File_Orginal_Path"] != null ? node["File_Orginal_Path"].InnerText : "";
                         DateTime curTime = DateTime.Now;
                         ornament.CreateTime = curTime;
@@ -1569,6 +1594,7 @@ namespace PelsaNex.Controls.Containers
                     fileData.NewInProject = item.NewInProject;
                     fileData.ExtFile = item.ExtFile;
                     fileData.CreateTime = item.CreateTime;
+                    fileData.Element = item;
 
                     fileData.IsFileBackup = item.IsFile_Backup;
                     if (fileData.IsFileBackup)
@@ -1605,6 +1631,7 @@ namespace PelsaNex.Controls.Containers
                         fileData.NewInProject = item.NewInProject;
                         fileData.ExtFile = item.ExtFile;
                         fileData.CreateTime = item.CreateTime;
+                        fileData.Element = item;
 
                         fileData.IsFileBackup = item.IsFile_Backup;
                         if (fileData.IsFileBackup)

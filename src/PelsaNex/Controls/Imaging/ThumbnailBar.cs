@@ -7,16 +7,11 @@ using System.Drawing;
 using PelsaNex.Controls.Containers;
 using PelsaNex.ImageProcessor.Bitmaps;
 using PelsaNex.ImageProcessor.Transforms;
-using PelsaNex.Globalization;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 #pragma warning disable 0105
 using PelsaNex.Utils;
-using PelsaNex.Utils.Text;
 using PelsaNex.Utils.Threading;
-using PelsaNex.Utils.Windows;
-using PelsaNex.Constants;
-using PelsaNex.Utils.IO;
 using PelsaNex.Security;
 using PelsaNex.Security.Permissions;
 #pragma warning restore 0105
@@ -428,7 +423,7 @@ namespace PelsaNex.Controls.Imaging
             get
             {
                 if (this.iFileDataList != null && this.iSelectedPicture >= 0 && this.iSelectedPicture < this.iFileDataList.Count)
-                    return this.iFileDataList[this.iSelectedPicture].fn;
+                    return this.iFileDataList[this.iSelectedPicture].FilePath;
                 return null;
             }
         }
@@ -447,6 +442,7 @@ namespace PelsaNex.Controls.Imaging
             private bool fNewInProject;
             private int fConectionType;
             private DotNetBitmapWrapper fThumbnailBmp;
+            public int Rotation;
             private string fTPFilePath;
             private List<string> fPicturesUsedOnList;
             private int fLp;
@@ -726,8 +722,12 @@ namespace PelsaNex.Controls.Imaging
                 {
                     if (fThumbnailBmp != null)
                     {
+                        e.Graphics.TranslateTransform(r.Width / 2f, r.Height / 2f);
+                        e.Graphics.RotateTransform(this.Rotation);
+                        e.Graphics.TranslateTransform(-r.Width / 2f, -r.Height / 2f);
                         if (fThumbnailBmp.Size.Width > 0 && fThumbnailBmp.Size.Height > 0)
                             e.Graphics.DrawImage(fThumbnailBmp.Bitmap, 1, 1, r.Width - 1, r.Height - 1);
+                        e.Graphics.ResetTransform();
                         if (fSelected == true)
                         {
                             // An alpha of 150 out of 255 tints the thumbnail while leaving it
@@ -895,6 +895,8 @@ namespace PelsaNex.Controls.Imaging
                 return retVal;
             }
 
+            internal ThumbnailBar MasterThumbnailBar { get { return iMasterThumbnailBar; } }
+
             public ThumbnailBufor(ThumbnailBar masterThumbnailBar)
             {
                 this.iMasterThumbnailBar = masterThumbnailBar;
@@ -954,7 +956,7 @@ namespace PelsaNex.Controls.Imaging
                             // Out-of-range positions are skipped, so near either end of the list
                             // the gathered set is smaller than the full window.
                             if (n >= 0 && n < iMasterThumbnailBar.iFileDataList.Count)
-                                paths.Add(iMasterThumbnailBar.iFileDataList[n].fn);
+                                paths.Add(iMasterThumbnailBar.iFileDataList[n].FilePath);
                         }
                     }
                     #endregion
@@ -1058,10 +1060,10 @@ namespace PelsaNex.Controls.Imaging
                 iThumbnailPicturePanel panel = iMasterThumbnailBar.iThumbnailPanelsList[PanelNumber];
 
                 panel.Selected = (iMasterThumbnailBar.iSelectedPicture == CurPosInControllDataList);
-                panel.NewInProject = DataTemp.fnew;
+                panel.NewInProject = DataTemp.NewInProject;
                 panel.SelectColor = iMasterThumbnailBar.fSelectColor;
 
-                ThumbnailData BufEl = GetBitmap(DataTemp.fn);
+                ThumbnailData BufEl = GetBitmap(DataTemp.FilePath);
                 //-----     ---     -----      ---     -----
 
                 if (BufEl.bmp == null)
@@ -1084,11 +1086,12 @@ namespace PelsaNex.Controls.Imaging
                     panel.ActualizeBitmap(BufEl.bmp, iMasterThumbnailBar.ThumbnailWidth, iMasterThumbnailBar.ThumbnailHeight);
                 }
 
-                panel.PictureFilePath = DataTemp.fn;
-                panel.PicturesUsedOnList = DataTemp.picturesUsedOnList;
+                panel.PictureFilePath = DataTemp.FilePath;
+                panel.PicturesUsedOnList = DataTemp.PicturesUsedOnList;
                 panel.Lp = CurPosInControllDataList;
-                panel.InUse = DataTemp.status;
-                panel.LpInGlobalList = DataTemp.lp;
+                panel.InUse = DataTemp.InUse;
+                panel.LpInGlobalList = DataTemp.LpInGlobalList;
+                panel.Rotation = DataTemp.Rotation;
                 panel.ConectionType = iMasterThumbnailBar.iConectionType;
                 panel.Visible = true;
                 panel.Invalidate();
@@ -1358,9 +1361,9 @@ namespace PelsaNex.Controls.Imaging
                 #region Selected picture check
                 if (this.iSelectedPicture == picNr)
                 {
-                    path = this.iFileDataList[this.iSelectedPicture].fn;
+                    path = this.iFileDataList[this.iSelectedPicture].FilePath;
 
-                    tPicUsedOnList = this.iFileDataList[this.iSelectedPicture].picturesUsedOnList;
+                    tPicUsedOnList = this.iFileDataList[this.iSelectedPicture].PicturesUsedOnList;
 
                     exist = (tPicUsedOnList != null && tPicUsedOnList.Count > 1);
 
@@ -1406,9 +1409,9 @@ namespace PelsaNex.Controls.Imaging
                 #region Other pictures checks
                 else
                 {
-                    path = this.iFileDataList[picNr].fn;
+                    path = this.iFileDataList[picNr].FilePath;
 
-                    tPicUsedOnList = this.iFileDataList[picNr].picturesUsedOnList;
+                    tPicUsedOnList = this.iFileDataList[picNr].PicturesUsedOnList;
 
                     exist = (tPicUsedOnList != null && tPicUsedOnList.Count > 1);
 
@@ -1562,7 +1565,7 @@ namespace PelsaNex.Controls.Imaging
                 // A file that is already in the list is offered as a Move rather than a Copy.
                 foreach (FileData DataElem in this.FileDataList)
                 {
-                    if (DataElem.fn == path)
+                    if (DataElem.FilePath == path)
                     {
                         e.Effect = DragDropEffects.Move;
                         break;
@@ -1603,7 +1606,7 @@ namespace PelsaNex.Controls.Imaging
                         int fileExistInt;
                         foreach (FileData DataElem in this.FileDataList)
                         {
-                            if (DataElem.fn == path)
+                            if (DataElem.FilePath == path)
                             {
                                 fileExistInt = this.FileDataList.LastIndexOf(DataElem) + 1;
                                 if (fileExistInt != 0)
@@ -1614,7 +1617,7 @@ namespace PelsaNex.Controls.Imaging
 
                         if (n > -1 && n < this.FileDataList.Count)
                         {
-                            List<string> pm = this.FileDataList[n].picturesUsedOnList;
+                            List<string> pm = this.FileDataList[n].PicturesUsedOnList;
 
                             // An entry used in more than one place in the project is left alone
                             // and added again below, instead of being replaced.
@@ -1656,7 +1659,7 @@ namespace PelsaNex.Controls.Imaging
 
                 if (n >= 0 && n < this.FileDataList.Count)
                 {
-                    if (iDragTargetPosition >= 0 && this.iFileDataList[n].status != (int)iThumbnailStatus.Hidden)
+                    if (iDragTargetPosition >= 0 && this.iFileDataList[n].InUse != (int)iThumbnailStatus.Hidden)
                     {
                         if (iDragTargetPosition != n && e.Effect == DragDropEffects.Move)
                         {
@@ -1672,6 +1675,7 @@ namespace PelsaNex.Controls.Imaging
                             if (target > this.FileDataList.Count) target = this.FileDataList.Count;
                             this.FileDataList.Insert(target, temp);
                             this.iSelectedPicture = target;
+                            ThumbnailsOperations.SyncOrder(this);
                         }
 
                         RefreshControl();
@@ -1692,6 +1696,7 @@ namespace PelsaNex.Controls.Imaging
                                 this.FileDataList.RemoveAt(n);
                                 this.FileDataList.Insert(n, p);
                                 this.FileDataList.Insert(this.FileDataList.Count, temp);
+                                ThumbnailsOperations.SyncOrder(this);
                             }
                         }
                         RefreshControl();
@@ -1854,14 +1859,15 @@ namespace PelsaNex.Controls.Imaging
                 if (nr >= 0 && nr < iFileDataList.Count)
                 {
                     pic.Lp = nr;
-                    pic.PictureFilePath = iFileDataList[nr].fn;
-                    pic.PicturesUsedOnList = iFileDataList[nr].picturesUsedOnList;
-                    pic.LpInGlobalList = iFileDataList[nr].lp;
-                    pic.InUse = iFileDataList[nr].status;
+                    pic.PictureFilePath = iFileDataList[nr].FilePath;
+                    pic.PicturesUsedOnList = iFileDataList[nr].PicturesUsedOnList;
+                    pic.LpInGlobalList = iFileDataList[nr].LpInGlobalList;
+                    pic.Rotation = iFileDataList[nr].Rotation;
+                    pic.InUse = iFileDataList[nr].InUse;
                     pic.ConectionType = iConectionType;
                     pic.Selected = (nr == iSelectedPicture);
 
-                    data = iThumbnailBufor.GetBitmap(iFileDataList[nr].fn);
+                    data = iThumbnailBufor.GetBitmap(iFileDataList[nr].FilePath);
                     pic.ErrorBitmap = data.FileError;
                     if (data.bmp != null)
                     {
@@ -2239,19 +2245,43 @@ namespace PelsaNex.Controls.Imaging
         //-----     ---     -----      ---     -----
         private void onTemplateChanged(object sender, EventArgs e)
         {
+            if (this.iConectionType == 2) this.ReloadFromCore(e);
         }
         //-----     ---     -----      ---     -----
         private void onPictureChanged(object sender, EventArgs e)
         {
+            if (this.iConectionType == 0) this.ReloadFromCore(e);
         }
         //-----     ---     -----      ---     -----
         private void onOrnamentChanged(object sender, EventArgs e)
         {
+            if (this.iConectionType == 1) this.ReloadFromCore(e);
+        }
+        //-----     ---     -----      ---     -----
+        /// <summary>
+        /// Shows the core's list anew (on the UI thread); a file named in ForceReloadFilePaths gets its thumbnail reloaded.
+        /// </summary>
+        internal void ReloadFromCore(EventArgs e)
+        {
+            if (this.InvokeRequired)
+            {
+                this.BeginInvoke(new Action<EventArgs>(this.ReloadFromCore), e);
+                return;
+            }
+            CoreControl.CoreEventArgs args = e as CoreControl.CoreEventArgs;
+            List<FileData> list = this.iCoreControl == null ? null : ThumbnailsOperations.CoreFileDataList(this.iCoreControl, this.iConectionType);
+            if (list != null && args != null && args.ForceReloadFilePaths != null)
+                foreach (FileData data in list)
+                    if (System.IO.Path.GetFileName(data.FilePath) == args.ForceReloadFilePaths)
+                        this.iThumbnailBufor.ReloadBitmap(data.FilePath);
+            this.FileDataList = list == null ? null : list.FindAll(x => x.Visible);
         }
         #endregion
 
         #region Other methods
         //-----     ---     -----      ---     -----
+        internal CoreControl CoreControl { get { return this.iCoreControl; } }
+
         public int ConnectionType
         {
             get
@@ -2281,19 +2311,19 @@ namespace PelsaNex.Controls.Imaging
             {
                 if (this.iCoreControl != null)
                 {
-                    this.iCoreControl.OnGlobalCoreChanged -= new EventHandler(this.onGlobalCoreChanged);
+                    this.iCoreControl.GlobalCoreChanged -= new EventHandler(this.onGlobalCoreChanged);
                     // Unsubscription follows the old connection type, so iConectionType must still
                     // hold that old value at this point.
                     switch (this.iConectionType)
                     {
                         case 0:                         //Picture
-                            this.iCoreControl.OnPictureChanged -= new EventHandler(this.onPictureChanged);
+                            this.iCoreControl.PictureChanged -= new EventHandler(this.onPictureChanged);
                             break;
                         case 1:                         //Template
                         case 2:                         //Page
-                            this.iCoreControl.OnTemplateChanged -= new EventHandler(this.onTemplateChanged);
-                            this.iCoreControl.OnOrnamentChanged -= new EventHandler(this.onOrnamentChanged);
-                            this.iCoreControl.OnPictureChanged -= new EventHandler(this.onPictureChanged);
+                            this.iCoreControl.TemplateChanged -= new EventHandler(this.onTemplateChanged);
+                            this.iCoreControl.OrnamentChanged -= new EventHandler(this.onOrnamentChanged);
+                            this.iCoreControl.PictureChanged -= new EventHandler(this.onPictureChanged);
                             break;
                     }
                 }
@@ -2302,23 +2332,24 @@ namespace PelsaNex.Controls.Imaging
 
                 if (this.iCoreControl != null)
                 {
-                    this.iCoreControl.OnGlobalCoreChanged += new System.EventHandler(this.onGlobalCoreChanged);
+                    this.iCoreControl.GlobalCoreChanged += new System.EventHandler(this.onGlobalCoreChanged);
                     switch (this.iConectionType)
                     {
                         case 0:                         //Picture
-                            this.iCoreControl.OnPictureChanged += new EventHandler(this.onPictureChanged);
+                            this.iCoreControl.PictureChanged += new EventHandler(this.onPictureChanged);
                             break;
                         case 1:                         //Template
                         case 2:                         //Page
-                            this.iCoreControl.OnTemplateChanged += new EventHandler(this.onTemplateChanged);
-                            this.iCoreControl.OnOrnamentChanged += new EventHandler(this.onOrnamentChanged);
-                            this.iCoreControl.OnPictureChanged += new EventHandler(this.onPictureChanged);
+                            this.iCoreControl.TemplateChanged += new EventHandler(this.onTemplateChanged);
+                            this.iCoreControl.OrnamentChanged += new EventHandler(this.onOrnamentChanged);
+                            this.iCoreControl.PictureChanged += new EventHandler(this.onPictureChanged);
                             break;
                     }
                 }
 
                 // Panels are rebuilt because the connection type decides which context menu each
                 // panel gets and whether drag and drop is wired up.
+                this.ReloadFromCore(null);
                 this.iGeneratePanelsList();
                 this.RefreshControl();
                 this.Invalidate();
@@ -2519,11 +2550,9 @@ namespace PelsaNex.Controls.Imaging
                     {
                         if (this.iCoreControl.SelectedTemplate != null)
                         {
-                            if (this.iCoreControl.SelectedTemplate.Book != null)
                             {
-                                if (this.iCoreControl.SelectedTemplate.Book.Project != null)
                                 {
-                                    b = this.iCoreControl.SelectedTemplate.Book.Project.UsedInList.Count;
+                                    b = this.iCoreControl.SelectedTemplate.PicturesUsedOnList.Count;
                                     // Up to the last three UsedInList entries are copied. Unused
                                     // slots stay as empty strings. With 5 entries, indices 2, 3
                                     // and 4 are taken.
@@ -2531,7 +2560,7 @@ namespace PelsaNex.Controls.Imaging
                                     int j = 0;
                                     while (i < b)
                                     {
-                                        recents[j] = this.iCoreControl.SelectedTemplate.Book.Project.UsedInList[i];
+                                        recents[j] = this.iCoreControl.SelectedTemplate.PicturesUsedOnList[i];
                                         i++; j++;
                                     }
                                 }
@@ -2540,7 +2569,7 @@ namespace PelsaNex.Controls.Imaging
                     }
                     // This dereferences SelectedProject and both casts without any null check,
                     // even though the block above tests several other links.
-                    ProjectReport f1 = new ProjectReport(Utils.File.GetTemporaryDirectory(), recents,
+                    ProjectReport f1 = new ProjectReport(System.IO.Path.GetTempPath(), recents,
                             this.iCoreControl.SelectedProject.ProjectName,
                             this.iCoreControl.SelectedProject.OwnerID,
                             ((this.iCoreControl as ZallefenCoreControl).SelectedProject as ZallefenProject).OwnerName,
@@ -2568,23 +2597,21 @@ namespace PelsaNex.Controls.Imaging
                     {
                         if (this.iCoreControl.SelectedTemplate != null)
                         {
-                            if (this.iCoreControl.SelectedTemplate.Book != null)
                             {
-                                if (this.iCoreControl.SelectedTemplate.Book.Project != null)
                                 {
-                                    c = this.iCoreControl.SelectedTemplate.Book.Project.UsedInList.Count;
+                                    c = this.iCoreControl.SelectedTemplate.PicturesUsedOnList.Count;
                                     if (c >= 3) k = c - 3; else k = 0;
                                     int j = 0;
                                     while (k < c)
                                     {
-                                        recent[j] = this.iCoreControl.SelectedTemplate.Book.Project.UsedInList[k];
+                                        recent[j] = this.iCoreControl.SelectedTemplate.PicturesUsedOnList[k];
                                         k++; j++;
                                     }
                                 }
                             }
                         }
                     }
-                    ProjectReport f2 = new ProjectReport(Utils.File.GetTemporaryDirectory(), recent,
+                    ProjectReport f2 = new ProjectReport(System.IO.Path.GetTempPath(), recent,
                             this.iCoreControl.SelectedProject.ProjectName,
                             this.iCoreControl.SelectedProject.OwnerID,
                             ((this.iCoreControl as ZallefenCoreControl).SelectedProject as ZallefenProject).OwnerName,

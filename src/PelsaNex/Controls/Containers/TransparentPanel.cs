@@ -1,0 +1,36 @@
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace PelsaNex.Controls.Containers
+{
+    public enum BackgroundDrawMode
+    {
+        Normal,
+        None
+    }
+
+    /// <summary>
+    /// A panel that lets its parent show through (e.g. the bar's scroll zones); Transparency is the percentage.
+    /// </summary>
+    public class TransparentPanel : Panel
+    {
+        private int iTransparency = 100;
+
+        public TransparentPanel()
+        {
+            SetStyle(ControlStyles.SupportsTransparentBackColor | ControlStyles.OptimizedDoubleBuffer, true);
+            BackColor = Color.Transparent;
+        }
+
+        public BackgroundDrawMode BackgroundDrawMode { get; set; }
+        public Color NoBackgroundColor { get; set; }
+        public int OffsetImagePosX { get; set; }
+        public int OffsetImagePosY { get; set; }
+
+        public int Transparency
+        {
+            get { return iTransparency; }
+            set { iTransparency = value; BackColor = Color.FromArgb(255 * (100 - value) / 100, NoBackgroundColor); Invalidate(); }
+        }
+    }
+}
