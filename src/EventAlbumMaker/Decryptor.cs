@@ -5,6 +5,7 @@ namespace EventAlbumMaker
 
     using PelsaNex.ImageProcessor.Bitmaps;
     using PelsaNex.Utils;
+    using CommonDelegates = PelsaNex.Utils.CommonDelegates;
 
     /// <summary>
     /// Loads encrypted image files.
@@ -17,33 +18,41 @@ namespace EventAlbumMaker
         private static LockMyObject lockMyObject = new LockMyObject();
 
         /// <summary>
-        /// Takes the shared lock and always returns null, with belrorelBmp set to null.
+        /// Loads the bitmap from the decrypted file (InvalidDataException when it is not encrypted or is damaged).
         /// </summary>
         public static ILoadStatus LoadAndDecrypt(string fullFilePath, SaveFormat saveFormat, CommonDelegates.ProgressValueCallback progressCallback, out BelrorelBitmap belrorelBmp)
         {
             lock (lockMyObject)
             {
-                belrorelBmp = null;
-                return null;
+                belrorelBmp = new BelrorelBitmap();
+                return belrorelBmp.LoadFromStream(LoadAndDecrypt(fullFilePath), fullFilePath, progressCallback);
             }
         }
 
         /// <summary>
-        /// Always reports success without reading or writing any file.
+        /// Writes a decrypted copy; false when the file is not encrypted or is damaged.
         /// </summary>
         public static bool LoadDecryptAndSave(string fullFilePath, string destFullFilePath)
         {
-            return true;
+            try
+            {
+                File.WriteAllBytes(destFullFilePath, PelsaNex.Utils.Design.Save.Decrypt(File.ReadAllBytes(fullFilePath)));
+                return true;
+            }
+            catch (InvalidDataException)
+            {
+                return false;
+            }
         }
 
         /// <summary>
-        /// Returns a null stream under the same lock.
+        /// The plain content as a stream (InvalidDataException when not encrypted or damaged).
         /// </summary>
         public static Stream LoadAndDecrypt(string fullFilePath)
         {
             lock (lockMyObject)
             {
-                return null;
+                return new MemoryStream(PelsaNex.Utils.Design.Save.Decrypt(File.ReadAllBytes(fullFilePath)));
             }
         }
 

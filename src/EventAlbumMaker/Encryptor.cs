@@ -9,16 +9,17 @@ namespace EventAlbumMaker
     public static class Encryptor
     {
         /// <summary>
-        /// File.Create truncates any existing file. If Save throws, the using block still closes
-        /// the stream, leaving a partial file, and the end log line is not written.
+        /// Saves the bitmap encrypted (scheme of Save.Encrypt). The file is written only after the
+        /// bitmap was saved whole, so a failed save leaves no partial file.
         /// </summary>
         public static void EncryptAndSaveToFile(BelrorelBitmap element, String fullFilePath, SaveFormat saveFormat, Boolean autoDispose, ProgressValueCallback progressCallback)
         {
             DateTime dateTime = DateTime.Now;
             AppLogger.Logger.WriteToLog(" autoDispose = " + (autoDispose==true?"true":"false") +"; Started at = " + dateTime.ToLongDateString() + " " + dateTime.ToLongTimeString() + " file are = " + fullFilePath);
-            using (FileStream fs = File.Create(fullFilePath))
+            using (MemoryStream ms = new MemoryStream())
             {
-                element.Save(fs, saveFormat, autoDispose, progressCallback);
+                element.SaveToStream(ms, fullFilePath, saveFormat, autoDispose, progressCallback);
+                File.WriteAllBytes(fullFilePath, PelsaNex.Utils.Design.Save.Encrypt(ms.ToArray()));
             }
             dateTime = DateTime.Now;
             AppLogger.Logger.WriteToLog(" End at = " + dateTime.ToLongDateString() + " " + dateTime.ToLongTimeString() + " file are = " + fullFilePath);
@@ -26,6 +27,9 @@ namespace EventAlbumMaker
 
         public static void LoadEncryptAndSave(String orgPath, String destPath, Boolean deleteSrc = false)
         {
+            File.WriteAllBytes(destPath, PelsaNex.Utils.Design.Save.Encrypt(File.ReadAllBytes(orgPath)));
+            if (deleteSrc)
+                File.Delete(orgPath);
         }
     }
 }

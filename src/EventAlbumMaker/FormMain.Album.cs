@@ -4,28 +4,101 @@ using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
 using PelsaNex.Controls.Containers;
+using PelsaNex.Controls.Imaging;
+using PelsaNex.ImageProcessor.Bitmaps;
 using PelsaNex.Utils.Actions;
 using PelsaNex.Utils.Design;
 
 namespace EventAlbumMaker
 {
     /// <summary>
-    /// The album: new, open, save, close, properties and the five recent albums in the Album menu.
+    /// The album: new, open, save, close, properties and the five recent albums in the Album menu,
+    /// and its pages, pictures and ornaments in three thumbnail bars.
     /// </summary>
     public partial class FormMain
     {
         private CoreControl iCore;
         private int iRecentMenuIndex;
+        private ThumbnailBar barPages, barPictures, barOrnaments;
 
         internal CoreControl Core { get { return iCore; } }
 
         partial void InitializeAlbumArea()
         {
-            InitializeThumbnailBars();
+            SavePageThread.MainForm = this;
+            SavePageThread.FileNameSyncRootObj = new FileNameSyncRootObj();
+            barPages = NewThumbnailBar();
+            barPictures = NewThumbnailBar();
+            barOrnaments = NewThumbnailBar();
         }
 
-        partial void InitializeThumbnailBars();
-        partial void ConnectThumbnailBars();
+        private ThumbnailBar NewThumbnailBar()
+        {
+            ThumbnailBar bar = new ThumbnailBar { Dock = DockStyle.Bottom, Height = 64, ThumbnailWidth = 56, ThumbnailHeight = 56 };
+            bar.SetNewSyncRoot(new object());
+            bar.OnGetDecryptedStreamForThumbnail += ThumbnailStream;
+            bar.AddToListClick += (s, e) => AddFilesToAlbum((ThumbnailBar)s);
+            EventHandler changed = (s, e) => { if (iCore != null) iCore.Project.ProjectChanged = true; };
+            bar.DeletePageClick += changed;
+            bar.SimpleRotate_Click += changed;
+            bar.UnlockClick += changed;
+            Controls.Add(bar);
+            bar.CollectorThreadEnabled = true;
+            return bar;
+        }
+
+        /// <summary>Connects the bars to the open album (pictures 0, ornaments 1, pages 2), or empties them.</summary>
+        private void ConnectThumbnailBars()
+        {
+            ThumbnailBar[] bars = { barPictures, barOrnaments, barPages };
+            for (int type = 0; type < 3; type++)
+            {
+                bars[type].ConectToCore(null, type);
+                if (iCore != null)
+                    bars[type].ConectToCore(iCore, type);
+                else
+                    bars[type].FileDataList = null;
+            }
+        }
+
+        /// <summary>
+        /// A thumbnail's content: the decrypted copy in an encrypted album; a PSD page as its composite image.
+        /// </summary>
+        private Stream ThumbnailStream(string path)
+        {
+            Stream stream = File.Exists(path + Save.ENCRYPTED) ? Decryptor.LoadAndDecrypt(path + Save.ENCRYPTED) : File.OpenRead(path);
+            if (Path.GetExtension(path).ToLower() != ".psd")
+                return stream;
+            using (stream)
+            {
+                BelrorelBitmap psd = new BelrorelBitmap();
+                psd.LoadFromStream(stream, path, null);
+                MemoryStream png = new MemoryStream();
+                psd.SaveToStream(png, Path.ChangeExtension(path, ".png"), SaveFormat.Png, true, null);
+                png.Position = 0;
+                return png;
+            }
+        }
+
+        /// <summary>The bar's Add: files chosen are copied into the album (and its backup) at the end of the bar's list.</summary>
+        private void AddFilesToAlbum(ThumbnailBar bar)
+        {
+            if (iCore == null)
+                return;
+            CoreControl.cElementsInfo info = bar.ConnectionType == 0 ? iCore.Picture.Info : bar.ConnectionType == 1 ? iCore.Ornament.Info : iCore.Template.Info;
+            string patterns = string.Join(";", info.ExtensionList.ConvertAll(x => "*" + x).ToArray());
+            using (OpenFileDialog d = new OpenFileDialog { Multiselect = true, Filter = info.CatName + " (" + patterns + ")|" + patterns })
+            {
+                if (d.ShowDialog(this) != DialogResult.OK)
+                    return;
+                foreach (string file in d.FileNames)
+                    if (bar.ConnectionType == 0) iCore.Picture.Insert(iCore.Picture.iPictureList.Count, file);
+                    else if (bar.ConnectionType == 1) iCore.Ornament.Insert(iCore.Ornament.iOrnamentList.Count, file);
+                    else iCore.Template.Insert(iCore.Template.iTemplateList.Count, file);
+            }
+            iCore.Project.ProjectChanged = true;
+            bar.ReloadFromCore(null);
+        }
 
         partial void AddAlbumActions(ActionCollection actions)
         {
@@ -114,7 +187,7 @@ namespace EventAlbumMaker
                 CloseAlbum();
                 Directory.CreateDirectory(dir);
                 Save.SetEncryption(dir, chkEncrypt.Checked);
-                iCore = new CoreControl();
+                iCore = new ZallefenCoreControl();
                 iCore.Project.ProjectWidth = GlobalConfiguration.WizardWidth;
                 iCore.Project.ProjectHeight = GlobalConfiguration.WizardHeight;
                 iCore.Project.ProjectDPI = GlobalConfiguration.WizardDPI;
@@ -139,7 +212,7 @@ namespace EventAlbumMaker
                 return;
             }
             CloseAlbum();
-            CoreControl core = new CoreControl();
+            CoreControl core = new ZallefenCoreControl();
             if (core.ProjectLoad(path) != CoreControl.ReturnState.OK)
             {
                 core.Dispose();
@@ -175,6 +248,8 @@ namespace EventAlbumMaker
         /// </summary>
         internal void CloseAlbum()
         {
+            while (SavePageThread.IsRunning)
+                System.Threading.Thread.Sleep(50);
             if (iCore == null)
                 return;
             iCore.ProjectClose();

@@ -3,9 +3,6 @@ using System.Threading;
 using System.Windows.Forms;
 using PelsaNex.ImageProcessor.Bitmaps;
 using PelsaNex.Utils;
-using PelsaNex.Controls.Base;
-using PelsaNex.Controls.Forms;
-using PelsaNex.ImageProcessor.Filters;
 using PelsaNex.Controls.Containers;
 using PelsaNex.Controls.Imaging;
 

@@ -21,12 +21,15 @@ namespace PelsaNex.Security
 {
     /// <summary>
     /// The program's file-access rule: a file may be used when it is there and can be opened for the
-    /// right asked (read for Ref, read-write for Write), while other programs keep it open as well.
+    /// right asked (read for Ref, read-write for Write), while other programs keep it open as well; a file of an
+    /// encrypted album is its encrypted copy.
     /// </summary>
     public static class Ccn
     {
         public static _CcnReadContentResult AuthorizeAccessToFile(string filePath, FileRightLevel level)
         {
+            if (!string.IsNullOrEmpty(filePath) && !File.Exists(filePath))
+                filePath += PelsaNex.Utils.Design.Save.ENCRYPTED; //plik albumu zaszyfrowanego
             if (string.IsNullOrEmpty(filePath) || !File.Exists(filePath))
                 return _CcnReadContentResult.Denied;
             try

@@ -2329,6 +2329,7 @@ namespace PelsaNex.Controls.Imaging
                 }
                 this.iCoreControl = coreControl;
                 this.iConectionType = Type;
+                this.menuItemAdd.Visible = coreControl != null; //dodawanie plikow do albumu
 
                 if (this.iCoreControl != null)
                 {
