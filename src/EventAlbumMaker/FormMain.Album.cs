@@ -136,9 +136,10 @@ namespace EventAlbumMaker
             }
         }
 
-        private static void AddRecentAlbum(string path)
+        private void AddRecentAlbum(string path, string removed = null)
         {
             List<string> recent = new List<string>(RecentAlbums);
+            recent.Remove(removed);
             recent.RemoveAll(x => x.Length == 0 || string.Equals(x, path, StringComparison.OrdinalIgnoreCase));
             recent.Insert(0, path);
             recent.AddRange(new[] { "", "", "", "", "" });
@@ -147,6 +148,7 @@ namespace EventAlbumMaker
             GlobalConfiguration.RecentAlbum3 = recent[2];
             GlobalConfiguration.RecentAlbum4 = recent[3];
             GlobalConfiguration.RecentAlbum5 = recent[4];
+            UpdateRecentMenu();
         }
 
         private string AlbumFilePath
@@ -265,9 +267,19 @@ namespace EventAlbumMaker
         {
             if (iCore == null)
                 return;
+            string oldPath = AlbumFilePath;
             using (FormProperties f = new FormProperties { coreLink = iCore })
                 if (f.ShowDialog(this) == DialogResult.OK)
+                {
+                    if (AlbumFilePath != oldPath)
+                    {
+                        //nowa nazwa: plik albumu zapisany pod nia, stary usuniety
+                        iCore.ProjectSave();
+                        File.Delete(oldPath);
+                        AddRecentAlbum(AlbumFilePath, oldPath);
+                    }
                     UpdateAlbumTitle();
+                }
         }
 
         partial void OnAlbumAreaClosing(FormClosingEventArgs e)

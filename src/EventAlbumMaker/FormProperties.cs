@@ -44,6 +44,7 @@ namespace EventAlbumMaker
         public FormProperties()
         {
             InitializeComponent();
+            this.Load += new EventHandler(this.PropertiesForm_Activated); //bez menedzera okien Activated nie przychodzi
 
             return;
         }
