@@ -3,12 +3,9 @@ using System.Windows.Forms;
 using PelsaNex.ImageProcessor.Bitmaps;
 using PelsaNex.Controls.Imaging;
 using PelsaNex.ImageProcessor.Filters;
-using PelsaNex.Stamping.Stampings;
 using PelsaNex.Utils;
 using EventAlbumMaker;
-using PelsaNex.Controls.Base;
 using PelsaNex.Controls.Containers;
-using PelsaNex.Shapes.Objects;
 
 namespace EventAlbumMaker
 {
@@ -125,19 +122,24 @@ namespace EventAlbumMaker
 
         #endregion
 
+        /// <summary>
+        /// The target file is chosen before the form opens, so the base form's folder row is hidden.
+        /// </summary>
         private void LangInit()
         {
+            this.Text = "Export as JPG thumbnail";
+            lblConstLocation.Visible = tbExportDirectory.Visible = btnBrowse.Visible = false;
+            tbThumbnailMaxWidth.Text = GlobalConfiguration.ExportAsJPGThumbnailWidth.ToString();
+            tbThumbnailMaxHeight.Text = GlobalConfiguration.ExportAsJPGThumbnailHeight.ToString();
         }
 
-        /// <summary>
-        /// This constructor skips InitializeComponent, so the thumbnail controls are never created
-        /// when it is used.
-        /// </summary>
         public FormExportAsJPGThumbnail()
         {
+            InitializeComponent();
+            LangInit();
         }
 
-        public FormExportAsJPGThumbnail(CoreControl coreControl)
+        public FormExportAsJPGThumbnail(CoreControl coreControl) : base(coreControl)
         {
             InitializeComponent();
             LangInit();
@@ -148,13 +150,12 @@ namespace EventAlbumMaker
             base.OnShown(e);
         }
         /// <summary>
-        /// The limits come from DataDefaults, not from the text boxes. What the user types there
-        /// does not change the output size.
+        /// The limits are the ones the text boxes keep in the settings.
         /// </summary>
         protected override void WorkerVirtualMethod()
         {
-            iMaxWidth = this.fMainModule.DataDefaults.ThumbnailWidth;
-            iMaxHeight = this.fMainModule.DataDefaults.ThumbnailHeight;
+            iMaxWidth = GlobalConfiguration.ExportAsJPGThumbnailWidth;
+            iMaxHeight = GlobalConfiguration.ExportAsJPGThumbnailHeight;
             
             belrorelBitmapToSave = new BelrorelBitmap();
 
@@ -167,6 +168,8 @@ namespace EventAlbumMaker
 
         private void tbThumbnailMaxWidth_TextChanged(object sender, EventArgs e)
         {
+            if (Int32.TryParse(tbThumbnailMaxWidth.Text, out iMaxWidth) && iMaxWidth > 0)
+                GlobalConfiguration.ExportAsJPGThumbnailWidth = iMaxWidth;
         }
 
         /// <summary>
@@ -197,6 +200,8 @@ namespace EventAlbumMaker
 
         private void tbThumbnailMaxHeight_TextChanged(object sender, EventArgs e)
         {
+            if (Int32.TryParse(tbThumbnailMaxHeight.Text, out iMaxHeight) && iMaxHeight > 0)
+                GlobalConfiguration.ExportAsJPGThumbnailHeight = iMaxHeight;
         }
 
         protected override void ExportBtnVirtualClick()

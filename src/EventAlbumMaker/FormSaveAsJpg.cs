@@ -4,13 +4,7 @@ namespace EventAlbumMaker
     using System.ComponentModel;
     using System.IO;
 
-    using EventAlbumMaker.Forms.FormMisc;
-    using EventAlbumMaker.ImageProcessor.FileHelpers;
-    using EventAlbumMaker.ImageProcessor.ImageHelpers;
-
     using PelsaNex.Controls.Containers;
-    using PelsaNex.ImageProcessor.FileHelpers;
-    using PelsaNex.ImageProcessor.ImageHelpers;
     using System.Windows.Forms;
 
     /// <summary>
@@ -36,14 +30,18 @@ namespace EventAlbumMaker
         /// </summary>
         public FormSaveAsJpg()
         {
+            InitializeComponent();
+            LangInit();
         }
 
         /// <summary>
         /// Construct this form having core control reference
         /// </summary>
         /// <param name="coreControl">CoreControl for refer</param>
-        public FormSaveAsJpg(CoreControl coreControl)
+        public FormSaveAsJpg(CoreControl coreControl) : base(coreControl)
         {
+            InitializeComponent();
+            LangInit();
         }
 
         #endregion
@@ -53,6 +51,7 @@ namespace EventAlbumMaker
         /// </summary>
         private void LangInit()
         {
+            this.Text = "Save as JPG";
         }
 
         /// <summary>
@@ -60,6 +59,7 @@ namespace EventAlbumMaker
         /// </summary>
         protected override void WorkerVirtualMethod()
         {
+            ExportPages(new[] { TemplateSrcPath });
         }
 
         /// <summary>
@@ -68,6 +68,9 @@ namespace EventAlbumMaker
         /// <param name="disposing"></param>
         protected override void Dispose(bool disposing)
         {
+            if (disposing && components != null)
+                components.Dispose();
+            base.Dispose(disposing);
         }
 
         #region Windows Form Designer generated code
