@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using PelsaNex.Controls.DataGridViews;
 using PelsaNex.Utils;
+using PelsaNex.Utils.Design;
 
 namespace PelsaNex.Controls.Containers
 {
@@ -11,7 +12,7 @@ namespace PelsaNex.Controls.Containers
     {
         private DGVAnim iSingleStrip;
 
-        public ModuleData ModuleData { get { return iThisModule; } }
+        public ModuleData ModuleData { get { return iThisModule ?? (iThisModule = new ModuleData()); } }
 
         /// <summary>The album file, <c>ProjectDir\ProjectName.Evnedex</c>.</summary>
         public string FileName { get { return Project.ProjectDir + @"\" + Project.ProjectName + ".Evnedex"; } }
