@@ -1,12 +1,11 @@
 using System;
 using System.ComponentModel;
 using System.Linq;
+using System.Runtime.InteropServices;
 using System.Text;
 using System.Windows.Forms;
-using PelsaNex.ImageProcessor.Bitmaps;
-using PelsaNex.ImageProcessor.Filters;
+using PelsaNex.Utils.Debugging;
 using EventAlbumMaker;
-using PelsaNex.Shapes.Objects;
 
 namespace EventAlbumMaker
 {
@@ -85,7 +84,7 @@ namespace EventAlbumMaker
             res = IsWindowVisible((uint)hwnd);
             GetClassName((uint)hwnd, sb, sb.Capacity);
             GetWindowText((uint)hwnd, sb1, sb1.Capacity);
-            AppLogger.Logger.WriteToLog(hwnd + " visible = " + res + " class = " + sb.ToString() + " title = " + sb1.ToString());
+            Logger.AddString(hwnd + " visible = " + res + " class = " + sb.ToString() + " title = " + sb1.ToString());
             if (sb1.ToString().Contains(FormExportingToPhotoshop.iFileNameToCheck + " @") && res == 0)
                 FormExportingToPhotoshop.iFound = true;
 
@@ -105,7 +104,7 @@ namespace EventAlbumMaker
             res = IsWindowVisible((uint)hwnd);
             GetClassName((uint)hwnd, sb, sb.Capacity);
             GetWindowText((uint)hwnd, sb1, sb1.Capacity);
-            AppLogger.Logger.WriteToLog(hwnd + " visible = " + res + " class = " + sb.ToString() + " title = " + sb1.ToString());
+            Logger.AddString(hwnd + " visible = " + res + " class = " + sb.ToString() + " title = " + sb1.ToString());
             if (sb1.ToString().Contains(FormExportingToPhotoshop.iFileNameToCheck) && res == 0)
                 FormExportingToPhotoshop.iFound = true;
 
@@ -115,6 +114,23 @@ namespace EventAlbumMaker
 
             return true;
         }
+        internal delegate bool EnumDelegate(IntPtr hwnd, int lParam);
+
+        [DllImport("user32.dll")]
+        internal static extern bool EnumThreadWindows(uint threadId, EnumDelegate callback, int lParam);
+
+        [DllImport("user32.dll")]
+        internal static extern bool EnumChildWindows(uint hwndParent, EnumDelegate callback, int lParam);
+
+        [DllImport("user32.dll")]
+        internal static extern int IsWindowVisible(uint hwnd);
+
+        [DllImport("user32.dll")]
+        internal static extern int GetClassName(uint hwnd, StringBuilder className, int maxCount);
+
+        [DllImport("user32.dll")]
+        internal static extern int GetWindowText(uint hwnd, StringBuilder text, int maxCount);
+
         protected override void Dispose(bool disposing)
         {
             if (disposing && (components != null))

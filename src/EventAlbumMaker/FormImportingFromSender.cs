@@ -2,8 +2,8 @@ namespace EventAlbumMaker
 {
     using System;
     using System.ComponentModel;
-    using PelsaNex.ImageProcessor.FileHelpers;
-    using PelsaNex.Tools;
+    using System.IO;
+    using System.Text;
     using System.Windows.Forms;
 
     /// <summary>
@@ -43,8 +43,10 @@ namespace EventAlbumMaker
         /// </summary>
         #region Constructors
 
-        public FormImportingFromSender()
+        public FormImportingFromSender() : base(true)
         {
+            InitializeComponent();
+            iTimeout = 10;
         }
 
         #endregion
@@ -54,6 +56,25 @@ namespace EventAlbumMaker
         /// </summary>
         private void timerPhotoshopChecker_Tick(object sender, EventArgs e)
         {
+            iFound = false;
+            FormExportingToPhotoshop.EnumThreadWindows(0, new FormExportingToPhotoshop.EnumDelegate(FindSenderWindow), 0);
+            if (iFound)
+                ProcessProgress(iPhase = (iPhase + 10) % 100);
+            // Ends once the sender window, seen before, is gone, or when it never came in time.
+            else if (iPhase > 0 || --iTimeout <= 0)
+            {
+                iAllowClose = true;
+                this.Close();
+            }
+        }
+
+        private static bool FindSenderWindow(IntPtr hwnd, int lParam)
+        {
+            StringBuilder title = new StringBuilder(256);
+            FormExportingToPhotoshop.GetWindowText((uint)hwnd, title, title.Capacity);
+            if (title.ToString().Contains(Path.GetFileNameWithoutExtension(GlobalConfiguration.SenderPath)))
+                iFound = true;
+            return true;
         }
 
         /// <summary>
@@ -61,6 +82,8 @@ namespace EventAlbumMaker
         /// </summary>
         protected override void OnClosing(CancelEventArgs e)
         {
+            e.Cancel = !iAllowClose;
+            base.OnClosing(e);
         }
 
 		/// <summary>
@@ -68,11 +91,22 @@ namespace EventAlbumMaker
 		/// </summary>
 		protected override void Dispose(bool disposing)
 		{
+			if (disposing && components != null)
+				components.Dispose();
+			base.Dispose(disposing);
 		}
 
 		#region Windows Form Designer generated code
 		private void InitializeComponent()
 		{
+			this.components = new System.ComponentModel.Container();
+			this.timerPhotoshopChecker = new System.Windows.Forms.Timer(this.components);
+			this.SuspendLayout();
+			this.timerPhotoshopChecker.Enabled = true;
+			this.timerPhotoshopChecker.Interval = 1000;
+			this.timerPhotoshopChecker.Tick += new System.EventHandler(this.timerPhotoshopChecker_Tick);
+			this.Name = "FormImportingFromSender";
+			this.ResumeLayout(false);
 		}
 		#endregion
 	}

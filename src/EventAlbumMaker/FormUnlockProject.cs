@@ -13,6 +13,7 @@ namespace EventAlbumMaker
     using PelsaNex.Utils;
 
     using PelsaNex.Controls.Containers;
+    using PelsaNex.Controls.DataGridViews;
 
     /// <summary>
     /// Unlock form.
@@ -54,7 +55,7 @@ namespace EventAlbumMaker
 
         protected bool iOverwriteExistingFiles = false;
 
-        protected ImageCodecInfo iDotNetJPGCodec = ExportAsJpg.GetImageCodec("image/jpeg");
+        protected ImageCodecInfo iDotNetJPGCodec = GetImageCodec("image/jpeg");
 
         #endregion Class Vars
 
@@ -100,6 +101,7 @@ namespace EventAlbumMaker
             this.InitializeComponent();
 
             this.iCoreControlMain = coreControl;
+            this.iDestinationDirectory = GlobalConfiguration.UnlockProjectLastPath;
         }
 
         /// <summary>
@@ -162,15 +164,13 @@ namespace EventAlbumMaker
                 {
                     // The using block disposes the strip that SingleStrip returns when the block
                     // ends.
+                    // The strip walks the album's pages; each is written out as a plain copy.
                     using (DGVAnim strip = this.iCoreControlMain.SingleStrip)
+                    while (!iAbortWorker && strip.MoveNext())
                     {
                         var strState = new ProgressState();
 
-                        strState.Thumbnail = new BelrorelThumbnail(strip.SourceFile, ColorFormatHelper.MaxResizeQuality);
                         strState.FileName = Exporter.ConstExportedFileName(strip.SourceFile, iDestinationDirectory);
-                        // Progress 0 carries the thumbnail and target file name to the UI thread
-                        // through ProgressState.
-                        backgroundWorkerExporter.ReportProgress(0, strState);
 
                         try
                         {
@@ -182,7 +182,12 @@ namespace EventAlbumMaker
                                     return;
 
                                 belrorelBmpTmp.ObjInit();
+                                belrorelBmpTmp.SaveToFile(strState.FileName);
                             }
+                            // The progress carries the thumbnail of the written copy and its file
+                            // name to the UI thread through ProgressState.
+                            strState.Thumbnail = new BelrorelThumbnail(strState.FileName, ColorFormatHelper.MaxResizeQuality);
+                            backgroundWorkerExporter.ReportProgress((strip.Position + 1) * 100 / strip.Count, strState);
                         }
                         catch (OutOfMemoryException exc)
                         {
@@ -340,7 +345,7 @@ namespace EventAlbumMaker
         /// Returns the first installed GDI+ encoder whose MIME type matches exactly, or null if
         /// none matches.
         /// </summary>
-        protected ImageCodecInfo GetImageCodec(string mimeType)
+        protected static ImageCodecInfo GetImageCodec(string mimeType)
         {
             ImageCodecInfo[] encoders;
             encoders = ImageCodecInfo.GetImageEncoders();

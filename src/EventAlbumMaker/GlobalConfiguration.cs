@@ -82,8 +82,8 @@ namespace EventAlbumMaker
 
         static public string LabolatoryInfo { get { return GetStringValue("LabolatoryInfo", ""); } set { SetValue("LabolatoryInfo", value); } }
         static public string SendingURL { get { return GetStringValue("SendingURL", ""); } set { SetValue("SendingURL", value); } }
-        static public string AdobePhotoshopPath { get { return GetStringValue("AdobePhotoshopPath", ""); } set { SetValue("AdobePhotoshopPath", value); } }
-        static public string SenderPath { get { return GetStringValue("SenderPath", ""); } set { SetValue("SenderPath", value); } }
+        static public string AdobePhotoshopPath { get { return GetStringValue("AdobePhotoshopPath", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ImageEditor.sh")); } set { SetValue("AdobePhotoshopPath", value); } }
+        static public string SenderPath { get { return GetStringValue("SenderPath", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "LabSender.sh")); } set { SetValue("SenderPath", value); } }
         static public Boolean LayerEditAntialias { get { return GetBoolValue("LayerEditAntialias", true); } set { SetValue("LayerEditAntialias", value); } }
         static public Boolean AutoDropAutoBlending { get { return GetBoolValue("AutoDropAutoBlending", true); } set { SetValue("AutoDropAutoBlending", value); } }
         static public Int32 RegionSelectionTolerance { get { return GetInt32Value("RegionSelectionTolerance", 32); } set { SetValue("RegionSelectionTolerance", value); } }

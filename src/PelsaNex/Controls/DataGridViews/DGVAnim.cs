@@ -34,6 +34,7 @@ namespace PelsaNex.Controls.DataGridViews
         public void Dispose()
         {
             iFiles.Clear();
+            ExplodeAlbum = false;
         }
     }
 }

@@ -1,0 +1,85 @@
+using System;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using System.IO;
+using PelsaNex.Controls.Containers;
+using PelsaNex.ImageProcessor;
+using PelsaNex.ImageProcessor.Bitmaps;
+using PelsaNex.Utils.Design;
+
+namespace EventAlbumMaker
+{
+    /// <summary>
+    /// Names of the files the export and unlock forms write.
+    /// </summary>
+    public static class Exporter
+    {
+        /// <summary>The page's file name, without the encryption suffix, in the destination directory.</summary>
+        public static string ConstExportedFileName(string sourceFile, string destinationDirectory)
+        {
+            string name = Path.GetFileName(sourceFile);
+            if (name.EndsWith(Save.ENCRYPTED, StringComparison.OrdinalIgnoreCase))
+                name = name.Substring(0, name.Length - Save.ENCRYPTED.Length);
+            return Path.Combine(destinationDirectory, name);
+        }
+    }
+
+    /// <summary>
+    /// Loading of album pages, whether the album keeps them encrypted or not.
+    /// </summary>
+    public static class ImageProcess
+    {
+        /// <summary>
+        /// Loads a page file; an encrypted one (with the encryption suffix) is decrypted in memory
+        /// when decrypt is set.
+        /// </summary>
+        public static BelrorelBitmap MagicResize(string sourceFile, CoreControl coreControl, bool decrypt)
+        {
+            var bmp = new BelrorelBitmap();
+            if (decrypt && sourceFile.EndsWith(Save.ENCRYPTED, StringComparison.OrdinalIgnoreCase))
+                using (var plain = new MemoryStream(Save.Decrypt(File.ReadAllBytes(sourceFile))))
+                    bmp.LoadFromStream(plain, sourceFile.Substring(0, sourceFile.Length - Save.ENCRYPTED.Length), null);
+            else
+                bmp.LoadFromFile(sourceFile);
+            return bmp;
+        }
+    }
+}
+
+namespace PelsaNex.ImageProcessor.Bitmaps
+{
+    /// <summary>
+    /// Resampling settings of the image code.
+    /// </summary>
+    public static class ColorFormatHelper
+    {
+        public const InterpolationMode MaxResizeQuality = InterpolationMode.HighQualityBicubic;
+    }
+}
+
+namespace PelsaNex.ImageProcessor.Filters
+{
+    using PelsaNex.ImageProcessor.Bitmaps;
+
+    public static class BelrorelBitmapFilters
+    {
+        /// <summary>
+        /// A flattened copy of source shrunk to fit maxWidth x maxHeight, keeping its proportions;
+        /// a smaller source keeps its size.
+        /// </summary>
+        public static BelrorelBitmap MaxDimension(this BelrorelBitmap target, BelrorelBitmap source, int maxWidth, int maxHeight)
+        {
+            double scale = Math.Min(1.0, Math.Min((double)maxWidth / source.Width, (double)maxHeight / source.Height));
+            int width = Math.Max(1, (int)(source.Width * scale)), height = Math.Max(1, (int)(source.Height * scale));
+            using (var shrunk = new Bitmap(width, height, System.Drawing.Imaging.PixelFormat.Format24bppRgb))
+            {
+                using (Graphics gr = Graphics.FromImage(shrunk))
+                {
+                    gr.InterpolationMode = ColorFormatHelper.MaxResizeQuality;
+                    gr.DrawImage(source.AsDotNetBitmapWrapper().WrappedDotNetBitmap, 0, 0, width, height);
+                }
+                return BelrorelBitmap.CreateFromDotNetBitmapWrapper(new DotNetBitmapWrapper(shrunk), BelrorelPixelFormat.Format24bppRgb);
+            }
+        }
+    }
+}
