@@ -7,7 +7,7 @@ namespace PelsaNex.Utils
     /// <summary>
     /// Debug messages of the libraries, written to the program log.
     /// </summary>
-    public static class Debug
+    public static partial class Debug
     {
         public static void Message(string message)
         {
