@@ -34,6 +34,9 @@ namespace EventAlbumMaker
             actions.Add(new ActionItem("&Save album", CategoryAlbum, Keys.Control | Keys.S, (s, e) => SaveAlbum()));
             actions.Add(new ActionItem("&Close album", CategoryAlbum, Keys.Control | Keys.W, (s, e) => CloseAlbum()));
             actions.Add(new ActionItem("Album &properties...", CategoryAlbum, Keys.None, (s, e) => ShowAlbumProperties()));
+            actions.Add(new ActionItem("&Export as JPG...", CategoryAlbum, Keys.None, (s, e) => ExportAsJpg()));
+            actions.Add(new ActionItem("Export page as JPG &thumbnail...", CategoryAlbum, Keys.None, (s, e) => ExportThumbnail()));
+            actions.Add(new ActionItem("&Unlock project...", CategoryAlbum, Keys.None, (s, e) => UnlockProject()));
             iRecentMenuIndex = actions.Count;
             for (int i = 0; i < 5; i++)
             {

@@ -19,13 +19,15 @@ namespace EventAlbumMaker
             get
             {
                 return imageBoxMain.DisplayBitmap == null ? null
-                    : BelrorelBitmap.CreateFromDotNetBitmapWrapper(new DotNetBitmapWrapper(imageBoxMain.DisplayBitmap), BelrorelPixelFormat.Format24bppRgb);
+                    : BelrorelBitmap.CreateFromDotNetBitmapWrapper(new DotNetBitmapWrapper(new System.Drawing.Bitmap(imageBoxMain.DisplayBitmap)), BelrorelPixelFormat.Format24bppRgb);
             }
         }
 
         /// <summary>Album menu: every page of the album as a JPG into a chosen folder.</summary>
         internal void ExportAsJpg()
         {
+            if (Core == null)
+                return;
             using (var form = new FormExportAsJPG(Core))
             {
                 form.tbExportDirectory.Text = GlobalConfiguration.ExportAsJPGLastPath;
@@ -66,6 +68,8 @@ namespace EventAlbumMaker
         /// <summary>Album menu and pages bar, "Unlock": plain copies of the pages into a chosen folder.</summary>
         internal void UnlockProject()
         {
+            if (Core == null)
+                return;
             using (var dlg = new FolderBrowserDialog { SelectedPath = GlobalConfiguration.UnlockProjectLastPath })
                 if (dlg.ShowDialog(this) == DialogResult.OK)
                 {

@@ -56,7 +56,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
 	/// }
 	/// </code>
 	/// </example>
-	public class BelrorelBitmap : BelrorelImage
+	public partial class BelrorelBitmap : BelrorelImage
 	{
 		/// <summary>
 		/// Constructor - BelrorelBitmap

@@ -6,7 +6,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
 	/// <summary>
 	/// Thumbnail image; the shown members keep no state of their own.
 	/// </summary>
-	public class BelrorelThumbnail : BelrorelImage
+	public partial class BelrorelThumbnail : BelrorelImage
 	{
     /// <summary>
     /// Body is empty: the file is not read and the image stays as it was.
