@@ -29,6 +29,7 @@ namespace EventAlbumMaker
             InitializeAlbumArea();
             InitializeWorkArea();
             BuildActions();
+            StartApplication();
         }
 
         // Each area sets up its controls in its own part of the class.

@@ -2,7 +2,7 @@
  * cannot be had). Only the calls PolyImageProEngine makes, on in-memory RGBA images: sessions,
  * new image, pixel access, resize and the error text. It holds no file codecs, so loading and
  * saving files fail with its own error message. Built by the build with gcc; Mono maps
- * PolyImagePro.dll to it (stubs/PolyImagePro/EventAlbumMaker.exe.config). */
+ * PolyImagePro.dll to it (stubs/Win32/EventAlbumMaker.exe.config). */
 #include <stdint.h>
 #include <stdlib.h>
 #include <string.h>

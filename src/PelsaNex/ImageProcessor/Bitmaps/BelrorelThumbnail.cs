@@ -6,7 +6,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
 	/// <summary>
 	/// Small image of a file, loaded fitted in a box.
 	/// </summary>
-	public class BelrorelThumbnail : BelrorelImage
+	public partial class BelrorelThumbnail : BelrorelImage
 	{
     /// <summary>
     /// An empty thumbnail, for callers that need a "no thumbnail" value.
