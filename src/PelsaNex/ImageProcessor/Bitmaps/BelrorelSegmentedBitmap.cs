@@ -178,64 +178,101 @@ namespace PelsaNex.ImageProcessor.Bitmaps
 
     }
 
-
-
     /// <summary>
-    /// An 8-bit single-plane bitmap (masks), read and written as Data[x, y].
+    /// An 8-bit single-plane bitmap (masks, selections), kept as one byte per pixel in
+    /// Data[x, y]. Saved and loaded in its own ".lcf" format: the signature "LCF1", the width and
+    /// the height as Int32, then the rows top to bottom.
     /// </summary>
-    public class BelrorelSegmentedBitmap : IDisposable
+    public class BelrorelSegmentedBitmap : IDisposable, ICloneable
     {
-        private byte[,] fData;
+        private static readonly byte[] iSignature = { (byte)'L', (byte)'C', (byte)'F', (byte)'1' };
 
-        public BelrorelSegmentedBitmap() : this(0, 0)
-        {
-        }
+        public byte[,] Data;
+
+        public BelrorelSegmentedBitmap() : this(0, 0) { }
 
         public BelrorelSegmentedBitmap(int width, int height)
         {
-            fData = new byte[width, height];
+            Data = new byte[width, height];
         }
 
-        public byte[,] Data
-        {
-            get { return fData; }
-        }
+        public int Width { get { return Data.GetLength(0); } }
 
-        public int Width
-        {
-            get { return fData.GetLength(0); }
-        }
+        public int Height { get { return Data.GetLength(1); } }
 
-        public int Height
-        {
-            get { return fData.GetLength(1); }
-        }
-
-        public PelsaNex.ImageProcessor.BelrorelPixelFormat PixelFormat
-        {
-            get { return PelsaNex.ImageProcessor.BelrorelPixelFormat.Format8bppIndexed; }
-        }
+        public BelrorelPixelFormat PixelFormat { get { return BelrorelPixelFormat.Format8bppIndexed; } }
 
         /// <summary>
-        /// The value at x, y; 0 outside the bitmap.
+        /// Outside the bitmap the value is 0.
         /// </summary>
-        public byte GetPixel(int x, int y)
+        public int GetPixel(int x, int y)
         {
-            return (x < 0 || y < 0 || x >= Width || y >= Height) ? (byte)0 : fData[x, y];
+            return (x < 0 || y < 0 || x >= Width || y >= Height) ? 0 : Data[x, y];
+        }
+
+        public object Clone()
+        {
+            return Clone(new System.Drawing.Rectangle(0, 0, Width, Height));
         }
 
         public BelrorelSegmentedBitmap Clone(System.Drawing.Rectangle rect)
         {
-            BelrorelSegmentedBitmap clone = new BelrorelSegmentedBitmap(rect.Width, rect.Height);
+            BelrorelSegmentedBitmap res = new BelrorelSegmentedBitmap(rect.Width, rect.Height);
             for (int y = 0; y < rect.Height; y++)
                 for (int x = 0; x < rect.Width; x++)
-                    clone.fData[x, y] = GetPixel(rect.X + x, rect.Y + y);
-            return clone;
+                    res.Data[x, y] = (byte)GetPixel(rect.X + x, rect.Y + y);
+            return res;
+        }
+
+        public BelrorelSegmentedBitmap Clone(System.Drawing.Rectangle rect, BelrorelPixelFormat pixelFormat)
+        {
+            return Clone(rect);
+        }
+
+        public void SaveToStream(System.IO.Stream stream)
+        {
+            System.IO.BinaryWriter w = new System.IO.BinaryWriter(stream);
+            w.Write(iSignature);
+            w.Write(Width);
+            w.Write(Height);
+            byte[] row = new byte[Width];
+            for (int y = 0; y < Height; y++)
+            {
+                for (int x = 0; x < Width; x++) row[x] = Data[x, y];
+                w.Write(row);
+            }
+            w.Flush();
+        }
+
+        public void LoadFromStream(System.IO.Stream stream)
+        {
+            System.IO.BinaryReader r = new System.IO.BinaryReader(stream);
+            byte[] head = r.ReadBytes(12);
+            int width = head.Length == 12 ? BitConverter.ToInt32(head, 4) : -1, height = head.Length == 12 ? BitConverter.ToInt32(head, 8) : -1;
+            if (width < 0 || height < 0 || head[0] != iSignature[0] || head[1] != iSignature[1] || head[2] != iSignature[2] || head[3] != iSignature[3]
+                || (long)width * height > stream.Length - stream.Position)
+                throw new System.IO.InvalidDataException("Not a segmented bitmap (.lcf) file.");
+            Data = new byte[width, height];
+            for (int y = 0; y < height; y++)
+            {
+                byte[] row = r.ReadBytes(width);
+                for (int x = 0; x < width; x++) Data[x, y] = row[x];
+            }
+        }
+
+        public void SaveToFile(string fullFilePath)
+        {
+            using (System.IO.FileStream fs = System.IO.File.Create(fullFilePath)) SaveToStream(fs);
+        }
+
+        public void LoadFromFile(string fullFilePath)
+        {
+            using (System.IO.FileStream fs = System.IO.File.OpenRead(fullFilePath)) LoadFromStream(fs);
         }
 
         public void Dispose()
         {
-            fData = new byte[0, 0];
+            Data = new byte[0, 0];
         }
     }
 }
