@@ -3,8 +3,6 @@ namespace EventAlbumMaker
      using System;
      using System.Windows.Forms; // for border style etc
      using System.ComponentModel;
-     using EventAlbumMaker.Forms.FormMisc;
-     using PelsaNex.Controls.Buttons;
      using PelsaNex.Controls.Containers;
      using PelsaNex.Controls.Forms;
      using PelsaNex.Controls.Imaging;
@@ -41,12 +39,25 @@ namespace EventAlbumMaker
         /// <param name="disposing"></param>
         protected override void Dispose(bool disposing)
         {
+            if (disposing && components != null) components.Dispose();
+            base.Dispose(disposing);
         }
 
         #region Windows Form Designer generated code
 
         private void InitializeComponent()
         {
+            this.components = new System.ComponentModel.Container();
+            this.fBelrorelLayerPhotoCorrectionsMain = new BelrorelLayerPhotoCorrection { Location = new System.Drawing.Point(4, 20) };
+            this.btnAcceptLayerEdit = new System.Windows.Forms.Button { Text = "Accept", Size = new System.Drawing.Size(80, 24) };
+            this.btnDiscardLayerEdit = new System.Windows.Forms.Button { Text = "Discard", Size = new System.Drawing.Size(80, 24) };
+            this.btnAcceptLayerEdit.Location = new System.Drawing.Point(40, fBelrorelLayerPhotoCorrectionsMain.Bottom + 4);
+            this.btnDiscardLayerEdit.Location = new System.Drawing.Point(130, fBelrorelLayerPhotoCorrectionsMain.Bottom + 4);
+            this.KeyPreview = true;
+            this.KeyPress += new KeyPressEventHandler(this.LayerPhotoCorrectionsForm_KeyPress);
+            this.ClientSize = new System.Drawing.Size(fBelrorelLayerPhotoCorrectionsMain.Right + 4, btnAcceptLayerEdit.Bottom + 8);
+            this.Controls.AddRange(new Control[] { fBelrorelLayerPhotoCorrectionsMain, btnAcceptLayerEdit, btnDiscardLayerEdit });
+            this.Caption = "Photo corrections";
         }
         #endregion
 
@@ -58,12 +69,13 @@ namespace EventAlbumMaker
             // Callers should not assume a non-null value before one has been assigned.
             get
             {
-                return null;
+                return fBelrorelLayerPhotoCorrectionsMain;
             }
             // Assigning replaces the hosted correction object; the previous one is not kept by
             // this setter.
             set
             {
+                fBelrorelLayerPhotoCorrectionsMain = value;
             }
         }
 
@@ -73,6 +85,7 @@ namespace EventAlbumMaker
         /// <param name="bmp"></param>
         public void CreateHisto(PelsaNex.ImageProcessor.Bitmaps.DotNetBitmapWrapper bmp)
         {
+            fBelrorelLayerPhotoCorrectionsMain.SetHistogram(bmp);
         }
 
         /// <summary>
@@ -80,6 +93,7 @@ namespace EventAlbumMaker
         /// </summary>
         public void SetCaption(string txt)
         {
+            this.Caption = txt;
         }
 
         /// <summary>
@@ -87,6 +101,8 @@ namespace EventAlbumMaker
         /// </summary>
         protected override void OnShown(EventArgs e)
         {
+            base.OnShown(e);
+            fBelrorelLayerPhotoCorrectionsMain.Focus();
         }
 
         /// <summary>
@@ -94,6 +110,7 @@ namespace EventAlbumMaker
         /// </summary>
         public FormLayerPhotoCorrections()
         {
+            InitializeComponent();
         }
 
         #region Event Handlers
@@ -103,6 +120,8 @@ namespace EventAlbumMaker
         /// </summary>
         private void LayerPhotoCorrectionsForm_KeyPress(object sender, KeyPressEventArgs e)
         {
+            if (e.KeyChar == (char)Keys.Enter) btnAcceptLayerEdit.PerformClick();
+            else if (e.KeyChar == (char)Keys.Escape) btnDiscardLayerEdit.PerformClick();
         }
         #endregion
     }

@@ -2,16 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
-using PelsaNex.ImageProcessor.Filters;
 using PelsaNex.ImageProcessor.Bitmaps;
 using PelsaNex.Utils;
 using PelsaNex.Controls.Imaging;
-using PelsaNex.Stamping.Stampings;
 using PelsaNex.Controls.Forms;
-using PelsaNex.Controls.Base;
-using PelsaNex.Shapes.Objects;
 using EventAlbumMaker;
-using PelsaNex.ImageProcessor.Intarfaces;
 
 namespace EventAlbumMaker
 {
@@ -64,8 +59,10 @@ namespace EventAlbumMaker
         {
         }
 
+        /// <summary>Layers deleted or moved: the panels are built again.</summary>
         void fBelrorelBitmap_Changed(object sender, BelrorelImageChangeStateEventArgs e)
         {
+            if (e.States.Contains(BelrorelImageChangeState.LayerDeleted) || e.States.Contains(BelrorelImageChangeState.LayerMoved)) CreateLayerPanels();
         }
 
         /// <summary>
@@ -107,7 +104,12 @@ namespace EventAlbumMaker
         public BelrorelBitmap BelrorelBitmap
         {
             get { return fBelrorelBitmap; }
-            set { fBelrorelBitmap = value; }
+            set
+            {
+                if (fBelrorelBitmap != null) fBelrorelBitmap.Changed -= fBelrorelBitmap_Changed;
+                fBelrorelBitmap = value;
+                if (value != null) value.Changed += fBelrorelBitmap_Changed;
+            }
         }
 
         /// <summary>
@@ -130,10 +132,8 @@ namespace EventAlbumMaker
             // reading LayerIndex then throws.
             LayerSelectedEventArgs eSelected = new LayerSelectedEventArgs((e as LayerSelectedEventArgs).LayerIndex);
             if (LayerSelected != null) LayerSelected(this, eSelected);
-            // The sender is marked selected only after listeners run. Panels may be disposed by
-            // then, for example after a layer is deleted, so a disposed sender is skipped.
-            if ((sender as BelrorelImageLayerInfoPanel) != null && !(sender as BelrorelImageLayerInfoPanel).IsDisposed)
-                (sender as BelrorelImageLayerInfoPanel).IsSelected = true;
+            // The selected layer's panel is marked only after listeners run.
+            this.layerspanelMain.SelectedLayerIndex = eSelected.LayerIndex;
 
             this.btnLayerDelete.Enabled = true;
             // Moving needs at least two layers. With one layer both move buttons stay disabled.
@@ -148,6 +148,7 @@ namespace EventAlbumMaker
 
         void AnyBelrorelImageLayerInfoPanel_EyeClick(object sender, EventArgs ea)
         {
+            btnRevealAllHiddenLayers.Enabled = iLips.Any(lp => !lp.BelrorelLayer.IsVisible);
         }
 
 
@@ -166,12 +167,11 @@ namespace EventAlbumMaker
         public void DeleteSelectedLayer()
         {
             // Only Yes deletes; No and Cancel both leave the bitmap unchanged.
-            if (MessageBoxEx.Show(this, LanguageSupport.Instance.GetTextByKey(this.DeleteSelectedLayer_Question), MessageBoxButtons.YesNoCancel) == DialogResult.Yes)
+            if (MessageBox.Show(this, LanguageSupport.Instance.GetTextByKey(this.DeleteSelectedLayer_Question), Text, MessageBoxButtons.YesNoCancel) == DialogResult.Yes)
             {
                 this.fBelrorelBitmap.DeleteLayer(this.layerspanelMain.SelectedLayerIndex);
 
-                // iLips[0] is passed only as a sender. The list is not rebuilt here, so it can
-                // still hold a panel for the deleted layer.
+                // iLips[0] is passed only as a sender; the list was built again on the bitmap's change.
                 lip_Selected(iLips[0], new LayerSelectedEventArgs(layerspanelMain.SelectedLayerIndex));
             }
         }
@@ -179,9 +179,8 @@ namespace EventAlbumMaker
 
         public void EyeClickSimulate()
         {
-            // Indexes iLips with the selected layer index. Because iLips is built in reverse layer
-            // order, the two match only where the orders line up. An index of -1 throws.
-            BelrorelImageLayerInfoPanel lp = iLips[this.layerspanelMain.SelectedLayerIndex];
+            // iLips is built in reverse layer order. An index of -1 throws.
+            BelrorelImageLayerInfoPanel lp = iLips[iLips.Count - 1 - this.layerspanelMain.SelectedLayerIndex];
 
             lp.EyeClickSimulate();
         }
@@ -197,7 +196,7 @@ namespace EventAlbumMaker
             {
                 if (!lp.BelrorelLayer.IsVisible)
                 {
-                    this.layerspanelMain.SelectedLayerIndex = index;
+                    this.layerspanelMain.SelectedLayerIndex = iLips.Count - 1 - index;
                     EyeClickSimulate();
                     AppLogger.Logger.WriteToLog("Wrote visible layer index = " + this.layerspanelMain.SelectedLayerIndex + " visible = " + this.fBelrorelBitmap.LayerCount);
                 }
@@ -206,8 +205,14 @@ namespace EventAlbumMaker
             btnRevealAllHiddenLayers.Enabled = false;
         }
 
+        /// <summary>Hides the visible layers named as moulds (the places the pictures go).</summary>
         public void HideAllMoldLayers()
         {
+            foreach (BelrorelImageLayerInfoPanel lp in iLips)
+            {
+                string name = lp.BelrorelLayer.BelrorelName.Name.ToLowerInvariant();
+                if (lp.BelrorelLayer.IsVisible && (name.Contains("mold") || name.Contains("mould"))) lp.EyeClickSimulate();
+            }
         }
 
         public void HideAllLayersExceptSelected()
@@ -215,7 +220,7 @@ namespace EventAlbumMaker
             int index = 0;
             foreach (BelrorelImageLayerInfoPanel lp in iLips)
             {
-                if (lp.BelrorelLayer.IsVisible && this.layerspanelMain.SelectedLayerIndex != index)
+                if (lp.BelrorelLayer.IsVisible && this.layerspanelMain.SelectedLayerIndex != iLips.Count - 1 - index)
                 {
                     lp.EyeClickSimulate();
                     AppLogger.Logger.WriteToLog("Wrote visible layer index = " + this.layerspanelMain.SelectedLayerIndex + " visible = " + this.fBelrorelBitmap.LayerCount);
@@ -226,9 +231,9 @@ namespace EventAlbumMaker
 
         public void SelectNextLayerBeneath()
         {
-            // Only raises the event with index + 1. No bounds check is made and the panel's own
-            // selection is not changed.
-            LayerSelectedEventArgs eSelected = new LayerSelectedEventArgs(layerspanelMain.SelectedLayerIndex + 1);
+            // Only raises the event with the index of the layer below (layer 0 is the bottom). No
+            // bounds check is made and the panel's own selection is not changed.
+            LayerSelectedEventArgs eSelected = new LayerSelectedEventArgs(layerspanelMain.SelectedLayerIndex - 1);
             if (LayerSelected != null) LayerSelected(this, eSelected);
         }
 
@@ -278,8 +283,8 @@ namespace EventAlbumMaker
         /// </summary>
         private void layerspanelMain_MouseDown(object sender, MouseEventArgs e)
         {
-            title.Select();
-            title.Focus();
+            lblFormCaption.Select();
+            lblFormCaption.Focus();
             layerspanelMain.Select();
             layerspanelMain.Focus();
             layerspanelMain.btnHideAllLayers.Select();

@@ -1,9 +1,12 @@
 using System;
 using System.Drawing;
+using System.IO;
 using System.Windows.Forms;
 using PelsaNex.Controls.Forms;
 using PelsaNex.Controls.Imaging;
+using PelsaNex.ImageProcessor.Bitmaps;
 using PelsaNex.Utils.Actions;
+using PelsaNex.Utils.Design;
 
 namespace EventAlbumMaker
 {
@@ -21,6 +24,9 @@ namespace EventAlbumMaker
         private FoldingFloatingToolForm iNavigatorForm;
         /// <summary>Path of the page shown in the work area, null when none.</summary>
         private string iWorkAreaPagePath;
+        private FormLayers iLayersForm;
+        private FormLayerBlending iBlendingForm;
+        private FormLayerPhotoCorrections iCorrectionsForm;
 
         partial void InitializeWorkArea()
         {
@@ -60,6 +66,11 @@ namespace EventAlbumMaker
             this.Controls.Add(this.pnlWorkArea);
             this.pnlWorkArea.BringToFront();
             ShowRulers(GlobalConfiguration.ShowRulers);
+            foreach (ThumbnailBar bar in new[] { barPages, barPictures, barOrnaments })
+            {
+                bar.loadToWorkAreaClick += (s, e) => { if (bar.SelectedFullPath != null) LoadPageToWorkArea(bar.SelectedFullPath); };
+                bar.PreviewClick += (s, e) => ShowPreview(((ThumbnailBar.ThumbnailEventArgs)e).SelectedFullPath);
+            }
         }
 
         /// <summary>Keeps the units picked on one ruler for both rulers and the next start.</summary>
@@ -76,29 +87,178 @@ namespace EventAlbumMaker
         }
 
         /// <summary>
-        /// Shows a page in the work area; the pages bar's "load to work area" calls it.
+        /// Shows a page (a layered PSD, or a picture) in the work area, the decrypted copy in an
+        /// encrypted album; the bars' "load to work area" and double click call it.
         /// </summary>
         internal void LoadPageToWorkArea(string path)
         {
-            Bitmap page;
-            using (Image img = Image.FromFile(path))
-            {
-                page = new Bitmap(img);
-                page.SetResolution(img.HorizontalResolution, img.VerticalResolution);
-            }
+            BelrorelBitmap page = new BelrorelBitmap();
+            if (File.Exists(path + Save.ENCRYPTED))
+                using (Stream stream = Decryptor.LoadAndDecrypt(path + Save.ENCRYPTED))
+                    page.LoadFromStream(stream, path, null);
+            else
+                page.LoadFromFile(path);
             ShowInWorkArea(path, page);
         }
 
-        private void ShowInWorkArea(string path, Bitmap page)
+        private void ShowInWorkArea(string path, BelrorelBitmap page)
         {
-            Bitmap old = imageBoxMain.DisplayBitmap;
+            BelrorelBitmap old = imageBoxMain.BelrorelBitmap;
             iWorkAreaPagePath = path;
             imageBoxMain.Image = new BelrorelImageBoxSource(path);
-            imageBoxMain.DisplayBitmap = page;
+            imageBoxMain.BelrorelBitmap = page;
+            if (page.ResolutionInfo.DPI > 0)
+                imageBoxMain.DisplayBitmap.SetResolution(page.ResolutionInfo.DPI, page.ResolutionInfo.DPI);
             imageBoxMain.FitToScreen();
+            page.Changed += (s, e) => { if (iNavigator != null) iNavigator.SetPreviewImage(imageBoxMain.DisplayBitmap, page.Width, page.Height); };
             if (old != null) old.Dispose();
             if (iNavigator != null)
-                iNavigator.SetPreviewImage(page, page.Width, page.Height);
+                iNavigator.SetPreviewImage(imageBoxMain.DisplayBitmap, page.Width, page.Height);
+            if (iLayersForm != null && iLayersForm.Visible)
+                ShowLayers();
+        }
+
+        /// <summary>Opens the Layers window on the page shown, or builds its list again.</summary>
+        private void ShowLayers()
+        {
+            if (imageBoxMain.BelrorelBitmap == null)
+                return;
+            if (iLayersForm == null || iLayersForm.IsDisposed)
+            {
+                iLayersForm = new FormLayers { Owner = this, SyncronisationRootObject = SavePageThread.FileNameSyncRootObj };
+                iLayersForm.LayerSelected += (s, e) =>
+                {
+                    imageBoxMain.SelectedLayerIndex = e.LayerIndex;
+                    if (iLayersForm.GetSelectedLayerNumber() != e.LayerIndex) iLayersForm.SelectLayer(e.LayerIndex);
+                };
+                iLayersForm.btnHideAllLayersExceptSelected.Click += (s, e) => iLayersForm.HideAllLayersExceptSelected();
+                iLayersForm.btnRevealAllHiddenLayers.Click += (s, e) => iLayersForm.RevealAllHiddenLayers();
+                iLayersForm.Location = PointToScreen(new Point(ClientSize.Width - iLayersForm.Width - 30, 240));
+            }
+            iLayersForm.BelrorelBitmap = imageBoxMain.BelrorelBitmap;
+            iLayersForm.CreateLayerPanels();
+            iLayersForm.DeselectAllLayers();
+            iLayersForm.Show();
+            iLayersForm.Pin();
+        }
+
+        /// <summary>A Layers menu command: runs on the Layers window (opened first), if need be only with a layer selected.</summary>
+        private void OnLayers(Action<FormLayers> command, bool needsSelection)
+        {
+            if (iLayersForm == null || iLayersForm.IsDisposed || !iLayersForm.Visible)
+                ShowLayers();
+            if (iLayersForm != null && !iLayersForm.IsDisposed && (!needsSelection || iLayersForm.GetSelectedLayerNumber() >= 0))
+                command(iLayersForm);
+        }
+
+        /// <summary>Opens the blending or photo corrections window on the selected layer, with its edit at zero.</summary>
+        private void StartLayerEdit(bool blending)
+        {
+            int layer = imageBoxMain.SelectedLayerIndex;
+            if (layer < 0)
+                return;
+            string name = imageBoxMain.BelrorelBitmap.BelrorelLayer[layer].BelrorelName.Name;
+            imageBoxMain.LayerEditParams.SetToZero();
+            imageBoxMain.LayerEditParams.BlendingMode = blending;
+            FloatingToolForm form;
+            if (blending)
+            {
+                if (iBlendingForm == null || iBlendingForm.IsDisposed)
+                {
+                    iBlendingForm = new FormLayerBlending { Owner = this, AttachedBelrorelImageBox = imageBoxMain };
+                    iBlendingForm.btnAcceptLayerEdit.Click += (s, e) => EndLayerEdit(iBlendingForm, true);
+                    iBlendingForm.btnDiscardLayerEdit.Click += (s, e) => EndLayerEdit(iBlendingForm, false);
+                }
+                iBlendingForm.ZeroBlendingParams();
+                iBlendingForm.MaskOversizeMode(true);
+                iBlendingForm.SetCaption("Blending: " + name);
+                form = iBlendingForm;
+            }
+            else
+            {
+                if (iCorrectionsForm == null || iCorrectionsForm.IsDisposed)
+                {
+                    iCorrectionsForm = new FormLayerPhotoCorrections { Owner = this };
+                    iCorrectionsForm.BelrorelLayerPhotoCorrectionsMain.ParamsChanged += (s, e) => imageBoxMain.RefreshLayerEdit();
+                    iCorrectionsForm.btnAcceptLayerEdit.Click += (s, e) => EndLayerEdit(iCorrectionsForm, true);
+                    iCorrectionsForm.btnDiscardLayerEdit.Click += (s, e) => EndLayerEdit(iCorrectionsForm, false);
+                }
+                iCorrectionsForm.BelrorelLayerPhotoCorrectionsMain.Params = imageBoxMain.LayerEditParams;
+                iCorrectionsForm.CreateHisto(((PelsaNex.ImageProcessor.PhotoshopFile.Layer)imageBoxMain.BelrorelBitmap.Layers[layer]).GetDirectDotNetBitmapWrapperReference());
+                iCorrectionsForm.SetCaption("Corrections: " + name);
+                form = iCorrectionsForm;
+            }
+            form.Location = PointToScreen(new Point(ClientSize.Width - form.Width - 280, 240));
+            form.Show();
+        }
+
+        /// <summary>Accept keeps the edit in the layer; Discard shows the layer as it was.</summary>
+        private void EndLayerEdit(Form form, bool accept)
+        {
+            if (accept)
+                imageBoxMain.AcceptLayerEdit();
+            else
+            {
+                imageBoxMain.LayerEditParams.SetToZero();
+                imageBoxMain.RefreshLayerEdit();
+            }
+            form.Hide();
+        }
+
+        /// <summary>
+        /// Saves the page shown over its file (in the background through SavePageThread for an encrypted
+        /// album), while FormStatus tells of the wait; the bars' thumbnails of it follow.
+        /// </summary>
+        internal void SavePage()
+        {
+            BelrorelBitmap page = imageBoxMain.BelrorelBitmap;
+            if (page == null)
+                return;
+            SaveFormat format = new SaveFormat(Path.GetExtension(iWorkAreaPagePath).ToLowerInvariant());
+            using (FormStatus status = new FormStatus(false))
+            {
+                status.StatusText = "Saving " + Path.GetFileName(iWorkAreaPagePath) + "...";
+                status.Show(this);
+                status.Refresh();
+                string target = iWorkAreaPagePath + Save.ENCRYPTED;
+                if (File.Exists(target))
+                {
+                    DateTime written = File.GetLastWriteTimeUtc(target), started = DateTime.Now;
+                    SavePageThread.SetParams(page, target, format, false, System.Threading.ThreadPriority.Normal);
+                    SavePageThread.Start();
+                    // IsRunning turns true inside the thread: wait until it has run (the file is written).
+                    while (SavePageThread.IsRunning || (File.GetLastWriteTimeUtc(target) == written && (DateTime.Now - started).TotalSeconds < 10))
+                    {
+                        Application.DoEvents();
+                        System.Threading.Thread.Sleep(50);
+                    }
+                }
+                else
+                    page.SaveToFile(iWorkAreaPagePath, format);
+            }
+            foreach (ThumbnailBar bar in new[] { barPages, barPictures, barOrnaments })
+                bar.RefreshSpecificPicture(iWorkAreaPagePath);
+        }
+
+        partial void AddLayersActions(ActionCollection actions)
+        {
+            actions.Add(new ActionItem("&Layers window", CategoryLayers, Keys.F8, (s, e) => ShowLayers()));
+            actions.Add(new ActionItem("&Show/hide the selected layer", CategoryLayers, Keys.Control | Keys.H, (s, e) => OnLayers(f => f.EyeClickSimulate(), true)));
+            actions.Add(new ActionItem("&Delete the selected layer...", CategoryLayers, Keys.Control | Keys.Delete, (s, e) => OnLayers(f => f.DeleteSelectedLayer(), true)));
+            actions.Add(new ActionItem("Move layer &up", CategoryLayers, Keys.Control | Keys.Up, (s, e) => OnLayers(f => ((Button)f.Controls["btnMoveLayerUp"]).PerformClick(), true)));
+            actions.Add(new ActionItem("Move layer d&own", CategoryLayers, Keys.Control | Keys.Down, (s, e) => OnLayers(f => ((Button)f.Controls["btnMoveLayerDown"]).PerformClick(), true)));
+            actions.Add(new ActionItem("&Reveal all hidden layers", CategoryLayers, Keys.None, (s, e) => OnLayers(f => f.RevealAllHiddenLayers(), false)));
+            actions.Add(new ActionItem("&Hide all layers except the selected", CategoryLayers, Keys.None, (s, e) => OnLayers(f => f.HideAllLayersExceptSelected(), true)));
+            actions.Add(new ActionItem("Hide &mould layers", CategoryLayers, Keys.None, (s, e) => OnLayers(f => f.HideAllMoldLayers(), false)));
+            actions.Add(new ActionItem("Select the layer &beneath", CategoryLayers, Keys.Control | Keys.PageDown, (s, e) => OnLayers(f => f.SelectNextLayerBeneath(), true)));
+            actions.Add(new ActionItem("D&eselect layer", CategoryLayers, Keys.Control | Keys.D, (s, e) => OnLayers(f => f.DeselectAllLayers(), false)));
+        }
+
+        partial void AddLayerEditActions(ActionCollection actions)
+        {
+            actions.Add(new ActionItem("Layer &blending...", CategoryLayerEdit, Keys.Control | Keys.B, (s, e) => StartLayerEdit(true)));
+            actions.Add(new ActionItem("&Photo corrections...", CategoryLayerEdit, Keys.Control | Keys.K, (s, e) => StartLayerEdit(false)));
+            actions.Add(new ActionItem("&Save the page", CategoryLayerEdit, Keys.Control | Keys.Shift | Keys.S, (s, e) => SavePage()));
         }
 
         /// <summary>Rulers and navigator follow the zoom and origin of the page view.</summary>
@@ -143,7 +303,8 @@ namespace EventAlbumMaker
         internal void ShowPreview(string path)
         {
             FormPreview preview = new FormPreview();
-            using (Image img = Image.FromFile(path))
+            using (Stream stream = ThumbnailStream(path))
+            using (Image img = Image.FromStream(stream))
                 preview.iPreviewForm.Image = new Bitmap(img);
             preview.Text = System.IO.Path.GetFileName(path);
             preview.Show(this);

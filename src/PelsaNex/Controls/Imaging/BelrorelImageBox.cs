@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
+using PelsaNex.ImageProcessor.Bitmaps;
 
 namespace PelsaNex.Controls.Imaging
 {
@@ -36,6 +37,68 @@ namespace PelsaNex.Controls.Imaging
         {
             get { return fDisplayBitmap; }
             set { fDisplayBitmap = value; ClipOrigin(); Invalidate(); }
+        }
+
+        private BelrorelBitmap fBelrorelBitmap;
+        private int fSelectedLayerIndex = -1;
+        private LayerEditParams fLayerEditParams = new LayerEditParams();
+
+        /// <summary>
+        /// The page with its layers; the box shows its visible layers merged, with the edit of
+        /// LayerEditParams on the selected layer, and follows its changes.
+        /// </summary>
+        public BelrorelBitmap BelrorelBitmap
+        {
+            get { return fBelrorelBitmap; }
+            set
+            {
+                if (fBelrorelBitmap != null) fBelrorelBitmap.Changed -= BelrorelBitmap_Changed;
+                fBelrorelBitmap = value;
+                fSelectedLayerIndex = -1;
+                fLayerEditParams.SetToZero();
+                if (value != null) value.Changed += BelrorelBitmap_Changed;
+                RefreshLayerEdit();
+            }
+        }
+
+        /// <summary>The layer marked on the page (-1 for none); its edits are shown.</summary>
+        public int SelectedLayerIndex
+        {
+            get { return fSelectedLayerIndex; }
+            set { fSelectedLayerIndex = fBelrorelBitmap == null || value >= fBelrorelBitmap.LayerCount ? -1 : Math.Max(-1, value); Invalidate(); }
+        }
+
+        /// <summary>The edit (blending, photo corrections) of the selected layer, shown after RefreshLayerEdit.</summary>
+        public LayerEditParams LayerEditParams { get { return fLayerEditParams; } }
+
+        private void BelrorelBitmap_Changed(object sender, BelrorelImageChangeStateEventArgs e)
+        {
+            SelectedLayerIndex = fSelectedLayerIndex;
+            RefreshLayerEdit();
+        }
+
+        /// <summary>Draws the page again with the edit of the selected layer.</summary>
+        public void RefreshLayerEdit()
+        {
+            if (fBelrorelBitmap == null) return;
+            DotNetBitmapWrapper page = new DotNetBitmapWrapper(fBelrorelBitmap.Width, fBelrorelBitmap.Height, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
+            if (fBelrorelBitmap.LayerCount > 0 && fSelectedLayerIndex >= 0)
+                fBelrorelBitmap.Layers.MergeToDotNetBitmapWrapper(true, page, 0, 0, page.Width, page.Height, fSelectedLayerIndex, fLayerEditParams, true, MaskOversize.None);
+            else
+                page = fBelrorelBitmap.AsDotNetBitmapWrapper();
+            Bitmap old = fDisplayBitmap;
+            Bitmap shown = new Bitmap(page.WorkingBitmap);
+            if (old != null && old.HorizontalResolution > 0) shown.SetResolution(old.HorizontalResolution, old.VerticalResolution);
+            DisplayBitmap = shown;
+        }
+
+        /// <summary>Makes the edit of the selected layer part of the page and clears it.</summary>
+        public void AcceptLayerEdit()
+        {
+            if (fSelectedLayerIndex >= 0 && !(fLayerEditParams.AreBlendingParamsZero() && fLayerEditParams.ArePhotoCorrectionsZero()))
+                fBelrorelBitmap.Layers.AcceptEditChanges(fSelectedLayerIndex, fLayerEditParams);
+            fLayerEditParams.SetToZero();
+            RefreshLayerEdit();
         }
 
         /// <summary>The page shown: its file, type and metadata.</summary>
@@ -98,6 +161,12 @@ namespace PelsaNex.Controls.Imaging
             float z = fZoomPercent / 100.0f;
             e.Graphics.InterpolationMode = z < 1 ? InterpolationMode.HighQualityBilinear : InterpolationMode.NearestNeighbor;
             e.Graphics.DrawImage(fDisplayBitmap, fViewOriginX * z, fViewOriginY * z, fDisplayBitmap.Width * z, fDisplayBitmap.Height * z);
+            if (fSelectedLayerIndex >= 0)
+            {
+                Rectangle r = fBelrorelBitmap.Layers[fSelectedLayerIndex].Rect;
+                using (Pen pen = new Pen(Color.Red, 2) { DashStyle = DashStyle.Dash })
+                    e.Graphics.DrawRectangle(pen, (fViewOriginX + r.X) * z, (fViewOriginY + r.Y) * z, r.Width * z, r.Height * z);
+            }
             if (ViewChanged != null) ViewChanged(this, EventArgs.Empty);
         }
 

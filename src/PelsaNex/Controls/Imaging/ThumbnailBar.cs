@@ -215,6 +215,8 @@ namespace PelsaNex.Controls.Imaging
             this.iThumbnailBufor.OnGetDecryptedStream += new ThumbnailBufor.GetDecryptedStreamDelegate(this.iThumbnailBufor_OnGetDecryptedStream);
 
             this.ContextMenuStrip = this.contextMenuStripGlobal;
+            this.contextMenuStripPicture.Items.Insert(0, new ToolStripMenuItem("Load to work area", null, this.loadToWorkAreaToolStripMenuItem_Click));
+            this.contextMenuStripPicture.Items.Insert(1, new ToolStripMenuItem("Preview", null, this.previewToolStripMenuItem_Click));
             this.CursorPanel.Visible = false;
             this.LeftScroller.Visible = false;
             this.RightScroller.Visible = false;
@@ -835,7 +837,10 @@ namespace PelsaNex.Controls.Imaging
                     // Connection types 0 and 4 do not allow reordering. For the other types, a
                     // left press starts an internal drag that carries the file-list index as a
                     // string.
-                    if (e.Button == MouseButtons.Left && bar.iConectionType != 0 && bar.iConectionType != 4)
+                    // A double click loads it to the work area.
+                    if (e.Button == MouseButtons.Left && e.Clicks == 2)
+                        bar.loadToWorkAreaToolStripMenuItem_Click(this, e);
+                    else if (e.Button == MouseButtons.Left && bar.iConectionType != 0 && bar.iConectionType != 4)
                         this.DoDragDrop(this.fLp.ToString(), DragDropEffects.Move | DragDropEffects.Copy);
                 }
             }

@@ -312,7 +312,8 @@ namespace PelsaNex.ImageProcessor.Bitmaps
         /// </summary>
 		public bool ArePhotoCorrectionsZero()
 		{
-			return true;
+			return fYellowCorrection == 0 && fMagentaCorrection == 0 && fCyanCorrection == 0 && fDensityCorrection == 0 && fGammaCorrection == 0
+				&& fContrastCorrection == 0 && fSaturationCorrection == 0 && fHistoBlackPos == 0 && fHistoGrayPos == 50 && fHistoWhitePos == 100;
 		}
 		
         /// <summary>
@@ -320,7 +321,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
         /// </summary>
         public bool AreBlendingParamsZero()
 		{
-			return true;
+			return fLayerBlendingRadius == 0 && fLayerBlendingMaskOversize == 0 && fLayerOpacity == 100;
 		}
 		
         /// <summary>

@@ -787,7 +787,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
         private void MergeToDotNetBitmapWrapperWithPhotoCorrections(Boolean considerLayerVisibility, DotNetBitmapWrapper finalBitmap, Single xOriginOffset, Single yOriginOffset,
                                                                     Single fragmentW, Single fragmentH, Int32 editedLayerIndex, LayerEditParams lep, Boolean doNotUseVirtualMode, MaskOversize mo)
         {
-            throw new Exception("To do!");
+            MergeEdited(finalBitmap, xOriginOffset, yOriginOffset, fragmentW, fragmentH, editedLayerIndex, lep);
         }
 
         private void MergeToDotNetBitmapWrapperWithBlending(Boolean considerLayerVisibility, DotNetBitmapWrapper finalBitmap, Single xOriginOffset, Single yOriginOffset,
@@ -796,6 +796,78 @@ namespace PelsaNex.ImageProcessor.Bitmaps
             // A hidden edited layer is skipped when visibility is taken into account.
             if (considerLayerVisibility && editedLayerIndex > -1 && !this[editedLayerIndex].Visible)
                 return;
+            MergeEdited(finalBitmap, xOriginOffset, yOriginOffset, fragmentW, fragmentH, editedLayerIndex, lep);
+        }
+
+        // The composite with the edited layer replaced by its edited copy, drawn into finalBitmap.
+        private void MergeEdited(DotNetBitmapWrapper finalBitmap, Single x, Single y, Single w, Single h, Int32 editedLayerIndex, LayerEditParams lep)
+        {
+            Byte opacity;
+            DotNetBitmapWrapper edited = EditedLayer(editedLayerIndex, lep, out opacity);
+            iPSDWrapper.MergeLayers(editedLayerIndex, edited, opacity).CopyTo(finalBitmap, (int)x, (int)y, (int)w, (int)h);
+        }
+
+        // A copy of the layer's pixels with the photo corrections and the blending (edges faded over
+        // the radius, the fade starting the oversize further out) applied, and its new opacity.
+        private DotNetBitmapWrapper EditedLayer(Int32 index, LayerEditParams lep, out Byte opacity)
+        {
+            Layer layer = iPSDWrapper.Layers[index];
+            opacity = (Byte)(layer.Opacity * Math.Max(0, Math.Min(100, lep.LayerOpacity)) / 100);
+            DotNetBitmapWrapper bmp = layer.GetDirectDotNetBitmapWrapperReference().CloneAsDotNetBitmapWrapper(
+                new Rectangle(0, 0, layer.Rect.Width, layer.Rect.Height), System.Drawing.Imaging.PixelFormat.Format32bppArgb);
+            if (!lep.ArePhotoCorrectionsZero())
+                new PelsaNex.ImageProcessor.Transforms.DotNetBitmapPhotoCorrection(null).Correct(bmp, lep.YellowCorrection, lep.MagentaCorrection,
+                    lep.CyanCorrection, lep.DensityCorrection, lep.GammaCorrection, lep.ContrastCorrection, lep.SaturationCorrection, lep.HistoBlackPos,
+                    lep.HistoGrayPos, lep.HistoWhitePos, lep.HistoTable, PelsaNex.ImageProcessor.Transforms.MultithreadedExecution.SingleThread, System.Threading.ThreadPriority.Normal);
+            Int32 r = lep.LayerBlendingRadius, o = lep.LayerBlendingMaskOversize, w = bmp.Width, h = bmp.Height, pad = r + o;
+            if (r <= 0 || w == 0 || h == 0)
+                return bmp;
+            // The alpha channel on a transparent border of pad pixels: grown by the oversize, then blurred.
+            Int32 pw = w + 2 * pad, ph = h + 2 * pad;
+            Single[] mask = new Single[pw * ph];
+            using (bmp.LockBits(ImageLockMode.ReadWrite, System.Drawing.Imaging.PixelFormat.Format32bppArgb))
+            {
+                unsafe
+                {
+                    for (Int32 j = 0; j < h; j++)
+                        for (Int32 i = 0; i < w; i++)
+                            mask[(j + pad) * pw + i + pad] = bmp.LockedBitsPtr[j * bmp.LockedStride + i * 4 + 3];
+                    if (o > 0)
+                    {
+                        BoxBlur(mask, pw, ph, o);
+                        for (Int32 k = 0; k < mask.Length; k++) mask[k] = mask[k] > 0.5f ? 255 : 0;
+                    }
+                    BoxBlur(mask, pw, ph, r);
+                    for (Int32 j = 0; j < h; j++)
+                        for (Int32 i = 0; i < w; i++)
+                        {
+                            Byte* a = bmp.LockedBitsPtr + j * bmp.LockedStride + i * 4 + 3;
+                            *a = (Byte)(*a * Math.Min(255, mask[(j + pad) * pw + i + pad]) / 255);
+                        }
+                }
+            }
+            return bmp;
+        }
+
+        // Box blur of radius r over the rows, then the columns.
+        private static void BoxBlur(Single[] v, Int32 w, Int32 h, Int32 r)
+        {
+            for (Int32 pass = 0; pass < 2; pass++)
+            {
+                Int32 n = pass == 0 ? w : h, lines = pass == 0 ? h : w, step = pass == 0 ? 1 : w, lineStep = pass == 0 ? w : 1;
+                Single[] line = new Single[n];
+                for (Int32 l = 0; l < lines; l++)
+                {
+                    Single sum = 0;
+                    for (Int32 k = 0; k < n; k++) line[k] = v[l * lineStep + k * step];
+                    for (Int32 k = -r; k < n; k++)
+                    {
+                        if (k + r < n) sum += line[k + r];
+                        if (k - r - 1 >= 0) sum -= line[k - r - 1];
+                        if (k >= 0) v[l * lineStep + k * step] = sum / (2 * r + 1);
+                    }
+                }
+            }
         }
 
         private void MergeToDotNetBitmapWrapperDefault(Boolean considerLayerVisibility, DotNetBitmapWrapper finalBitmap, Single xOriginOffset, Single yOriginOffset,
@@ -847,7 +919,11 @@ namespace PelsaNex.ImageProcessor.Bitmaps
 
         public void AcceptEditChanges(Int32 layerIndex, LayerEditParams lep)
         {
-            throw new Exception("To do!");
+            Byte opacity;
+            Layer layer = iPSDWrapper.Layers[layerIndex];
+            layer.FromDotNetBitmapWrapper(EditedLayer(layerIndex, lep, out opacity));
+            layer.Opacity = opacity;
+            iPSDWrapper.LayersChanged(BelrorelImageChangeState.Assigned);
         }
 
         #endregion

@@ -1015,12 +1015,13 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
         }
 
         // Draws the visible layers (with their opacity) over a transparent bitmap of the image size
-        // and takes it as the flattened bitmap.
-        internal void MergeLayers()
+        // and takes it as the flattened bitmap; with an edited layer (its bitmap and opacity in place
+        // of the layer's own) the result is only returned.
+        internal DotNetBitmapWrapper MergeLayers(int editedIndex = -1, DotNetBitmapWrapper edited = null, byte editedOpacity = 0)
         {
             if (m_layers == null || (m_layers.Count == 0 && iFlattenedBitmap != null))
             {
-                return;
+                return iFlattenedBitmap;
             }
 
             DotNetBitmapWrapper merged = new DotNetBitmapWrapper(m_columns, m_rows, PixelFormat.Format32bppArgb);
@@ -1034,14 +1035,20 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
                     }
 
                     ImageAttributes attributes = new ImageAttributes();
-                    attributes.SetColorMatrix(new ColorMatrix { Matrix33 = layer.Opacity / 255f });
-                    g.DrawImage(layer.AsDotNetBitmapWrapper(false).WorkingBitmap, layer.Rect, 0, 0, layer.Rect.Width, layer.Rect.Height, GraphicsUnit.Pixel, attributes);
+                    bool isEdited = m_layers.IndexOf(layer) == editedIndex;
+                    attributes.SetColorMatrix(new ColorMatrix { Matrix33 = (isEdited ? editedOpacity : layer.Opacity) / 255f });
+                    g.DrawImage((isEdited ? edited : layer.AsDotNetBitmapWrapper(false)).WorkingBitmap, layer.Rect, 0, 0, layer.Rect.Width, layer.Rect.Height, GraphicsUnit.Pixel, attributes);
                 }
+            }
+            if (editedIndex >= 0)
+            {
+                return merged;
             }
 
             iFlattenedBitmap = merged;
             iFlattenedBitmap.Changed = AssignNewFlattenedDotNetBitmapWrapper;
             iLayersChanged = false;
+            return merged;
         }
 
         // Draws the flattened image at x, y with the size width x height into bmp (a new bitmap of
