@@ -86,13 +86,13 @@ namespace EventAlbumMaker
             this.btnAcceptLayerEdit = new Button { Text = "Accept", Location = new System.Drawing.Point(30, 168), Size = new System.Drawing.Size(80, 24) };
             this.lblConstBlendingValue = new Label { Text = "Blending", Location = new System.Drawing.Point(6, 24), Size = new System.Drawing.Size(80, 16) };
             this.lblDynBlendingValue = new Label { Text = "0", Location = new System.Drawing.Point(170, 24), Size = new System.Drawing.Size(40, 16) };
-            this.trackbarBlendingValue = new TrackBar { Maximum = 200, TickStyle = TickStyle.None, Location = new System.Drawing.Point(6, 40), Size = new System.Drawing.Size(204, 24) };
+            this.trackbarBlendingValue = new TrackBar { AutoSize = false, Maximum = 200, TickStyle = TickStyle.None, Location = new System.Drawing.Point(6, 40), Size = new System.Drawing.Size(204, 24) };
             this.lblConstLayerOpacity = new Label { Text = "Layer opacity", Location = new System.Drawing.Point(6, 68), Size = new System.Drawing.Size(100, 16) };
             this.lblDynLayerOpacity = new Label { Text = "100%", Location = new System.Drawing.Point(170, 68), Size = new System.Drawing.Size(40, 16) };
-            this.trackBarLayerOpacity = new TrackBar { Maximum = 100, Value = 100, TickStyle = TickStyle.None, Location = new System.Drawing.Point(6, 84), Size = new System.Drawing.Size(204, 24) };
+            this.trackBarLayerOpacity = new TrackBar { AutoSize = false, Maximum = 100, Value = 100, TickStyle = TickStyle.None, Location = new System.Drawing.Point(6, 84), Size = new System.Drawing.Size(204, 24) };
             this.lblConstBlendingMaskOversize = new Label { Text = "Mask oversize", Location = new System.Drawing.Point(6, 112), Size = new System.Drawing.Size(100, 16) };
             this.lblDynBlendingMaskOversize = new Label { Text = "0", Location = new System.Drawing.Point(170, 112), Size = new System.Drawing.Size(40, 16) };
-            this.trackBarBlendingMaskOversize = new TrackBar { Maximum = 100, TickStyle = TickStyle.None, Location = new System.Drawing.Point(6, 128), Size = new System.Drawing.Size(204, 24) };
+            this.trackBarBlendingMaskOversize = new TrackBar { AutoSize = false, Maximum = 100, TickStyle = TickStyle.None, Location = new System.Drawing.Point(6, 128), Size = new System.Drawing.Size(204, 24) };
             this.trackbarBlendingValue.ValueChanged += new EventHandler(this.trackbarBlendingValue_ValueChanged);
             this.trackBarLayerOpacity.ValueChanged += new EventHandler(this.trackBarLayerOpacity_ValueChanged);
             this.trackBarBlendingMaskOversize.ValueChanged += new EventHandler(this.trackBarBlendingMaskOversize_ValueChanged);

@@ -107,8 +107,8 @@ namespace EventAlbumMaker
             iWorkAreaPagePath = path;
             imageBoxMain.Image = new BelrorelImageBoxSource(path);
             imageBoxMain.BelrorelBitmap = page;
-            if (page.ResolutionInfo.DPI > 0)
-                imageBoxMain.DisplayBitmap.SetResolution(page.ResolutionInfo.DPI, page.ResolutionInfo.DPI);
+            int dpi = page.ResolutionInfo.DPI > 0 ? page.ResolutionInfo.DPI : 96;
+            imageBoxMain.DisplayBitmap.SetResolution(dpi, dpi);
             imageBoxMain.FitToScreen();
             page.Changed += (s, e) => { if (iNavigator != null) iNavigator.SetPreviewImage(imageBoxMain.DisplayBitmap, page.Width, page.Height); };
             if (old != null) old.Dispose();
@@ -126,6 +126,8 @@ namespace EventAlbumMaker
             if (iLayersForm == null || iLayersForm.IsDisposed)
             {
                 iLayersForm = new FormLayers { Owner = this, SyncronisationRootObject = SavePageThread.FileNameSyncRootObj };
+                iLayersForm.Caption = iLayersForm.Text;
+                iLayersForm.Height += 30;
                 iLayersForm.LayerSelected += (s, e) =>
                 {
                     imageBoxMain.SelectedLayerIndex = e.LayerIndex;

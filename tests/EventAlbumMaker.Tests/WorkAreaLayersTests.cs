@@ -30,8 +30,9 @@ namespace EventAlbumMaker.Tests
                 return null;
             string psd = Path.Combine(iDir, "page.psd");
             Process.Start(new ProcessStartInfo("/usr/bin/convert", string.Format(
-                "-size 8x6 xc:red ( xc:red -set label Red ) ( -size 4x3 xc:lime -set label Green -repage +1+1 ) " +
-                "( -size 3x2 xc:blue -set label Blue -repage +4+3 ) -type TrueColorAlpha {0}", psd)) { UseShellExecute = false }).WaitForExit();
+                "( -size 8x6 xc:red -set label Red ) ( -size 4x3 xc:lime -set label Green -repage +1+1 ) " +
+                "( -size 3x2 xc:blue -set label Blue -repage +4+3 ) ( -clone 0--1 -flatten ) -insert 0 -depth 8 -type TrueColorAlpha {0}", psd))
+                { UseShellExecute = false }).WaitForExit();
             return psd;
         }
 
@@ -81,6 +82,7 @@ namespace EventAlbumMaker.Tests
                 BelrorelImageBox box = Field<BelrorelImageBox>(main, "imageBoxMain");
                 box.SelectedLayerIndex = 2;
                 Color blue = box.DisplayBitmap.GetPixel(5, 4);
+                Assert.Equal(Color.Blue.ToArgb(), blue.ToArgb());
                 typeof(FormMain).GetMethod("StartLayerEdit", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(main, new object[] { true });
                 FormLayerBlending blending = Field<FormLayerBlending>(main, "iBlendingForm");
                 Field<TrackBar>(blending, "trackBarLayerOpacity").Value = 0;

@@ -27,7 +27,7 @@ namespace PelsaNex.Controls.Imaging
             for (int i = 0; i < iNames.Length; i++)
             {
                 Controls.Add(new Label { Text = iNames[i], Location = new Point(4, 92 + i * 28), Size = new Size(70, 20) });
-                iTracks[i] = new TrackBar { Minimum = i < 7 ? -100 : 0, Maximum = 100, TickStyle = TickStyle.None, Location = new Point(74, 88 + i * 28), Size = new Size(186, 24) };
+                iTracks[i] = new TrackBar { AutoSize = false, Minimum = i < 7 ? -100 : 0, Maximum = 100, TickStyle = TickStyle.None, Location = new Point(74, 88 + i * 28), Size = new Size(186, 24) };
                 iTracks[i].ValueChanged += Track_ValueChanged;
                 Controls.Add(iTracks[i]);
             }

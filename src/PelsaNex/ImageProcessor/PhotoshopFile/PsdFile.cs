@@ -1048,6 +1048,8 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
             iFlattenedBitmap = merged;
             iFlattenedBitmap.Changed = AssignNewFlattenedDotNetBitmapWrapper;
             iLayersChanged = false;
+            // The saved composite is made again from the new flattened bitmap.
+            m_imageData = null;
             return merged;
         }
 
