@@ -42,6 +42,12 @@ namespace EventAlbumMaker
             bar.DeletePageClick += changed;
             bar.SimpleRotate_Click += changed;
             bar.UnlockClick += changed;
+            bar.SaveAsEnabled = bar.UnlockEnabled = true;
+            bar.UnlockClick += (s, e) => UnlockProject();
+            bar.saveTemplateAsJPGClick += (s, e) => { if (bar.SelectedFullPath != null) SavePageAsJpg(bar.SelectedFullPath); };
+            bar.saveTemplateAsPSDClick += (s, e) => { if (bar.SelectedFullPath != null) SavePageAsPsd(bar.SelectedFullPath); };
+            bar.EditPhotoshopClick += (s, e) => { if (bar.SelectedFullPath != null) EditInImageEditor(bar.SelectedFullPath); };
+            bar.sendToLabClick += (s, e) => { if (bar.SelectedFullPath != null) SendToLab(bar.SelectedFullPath); };
             Controls.Add(bar);
             bar.CollectorThreadEnabled = true;
             return bar;

@@ -46,10 +46,16 @@ namespace EventAlbumMaker
                     form.ShowDialog(this);
         }
 
+        /// <summary>The file a bar's page is kept in: in an encrypted album, the one with the encryption suffix.</summary>
+        private static string StoredFile(string pagePath)
+        {
+            return File.Exists(pagePath + Save.ENCRYPTED) ? pagePath + Save.ENCRYPTED : pagePath;
+        }
+
         /// <summary>Pages bar, "Save as JPG".</summary>
         internal void SavePageAsJpg(string pagePath)
         {
-            using (var form = new FormSaveAsJpg(Core) { TemplateSrcPath = pagePath })
+            using (var form = new FormSaveAsJpg(Core) { TemplateSrcPath = StoredFile(pagePath) })
             {
                 form.tbExportDirectory.Text = GlobalConfiguration.ExportAsJPGLastPath;
                 form.ShowDialog(this);
@@ -61,7 +67,7 @@ namespace EventAlbumMaker
         {
             using (var dlg = new SaveFileDialog { Filter = "PSD (*.psd)|*.psd", FileName = Path.GetFileName(Exporter.ConstExportedFileName(pagePath, "")) })
                 if (dlg.ShowDialog(this) == DialogResult.OK)
-                    using (BelrorelBitmap bmp = ImageProcess.MagicResize(pagePath, Core, true))
+                    using (BelrorelBitmap bmp = ImageProcess.MagicResize(StoredFile(pagePath), Core, true))
                         bmp.SaveToFile(dlg.FileName);
         }
 
@@ -85,9 +91,9 @@ namespace EventAlbumMaker
         /// </summary>
         internal void EditInImageEditor(string pagePath)
         {
-            string file = Exporter.ConstExportedFileName(pagePath, Path.GetDirectoryName(pagePath));
-            if (file != pagePath)
-                File.WriteAllBytes(file, Save.Decrypt(File.ReadAllBytes(pagePath)));
+            string file = pagePath;
+            if (File.Exists(pagePath + Save.ENCRYPTED))
+                File.WriteAllBytes(file, Save.Decrypt(File.ReadAllBytes(pagePath + Save.ENCRYPTED)));
             Process.Start(GlobalConfiguration.AdobePhotoshopPath, "\"" + file + "\"");
             new FormExportingToPhotoshop(Path.GetFileName(file)).Show(this);
         }

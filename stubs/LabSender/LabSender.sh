@@ -5,6 +5,7 @@
 outbox="${LAB_OUTBOX:-$HOME/LabOutbox}"
 mkdir -p "$outbox" || exit 1
 for f in "$@"; do
+    f=$(printf '%s' "$f" | tr '\\' /)   # Windows-style paths from the program
     cp -r "$f" "$outbox/" && echo "$(date '+%F %T') sent $f" >> "$outbox/receipt.txt"
     sleep 1
 done

@@ -198,6 +198,7 @@ namespace PelsaNex.Controls.Imaging
             this.menuItemTemplate_SendToLab.Name = "menuItemTemplate_SendToLab";
             this.menuItemTemplate_SendToLab.Size = new System.Drawing.Size(107, 22);
             this.menuItemTemplate_SendToLab.Text = "Print";
+            this.menuItemTemplate_SendToLab.Click += new System.EventHandler(this.sendToLabToolStripMenuItem_Click);
             // 
             // menuItemTemplate_SaveAs
             // 

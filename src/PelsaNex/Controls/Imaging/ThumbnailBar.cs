@@ -1763,9 +1763,9 @@ namespace PelsaNex.Controls.Imaging
                     tempPanel.Parent = this;
                     this.iThumbnailPanelsList.Add(tempPanel);
 
-                    // Type 1 gets the template menu and all other types get the picture menu. Drag
-                    // and drop is wired up only for types other than 0 and 4.
-                    if (iConectionType == 1)
+                    // Type 2 (the core's template list, the album's pages) gets the template menu and all
+                    // other types get the picture menu. Drag and drop is wired up only for types other than 0 and 4.
+                    if (iConectionType == 2)
                         tempPanel.ContextMenuStrip = this.contextMenuStripTemplate;
                     else
                         tempPanel.ContextMenuStrip = this.contextMenuStripPicture;
