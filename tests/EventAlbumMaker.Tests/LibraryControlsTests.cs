@@ -1,7 +1,9 @@
 using System;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 using MelnoLia.CustomLookControls;
+using PelsaNex.Controls.Containers;
 using PelsaNex.Controls.Lists.GlacialList;
 using Xunit;
 
@@ -111,6 +113,40 @@ namespace EventAlbumMaker.Tests
             Assert.True(list.Controls.Count == 0);
             Assert.Equal(0, ThemeRoutines.IsThemeActive());
             Assert.Equal(IntPtr.Zero, ThemeRoutines.OpenThemeData(list.Handle, "HEADER"));
+        }
+
+        private class PropertyGridDropDown : System.ComponentModel.ITypeDescriptorContext, System.Windows.Forms.Design.IWindowsFormsEditorService
+        {
+            public object Instance { get; set; }
+            public int Choice, Closed;
+            public System.ComponentModel.IContainer Container { get { return null; } }
+            public System.ComponentModel.PropertyDescriptor PropertyDescriptor { get { return null; } }
+            public bool OnComponentChanging() { return true; }
+            public void OnComponentChanged() { }
+            public object GetService(Type t) { return t == typeof(System.Windows.Forms.Design.IWindowsFormsEditorService) ? this : null; }
+            public void CloseDropDown() { Closed++; }
+            public DialogResult ShowDialog(Form f) { return DialogResult.None; }
+            public void DropDownControl(Control c)
+            {
+                // The user drags the bar to the choice and lets go of it.
+                TrackBar bar = c.Controls.OfType<TrackBar>().Single();
+                bar.Value = Choice;
+                typeof(Control).GetMethod("OnMouseUp", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                    .Invoke(bar, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0) });
+            }
+        }
+
+        [Fact]
+        public void TransparencyEditorDropsDownTheTrackBarAndReturnsTheChosenValue()
+        {
+            TransparentPanel panel = new TransparentPanel();
+            PropertyGridDropDown grid = new PropertyGridDropDown { Instance = panel, Choice = 40 };
+            System.Drawing.Design.UITypeEditor editor = (System.Drawing.Design.UITypeEditor)System.ComponentModel.TypeDescriptor
+                .GetProperties(panel)["Transparency"].GetEditor(typeof(System.Drawing.Design.UITypeEditor));
+            Assert.Equal(System.Drawing.Design.UITypeEditorEditStyle.DropDown, editor.GetEditStyle(grid));
+            Assert.Equal(40, editor.EditValue(grid, grid, panel.Transparency));
+            Assert.Equal(40, panel.Transparency);
+            Assert.Equal(1, grid.Closed);
         }
     }
 }

@@ -96,14 +96,18 @@ namespace EventAlbumMaker.Tests
             Logger.AttachLogger(listLogger);
             Logger.Config.LoggingLevel = LogLevel.Message;
             Logger.AddString("first line");
+            Logger.AddStringWithObject("memory", new MemoryModule(), "module");
             textLogger.Enabled = false;
             Logger.AddString("second line");
             Logger.DetachLogger(textLogger);
             Logger.DetachLogger(listLogger);
             Assert.Contains("first line" + Environment.NewLine, box.Text);
             Assert.DoesNotContain("second line", box.Text);
-            Assert.Equal(2, listBox.Items.Count);
-            Assert.EndsWith("second line", (string)listBox.Items[1]);
+            Assert.Contains("memory" + Environment.NewLine + "  module: MemoryModule" + Environment.NewLine + "    memAvail = 0", box.Text);
+            Assert.Contains("    intMemory: InternalMemory", box.Text);
+            Assert.Contains("      jeszcze2: JeszczeNizej" + Environment.NewLine + "        supernisko = 0", box.Text);
+            Assert.Equal(12, listBox.Items.Count);   // a line an item: 1 + the tree's 10 + 1
+            Assert.EndsWith("second line", (string)listBox.Items[11]);
         }
 
         [Fact]

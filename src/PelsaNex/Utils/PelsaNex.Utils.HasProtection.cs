@@ -41,7 +41,9 @@ namespace PelsaNex.Utils
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return null;
+				LogMemoryNode node = new LogMemoryNode { ClassName = GetType().Name, LogText = GetType().Name };
+				node.AddLogEntry(nameof(supernisko), supernisko.ToString());
+				return node;
 			}
 		}
 
@@ -64,13 +66,19 @@ namespace PelsaNex.Utils
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return null;
+				LogMemoryNode node = new LogMemoryNode { ClassName = GetType().Name, LogText = GetType().Name };
+				node.AddLogEntry(nameof(internalMem), internalMem.ToString());
+				node.AddChildNode(jeszcze.AsLogMemoryNode, nameof(jeszcze));
+				node.AddChildNode(jeszcze2.AsLogMemoryNode, nameof(jeszcze2));
+				return node;
 			}
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public InternalMemory()
 		{
+			jeszcze = new JeszczeNizej();
+			jeszcze2 = new JeszczeNizej();
 		}
 	}
 
@@ -96,13 +104,18 @@ namespace PelsaNex.Utils
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return null;
+				LogMemoryNode node = new LogMemoryNode { ClassName = GetType().Name, LogText = GetType().Name };
+				node.AddLogEntry(nameof(memAvail), memAvail.ToString());
+				node.AddLogEntry(nameof(virAvail), virAvail.ToString());
+				node.AddChildNode(intMemory.AsLogMemoryNode, nameof(intMemory));
+				return node;
 			}
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public MemoryModule()
 		{
+			intMemory = new InternalMemory();
 		}
 	}
 }

@@ -1,3 +1,4 @@
+using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 
@@ -27,6 +28,7 @@ namespace PelsaNex.Controls.Containers
         public int OffsetImagePosX { get; set; }
         public int OffsetImagePosY { get; set; }
 
+        [Editor(typeof(TransparentPanelTransparencyEditor), typeof(System.Drawing.Design.UITypeEditor))]
         public int Transparency
         {
             get { return iTransparency; }
