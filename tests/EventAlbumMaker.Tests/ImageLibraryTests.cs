@@ -24,7 +24,7 @@ namespace EventAlbumMaker.Tests
 
         // A 4x2 RGB PSD written from the format's definition: "Bottom" (red, whole image) and
         // "Top" (blue, 2x1 at x=1), RLE channels and an RLE composite.
-        private static byte[] HandMadePsd(string topBlendKey = "norm")
+        private static byte[] HandMadePsd(string topBlendKey = "norm", int compositeCompression = 1)
         {
             var ms = new MemoryStream();
             var w = new BinaryWriter(ms);
@@ -72,7 +72,7 @@ namespace EventAlbumMaker.Tests
             ascii("8BPS"); i16(1); w.Write(new byte[6]); i16(3); i32(2); i32(4); i16(8); i16(3);
             i32(0); i32(0);
             i32(infoBytes.Length + 8); i32(infoBytes.Length); w.Write(infoBytes); i32(0);
-            i16(1);
+            i16(compositeCompression);
             byte[][] composite = { new byte[] { 255, 0, 0, 255, 255, 255, 255, 255 }, new byte[8], new byte[] { 0, 255, 255, 0, 0, 0, 0, 0 } };
             var rows = composite.SelectMany(c => new[] { ImageCompressionExtensions.EncodeRLE(c, 0, 4), ImageCompressionExtensions.EncodeRLE(c, 4, 4) }).ToList();
             foreach (byte[] r in rows) i16(r.Length);
@@ -187,9 +187,9 @@ namespace EventAlbumMaker.Tests
             if (!File.Exists("/usr/bin/convert"))
                 return; // ImageMagick is not installed.
             using (var red = new Bitmap(8, 6)) using (Graphics g = Graphics.FromImage(red)) { g.Clear(Color.Red); red.Save(PathOf("a.png")); }
-            using (var blue = new Bitmap(5, 4)) using (Graphics g = Graphics.FromImage(blue)) { g.Clear(Color.FromArgb(255, 0, 0, 200)); blue.Save(PathOf("b.png")); }
-            Run("/usr/bin/convert", string.Format("{0} ( {0} -set label Red ) ( {1} -set label Blue -repage +2+1 ) -type TrueColorAlpha {2}",
-                PathOf("a.png"), PathOf("b.png"), PathOf("im.psd")));
+            // xc: images make the file 16 bits a sample; the library reads and writes 8.
+            Run("/usr/bin/convert", string.Format("-size 8x6 xc:red ( {0} -set label Red ) ( -size 5x4 xc:#0000C8 -set label Blue -repage +2+1 ) -type TrueColorAlpha {1}",
+                PathOf("a.png"), PathOf("im.psd")));
 
             using (var bmp = new BelrorelBitmap())
             {
@@ -263,7 +263,7 @@ namespace EventAlbumMaker.Tests
             }
             int w, h;
             using (DotNetBitmapWrapper small = new PsdFile().LoadThumbnail(psd, out w, out h))
-                Assert.True(small.Width <= 160 && small.Height <= 160 && small.Width == 2 * small.Height);
+                Assert.True(small.Width <= 160 && small.Height <= 160 && small.Width == 2 * small.Height && w == 4 && h == 2);
 
             using (var big = BelrorelBitmap.CreateFromDotNetBitmapWrapper(new DotNetBitmapWrapper(64, 32), BelrorelPixelFormat.Format32bppArgb))
             using (BelrorelBitmap fitted = new BelrorelBitmap().MaxDimension(big, 16, 16))
@@ -278,6 +278,7 @@ namespace EventAlbumMaker.Tests
             badSignature[0] = (byte)'X';
             Assert.Throws<PsdFileLoadException>(() => new BelrorelBitmap().LoadFromFile(Write("bad.psd", badSignature)));
             Assert.Throws<PsdFileLoadException>(() => new BelrorelBitmap().LoadFromFile(Write("cut.psd", good.Take(good.Length - 20).ToArray())));
+            Assert.Contains("RGB", Assert.Throws<PsdFileLoadException>(() => new BelrorelBitmap().LoadFromFile(Write("zip.psd", HandMadePsd("norm", 2)))).Message);
             Assert.Throws<BitmapFormatNotSupportedException>(() => new BelrorelBitmap().LoadFromFile(Write("x.xyz", good)));
 
             using (var bmp = new BelrorelBitmap())

@@ -58,7 +58,7 @@ namespace EventAlbumMaker.Tests
         public void ResizeToDoubleKeepsTheCornerColoursAndInterpolatesBetween()
         {
             DotNetBitmapProvider p = DotNet(Bmp(2, 2, R, G, B, W));
-            TransformsProviderFactory.CreateTransformsProvider(".NET Bitmap", p).Resize.Apply(4, 4, ST, NP);
+            p.Transforms.Resize.Apply(4, 4, ST, NP);
             DotNetBitmapWrapper r = p.GetDirectDotNetBitmapWrapperReference();
             Assert.Equal(new[] { 4, 4 }, new[] { r.Width, r.Height });
             Assert.Equal(new[] { R.ToArgb(), G.ToArgb(), B.ToArgb(), W.ToArgb() }, new[] { Px(r, 0, 0), Px(r, 3, 0), Px(r, 0, 3), Px(r, 3, 3) });
@@ -186,9 +186,11 @@ namespace EventAlbumMaker.Tests
         [Fact]
         public void PolyImageProResizesThroughItsEngineAndReportsTheLibrarysLoadError()
         {
+            var src = new PolyImageProBitmapProvider("PolyImagePro");
+            src.FromDotNetBitmapWrapper(Bmp(2, 2, R, G, B, W), BelrorelPixelFormat.Format32bppArgb);
             var p = new PolyImageProBitmapProvider("PolyImagePro");
-            p.FromDotNetBitmapWrapper(Bmp(2, 2, R, G, B, W), BelrorelPixelFormat.Format32bppArgb);
-            new PolyImageProTransformsProvider(p).Resize.Apply(4, 4, ST, NP);
+            p.Assign(src);
+            p.Transforms.Resize.Apply(4, 4, ST, NP);
             DotNetBitmapWrapper r = p.GetFlattenedDotNetBitmapWrapper();
             Assert.Equal(new[] { 4, 4, W.ToArgb(), Color.FromArgb(191, 64, 0).ToArgb() }, new[] { p.Width, p.Height, Px(r, 3, 3), Px(r, 1, 0) });
             string file = Path.Combine(StartupTests.TempDir(), "photo.nef");

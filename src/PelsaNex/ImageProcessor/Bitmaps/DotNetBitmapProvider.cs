@@ -50,10 +50,9 @@ namespace PelsaNex.ImageProcessor.Bitmaps
             fIsLoaded = false;
             fPixelFormat = BelrorelPixelFormat.Undefined;
 
-            // Note: Before fIsLoaded is set to "true" it signigies that bitmap is not yet load or it is cleared so
-            // PolyImageProTransforms "owner" should be set to "none" (-1)
+            // The transforms work on this provider's bitmap.
             iDotNetBitmapTransforms =
-                new DotNetBitmapTransformsProvider(DotNetBitmapTransformsProvider.cObjectOwnerNone);
+                new DotNetBitmapTransformsProvider(this);
             // Subscribes to transform changes so the provider learns when edits change.
             iDotNetBitmapTransforms.TransformChanged +=
                 new TransformsProvider.TransformChangedEventHandler(this.OnTransformChanged);

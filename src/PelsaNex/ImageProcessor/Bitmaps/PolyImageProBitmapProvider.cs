@@ -55,10 +55,9 @@ namespace PelsaNex.ImageProcessor.Bitmaps
             fOriginalHeight = -1;
             fPixelFormat = BelrorelPixelFormat.Undefined;
 
-            // Note: Before fIsLoaded is set to "true" it signigies that bitmap is not yet load or it is cleared so
-            // PolyImageProTransforms "owner" should be set to "none" (-1)
+            // The transforms work on this provider's bitmap.
             iPolyImageProTransforms =
-                new PolyImageProTransformsProvider(PolyImageProTransformsProvider.cObjectOwnerNone);
+                new PolyImageProTransformsProvider(this);
             // The transforms provider can replace the native session, so this provider listens for
             // session changes.
             iPolyImageProTransforms.PolyImageProSessionValueChanged +=
@@ -243,11 +242,9 @@ namespace PelsaNex.ImageProcessor.Bitmaps
                 iPolyImageProSession =
                     BelrorelEngine.PolyImageProEngine.CloneSession(polyImageProBitmapProviderSource.iPolyImageProSession);
 
-                // The cloned transforms get the bitmaps owner, unlike the none owner set in the
-                // constructor for an unloaded provider.
-                iPolyImageProTransforms = (PolyImageProTransformsProvider)
-                    PolyImageProTransformsProvider.Clone(polyImageProBitmapProviderSource.iPolyImageProTransforms,
-                        PolyImageProTransformsProvider.cObjectOwnerBitmaps);
+                // The source's transforms are copied by value into this provider's own, which keep
+                // this bitmap and the session listener.
+                iPolyImageProTransforms.FromInternalTransforms(polyImageProBitmapProviderSource.iPolyImageProTransforms.ToInternalTransforms());
 
                 fIsLoaded = polyImageProBitmapProviderSource.IsLoaded;
                 // The defaults are set again so the newly cloned session gets RGBA pixels and line

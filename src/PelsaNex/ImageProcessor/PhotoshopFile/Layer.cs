@@ -426,7 +426,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
         public Transforms.ITransformsProvider Transforms
         {
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-            get { return null; }
+            get { return m_psdFile.Transforms; }
         }
 
         Int32 ILayer.Width

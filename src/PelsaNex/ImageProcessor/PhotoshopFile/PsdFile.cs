@@ -853,6 +853,8 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
                 {
                     bitmap = LoadThumbnail(stream);
                 }
+                originalWidth = m_columns;
+                originalHeight = m_rows;
             }
             catch (EndOfStreamException e)
             {
@@ -886,6 +888,8 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
             {
 
                 bitmap = LoadThumbnail(stream);
+                originalWidth = m_columns;
+                originalHeight = m_rows;
             }
             catch (EndOfStreamException e)
             {
@@ -1421,7 +1425,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
             writer.WriteReverseInt16(m_channels);
             writer.WriteReverseInt32(m_rows);
             writer.WriteReverseInt32(m_columns);
-            writer.WriteReverseInt16((short)m_depth);
+            writer.WriteReverseInt16((short)8); // the planes are read and written 8 bits a sample, whatever m_depth the file had
             writer.WriteReverseInt16((short)m_colorMode);
         }
 

@@ -116,8 +116,6 @@ namespace PelsaNex.ImageProcessor.Transforms
 
     public class DotNetBitmapTransformsProvider : TransformsProvider
     {
-        public DotNetBitmapTransformsProvider(int objectOwner) : base(objectOwner) { }
-
         public DotNetBitmapTransformsProvider(IBitmapProvider bitmapProvider) : base(bitmapProvider)
         {
             iResize = new DotNetBitmapResizeTransform(bitmapProvider);
@@ -142,8 +140,6 @@ namespace PelsaNex.ImageProcessor.Transforms
         /// <summary>Raised when a transform replaced the engine session of the bitmap.</summary>
         public event PolyImageProSessionEventHandler PolyImageProSessionValueChanged;
 
-        public PolyImageProTransformsProvider(int objectOwner) : base(objectOwner) { }
-
         public PolyImageProTransformsProvider(IBitmapProvider bitmapProvider) : base(bitmapProvider)
         {
             iResize = new PolyImageProResizeTransform(bitmapProvider, this);
@@ -154,13 +150,6 @@ namespace PelsaNex.ImageProcessor.Transforms
             if (PolyImageProSessionValueChanged != null)
                 PolyImageProSessionValueChanged(this, EventArgs.Empty);
             OnTransformChanged();
-        }
-
-        public static object Clone(PolyImageProTransformsProvider source, int objectOwner)
-        {
-            PolyImageProTransformsProvider res = new PolyImageProTransformsProvider(objectOwner);
-            res.FromInternalTransforms(source.ToInternalTransforms());
-            return res;
         }
     }
 
