@@ -186,10 +186,9 @@ namespace EventAlbumMaker.Tests
         {
             if (!File.Exists("/usr/bin/convert"))
                 return; // ImageMagick is not installed.
-            using (var red = new Bitmap(8, 6)) using (Graphics g = Graphics.FromImage(red)) { g.Clear(Color.Red); red.Save(PathOf("a.png")); }
-            // xc: images make the file 16 bits a sample; the library reads and writes 8.
-            Run("/usr/bin/convert", string.Format("-size 8x6 xc:red ( {0} -set label Red ) ( -size 5x4 xc:#0000C8 -set label Blue -repage +2+1 ) -type TrueColorAlpha {1}",
-                PathOf("a.png"), PathOf("im.psd")));
+            // xc: images make the file 16 bits a sample, raw; the library keeps the high byte and writes 8.
+            Run("/usr/bin/convert", string.Format("-size 8x6 xc:red ( -size 8x6 xc:red -set label Red ) ( -size 5x4 xc:#0000C8 -set label Blue -repage +2+1 ) -type TrueColorAlpha {0}",
+                PathOf("im.psd")));
 
             using (var bmp = new BelrorelBitmap())
             {
@@ -200,6 +199,8 @@ namespace EventAlbumMaker.Tests
                 Assert.Equal(new Rectangle(2, 1, 5, 4), bmp.Layers[1].Rect);
                 AssertRgb(0, 0, 200, LayerPixel(bmp, 1, 4, 3));
                 AssertRgb(255, 0, 0, LayerPixel(bmp, 0, 7, 5));
+                using (DotNetBitmapWrapper flat = bmp.AsDotNetBitmapWrapper())
+                    AssertRgb(255, 0, 0, flat.GetPixel(7, 5));
 
                 bmp.SaveToFile(PathOf("lib.psd"), SaveFormat.Psd);
             }

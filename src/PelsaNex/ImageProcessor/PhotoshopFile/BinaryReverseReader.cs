@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Text;
 using PelsaNex.Utils;
 
@@ -204,11 +205,20 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
         }
 
         /// <summary>
-        /// Inflates a zlib plane of rows x columns bytes; with prediction each byte is the difference
-        /// to the one before it in the row.
+        /// The high byte of each big-endian sample of bytesPerSample bytes.
         /// </summary>
-        public static byte[] DecodeZip(byte[] data, int columns, int rows, bool prediction)
+        public static byte[] HighBytes(byte[] plane, int bytesPerSample)
         {
+            return bytesPerSample == 1 ? plane : plane.Where((b, i) => i % bytesPerSample == 0).ToArray();
+        }
+
+        /// <summary>
+        /// Inflates a zlib plane of rows x columns samples of bytesPerSample bytes, keeping their high
+        /// bytes; with prediction each sample is the difference to the one before it in the row.
+        /// </summary>
+        public static byte[] DecodeZip(byte[] data, int columns, int rows, bool prediction, int bytesPerSample = 1)
+        {
+            columns *= bytesPerSample;
             byte[] plane = new byte[columns * rows];
             using (var inflater = new System.IO.Compression.DeflateStream(new MemoryStream(data, 2, data.Length - 2), System.IO.Compression.CompressionMode.Decompress))
             {
@@ -218,9 +228,14 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
             }
             if (prediction)
                 for (int y = 0; y < rows; y++)
-                    for (int x = 1; x < columns; x++)
-                        plane[y * columns + x] += plane[y * columns + x - 1];
-            return plane;
+                    for (int x = bytesPerSample; x < columns; x += bytesPerSample)
+                        for (int k = bytesPerSample - 1, carry = 0; k >= 0; k--)
+                        {
+                            int i = y * columns + x + k, sum = plane[i] + plane[i - bytesPerSample] + carry;
+                            plane[i] = (byte)sum;
+                            carry = sum >> 8;
+                        }
+            return HighBytes(plane, bytesPerSample);
         }
 
         /// <summary>

@@ -628,11 +628,12 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
                 Int32 startPos = (Int32) reader.BaseStream.Position;
                 ImageCompression = (ImageCompression)reader.ReadInt16();
                 Rectangle rect = PlaneRect;
+                int bytesPerSample = m_layer.PsdFile.BytesPerSample;
 
                 switch (ImageCompression)
                 {
                     case ImageCompression.Raw:
-                        m_imageData = reader.ReadPlus4(rect.Width * rect.Height);
+                        m_imageData = ImageCompressionExtensions.HighBytes(reader.ReadPlus4(rect.Width * rect.Height * bytesPerSample), bytesPerSample);
                         reader.BaseStream.Position = startPos + Length;
                         break;
 
@@ -641,7 +642,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
 
                         try
                         {
-                            m_imageData = ImageCompressionExtensions.DecodeRLEPlane(reader, rect.Width, rect.Height);
+                            m_imageData = ImageCompressionExtensions.HighBytes(ImageCompressionExtensions.DecodeRLEPlane(reader, rect.Width * bytesPerSample, rect.Height), bytesPerSample);
                         }
                         finally
                         {
@@ -651,7 +652,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
 
                     case ImageCompression.Zip:
                     case ImageCompression.ZipPrediction:
-                        m_imageData = ImageCompressionExtensions.DecodeZip(reader.ReadPlus4(Length - 2), rect.Width, rect.Height, ImageCompression == ImageCompression.ZipPrediction);
+                        m_imageData = ImageCompressionExtensions.DecodeZip(reader.ReadPlus4(Length - 2), rect.Width, rect.Height, ImageCompression == ImageCompression.ZipPrediction, bytesPerSample);
                         break;
 
                     default:

@@ -1306,6 +1306,9 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
             }
         }
 
+        // Bytes of a channel sample in the file: 16-bit files keep the high byte of each.
+        internal int BytesPerSample => m_depth == 16 ? 2 : 1;
+
         public int Depth
         {
             get
@@ -1425,7 +1428,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
             writer.WriteReverseInt16(m_channels);
             writer.WriteReverseInt32(m_rows);
             writer.WriteReverseInt32(m_columns);
-            writer.WriteReverseInt16((short)8); // the planes are read and written 8 bits a sample, whatever m_depth the file had
+            writer.WriteReverseInt16((short)8); // the planes are kept 8 bits a sample, whatever m_depth the file had
             writer.WriteReverseInt16((short)m_colorMode);
         }
 
@@ -1911,7 +1914,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
                     m_imageData = new byte[m_channels][];
                     for (int c = 0; c < m_channels; ++c)
                     {
-                        m_imageData[c] = reader.ReadPlus4(m_columns * m_rows);
+                        m_imageData[c] = ImageCompressionExtensions.HighBytes(reader.ReadPlus4(m_columns * m_rows * BytesPerSample), BytesPerSample);
                     }
                     DecodeImageData();
                     break;
@@ -1966,7 +1969,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
 
                     byte[] buf = reader.ReadPlus4(byteCount);
 
-                    byte[] rle = ImageCompressionExtensions.DecodeRLE(buf, m_columns);
+                    byte[] rle = ImageCompressionExtensions.HighBytes(ImageCompressionExtensions.DecodeRLE(buf, m_columns * BytesPerSample), BytesPerSample);
 
                     rle.CopyTo(m_imageData[c], j * m_columns);
                 }
