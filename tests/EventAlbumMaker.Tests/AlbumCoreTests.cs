@@ -82,13 +82,13 @@ namespace EventAlbumMaker.Tests
         }
 
         [Fact]
-        public void AFileAddedToTheAlbumFolderOnDiskIsListedAndReported()
+        public void AFileAddedToAnEncryptedAlbumFolderOnDiskIsListedAndReported()
         {
-            CoreControl core = NewAlbum(out string dir, out string src);
+            CoreControl core = NewAlbum(out string dir, out string src, encrypted: true);
             core.Picture.Insert(0, NewFile(src, "a.jpg", 7));
             ManualResetEvent seen = new ManualResetEvent(false);
             core.PictureChanged += (s, e) => { if ((e as CoreControl.CoreEventArgs)?.ForceReloadFilePaths == "new.jpg") seen.Set(); };
-            NewFile(Path.Combine(dir, "Pictures"), "new.jpg", 8);
+            NewFile(Path.Combine(dir, "Pictures"), "new.jpg" + Save.ENCRYPTED, 8);
             Assert.True(seen.WaitOne(10000));
             Assert.Contains(core.Picture.iPictureList, x => x.File_Name == "new.jpg");
             core.ProjectClose();

@@ -2328,6 +2328,7 @@ namespace PelsaNex.Controls.Containers
             #region  BASIC
             string iDir = Path.GetDirectoryName(e.FullPath);
             string iFile = Path.GetFileName(e.FullPath);
+            if (iFile.EndsWith(Save.ENCRYPTED)) iFile = iFile.Substring(0, iFile.Length - Save.ENCRYPTED.Length);  //zaszyfrowana kopia: lista trzyma nazwe bez .enc
 
             #endregion BASIC
 
@@ -2599,6 +2600,8 @@ namespace PelsaNex.Controls.Containers
             IgnoreBlockStart();
             try
             {
+                Monitor.Enter(newSyncRoot);
+                Monitor.Exit(this.iSyncRoot);
                 this.iSyncRoot = newSyncRoot;
             }
             finally

@@ -2763,7 +2763,7 @@ namespace PelsaNex.Controls.Imaging
                 if (tsm != right90ToolStripMenuItem)
                 {
                     tsm.Select();
-                    if (tsm.HasDropDown == true)
+                    if (tsm.HasDropDownItems == true)
                     {
                         tsm.DropDown.Visible = true;
                         foreach (ToolStripItem item in tsm.DropDownItems)
@@ -2776,7 +2776,7 @@ namespace PelsaNex.Controls.Imaging
                 }
                 else
                 {
-                    if (tsm.HasDropDown == true)
+                    if (tsm.HasDropDownItems == true)
                     {
                         tsm.DropDown.Visible = false;
                     }

@@ -118,6 +118,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
         /// <returns>new instance.</returns>
         public DotNetBitmapWrapper CloneAsDotNetBitmapWrapper(Rectangle rect, PixelFormat pixelFormat)
         {
+            if ((pixelFormat & PixelFormat.Indexed) != 0) pixelFormat = PixelFormat.Format32bppArgb;  //Graphics cannot draw into an indexed bitmap
             DotNetBitmapWrapper newInstance = new DotNetBitmapWrapper(rect.Width, rect.Height, pixelFormat);
             using (Graphics g = Graphics.FromImage(newInstance.fWrappedDotNetBitmap))
             {
