@@ -93,5 +93,18 @@ namespace EventAlbumMaker.Tests
             Assert.Contains(core.Picture.iPictureList, x => x.File_Name == "new.jpg");
             core.ProjectClose();
         }
+
+        [Fact]
+        public void AFileWrittenIntoTheBackupFolderIsNotListedAsAPicture()
+        {
+            CoreControl core = NewAlbum(out string dir, out string src);
+            core.Picture.Insert(0, NewFile(src, "a.jpg", 7));
+            ManualResetEvent seen = new ManualResetEvent(false);
+            core.PictureChanged += (s, e) => { if ((e as CoreControl.CoreEventArgs)?.ForceReloadFilePaths == "a_20261214.jpg") seen.Set(); };
+            NewFile(Path.Combine(dir, Save.DIR, Save.BACKUP, "Pictures"), "a_20261214.jpg", 9);
+            seen.WaitOne(5000);
+            Assert.DoesNotContain(core.Picture.iPictureList, x => x.File_Name == "a_20261214.jpg");
+            core.ProjectClose();
+        }
     }
 }

@@ -2334,7 +2334,7 @@ namespace PelsaNex.Controls.Containers
 
             #region FILTERING
 
-            if (iDir.IndexOf(Save.BACKUP) >= 0 && (iDir.Length - iDir.IndexOf(Save.BACKUP) == Save.BACKUP.Length))
+            if (Path.GetFileName(Path.GetDirectoryName(iDir)) == Save.BACKUP)   // <album>\_Album\Backup\<category>
             {
                 //cos w backupie zmieniane
                 restoreFileFromBackup = true;
