@@ -2328,12 +2328,13 @@ namespace PelsaNex.Controls.Containers
             #region  BASIC
             string iDir = Path.GetDirectoryName(e.FullPath);
             string iFile = Path.GetFileName(e.FullPath);
+            if (iFile.EndsWith(Save.ENCRYPTED)) iFile = iFile.Substring(0, iFile.Length - Save.ENCRYPTED.Length);  //zaszyfrowana kopia: lista trzyma nazwe bez .enc
 
             #endregion BASIC
 
             #region FILTERING
 
-            if (iDir.IndexOf(Save.BACKUP) >= 0 && (iDir.Length - iDir.IndexOf(Save.BACKUP) == Save.BACKUP.Length))
+            if (Path.GetFileName(Path.GetDirectoryName(iDir)) == Save.BACKUP)   // <album>\_Album\Backup\<category>
             {
                 //cos w backupie zmieniane
                 restoreFileFromBackup = true;
@@ -2599,6 +2600,8 @@ namespace PelsaNex.Controls.Containers
             IgnoreBlockStart();
             try
             {
+                Monitor.Enter(newSyncRoot);
+                Monitor.Exit(this.iSyncRoot);
                 this.iSyncRoot = newSyncRoot;
             }
             finally
