@@ -106,5 +106,16 @@ namespace EventAlbumMaker.Tests
             Assert.DoesNotContain(core.Picture.iPictureList, x => x.File_Name == "a_20261214.jpg");
             core.ProjectClose();
         }
+
+        [Fact]
+        public void AThumbnailThatFailedToLoadIsLoadedAgainWhenItsFileChanges()
+        {
+            var bar = new PelsaNex.Controls.Imaging.ThumbnailBar();
+            bar.FileDataList = new System.Collections.Generic.List<CoreControl.FileData> { new CoreControl.FileData { FilePath = "a.jpg" } };
+            var bufor = new PelsaNex.Controls.Imaging.ThumbnailBar.ThumbnailBufor(bar);
+            bufor.GetBitmap("a.jpg").FileError = true;   // read while the outside program was still writing it
+            Assert.True(bufor.ReloadBitmap("a.jpg"));
+            Assert.False(bufor.GetBitmap("a.jpg").FileError);
+        }
     }
 }

@@ -972,7 +972,7 @@ namespace PelsaNex.Controls.Imaging
                         ThumbnailData BufEl = GetBitmap(path);
 
                         // An entry is loaded only once. If a load fails, FileError keeps it from
-                        // being retried until RemoveBadThumbnails clears the buffer.
+                        // being retried until RemoveBadThumbnails clears the buffer or ReloadBitmap asks for it.
                         if (BufEl.bmp == null && BufEl.FileError == false)
                         {
                             // A null or empty path, or a path that Ccn denies, is marked as a file
@@ -1172,11 +1172,12 @@ namespace PelsaNex.Controls.Imaging
                 {
                     foreach (ThumbnailData DataEl in this.iThumbnailDataBuforList)
                     {
-                        if (DataEl.FilePath == FilePath && DataEl.bmp != null)
+                        if (DataEl.FilePath == FilePath && (DataEl.bmp != null || DataEl.FileError))
                         {
-                            // Clearing bmp makes the next pass reload the file. The old bitmap is
-                            // not disposed here, because a panel may still be drawing it.
+                            // Clearing bmp (and a failed load) makes the next pass reload the file. The old
+                            // bitmap is not disposed here, because a panel may still be drawing it.
                             DataEl.bmp = null;
+                            DataEl.FileError = false;
                             return true;
                         }
                     }
