@@ -236,6 +236,7 @@ namespace EventAlbumMaker
         private void AlbumOpened()
         {
             AddRecentAlbum(AlbumFilePath);
+            iCore.EncryptAndSave += (src, dest) => Encryptor.LoadEncryptAndSave(src, dest);
             ConnectThumbnailBars();
             UpdateAlbumTitle();
         }

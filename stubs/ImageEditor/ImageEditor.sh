@@ -7,7 +7,7 @@ f=$(printf '%s' "$1" | tr '\\' /)
 [ -f "$f" ] || { echo "usage: $0 FILE" >&2; exit 1; }
 sleep 1
 if command -v convert >/dev/null 2>&1; then
-    convert "$f" -negate "$f.tmp" && mv "$f.tmp" "$f"
+    convert "$f" -negate "$f"   # in place: the watcher sees a change of the file, not a rename onto it
 else
     touch "$f"
 fi

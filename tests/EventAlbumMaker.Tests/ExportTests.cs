@@ -1,9 +1,12 @@
 using System;
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using PelsaNex.Controls.Containers;
+using PelsaNex.ImageProcessor;
+using PelsaNex.ImageProcessor.Bitmaps;
 using PelsaNex.Utils.Design;
 using Xunit;
 
@@ -121,6 +124,29 @@ namespace EventAlbumMaker.Tests
                 using (Bitmap copy = new Bitmap(Path.Combine(outDir, "page" + i + ".png")))
                     Assert.Equal(Color.FromArgb(40 * i, 100, 200).ToArgb(), copy.GetPixel(10, 10).ToArgb());
             core.ProjectClose();
+        }
+
+        [Fact]
+        public void PageEditedInTheImageEditorComesBackIntoTheEncryptedCopy()
+        {
+            CoreControl core = AlbumOfTwoPages(true, out string outDir);
+            string psd = Path.Combine(outDir, "page.psd");
+            using (Bitmap page = new Bitmap(60, 40))
+                BelrorelBitmap.CreateFromDotNetBitmapWrapper(new DotNetBitmapWrapper(page), BelrorelPixelFormat.Format24bppRgb).SaveToFile(psd);
+            core.Template.Add(psd);
+            string album = core.Project.ProjectDir + @"\Trip.Evnedex", stored = core.PageFiles[2], plain = stored.Substring(0, stored.Length - Save.ENCRYPTED.Length);
+            core.ProjectClose();
+            using (FormMain main = new FormMain())
+            {
+                main.OpenAlbum(album);
+                main.EditInImageEditor(plain);
+                byte[] before = File.ReadAllBytes(psd);
+                PumpUntil(() => !File.ReadAllBytes(plain).SequenceEqual(before));
+                for (DateTime settled = DateTime.Now.AddSeconds(2); DateTime.Now < settled; )
+                    Application.DoEvents();  // the editor's last writes and the watcher's events
+                Assert.Equal(File.ReadAllBytes(plain), Save.Decrypt(File.ReadAllBytes(stored)));
+                main.Core.ProjectClose();
+            }
         }
     }
 }

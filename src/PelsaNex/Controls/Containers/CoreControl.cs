@@ -2270,10 +2270,9 @@ namespace PelsaNex.Controls.Containers
         {
             iCoreWatcher.Path = dir;
             iCoreWatcher.IncludeSubdirectories = true;
-            /* Watch for changes in LastAccess and LastWrite times, and
-               the renaming of files or directories. */
-            iCoreWatcher.NotifyFilter = NotifyFilters.LastAccess
-               | NotifyFilters.LastWrite
+            /* Watch for changes in LastWrite times, and the renaming of files or directories
+               (not LastAccess: reading a file to reload its thumbnail would report it changed again). */
+            iCoreWatcher.NotifyFilter = NotifyFilters.LastWrite
                | NotifyFilters.FileName
                | NotifyFilters.DirectoryName;
 
@@ -2426,6 +2425,17 @@ namespace PelsaNex.Controls.Containers
             }
 
             #endregion FILTERING
+
+            //plain copy written after the encrypted one (image editor): back into the encrypted copy the album reads,
+            //again when it was written meanwhile or the copy was being read (thumbnail)
+            DateTime encrypted = DateTime.MinValue;
+            if (!restoreFileFromBackup && File.Exists(e.FullPath + Save.ENCRYPTED) && File.GetLastWriteTimeUtc(e.FullPath) > File.GetLastWriteTimeUtc(e.FullPath + Save.ENCRYPTED) && this.EncryptAndSave != null)
+                while (encrypted != File.GetLastWriteTimeUtc(e.FullPath))
+                {
+                    encrypted = File.GetLastWriteTimeUtc(e.FullPath);
+                    try { this.EncryptAndSave(e.FullPath, e.FullPath + Save.ENCRYPTED); }
+                    catch (IOException) { encrypted = DateTime.MinValue; }
+                }
 
             #region MAIN
             //tutaj dzial jak running process i zmieniasz plik ramek jak juz cos jest to zwiekszany counter i jak 
