@@ -23,8 +23,7 @@ namespace PelsaNex.Utils.Debugging
         private int memoryLoggingRequest = 0;
         private EventHandler ft;
         /// <summary>
-        /// This event has explicit add and remove accessors, so the ft field does not store its
-        /// subscribers.
+        /// Raised when the last memory-mode request is turned off; the subscribers are kept in ft.
         /// </summary>
         public event EventHandler MemoryModeLoggingDisabled
         {
