@@ -1,5 +1,4 @@
 using System;
-using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.IO;
 using PelsaNex.Controls.Containers;
@@ -37,7 +36,7 @@ namespace EventAlbumMaker
         {
             var bmp = new BelrorelBitmap();
             if (decrypt && sourceFile.EndsWith(Save.ENCRYPTED, StringComparison.OrdinalIgnoreCase))
-                using (var plain = new MemoryStream(Save.Decrypt(File.ReadAllBytes(sourceFile))))
+                using (Stream plain = Decryptor.LoadAndDecrypt(sourceFile))
                     bmp.LoadFromStream(plain, sourceFile.Substring(0, sourceFile.Length - Save.ENCRYPTED.Length), null);
             else
                 bmp.LoadFromFile(sourceFile);
@@ -54,32 +53,5 @@ namespace PelsaNex.ImageProcessor.Bitmaps
     public static class ColorFormatHelper
     {
         public const InterpolationMode MaxResizeQuality = InterpolationMode.HighQualityBicubic;
-    }
-}
-
-namespace PelsaNex.ImageProcessor.Filters
-{
-    using PelsaNex.ImageProcessor.Bitmaps;
-
-    public static class BelrorelBitmapFilters
-    {
-        /// <summary>
-        /// A flattened copy of source shrunk to fit maxWidth x maxHeight, keeping its proportions;
-        /// a smaller source keeps its size.
-        /// </summary>
-        public static BelrorelBitmap MaxDimension(this BelrorelBitmap target, BelrorelBitmap source, int maxWidth, int maxHeight)
-        {
-            double scale = Math.Min(1.0, Math.Min((double)maxWidth / source.Width, (double)maxHeight / source.Height));
-            int width = Math.Max(1, (int)(source.Width * scale)), height = Math.Max(1, (int)(source.Height * scale));
-            using (var shrunk = new Bitmap(width, height, System.Drawing.Imaging.PixelFormat.Format24bppRgb))
-            {
-                using (Graphics gr = Graphics.FromImage(shrunk))
-                {
-                    gr.InterpolationMode = ColorFormatHelper.MaxResizeQuality;
-                    gr.DrawImage(source.AsDotNetBitmapWrapper().WrappedDotNetBitmap, 0, 0, width, height);
-                }
-                return BelrorelBitmap.CreateFromDotNetBitmapWrapper(new DotNetBitmapWrapper(shrunk), BelrorelPixelFormat.Format24bppRgb);
-            }
-        }
     }
 }

@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using PelsaNex.ImageProcessor.Bitmaps;
 using PelsaNex.Controls.Imaging;
-using PelsaNex.ImageProcessor.Filters;
 using PelsaNex.Utils;
 using EventAlbumMaker;
 using PelsaNex.Controls.Containers;
