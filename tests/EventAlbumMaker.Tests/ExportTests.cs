@@ -53,6 +53,19 @@ namespace EventAlbumMaker.Tests
             Assert.True(done());
         }
 
+        /// <summary>Whether the editor has written the whole edited page: a read that fails or a file that does not load to its end is "not yet".</summary>
+        private static bool EditedWhole(string file, byte[] before)
+        {
+            try
+            {
+                if (File.ReadAllBytes(file).SequenceEqual(before)) return false;
+                using (var bmp = new BelrorelBitmap())
+                    bmp.LoadFromFile(file);
+                return true;
+            }
+            catch (Exception) { return false; }
+        }
+
         /// <summary>First value of the first quantisation table: 16 scaled by libjpeg's quality rule.</summary>
         private static int FirstQuantValue(string jpg)
         {
@@ -141,7 +154,7 @@ namespace EventAlbumMaker.Tests
                 main.OpenAlbum(album);
                 main.EditInImageEditor(plain);
                 byte[] before = File.ReadAllBytes(psd);
-                PumpUntil(() => !File.ReadAllBytes(plain).SequenceEqual(before));
+                PumpUntil(() => EditedWhole(plain, before));
                 for (DateTime settled = DateTime.Now.AddSeconds(2); DateTime.Now < settled; )
                     Application.DoEvents();  // the editor's last writes and the watcher's events
                 Assert.Equal(File.ReadAllBytes(plain), Save.Decrypt(File.ReadAllBytes(stored)));
