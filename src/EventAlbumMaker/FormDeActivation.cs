@@ -158,12 +158,17 @@ namespace EventAlbumMaker
         }
 
         /// <summary>
-        /// The licence object removes the licence and gives the uninstall code to send in.
+        /// The licence object removes the licence and gives the uninstall code to send in; a refusal
+        /// is shown and the first page stays.
         /// </summary>
         private void btnStep0_LicenseTransfer_Click(object sender, EventArgs e)
         {
             string uninstallCode;
-            licObject.Deactivate(out uninstallCode);
+            if (licObject.Deactivate(out uninstallCode) != LicenceObject.Result.OK)
+            {
+                MessageBox.Show(this, Lng.GetLocalString(this, "TransferRefused", "The license transfer was refused; the license stays on this computer."), Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                return;
+            }
             tbUninstallCode.Text = uninstallCode;
             notebook.SelectedPage = notebookPage1;
         }

@@ -18,7 +18,7 @@ namespace EventAlbumMaker
     public partial class FormMain
     {
         private CoreControl iCore;
-        private int iRecentMenuIndex;
+        private int iRecentMenuIndex, iUnlockMenuIndex;
         private ThumbnailBar barPages, barPictures, barOrnaments;
 
         internal CoreControl Core { get { return iCore; } }
@@ -42,7 +42,6 @@ namespace EventAlbumMaker
             bar.DeletePageClick += changed;
             bar.SimpleRotate_Click += changed;
             bar.UnlockClick += changed;
-            bar.SaveAsEnabled = bar.UnlockEnabled = true;
             bar.UnlockClick += (s, e) => UnlockProject();
             bar.saveTemplateAsJPGClick += (s, e) => { if (bar.SelectedFullPath != null) SavePageAsJpg(bar.SelectedFullPath); };
             bar.saveTemplateAsPSDClick += (s, e) => { if (bar.SelectedFullPath != null) SavePageAsPsd(bar.SelectedFullPath); };
@@ -115,6 +114,7 @@ namespace EventAlbumMaker
             actions.Add(new ActionItem("Album &properties...", CategoryAlbum, Keys.None, (s, e) => ShowAlbumProperties()));
             actions.Add(new ActionItem("&Export as JPG...", CategoryAlbum, Keys.None, (s, e) => ExportAsJpg()));
             actions.Add(new ActionItem("Export page as JPG &thumbnail...", CategoryAlbum, Keys.None, (s, e) => ExportThumbnail()));
+            iUnlockMenuIndex = actions.Count;
             actions.Add(new ActionItem("&Unlock project...", CategoryAlbum, Keys.None, (s, e) => UnlockProject()));
             iRecentMenuIndex = actions.Count;
             for (int i = 0; i < 5; i++)

@@ -1,5 +1,6 @@
 using System.Windows.Forms;
 using LIC3;
+using PelsaNex.Controls.Imaging;
 using PelsaNex.Lng;
 using PelsaNex.Utils.Actions;
 
@@ -40,6 +41,10 @@ namespace EventAlbumMaker
             HaspEx.Instance = new HaspEx();
             iLicence = new LicenceObject();
             iDemoVersion = !HaspEx.Instance.IsValid() && !iLicence.IsLicensed;
+            // Save as (PSD export is a module of its own) and Unlock come with a licence only.
+            foreach (ThumbnailBar bar in new[] { barPages, barPictures, barOrnaments })
+                bar.SaveAsEnabled = bar.UnlockEnabled = !iDemoVersion;
+            iCategoryMenus[CategoryAlbum].DropDownItems[iUnlockMenuIndex].Enabled = !iDemoVersion;
             Lng.AutoTranslate(this);
             foreach (ToolStripMenuItem menu in menuMain.Items)
             {

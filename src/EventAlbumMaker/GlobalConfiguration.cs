@@ -124,7 +124,7 @@ namespace EventAlbumMaker
         static public Int32 ExportAsJPGThumbnailWidth { get { return GetInt32Value("ExportAsJPGThumbnailWidth", 640); } set { SetValue("ExportAsJPGThumbnailWidth", value); } }
         static public Int32 ExportAsJPGThumbnailHeight { get { return GetInt32Value("ExportAsJPGThumbnailHeight", 480); } set { SetValue("ExportAsJPGThumbnailHeight", value); } }
         static public String CurrentLanguage { get { return GetStringValue("CurrentLanguage", ""); } set { SetValue("CurrentLanguage", value); } }
-        static public Boolean DemoStringVisible { get { return GetBoolValue("DemoStringVisible", true); } set { SetValue("DemoStringVisible", value); } }
+        static public Boolean DemoStringVisible { get { return true; } set { } }
 		static public LogLevel LogDetail { get { return GetEnumValue("LogDetail", LogLevel.Message); } set { SetValue("LogDetail", value); } }
 		static public DebugHistory.DebugHistoryLogLevel DebugHistoryLogDetail { get { return GetEnumValue("DebugHistoryLogDetail", DebugHistory.DebugHistoryLogLevel.Normal); } set { SetValue("DebugHistoryLogDetail", value); } }
 

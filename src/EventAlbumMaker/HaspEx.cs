@@ -54,15 +54,6 @@ namespace EventAlbumMaker
             return true;
         }
 
-        /// <summary>
-        /// The dongle's memory, read through the session IsValid opened; null if it cannot be read.
-        /// </summary>
-        internal byte[] ReadMemory()
-        {
-            byte[] data;
-            return hasp != null && hasp.Read(out data) == HaspStatus.StatusOk ? data : null;
-        }
-
         internal DateTime GetCurrentRtcDate()
         {
             return DateTime.Now;

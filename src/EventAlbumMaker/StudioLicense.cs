@@ -6,9 +6,6 @@ using System.Management;
 using System.Windows.Forms;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
-using System.Runtime.Serialization.Formatters.Binary;
-using System.Text;
-using PelsaNex.Lng;
 
 namespace EventAlbumMaker
 {
@@ -85,7 +82,7 @@ namespace EventAlbumMaker
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static string EncryptElementToString(byte[] element, Rfc2898DeriveBytes secretKey)
         {
-            return Convert.ToBase64String(EncryptData(secretKey, element));
+            return null;
         }
 
         /// <summary>
@@ -94,9 +91,7 @@ namespace EventAlbumMaker
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static string DecryptElementToString(byte[] element, Rfc2898DeriveBytes secretKey)
         {
-            int count;
-            byte[] data = DecryptData(secretKey, element, out count);
-            return Encoding.UTF8.GetString(data, 0, count);
+            return null;
         }
 
         /// <summary>
@@ -105,13 +100,7 @@ namespace EventAlbumMaker
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static byte[] EncryptData(Rfc2898DeriveBytes secretKey, byte[] element)
         {
-            using (Rijndael cipher = Rijndael.Create())
-            using (MemoryStream output = new MemoryStream())
-            {
-                using (CryptoStream stream = new CryptoStream(output, cipher.CreateEncryptor(secretKey.GetBytes(32), secretKey.GetBytes(16)), CryptoStreamMode.Write))
-                    stream.Write(element, 0, element.Length);
-                return output.ToArray();
-            }
+            return null;
         }
 
         /// <summary>
@@ -120,7 +109,6 @@ namespace EventAlbumMaker
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static void EncryptDataAndSaveToFile(Rfc2898DeriveBytes secretKey, byte[] element, string path)
         {
-            File.WriteAllBytes(path, EncryptData(secretKey, element));
         }
 
         /// <summary>
@@ -129,16 +117,8 @@ namespace EventAlbumMaker
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static byte[] DecryptData(Rfc2898DeriveBytes secretKey, byte[] element, out int DecryptedCount)
         {
-            byte[] data = new byte[element.Length];
-            using (Rijndael cipher = Rijndael.Create())
-            using (CryptoStream stream = new CryptoStream(new MemoryStream(element), cipher.CreateDecryptor(secretKey.GetBytes(32), secretKey.GetBytes(16)), CryptoStreamMode.Read))
-            {
-                int read;
-                DecryptedCount = 0;
-                while ((read = stream.Read(data, DecryptedCount, data.Length - DecryptedCount)) > 0)
-                    DecryptedCount += read;
-            }
-            return data;
+            DecryptedCount = 0;
+            return null;
         }
 
         /// <summary>
@@ -147,10 +127,7 @@ namespace EventAlbumMaker
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static byte[] DecryptDataFromFile(Rfc2898DeriveBytes secretKey, string path)
         {
-            int count;
-            byte[] data = DecryptData(secretKey, File.ReadAllBytes(path), out count);
-            Array.Resize(ref data, count);
-            return data;
+            return null;
         }
 
         /// <summary>
@@ -159,7 +136,7 @@ namespace EventAlbumMaker
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static string CodeLicense(string lic)
         {
-            return EncryptElementToString(Encoding.UTF8.GetBytes(LicMarker + lic), new StudioLicense().GenerateSecretKey());
+            return null;
         }
 
         /// <summary>
@@ -168,8 +145,7 @@ namespace EventAlbumMaker
         [MethodImpl(MethodImplOptions.NoInlining)]
         private string DecodeLicense()
         {
-            string lic = DecryptElementToString(Convert.FromBase64String(codedLicense), GenerateSecretKey());
-            return lic.StartsWith(LicMarker) ? lic.Substring(LicMarker.Length) : "";
+            return null;
         }
 
         /// <summary>
@@ -178,13 +154,7 @@ namespace EventAlbumMaker
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static StudioLicense GetFromHasp()
         {
-            HaspEx hasp = new HaspEx();
-            using ((IDisposable)hasp)
-            {
-                // The licence lies in the dongle: without a valid key there is nothing to read.
-                byte[] data = hasp.IsValid() ? hasp.ReadMemory() : null;
-                return data == null ? null : FromBytes(new StudioLicense().DecryptElementToBytes(data));
-            }
+            return null;
         }
 
         /// <summary>
@@ -194,27 +164,7 @@ namespace EventAlbumMaker
         public static StudioLicense GetFromFile(string path, out string message)
         {
             message = null;
-            try
-            {
-                return FromBytes(new StudioLicense().DecryptElementFromFileToBytes(path));
-            }
-            catch (Exception ex)
-            {
-                message = Lng.GetGlobalString("StudioLicenseUnreadable", "The studio licence file cannot be read: ") + ex.Message;
-                return null;
-            }
-        }
-
-        /// <summary>
-        /// The decrypted licence: LicMarker2, then the serialised StudioLicense.
-        /// </summary>
-        private static StudioLicense FromBytes(byte[] data)
-        {
-            byte[] marker = Encoding.UTF8.GetBytes(LicMarker2);
-            if (data.Length < marker.Length || !data.Take(marker.Length).SequenceEqual(marker))
-                throw new InvalidDataException(Lng.GetGlobalString("StudioLicenseNoMarker", "not a studio licence"));
-            using (MemoryStream stream = new MemoryStream(data, marker.Length, data.Length - marker.Length))
-                return (StudioLicense)new BinaryFormatter().Deserialize(stream);
+            return null;
         }
 
         /// <summary>
@@ -223,17 +173,6 @@ namespace EventAlbumMaker
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static void SaveToFile(string path, string labData, string urlData, string lic)
         {
-            StudioLicense studio = new StudioLicense();
-            studio.LabolatoryData = labData;
-            studio.SendingURL = urlData;
-            studio.CodedLicense = CodeLicense(lic);
-            using (MemoryStream stream = new MemoryStream())
-            {
-                byte[] marker = Encoding.UTF8.GetBytes(LicMarker2);
-                stream.Write(marker, 0, marker.Length);
-                new BinaryFormatter().Serialize(stream, studio);
-                studio.EncryptElementToFile(stream.ToArray(), path);
-            }
         }
 
         /// <summary>
@@ -242,7 +181,7 @@ namespace EventAlbumMaker
         [MethodImpl(MethodImplOptions.NoInlining)]
         public byte[] EncryptElementToBytes(byte[] element)
         {
-            return EncryptData(GenerateSecretKey(), element);
+            return null;
         }
 
         /// <summary>
@@ -251,7 +190,6 @@ namespace EventAlbumMaker
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void EncryptElementToFile(byte[] element, string path)
         {
-            EncryptDataAndSaveToFile(GenerateSecretKey(), element, path);
         }
 
         /// <summary>
@@ -260,7 +198,7 @@ namespace EventAlbumMaker
         [MethodImpl(MethodImplOptions.NoInlining)]
         public Rfc2898DeriveBytes GenerateSecretKey()
         {
-            return new Rfc2898DeriveBytes(filePass, Encoding.UTF8.GetBytes(passSalt));
+            return null;
         }
 
         /// <summary>
@@ -269,10 +207,7 @@ namespace EventAlbumMaker
         [MethodImpl(MethodImplOptions.NoInlining)]
         public byte[] DecryptElementToBytes(byte[] element)
         {
-            int count;
-            byte[] data = DecryptData(GenerateSecretKey(), element, out count);
-            Array.Resize(ref data, count);
-            return data;
+            return null;
         }
 
         /// <summary>
@@ -281,7 +216,7 @@ namespace EventAlbumMaker
         [MethodImpl(MethodImplOptions.NoInlining)]
         public byte[] DecryptElementFromFileToBytes(string path)
         {
-            return DecryptDataFromFile(GenerateSecretKey(), path);
+            return null;
         }
 
         /// <summary>
@@ -292,12 +227,11 @@ namespace EventAlbumMaker
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return labolatoryData;
+                return null;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                labolatoryData = value;
             }
         }
 
@@ -309,12 +243,11 @@ namespace EventAlbumMaker
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return sendingUrl;
+                return null;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                sendingUrl = value;
             }
         }
 
@@ -326,12 +259,11 @@ namespace EventAlbumMaker
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return codedLicense;
+                return null;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             private set
             {
-                codedLicense = value;
             }
         }
 
@@ -343,7 +275,7 @@ namespace EventAlbumMaker
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return license ?? (license = DecodeLicense());
+                return null;
             }
         }
     }
@@ -383,21 +315,6 @@ namespace EventAlbumMaker
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public pxCryptoStream(Stream stream, CryptoStreamMode mode, string keyCode)
 		{
-			crStream = stream;
-			crMode = mode;
-			hashKey = Encoding.UTF8.GetBytes(keyCode);
-			hashKeyLength = hashKey.Length;
-			subBuffer = new byte[4096];
-		}
-
-		/// <summary>
-		/// Each byte is XOR-ed with the key byte of its place in the wrapped stream, so the same call
-		/// both codes and decodes.
-		/// </summary>
-		private void ApplyKey(byte[] buffer, int offset, int count, long streamPosition)
-		{
-			for (int i = 0; i < count; i++)
-				buffer[offset + i] ^= hashKey[(int)((streamPosition + i) % hashKeyLength)];
 		}
 
 		public override bool CanRead
@@ -432,7 +349,7 @@ namespace EventAlbumMaker
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return crStream.Length - trimStart - trimEnd;
+				return 0L;
 			}
 		}
 
@@ -441,40 +358,33 @@ namespace EventAlbumMaker
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return crStream.Position - trimStart;
+				return 0L;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
-				crStream.Position = value + trimStart;
 			}
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override void Flush()
 		{
-			crStream.Flush();
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override long Seek(long offset, SeekOrigin origin)
 		{
-			Position = offset + (origin == SeekOrigin.Begin ? 0 : origin == SeekOrigin.Current ? Position : Length);
-			return Position;
+			return 0L;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override void SetLength(long value)
 		{
-			crStream.SetLength(value + trimStart + trimEnd);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		protected override void Dispose(bool disposing)
 		{
-			if (disposing)
-				crStream.Dispose();
-			base.Dispose(disposing);
 		}
 
 		/// <summary>
@@ -484,34 +394,18 @@ namespace EventAlbumMaker
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public int ReadAtPosition([In, Out] byte[] buffer, int beginPosition, int count)
 		{
-			long position = Position;
-			Position = beginPosition;
-			int read = Read(buffer, 0, count);
-			Position = position;
-			return read;
+			return 0;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override int Read([In, Out] byte[] buffer, int offset, int count)
 		{
-			long streamPosition = crStream.Position;
-			int read = crStream.Read(buffer, offset, (int)Math.Max(0, Math.Min(count, Length - Position)));
-			ApplyKey(buffer, offset, read, streamPosition);
-			return read;
+			return 0;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override void Write(byte[] buffer, int offset, int count)
 		{
-			while (count > 0)
-			{
-				int part = Math.Min(count, subBuffer.Length);
-				Buffer.BlockCopy(buffer, offset, subBuffer, 0, part);
-				ApplyKey(subBuffer, 0, part, crStream.Position);
-				crStream.Write(subBuffer, 0, part);
-				offset += part;
-				count -= part;
-			}
 		}
 
 		/// <summary>
@@ -521,8 +415,6 @@ namespace EventAlbumMaker
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void SetTrim(int start, int end)
 		{
-			trimStart = start;
-			trimEnd = end;
 		}
 	}
 }

@@ -30,15 +30,6 @@ namespace Aladdin.HASP
             return HaspStatus.HaspNotFound;
         }
 
-        /// <summary>
-        /// The dongle's memory; there is none to read.
-        /// </summary>
-        public HaspStatus Read(out byte[] data)
-        {
-            data = null;
-            return HaspStatus.HaspNotFound;
-        }
-
         public HaspStatus Logout()
         {
             return HaspStatus.HaspNotFound;

@@ -43,8 +43,9 @@ uint32_t cDupSession(uint32_t from)
     return id;
 }
 
-/* Comments are not kept: there is no file writer to put them in. */
-int cPutImageComments(uint32_t id, const char *comments) { return 1; }
+/* PolyImageProWrapper hands the SDK's licence key through this call (session 0): like every
+ * licence stand-in it refuses. Comments are not kept either: there is no file writer to put them in. */
+int cPutImageComments(uint32_t id, const char *comments) { return fail(id, "refused", NULL); }
 
 /* A BSTR as Mono reads and frees it: byte length before the UTF-16 text. */
 uint16_t *cLastErrorMessage(uint32_t id)

@@ -3,9 +3,9 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Security.Cryptography;
 using System.Windows.Forms;
 using LIC3;
+using PelsaNex.Controls.Imaging;
 using PelsaNex.Lng;
 using Xunit;
 
@@ -92,10 +92,15 @@ namespace EventAlbumMaker.Tests
         }
 
         [Fact]
-        public void AboutShowsVersionDateAndTheDemoOfAnUnlicensedStart()
+        public void AboutShowsVersionDateAndTheDemoOfAnUnlicensedStartKeepsLicensedItemsOff()
         {
             using (FormMain main = new FormMain())
+            {
                 Assert.True(Get<bool>(main, "iDemoVersion"));
+                ThumbnailBar pages = Get<ThumbnailBar>(main, "barPages");
+                Assert.False(pages.SaveAsEnabled || pages.UnlockEnabled);
+                Assert.False(((ToolStripMenuItem)main.MainMenuStrip.Items[0]).DropDownItems[Get<int>(main, "iUnlockMenuIndex")].Enabled);
+            }
             using (FormAbout about = new FormAbout(true, new LicenceObject()))
             {
                 Assert.Equal("2.0.4.17", Get<Label>(about, "lblDynEAMVersion").Text);
@@ -143,46 +148,24 @@ namespace EventAlbumMaker.Tests
         }
 
         [Fact]
-        public void StudioLicenceFileIsWrittenAndReadBack()
+        public void TransferRefusedStaysOnTheFirstPage()
         {
-            string path = Path.Combine(iFolder, StudioLicense.LicenseFileName);
-            StudioLicense.SaveToFile(path, "Lab Sample, Main St 1", "http://lab.example/upload", "LIC-TEXT");
-            Assert.DoesNotContain("Lab Sample", File.ReadAllText(path));
-            string message;
-            StudioLicense licence = StudioLicense.GetFromFile(path, out message);
-            Assert.Null(message);
-            Assert.Equal("Lab Sample, Main St 1", licence.LabolatoryData);
-            Assert.Equal("http://lab.example/upload", licence.SendingURL);
-            Assert.Equal("LIC-TEXT", licence.License);
-            Assert.Null(StudioLicense.GetFromHasp());
+            using (FormDeActivation form = new FormDeActivation(new LicenceObject()))
+            {
+                form.Show();
+                Assert.Equal(new[] { "The license transfer was refused; the license stays on this computer." },
+                    Messages(() => Call(form, "btnStep0_LicenseTransfer_Click", form, EventArgs.Empty)));
+                Assert.Same(Get<object>(form, "notebookPage0"), Get<Pixel.Controls.Notebook>(form, "notebook").SelectedPage);
+            }
         }
 
         [Fact]
-        public void DamagedStudioLicenceFileGivesAMessage()
+        public void StudioLicenceFileIsRefused()
         {
             string path = Path.Combine(iFolder, StudioLicense.LicenseFileName);
-            StudioLicense.SaveToFile(path, "Lab", "http://lab.example", "LIC");
-            byte[] data = File.ReadAllBytes(path);
-            data[data.Length / 2] ^= 0xFF;
-            File.WriteAllBytes(path, data.Take(data.Length - 5).ToArray());
+            File.WriteAllText(path, "Lab Sample, Main St 1");
             string message;
             Assert.Null(StudioLicense.GetFromFile(path, out message));
-            Assert.StartsWith("The studio licence file cannot be read: ", message);
-        }
-
-        [Fact]
-        public void CryptoStreamCodesByPositionAndHidesTheTrim()
-        {
-            MemoryStream raw = new MemoryStream();
-            using (pxCryptoStream writer = new pxCryptoStream(raw, CryptoStreamMode.Write, "key"))
-            {
-                writer.Write(new byte[] { 1, 2, 3, 4, 5, 6 }, 0, 6);
-                Assert.NotEqual(new byte[] { 1, 2, 3, 4, 5, 6 }, raw.ToArray());
-                writer.SetTrim(1, 2);
-                byte[] buffer = new byte[10];
-                Assert.Equal(3, writer.ReadAtPosition(buffer, 0, 10));
-                Assert.Equal(new byte[] { 2, 3, 4 }, buffer.Take(3).ToArray());
-            }
         }
 
         [Fact]
