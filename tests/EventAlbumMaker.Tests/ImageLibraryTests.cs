@@ -272,6 +272,41 @@ namespace EventAlbumMaker.Tests
         }
 
         [Fact]
+        public void CmykPsdKeepsItsColoursInLayerFlattenedImageAndThumbnail()
+        {
+            if (!File.Exists("/usr/bin/convert"))
+                return; // ImageMagick is not installed.
+            Run("/usr/bin/convert", string.Format("-size 2x1 xc:red -size 2x1 xc:blue +append -colorspace CMYK {0}", PathOf("cmyk.psd")));
+            using (var bmp = new BelrorelBitmap())
+            {
+                bmp.LoadFromFile(PathOf("cmyk.psd"));
+                AssertRgb(255, 0, 0, LayerPixel(bmp, 0, 0, 0));
+                using (DotNetBitmapWrapper flat = bmp.AsDotNetBitmapWrapper())
+                    AssertRgb(0, 0, 255, flat.GetPixel(3, 0));
+            }
+            int w, h;
+            using (DotNetBitmapWrapper thumb = new PsdFile().LoadThumbnail(PathOf("cmyk.psd"), out w, out h))
+                AssertRgb(255, 0, 0, thumb.GetPixel(0, 0));
+        }
+
+        [Fact]
+        public void ThumbnailsGiveTheOriginalSizeOfTheirFile()
+        {
+            if (!File.Exists("/usr/bin/convert"))
+                return; // ImageMagick is not installed.
+            Run("/usr/bin/convert", "-size 400x200 xc:red " + PathOf("big.psd"));
+            Run("/usr/bin/convert", "-size 300x200 xc:red " + PathOf("big.jpg"));
+            int w, h;
+            using (new PsdFile().LoadThumbnail(PathOf("big.psd"), out w, out h))
+                Assert.Equal(new[] { 400, 200 }, new[] { w, h });
+            using (var thumb = new BelrorelThumbnail())
+            {
+                thumb.LoadFromFile(PathOf("big.jpg"), 60, 60);
+                Assert.Equal(new[] { 60, 300, 200 }, new[] { thumb.Width, thumb.OriginalImageWidth, thumb.OriginalImageHeight });
+            }
+        }
+
+        [Fact]
         public void CorruptOrTruncatedPsdGivesTheLibrarysExceptionAndUnsupportedFeaturesAreListed()
         {
             byte[] good = HandMadePsd();
@@ -281,6 +316,12 @@ namespace EventAlbumMaker.Tests
             Assert.Throws<PsdFileLoadException>(() => new BelrorelBitmap().LoadFromFile(Write("cut.psd", good.Take(good.Length - 20).ToArray())));
             Assert.Contains("RGB", Assert.Throws<PsdFileLoadException>(() => new BelrorelBitmap().LoadFromFile(Write("zip.psd", HandMadePsd("norm", 2)))).Message);
             Assert.Throws<BitmapFormatNotSupportedException>(() => new BelrorelBitmap().LoadFromFile(Write("x.xyz", good)));
+            // The stream route shows its message box (closed here) and then refuses the cut file too.
+            var closer = new System.Windows.Forms.Timer { Interval = 50 };
+            closer.Tick += (s, e) => { foreach (System.Windows.Forms.Form box in System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().ToList()) box.Close(); };
+            closer.Start();
+            using (closer)
+                Assert.Throws<PsdFileLoadException>(() => new BelrorelBitmap().LoadFromStream(new MemoryStream(good.Take(good.Length - 20).ToArray()), "cut.psd", null));
 
             using (var bmp = new BelrorelBitmap())
             {

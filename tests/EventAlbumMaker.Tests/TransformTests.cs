@@ -98,6 +98,27 @@ namespace EventAlbumMaker.Tests
         }
 
         [Fact]
+        public void FlipsOfA24BitPictureMirrorItsPixels()
+        {
+            string file = Path.Combine(StartupTests.TempDir(), "flip.png");
+            using (Bitmap b = new Bitmap(3, 2, System.Drawing.Imaging.PixelFormat.Format24bppRgb))
+            {
+                for (int i = 0; i < 6; i++) b.SetPixel(i % 3, i / 3, new[] { R, G, B, W, W, W }[i]);
+                b.Save(file, System.Drawing.Imaging.ImageFormat.Png);
+            }
+            using (BelrorelBitmap bmp = new BelrorelBitmap())
+            {
+                bmp.LoadFromFile(file);
+                Assert.Equal(BelrorelPixelFormat.Format24bppRgb, bmp.PixelFormat);
+                bmp.Transforms.SimpleRotate.Apply(SimpleRotateMode.FlipHorizontal, ST, NP);
+                DotNetBitmapWrapper r = bmp.AsDotNetBitmapWrapper();
+                Assert.Equal(new[] { B.ToArgb(), R.ToArgb() }, new[] { Px(r, 0, 0), Px(r, 2, 0) });
+                bmp.Transforms.SimpleRotate.Apply(SimpleRotateMode.FlipVertical, ST, NP);
+                Assert.Equal(B.ToArgb(), Px(bmp.AsDotNetBitmapWrapper(), 0, 1));
+            }
+        }
+
+        [Fact]
         public void PsdRotateMovesTheLayersToTheirTurnedPlace()
         {
             PSDBitmapProvider p = Psd();

@@ -30,6 +30,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
         private DotNetBitmapWrapper iDotNetBitmap;
         private DotNetBitmapTransformsProvider iDotNetBitmapTransforms;
         private BelrorelImageResolutionInfo fResolutionInfo;
+        private Size fOriginalSize;
 
         #endregion
 
@@ -269,6 +270,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
             // afterwards.
             iDotNetBitmap = bmp as DotNetBitmapWrapper;
             fPixelFormat = pixelFormat;
+            fOriginalSize = bmp.Size;
             // A file without a resolution keeps the default.
             if (bmp.Bitmap != null && bmp.Bitmap.HorizontalResolution >= 1)
                 fResolutionInfo.DPI = (int)Math.Round(bmp.Bitmap.HorizontalResolution);
@@ -316,14 +318,13 @@ namespace PelsaNex.ImageProcessor.Bitmaps
 
         public int OriginalWidth
         {
-            // There is no separate original here, so the current size is reported; a thumbnail
-            // resize changes it too.
-            get { return iDotNetBitmap.Width; }
+            // The size given to FromDotNetBitmapWrapper (by every load), before a thumbnail resize.
+            get { return fOriginalSize.Width; }
         }
 
         public int OriginalHeight
         {
-            get { return iDotNetBitmap.Height; }
+            get { return fOriginalSize.Height; }
         }
 
         public ITransformsProvider Transforms

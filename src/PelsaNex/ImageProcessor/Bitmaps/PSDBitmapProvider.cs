@@ -368,7 +368,8 @@ namespace PelsaNex.ImageProcessor.Bitmaps
             If_Lock(this.iSyncLock);
             try
             {
-                psdWrapper.Load(stream, progressCallback);
+                if (psdWrapper.Load(stream, progressCallback) == null)
+                    throw new PsdFileLoadException(iThisModule, "The PSD file is corrupt!");
                 return TakeLoaded(psdWrapper);
             }
             catch

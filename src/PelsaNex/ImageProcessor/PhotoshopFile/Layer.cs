@@ -1092,13 +1092,14 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
                 for (Int32 x = 0; x < ww; x++)
                 {
                     Int32 index = y * ww + x;
-                    float k = black != null ? black[index] : 0.0f;
+                    // PSD keeps CMYK inverted (255 = no ink); the formula takes ink amounts.
+                    float k = black != null ? (byte)~black[index] : 0.0f;
 
                   PixelData curByte;
                   curByte.Alpha = alpha != null ? alpha[index] : (byte) 255;
-                  curByte.Red   = (byte)(255.0f - Math.Min(255.0f, cyan[index] * (1.0f - (k >= 1.0f ? 1.0f - k / 255.0f: 0.0f)) + k));
-                  curByte.Green = (byte)(255.0f - Math.Min(255.0f, magenta[index] * (1.0f - (k >= 1.0f ? 1.0f - k / 255.0f: 0.0f)) + k));
-                  curByte.Blue  = (byte)(255.0f - Math.Min(255.0f, yellow[index] * (1.0f - (k >= 1.0f ? 1.0f - k / 255.0f: 0.0f)) + k));
+                  curByte.Red   = (byte)(255.0f - Math.Min(255.0f, (byte)~cyan[index] * (1.0f - (k >= 1.0f ? 1.0f - k / 255.0f: 0.0f)) + k));
+                  curByte.Green = (byte)(255.0f - Math.Min(255.0f, (byte)~magenta[index] * (1.0f - (k >= 1.0f ? 1.0f - k / 255.0f: 0.0f)) + k));
+                  curByte.Blue  = (byte)(255.0f - Math.Min(255.0f, (byte)~yellow[index] * (1.0f - (k >= 1.0f ? 1.0f - k / 255.0f: 0.0f)) + k));
                   bd.SetPixel(x, y, ToColor(curByte));
                 }
             }

@@ -50,6 +50,8 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
         private PsdFileLoadStatus iLoadStatus;
         private bool iLayersChanged;
         private Layer iBaseLayer;
+        // The file's own size, read by LoadThumbnail before it keeps the thumbnail's size.
+        private Size iOriginalSize;
 
         public enum ColorModes
         {
@@ -559,6 +561,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
                 LoadImageResources(reader);
                 LoadLayerAndMaskInfo(reader, psdFileLoadStatus, progressCallback);
                 LoadImage(reader);
+                return psdFileLoadStatus;
             }
             catch (EndOfStreamException e)
             {
@@ -569,7 +572,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
                         MessageBoxIcon.Error);
             }
 
-            return psdFileLoadStatus;
+            return null;
         }
 
         public void LoadPreviewFromStream(
@@ -743,8 +746,9 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
             {
                 for (int cx = 0; cx < ww; ++cx)
                 {
-                    Color clr = ImageDecoder.CMYKToRGB(cBuffer[ry * ww + cx], mBuffer[ry * ww + cx],
-                    yBuffer[ry * ww + cx], kBuffer[ry * ww + cx]);
+                    // PSD keeps CMYK inverted (255 = no ink); CMYKToRGB takes ink amounts.
+                    Color clr = ImageDecoder.CMYKToRGB((byte)~cBuffer[ry * ww + cx], (byte)~mBuffer[ry * ww + cx],
+                    (byte)~yBuffer[ry * ww + cx], (byte)~kBuffer[ry * ww + cx]);
 
                     bd.SetPixel(cx, ry, clr);
                 }
@@ -853,8 +857,8 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
                 {
                     bitmap = LoadThumbnail(stream);
                 }
-                originalWidth = m_columns;
-                originalHeight = m_rows;
+                originalWidth = iOriginalSize.Width;
+                originalHeight = iOriginalSize.Height;
             }
             catch (EndOfStreamException e)
             {
@@ -888,8 +892,8 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
             {
 
                 bitmap = LoadThumbnail(stream);
-                originalWidth = m_columns;
-                originalHeight = m_rows;
+                originalWidth = iOriginalSize.Width;
+                originalHeight = iOriginalSize.Height;
             }
             catch (EndOfStreamException e)
             {
@@ -911,6 +915,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
 
             BinaryReverseReader reader = new BinaryReverseReader(stream);
             LoadHeader(reader);
+            iOriginalSize = new Size(m_columns, m_rows);
             LoadColorModeData(reader);
             LoadImageResources(reader);
 

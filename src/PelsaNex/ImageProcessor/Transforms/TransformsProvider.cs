@@ -203,7 +203,15 @@ namespace PelsaNex.ImageProcessor.Transforms
         internal static DotNetBitmapWrapper RotateToNew(DotNetBitmapWrapper bmp, SimpleRotateMode rotateMode)
         {
             DotNetBitmapWrapper res = new DotNetBitmapWrapper((Image)bmp.WrappedDotNetBitmap.Clone());
-            res.WrappedDotNetBitmap.RotateFlip(ToRotateFlipType(rotateMode));
+            bool flipX = rotateMode == SimpleRotateMode.FlipHorizontal;
+            if (!flipX && rotateMode != SimpleRotateMode.FlipVertical)
+                res.WrappedDotNetBitmap.RotateFlip(ToRotateFlipType(rotateMode));
+            else // libgdiplus ignores a flip alone on some bitmaps, so the pixels are mirrored here.
+                using (bmp.LockBits(System.Drawing.Imaging.ImageLockMode.ReadOnly, System.Drawing.Imaging.PixelFormat.Format32bppArgb))
+                using (res.LockBits(System.Drawing.Imaging.ImageLockMode.WriteOnly, System.Drawing.Imaging.PixelFormat.Format32bppArgb))
+                    for (int y = 0; y < res.Height; y++)
+                        for (int x = 0; x < res.Width; x++)
+                            res.SetPixel(x, y, bmp.GetPixel(flipX ? res.Width - 1 - x : x, flipX ? y : res.Height - 1 - y));
             return res;
         }
 
