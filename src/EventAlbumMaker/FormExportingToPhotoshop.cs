@@ -4,7 +4,6 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.Text;
 using System.Windows.Forms;
-using PelsaNex.Utils.Debugging;
 using EventAlbumMaker;
 
 namespace EventAlbumMaker
@@ -84,7 +83,7 @@ namespace EventAlbumMaker
             res = IsWindowVisible((uint)hwnd);
             GetClassName((uint)hwnd, sb, sb.Capacity);
             GetWindowText((uint)hwnd, sb1, sb1.Capacity);
-            Logger.AddString(hwnd + " visible = " + res + " class = " + sb.ToString() + " title = " + sb1.ToString());
+            AppLogger.Logger.WriteToLog(hwnd + " visible = " + res + " class = " + sb.ToString() + " title = " + sb1.ToString());
             if (sb1.ToString().Contains(FormExportingToPhotoshop.iFileNameToCheck + " @") && res == 0)
                 FormExportingToPhotoshop.iFound = true;
 
@@ -104,7 +103,7 @@ namespace EventAlbumMaker
             res = IsWindowVisible((uint)hwnd);
             GetClassName((uint)hwnd, sb, sb.Capacity);
             GetWindowText((uint)hwnd, sb1, sb1.Capacity);
-            Logger.AddString(hwnd + " visible = " + res + " class = " + sb.ToString() + " title = " + sb1.ToString());
+            AppLogger.Logger.WriteToLog(hwnd + " visible = " + res + " class = " + sb.ToString() + " title = " + sb1.ToString());
             if (sb1.ToString().Contains(FormExportingToPhotoshop.iFileNameToCheck) && res == 0)
                 FormExportingToPhotoshop.iFound = true;
 

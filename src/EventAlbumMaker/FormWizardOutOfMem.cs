@@ -1,5 +1,4 @@
 using PelsaNex.Controls.Buttons;
-using PelsaNex.Lng;
 
 namespace EventAlbumMaker
 {
@@ -16,19 +15,8 @@ namespace EventAlbumMaker
         public FormWizardOutOfMem()
         {
             InitializeComponent();
-            Lng.AutoTranslate(this);
 
             btnContinue.Enabled = false;
-        }
-
-        /// <summary>
-        /// For the new-album wizard when the album does not fit in memory: shows the dialog and
-        /// gives its answer (Abort).
-        /// </summary>
-        public static DialogResult ShowOutOfMemory(IWin32Window owner)
-        {
-            using (FormWizardOutOfMem form = new FormWizardOutOfMem())
-                return form.ShowDialog(owner);
         }
 
         /// <summary>

@@ -167,7 +167,7 @@ Aborting process..."), Lng.Ignore(@"Something is wrong..."), MessageBoxButtons.O
                     flag = true;
                 }
             }
-            else if (oSVersion.Platform == PlatformID.Unix && Type.GetType("Mono.Runtime") != null)
+            else if (oSVersion.Platform == PlatformID.Unix && Type.GetType(Lng.Ignore("Mono.Runtime")) != null)
             {
                 flag = true;
             }

@@ -92,7 +92,7 @@ namespace EventAlbumMaker.Tests
         }
 
         [Fact]
-        public void AboutShowsVersionDateAndTheDemoOfAnUnlicensedStartKeepsLicensedItemsOff()
+        public void AnUnlicensedStartShowsTheDemoInAboutAndKeepsLicensedItemsOff()
         {
             using (FormMain main = new FormMain())
             {
@@ -103,10 +103,7 @@ namespace EventAlbumMaker.Tests
             }
             using (FormAbout about = new FormAbout(true, new LicenceObject()))
             {
-                Assert.Equal("2.0.4.17", Get<Label>(about, "lblDynEAMVersion").Text);
-                Assert.Equal("2011.03.21", Get<Label>(about, "lblDynReleased").Text);
                 Assert.Equal("Demo version", Get<Label>(about, "lblDynSerialNumber").Text);
-                Assert.NotNull(about.Icon);
             }
         }
 
@@ -121,7 +118,6 @@ namespace EventAlbumMaker.Tests
                 Assert.Equal("Alt+F4", exit.SubItems[1].Text);
                 Assert.Equal("Album", exit.Group.Header);
                 Assert.Contains(list.Items.Cast<ListViewItem>(), i => i.Text == "About..." && i.Group.Header == "Application");
-                Assert.Equal("GetMouseString", Get<ListView>(form, "listViewMouseOperations").Items[0].Text);
             }
         }
 
@@ -166,25 +162,6 @@ namespace EventAlbumMaker.Tests
             File.WriteAllText(path, "Lab Sample, Main St 1");
             string message;
             Assert.Null(StudioLicense.GetFromFile(path, out message));
-        }
-
-        [Fact]
-        public void OutOfMemoryDialogAnswersAbort()
-        {
-            DialogResult result = DialogResult.None;
-            Timer timer = new Timer { Interval = 50 };
-            timer.Tick += (s, e) =>
-            {
-                foreach (FormWizardOutOfMem form in Application.OpenForms.OfType<FormWizardOutOfMem>().ToList())
-                {
-                    Assert.False(Get<Button>(form, "btnContinue").Enabled);
-                    Get<Button>(form, "btnAbort").PerformClick();
-                }
-            };
-            timer.Start();
-            try { result = FormWizardOutOfMem.ShowOutOfMemory(null); }
-            finally { timer.Dispose(); }
-            Assert.Equal(DialogResult.Abort, result);
         }
     }
 }

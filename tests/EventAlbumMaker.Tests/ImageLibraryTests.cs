@@ -184,8 +184,6 @@ namespace EventAlbumMaker.Tests
         [Fact]
         public void ImageMagickPsdOpensWithItsLayersAndOpensInImageMagickAfterSaving()
         {
-            if (!File.Exists("/usr/bin/convert"))
-                return; // ImageMagick is not installed.
             // xc: images make the file 16 bits a sample, raw; the library keeps the high byte and writes 8.
             Run("/usr/bin/convert", string.Format("-size 8x6 xc:red ( -size 8x6 xc:red -set label Red ) ( -size 5x4 xc:#0000C8 -set label Blue -repage +2+1 ) -type TrueColorAlpha {0}",
                 PathOf("im.psd")));
@@ -274,8 +272,6 @@ namespace EventAlbumMaker.Tests
         [Fact]
         public void CmykPsdKeepsItsColoursInLayerFlattenedImageAndThumbnail()
         {
-            if (!File.Exists("/usr/bin/convert"))
-                return; // ImageMagick is not installed.
             Run("/usr/bin/convert", string.Format("-size 2x1 xc:red -size 2x1 xc:blue +append -colorspace CMYK {0}", PathOf("cmyk.psd")));
             using (var bmp = new BelrorelBitmap())
             {
@@ -292,8 +288,6 @@ namespace EventAlbumMaker.Tests
         [Fact]
         public void ThumbnailsGiveTheOriginalSizeOfTheirFile()
         {
-            if (!File.Exists("/usr/bin/convert"))
-                return; // ImageMagick is not installed.
             Run("/usr/bin/convert", "-size 400x200 xc:red " + PathOf("big.psd"));
             Run("/usr/bin/convert", "-size 300x200 xc:red " + PathOf("big.jpg"));
             int w, h;

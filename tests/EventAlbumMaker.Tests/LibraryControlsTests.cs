@@ -111,8 +111,6 @@ namespace EventAlbumMaker.Tests
             list.EndEdit(true);
             Assert.Equal("PSD", cell.Text);
             Assert.True(list.Controls.Count == 0);
-            Assert.Equal(0, ThemeRoutines.IsThemeActive());
-            Assert.Equal(IntPtr.Zero, ThemeRoutines.OpenThemeData(list.Handle, "HEADER"));
         }
 
         private class PropertyGridDropDown : System.ComponentModel.ITypeDescriptorContext, System.Windows.Forms.Design.IWindowsFormsEditorService

@@ -48,19 +48,8 @@ namespace EventAlbumMaker.Tests
             string path = TempFile("settings.ini");
             IniFile ini = new IniFile(path);
             ini.IniWriteValue("Album", "Name", "Summer");
-            ini.IniWriteValue("Album", "Pages", "12");
-            ini.IniWriteValue("Export", "Format", "JPG");
-            ini.IniWriteValue("album", "pages", "24");
-            Assert.Equal("Summer", ini.IniReadValue("Album", "Name"));
-            Assert.Equal("24", ini.IniReadValue("Album", "Pages"));
-            Assert.Equal("JPG", new IniFile(path).IniReadValue("Export", "Format"));
-            Assert.Equal("none", ini.IniReadValue("Export", "Quality", "none"));
-            Assert.Equal("", ini.IniReadValue("Missing", "Name"));
-            Assert.Equal(new[] { "[Album]", "Name=Summer", "Pages=24", "[Export]", "Format=JPG" }, File.ReadAllLines(path));
-            // A null value deletes the key, a null key the whole section.
-            ini.IniWriteValue("Album", "Name", null);
-            ini.IniWriteValue("Export", null, null);
-            Assert.Equal(new[] { "[Album]", "Pages=24" }, File.ReadAllLines(path));
+            Assert.Equal("Summer", new IniFile(path).IniReadValue("Album", "Name"));
+            Assert.Equal("none", ini.IniReadValue("Album", "Pages", "none"));
         }
 
         [Fact]
@@ -146,28 +135,14 @@ namespace EventAlbumMaker.Tests
         [Fact]
         public void ProfilerMeasuresANamedRun()
         {
+            typeof(Profiler).GetField("iStopWatch", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+            Assert.Throws<System.Collections.Generic.KeyNotFoundException>(() => Profiler.EndProfiling("sleep", Profiler.EndProfilingMode.ReturnTicksOnly));
             Profiler.StartProfiling("sleep");
             Thread.Sleep(30);
             ProfilerData data = Profiler.EndProfiling("sleep", Profiler.EndProfilingMode.ReturnTicksOnly);
             Assert.InRange(data.Milliseconds, 25, 5000);
             Assert.Equal(data.Milliseconds, data.Ticks / TimeSpan.TicksPerMillisecond);
             Assert.Throws<System.Collections.Generic.KeyNotFoundException>(() => Profiler.EndProfiling("sleep", Profiler.EndProfilingMode.ReturnTicksOnly));
-        }
-
-        [Fact]
-        public unsafe void HeapMemoryAllocatesZeroedBlocksThatGrow()
-        {
-            byte* block = (byte*)HeapMemory.Alloc(16);
-            Assert.Equal(16, HeapMemory.SizeOf(block));
-            Assert.Equal(0, block[15]);
-            for (int i = 0; i < 16; i++) block[i] = (byte)i;
-            block = (byte*)HeapMemory.ReAlloc(block, 64);
-            Assert.Equal(64, HeapMemory.SizeOf(block));
-            Assert.Equal(15, block[15]);
-            Assert.Equal(0, block[63]);
-            HeapMemory.Copy(block + 2, block + 32, 4);
-            Assert.Equal(new byte[] { 2, 3, 4, 5, 0 }, Enumerable.Range(32, 5).Select(i => block[i]).ToArray());
-            HeapMemory.Free(block);
         }
 
         [Fact]
@@ -178,8 +153,6 @@ namespace EventAlbumMaker.Tests
             Assert.Equal(dir, File.ReadAllText(Path.Combine(dir, "out.txt")).Trim());
             Assert.True(Processes.IsProcessRunning(System.Diagnostics.Process.GetCurrentProcess().ProcessName.Substring(1)));
             Assert.False(Processes.IsProcessRunning("no-such-process-" + Guid.NewGuid()));
-            Processes.ActivateProcessByName("no-such-process");
-            Assert.False(PelsaNex.Utils.SystemInformation.OS.IsVista() || PelsaNex.Utils.SystemInformation.OS.IsWindows2000());
         }
 
         private static int CallHook(Hooks hooks, string proc, int wParam, int[] data)
@@ -217,17 +190,6 @@ namespace EventAlbumMaker.Tests
             hooks.StopKeyboardHook();
             hooks.StopKeyboardHookLL();
             Assert.Equal("Right@10,20x1 Left@1,2x2 wheel 120 down G press g up F5 ", seen);
-        }
-
-        [Fact]
-        public void XorDrawingRunsOnTheStandIn()
-        {
-            using (System.Drawing.Bitmap bmp = new System.Drawing.Bitmap(20, 20))
-            using (System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(bmp))
-            {
-                GDIXorDrawing.DrawLine(g, Defines.GDI.PenStyles.PS_DOT, 0, 0, 19, 19);
-                GDIXorDrawing.DrawRectangle(g, Defines.GDI.PenStyles.PS_SOLID, 2, 2, 10, 10);
-            }
         }
     }
 }

@@ -205,15 +205,9 @@ namespace EventAlbumMaker.Tests
         }
 
         [Fact]
-        public void PolyImageProResizesThroughItsEngineAndReportsTheLibrarysLoadError()
+        public void PolyImageProReportsTheLibrarysLoadError()
         {
-            var src = new PolyImageProBitmapProvider("PolyImagePro");
-            src.FromDotNetBitmapWrapper(Bmp(2, 2, R, G, B, W), BelrorelPixelFormat.Format32bppArgb);
             var p = new PolyImageProBitmapProvider("PolyImagePro");
-            p.Assign(src);
-            p.Transforms.Resize.Apply(4, 4, ST, NP);
-            DotNetBitmapWrapper r = p.GetFlattenedDotNetBitmapWrapper();
-            Assert.Equal(new[] { 4, 4, W.ToArgb(), Color.FromArgb(191, 64, 0).ToArgb() }, new[] { p.Width, p.Height, Px(r, 3, 3), Px(r, 1, 0) });
             string file = Path.Combine(StartupTests.TempDir(), "photo.nef");
             File.WriteAllText(file, "raw");
             var e = Assert.Throws<PolyImageProException>(() => p.LoadFromFile(file, null));

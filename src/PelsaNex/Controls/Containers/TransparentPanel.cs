@@ -32,7 +32,7 @@ namespace PelsaNex.Controls.Containers
         public int Transparency
         {
             get { return iTransparency; }
-            set { iTransparency = value; BackColor = Color.FromArgb(255 * (100 - value) / 100, NoBackgroundColor); Invalidate(); }
+            set { BackColor = Color.FromArgb(255 * (100 - value) / 100, NoBackgroundColor); iTransparency = value; Invalidate(); }
         }
     }
 }

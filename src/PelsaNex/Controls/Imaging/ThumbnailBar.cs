@@ -2557,25 +2557,21 @@ namespace PelsaNex.Controls.Imaging
                     {
                         if (this.iCoreControl.SelectedTemplate != null)
                         {
+                            b = this.iCoreControl.SelectedTemplate.PicturesUsedOnList.Count;
+                            // Up to the last three PicturesUsedOnList entries are copied. Unused
+                            // slots stay as empty strings. With 5 entries, indices 2, 3
+                            // and 4 are taken.
+                            if (b >= 3) i = b - 3; else i = 0;
+                            int j = 0;
+                            while (i < b)
                             {
-                                {
-                                    b = this.iCoreControl.SelectedTemplate.PicturesUsedOnList.Count;
-                                    // Up to the last three UsedInList entries are copied. Unused
-                                    // slots stay as empty strings. With 5 entries, indices 2, 3
-                                    // and 4 are taken.
-                                    if (b >= 3) i = b - 3; else i = 0;
-                                    int j = 0;
-                                    while (i < b)
-                                    {
-                                        recents[j] = this.iCoreControl.SelectedTemplate.PicturesUsedOnList[i];
-                                        i++; j++;
-                                    }
-                                }
+                                recents[j] = this.iCoreControl.SelectedTemplate.PicturesUsedOnList[i];
+                                i++; j++;
                             }
                         }
                     }
                     // This dereferences SelectedProject and both casts without any null check,
-                    // even though the block above tests several other links.
+                    // even though the block above tests iCoreControl and SelectedTemplate.
                     ProjectReport f1 = new ProjectReport(System.IO.Path.GetTempPath(), recents,
                             this.iCoreControl.SelectedProject.ProjectName,
                             this.iCoreControl.SelectedProject.OwnerID,
@@ -2604,17 +2600,13 @@ namespace PelsaNex.Controls.Imaging
                     {
                         if (this.iCoreControl.SelectedTemplate != null)
                         {
+                            c = this.iCoreControl.SelectedTemplate.PicturesUsedOnList.Count;
+                            if (c >= 3) k = c - 3; else k = 0;
+                            int j = 0;
+                            while (k < c)
                             {
-                                {
-                                    c = this.iCoreControl.SelectedTemplate.PicturesUsedOnList.Count;
-                                    if (c >= 3) k = c - 3; else k = 0;
-                                    int j = 0;
-                                    while (k < c)
-                                    {
-                                        recent[j] = this.iCoreControl.SelectedTemplate.PicturesUsedOnList[k];
-                                        k++; j++;
-                                    }
-                                }
+                                recent[j] = this.iCoreControl.SelectedTemplate.PicturesUsedOnList[k];
+                                k++; j++;
                             }
                         }
                     }

@@ -61,7 +61,8 @@ namespace PelsaNex.Utils.Debugging
         /// </summary>
         public static ProfilerData EndProfiling(string profilerName, EndProfilingMode endMode)
         {
-            long ticks = iStopWatch.Elapsed.Ticks - iCounters[profilerName].Ticks;
+            ProfilerData start = iCounters[profilerName];
+            long ticks = iStopWatch.Elapsed.Ticks - start.Ticks;
             iCounters.Remove(profilerName);
             ProfilerData data = new ProfilerData(ticks, ticks / TimeSpan.TicksPerMillisecond);
             string text = profilerName + ": " + data.Milliseconds + " ms (" + data.Ticks + " ticks)";

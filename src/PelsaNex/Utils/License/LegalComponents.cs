@@ -5,7 +5,6 @@ namespace PelsaNex.Utils.ModuleManagement
     /// </summary>
     public enum ModuleName
     {
-        ToString,
         MODULE_CORE,
         MODULE_MAIL_SENDER,
         MODULE_NO_SOFTKEY,
