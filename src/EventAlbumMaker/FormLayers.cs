@@ -119,6 +119,9 @@ namespace EventAlbumMaker
         void lip_Selected(object sender, EventArgs e)
         {
             if (iSuspendLayerChangeEvent) return;
+            // An index past the top layer (left by a delete) is the top layer; -1 (none) deselects.
+            int index = Math.Min((e as LayerSelectedEventArgs).LayerIndex, fBelrorelBitmap.LayerCount - 1);
+            if (index < 0) { DeselectAllLayers(); return; }
             iSuspendLayerChangeEvent = true;
             this.btnLayerDelete.Enabled = false;
             this.btnMoveLayerUp.Enabled = false;
@@ -130,7 +133,7 @@ namespace EventAlbumMaker
             }
             // e must be a LayerSelectedEventArgs. A plain EventArgs makes the cast null, and
             // reading LayerIndex then throws.
-            LayerSelectedEventArgs eSelected = new LayerSelectedEventArgs((e as LayerSelectedEventArgs).LayerIndex);
+            LayerSelectedEventArgs eSelected = new LayerSelectedEventArgs(index);
             if (LayerSelected != null) LayerSelected(this, eSelected);
             // The selected layer's panel is marked only after listeners run.
             this.layerspanelMain.SelectedLayerIndex = eSelected.LayerIndex;

@@ -114,6 +114,7 @@ Aborting process..."), Lng.Ignore(@"Something is wrong..."), MessageBoxButtons.O
                         }
                         // The ThreadException handler is added again before each restart so the
                         // new message loop is covered as well.
+                        Application.ThreadException -= new ThreadExceptionEventHandler(handler2.Application_ThreadException);   // Mono keeps the earlier one
                         Application.ThreadException += new ThreadExceptionEventHandler(handler2.Application_ThreadException);
                     }
                 }

@@ -7,6 +7,7 @@ using System.Security.Cryptography;
 using System.Windows.Forms;
 using LIC3;
 using PelsaNex.Lng;
+using PelsaNex.Utils.Debugging;
 using Xunit;
 
 namespace EventAlbumMaker.Tests
@@ -89,6 +90,36 @@ namespace EventAlbumMaker.Tests
             Assert.Equal("Да изтрия ли слоя?", LanguageSupport.Instance.GetTextByKey(question));
             Localization.SelectLanguage("English");
             Assert.Equal("Delete the layer?", LanguageSupport.Instance.GetTextByKey(question));
+        }
+
+        [Fact]
+        public void AfterARestartAUIExceptionGivesOneDialog()
+        {
+            bool logsBefore = Directory.Exists(Path.Combine(Application.StartupPath, "Documents"));
+            int step = 0, dialogs = 0;
+            Timer timer = new Timer { Interval = 100 };
+            timer.Tick += (s, e) =>
+            {
+                foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
+                {
+                    dialogs += Get<string>(box, "msgbox_text").Contains("one error") ? 1 : 0;
+                    box.DialogResult = DialogResult.No;
+                }
+                FormMain main = Application.OpenForms.OfType<FormMain>().FirstOrDefault();
+                if (main == null) return;
+                if (++step == 2) main.Restart();            // as a language change does
+                if (step == 4) { main.Paint += (a, b) => { if (step == 4) throw new InvalidOperationException("one error"); }; main.Invalidate(); }
+                if (step == 8) main.Close();
+            };
+            timer.Start();
+            try { typeof(Program).GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null); }
+            finally
+            {
+                timer.Dispose();
+                Logger.DetachAllLoggers();
+                if (!logsBefore) Directory.Delete(Path.Combine(Application.StartupPath, "Documents"), true);
+            }
+            Assert.Equal(1, dialogs);
         }
 
         [Fact]

@@ -115,6 +115,20 @@ namespace EventAlbumMaker.Tests
             Assert.Equal(IntPtr.Zero, ThemeRoutines.OpenThemeData(list.Handle, "HEADER"));
         }
 
+        [Fact]
+        public void PagesBarThumbnailMenuLoadsToTheWorkAreaAndPreviews()
+        {
+            PelsaNex.Controls.Imaging.ThumbnailBar bar = new PelsaNex.Controls.Imaging.ThumbnailBar { Width = 200, ThumbnailWidth = 56 };
+            bar.ConectToCore(null, 2);
+            ContextMenuStrip menu = bar.Controls.Cast<Control>().First(c => c.GetType().Name == "iThumbnailPicturePanel").ContextMenuStrip;
+            int loads = 0, previews = 0;
+            bar.loadToWorkAreaClick += (s, e) => loads++;
+            bar.PreviewClick += (s, e) => previews++;
+            menu.Items.Cast<ToolStripItem>().Single(i => i.Text == "Load to work area").PerformClick();
+            menu.Items.Cast<ToolStripItem>().Single(i => i.Text == "Preview").PerformClick();
+            Assert.Equal(new[] { 1, 1 }, new[] { loads, previews });
+        }
+
         private class PropertyGridDropDown : System.ComponentModel.ITypeDescriptorContext, System.Windows.Forms.Design.IWindowsFormsEditorService
         {
             public object Instance { get; set; }

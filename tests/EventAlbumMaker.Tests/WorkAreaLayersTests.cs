@@ -72,6 +72,30 @@ namespace EventAlbumMaker.Tests
         }
 
         [Fact]
+        public void NoLayerBeneathTheBottomOneDeselectsAndADeleteLeavesWindowAndPageOnOneLayer()
+        {
+            string psd = ThreeLayerPsd();
+            if (psd == null) return;
+            using (FormMain main = new FormMain())
+            {
+                main.LoadPageToWorkArea(psd);
+                typeof(FormMain).GetMethod("ShowLayers", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(main, null);
+                FormLayers layers = Field<FormLayers>(main, "iLayersForm");
+                BelrorelImageBox box = Field<BelrorelImageBox>(main, "imageBoxMain");
+                layers.SelectLayer(0);
+                layers.SelectNextLayerBeneath();
+                Assert.Equal(-1, layers.GetSelectedLayerNumber());
+                Assert.Equal(-1, box.SelectedLayerIndex);
+                Assert.False(layers.Controls["btnLayerDelete"].Enabled);
+
+                layers.SelectLayer(2);
+                layers.DeleteLayer(2);
+                Assert.Equal(1, layers.GetSelectedLayerNumber());
+                Assert.Equal(1, box.SelectedLayerIndex);
+            }
+        }
+
+        [Fact]
         public void BlendingChangesTheSelectedLayerInThePageViewAndDiscardRestoresIt()
         {
             string psd = ThreeLayerPsd();

@@ -215,8 +215,11 @@ namespace PelsaNex.Controls.Imaging
             this.iThumbnailBufor.OnGetDecryptedStream += new ThumbnailBufor.GetDecryptedStreamDelegate(this.iThumbnailBufor_OnGetDecryptedStream);
 
             this.ContextMenuStrip = this.contextMenuStripGlobal;
-            this.contextMenuStripPicture.Items.Insert(0, new ToolStripMenuItem("Load to work area", null, this.loadToWorkAreaToolStripMenuItem_Click));
-            this.contextMenuStripPicture.Items.Insert(1, new ToolStripMenuItem("Preview", null, this.previewToolStripMenuItem_Click));
+            foreach (ContextMenuStrip menu in new[] { this.contextMenuStripPicture, this.contextMenuStripTemplate })
+            {
+                menu.Items.Insert(0, new ToolStripMenuItem("Load to work area", null, this.loadToWorkAreaToolStripMenuItem_Click));
+                menu.Items.Insert(1, new ToolStripMenuItem("Preview", null, this.previewToolStripMenuItem_Click));
+            }
             this.CursorPanel.Visible = false;
             this.LeftScroller.Visible = false;
             this.RightScroller.Visible = false;
