@@ -12,6 +12,7 @@ namespace EventAlbumMaker
     using System.Windows.Forms;
     using System.Drawing.Drawing2D;
     using PelsaNex;
+    using PelsaNex.Lng;
 
     /// <summary>
     /// Form for exporting images as JPG files
@@ -106,6 +107,7 @@ namespace EventAlbumMaker
             this.gbImageOptions.SuspendLayout();
             this.SuspendLayout();
             this.lblConstLocation.AutoSize = true;
+            this.lblConstLocation.Name = "lblConstLocation";
             this.lblConstLocation.Location = new System.Drawing.Point(12, 12);
             this.lblConstLocation.Text = "Location:";
             this.tbExportDirectory.Location = new System.Drawing.Point(12, 30);
@@ -115,6 +117,7 @@ namespace EventAlbumMaker
             this.btnBrowse.Text = "...";
             this.btnBrowse.Click += new System.EventHandler(this.btnExportDirectory_Click);
             this.lblConstQuality.AutoSize = true;
+            this.lblConstQuality.Name = "lblConstQuality";
             this.lblConstQuality.Location = new System.Drawing.Point(10, 24);
             this.lblConstQuality.Text = "Quality:";
             this.cmbQuality.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
@@ -128,9 +131,11 @@ namespace EventAlbumMaker
             this.tbQuality.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.tbQuality_KeyPress);
             this.tbQuality.TextChanged += new System.EventHandler(this.tbQuality_TextChanged);
             this.chkOverwriteExistingFiles.AutoSize = true;
+            this.chkOverwriteExistingFiles.Name = "chkOverwriteExistingFiles";
             this.chkOverwriteExistingFiles.Location = new System.Drawing.Point(205, 22);
             this.chkOverwriteExistingFiles.Text = "Overwrite existing files";
             this.lblConstSmallFile.AutoSize = true;
+            this.lblConstSmallFile.Name = "lblConstSmallFile";
             this.lblConstSmallFile.Location = new System.Drawing.Point(10, 58);
             this.lblConstSmallFile.Text = "Small file";
             this.trackbarQuality.Location = new System.Drawing.Point(70, 50);
@@ -141,6 +146,7 @@ namespace EventAlbumMaker
             this.trackbarQuality.Value = 90;
             this.trackbarQuality.ValueChanged += new System.EventHandler(this.trackbarQuality_ValueChanged);
             this.lblConstLargeFile.AutoSize = true;
+            this.lblConstLargeFile.Name = "lblConstLargeFile";
             this.lblConstLargeFile.Location = new System.Drawing.Point(318, 58);
             this.lblConstLargeFile.Text = "Large file";
             this.gbImageOptions.Controls.Add(this.lblConstQuality);
@@ -150,6 +156,7 @@ namespace EventAlbumMaker
             this.gbImageOptions.Controls.Add(this.lblConstSmallFile);
             this.gbImageOptions.Controls.Add(this.trackbarQuality);
             this.gbImageOptions.Controls.Add(this.lblConstLargeFile);
+            this.gbImageOptions.Name = "gbImageOptions";
             this.gbImageOptions.Location = new System.Drawing.Point(12, 60);
             this.gbImageOptions.Size = new System.Drawing.Size(390, 100);
             this.gbImageOptions.Text = "Image options";
@@ -165,6 +172,7 @@ namespace EventAlbumMaker
             this.btnExportAbort.Location = new System.Drawing.Point(246, 245);
             this.btnExportAbort.Size = new System.Drawing.Size(75, 23);
             this.btnExportAbort.Click += new System.EventHandler(this.btnExportAbort_Click);
+            this.btnExit.Name = "btnExit";
             this.btnExit.Location = new System.Drawing.Point(327, 245);
             this.btnExit.Size = new System.Drawing.Size(75, 23);
             this.btnExit.Text = "Exit";
@@ -189,6 +197,7 @@ namespace EventAlbumMaker
             this.MaximizeBox = false;
             this.MinimizeBox = false;
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
+            this.Name = "FormExportAsJPG";
             this.Text = "Export as JPG";
             this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.ExportAsJPGForm_FormClosing);
             ((System.ComponentModel.ISupportInitialize)(this.trackbarQuality)).EndInit();
@@ -280,11 +289,12 @@ namespace EventAlbumMaker
         /// </summary>
         private void LangInit()
         {
-            iExportBtnText = "Export";
-            iAbortBtnText = CommonStringLiterals.ConstAbort;
-            iFinishedText = "Finished";
-            iAbortedText = "Aborted";
-            iExportingText = "Exporting";
+            Lng.AutoTranslate(this);
+            iExportBtnText = Lng.GetString(Name, "ExportButton", "Export");
+            iAbortBtnText = Lng.GetString(Name, "AbortButton", CommonStringLiterals.ConstAbort);
+            iFinishedText = Lng.GetString(Name, "Finished", "Finished");
+            iAbortedText = Lng.GetString(Name, "Aborted", "Aborted");
+            iExportingText = Lng.GetString(Name, "Exporting", "Exporting");
             btnExportAbort.Text = iExportBtnText;
         }
 

@@ -5,6 +5,7 @@ using PelsaNex.Controls.Imaging;
 using PelsaNex.Utils;
 using EventAlbumMaker;
 using PelsaNex.Controls.Containers;
+using PelsaNex.Lng;
 
 namespace EventAlbumMaker
 {
@@ -127,6 +128,7 @@ namespace EventAlbumMaker
         private void LangInit()
         {
             this.Text = "Export as JPG thumbnail";
+            Lng.AutoTranslate(this);
             lblConstLocation.Visible = tbExportDirectory.Visible = btnBrowse.Visible = false;
             tbThumbnailMaxWidth.Text = GlobalConfiguration.ExportAsJPGThumbnailWidth.ToString();
             tbThumbnailMaxHeight.Text = GlobalConfiguration.ExportAsJPGThumbnailHeight.ToString();

@@ -98,9 +98,12 @@ namespace EventAlbumMaker
             new FormExportingToPhotoshop(Path.GetFileName(file)).Show(this);
         }
 
-        /// <summary>Picture bar, "send to lab": the sender gets the file and the wait window stays until it is done.</summary>
+        /// <summary>Picture bar, "send to lab": the sender gets the file (an encrypted album's as a decrypted copy in the temporary folder) and the wait window stays until it is done.</summary>
         internal void SendToLab(string path)
         {
+            string stored = StoredFile(path);
+            if (stored != path)
+                Decryptor.LoadDecryptAndSave(stored, path = Exporter.ConstExportedFileName(path, Path.GetTempPath()));
             Process.Start(GlobalConfiguration.SenderPath, "\"" + path + "\"");
             using (var form = new FormImportingFromSender())
                 form.ShowDialog(this);

@@ -5,6 +5,7 @@ namespace EventAlbumMaker
     using System.IO;
 
     using PelsaNex.Controls.Containers;
+    using PelsaNex.Lng;
     using System.Windows.Forms;
 
     /// <summary>
@@ -51,7 +52,7 @@ namespace EventAlbumMaker
         /// </summary>
         private void LangInit()
         {
-            this.Text = "Save as JPG";
+            this.Text = Lng.GetLocalString(this, "FormSaveAsJpg", "Save as JPG");
         }
 
         /// <summary>

@@ -10,6 +10,7 @@ namespace EventAlbumMaker
     using System.Windows.Forms;
 
     using PelsaNex.ImageProcessor.Bitmaps;
+    using PelsaNex.Lng;
     using PelsaNex.Utils;
 
     using PelsaNex.Controls.Containers;
@@ -66,8 +67,8 @@ namespace EventAlbumMaker
         /// </summary>
         public FormUnlockProject()
         {
-            LangInit();
             this.InitializeComponent();
+            LangInit();
 
             // Add event handler
             var formExtender = new ManageFormClosing();
@@ -97,8 +98,8 @@ namespace EventAlbumMaker
         /// <param name="coreControl"></param>
         public FormUnlockProject(CoreControl coreControl)
         {
-            LangInit();
             this.InitializeComponent();
+            LangInit();
 
             this.iCoreControlMain = coreControl;
             this.iDestinationDirectory = GlobalConfiguration.UnlockProjectLastPath;
@@ -109,8 +110,10 @@ namespace EventAlbumMaker
         /// </summary>
         private void LangInit()
         {
-            iUnlockBtnText = "Unlock";
-            iAbortBtnText = CommonStringLiterals.ConstAbort;
+            Lng.AutoTranslate(this);
+            iUnlockBtnText = Lng.GetLocalString(this, "UnlockButton", "Unlock");
+            iAbortBtnText = Lng.GetLocalString(this, "AbortButton", CommonStringLiterals.ConstAbort);
+            iUnlockingText = Lng.GetLocalString(this, "Unlocking", iUnlockingText);
         }
 
         protected virtual void ExportBtnVirtualClick()
@@ -125,7 +128,7 @@ namespace EventAlbumMaker
         /// </summary>
         private void BtnExportAbortClick(object sender, EventArgs e)
         {
-            if (btnExportAbort.Text.StartsWith(CommonStringLiterals.ConstAbort, StringComparison.CurrentCultureIgnoreCase))
+            if (btnExportAbort.Text.StartsWith(iAbortBtnText, StringComparison.CurrentCultureIgnoreCase))
             {
                 if (backgroundWorkerExporter.IsBusy)
                 {

@@ -148,5 +148,66 @@ namespace EventAlbumMaker.Tests
                 main.Core.ProjectClose();
             }
         }
+
+        [Fact]
+        public void PrintFromAnEncryptedAlbumSendsTheDecryptedPageToTheLab()
+        {
+            CoreControl core = AlbumOfTwoPages(true, out string outDir);
+            string stored = core.PageFiles[0];
+            Environment.SetEnvironmentVariable("LAB_OUTBOX", outDir);
+            using (FormMain main = new FormMain())
+                main.SendToLab(stored.Substring(0, stored.Length - Save.ENCRYPTED.Length));
+            PumpUntil(() => File.Exists(Path.Combine(outDir, "receipt.txt")));
+            Assert.Equal(Save.Decrypt(File.ReadAllBytes(stored)), File.ReadAllBytes(Path.Combine(outDir, "page1.png")));
+            core.ProjectClose();
+        }
+
+        [Fact]
+        public void APageStillBeingWrittenGoesIntoTheEncryptedCopyOnlyWhenWhole()
+        {
+            CoreControl core = AlbumOfTwoPages(true, out string outDir);
+            string psd = Path.Combine(outDir, "page.psd");
+            using (Bitmap bitmap = new Bitmap(60, 40))
+                BelrorelBitmap.CreateFromDotNetBitmapWrapper(new DotNetBitmapWrapper(bitmap), BelrorelPixelFormat.Format24bppRgb).SaveToFile(psd);
+            core.Template.Add(psd);
+            string stored = core.PageFiles[2], plain = stored.Substring(0, stored.Length - Save.ENCRYPTED.Length);
+            byte[] page = File.ReadAllBytes(psd);
+            var taken = new System.Collections.Concurrent.ConcurrentQueue<int>();
+            core.EncryptAndSave += (src, dest) => taken.Enqueue(File.ReadAllBytes(src).Length);
+            File.SetLastWriteTimeUtc(stored, DateTime.UtcNow.AddMinutes(-1));
+            using (FileStream f = new FileStream(plain, FileMode.Create, FileAccess.Write, FileShare.ReadWrite))   // an image editor writing the page in eight goes
+                for (int i = 0; i < 8; i++, System.Threading.Thread.Sleep(150))
+                {
+                    f.Write(page, i * page.Length / 8, (i + 1) * page.Length / 8 - i * page.Length / 8);
+                    f.Flush();
+                }
+            System.Threading.Thread.Sleep(2000);
+            Assert.NotEmpty(taken);
+            Assert.All(taken, n => Assert.Equal(page.Length, n));
+            core.ProjectClose();
+        }
+
+        [Fact]
+        public void AChangeReportedWhileItsThumbnailLoadsIsLoadedAgain()
+        {
+            var bar = new PelsaNex.Controls.Imaging.ThumbnailBar { FileDataList = new System.Collections.Generic.List<CoreControl.FileData> { new CoreControl.FileData { FilePath = "p.psd" } } };
+            var bufor = new PelsaNex.Controls.Imaging.ThumbnailBar.ThumbnailBufor(bar);
+            var loading = bufor.GetBitmap("p.psd");          // the collector thread is loading it
+            bufor.ReloadBitmap("p.psd");                      // the editor's last write is reported meanwhile
+            loading.bmp = new DotNetBitmapWrapper(1, 1);      // the load ends with what it read before
+            Assert.Null(bufor.GetBitmap("p.psd").bmp);        // so the next pass loads the file again
+        }
+
+        [Fact]
+        public void ExportDialogsShowTheChosenLanguage()
+        {
+            Localization.SelectLanguage("Bulgarian");
+            Form[] forms = { new FormExportAsJPG(), new FormExportAsJPGThumbnail(), new FormSaveAsJpg(), new FormUnlockProject() };
+            Localization.SelectLanguage("English");
+            Assert.Equal(new[] { "Експорт като JPG", "Експорт като JPG миниатюра", "Запази като JPG", "Отключи проекта" }, forms.Select(f => f.Text));
+            Assert.Equal(new[] { "Качество:", "Качество:", "Изход" }, new[] { Field<Label>(forms[1], "lblConstQuality").Text, Field<Label>(forms[2], "lblConstQuality").Text, Field<Button>(forms[3], "btnExit").Text });
+            Assert.Equal("Прекрати", Field<string>(forms[0], "iAbortBtnText"));
+            Array.ForEach(forms, f => f.Dispose());
+        }
     }
 }

@@ -2427,13 +2427,18 @@ namespace PelsaNex.Controls.Containers
             #endregion FILTERING
 
             //plain copy written after the encrypted one (image editor): back into the encrypted copy the album reads,
-            //again when it was written meanwhile or the copy was being read (thumbnail)
+            //once whole (its size stops changing), again when it was written meanwhile or the copy was being read (thumbnail)
             DateTime encrypted = DateTime.MinValue;
             if (!restoreFileFromBackup && File.Exists(e.FullPath + Save.ENCRYPTED) && File.GetLastWriteTimeUtc(e.FullPath) > File.GetLastWriteTimeUtc(e.FullPath + Save.ENCRYPTED) && this.EncryptAndSave != null)
                 while (encrypted != File.GetLastWriteTimeUtc(e.FullPath))
                 {
                     encrypted = File.GetLastWriteTimeUtc(e.FullPath);
-                    try { this.EncryptAndSave(e.FullPath, e.FullPath + Save.ENCRYPTED); }
+                    try
+                    {
+                        for (long size = -1; size != new FileInfo(e.FullPath).Length; Thread.Sleep(300))
+                            size = new FileInfo(e.FullPath).Length;
+                        this.EncryptAndSave(e.FullPath, e.FullPath + Save.ENCRYPTED);
+                    }
                     catch (IOException) { encrypted = DateTime.MinValue; }
                 }
 

@@ -1172,12 +1172,12 @@ namespace PelsaNex.Controls.Imaging
                 {
                     foreach (ThumbnailData DataEl in this.iThumbnailDataBuforList)
                     {
-                        if (DataEl.FilePath == FilePath && (DataEl.bmp != null || DataEl.FileError))
+                        if (DataEl.FilePath == FilePath)
                         {
-                            // Clearing bmp (and a failed load) makes the next pass reload the file. The old
-                            // bitmap is not disposed here, because a panel may still be drawing it.
-                            DataEl.bmp = null;
-                            DataEl.FileError = false;
+                            // Dropping the entry makes the next pass load the file into a new one, also when a
+                            // load is still running (it fills the dropped entry). The old bitmap is not disposed
+                            // here, because a panel may still be drawing it.
+                            iThumbnailDataBuforList.Remove(DataEl);
                             return true;
                         }
                     }
