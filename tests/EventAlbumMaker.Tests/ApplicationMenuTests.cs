@@ -9,6 +9,7 @@ using PelsaNex.Controls.Imaging;
 using PelsaNex.Lng;
 using PelsaNex.Utils.Debugging;
 using Xunit;
+using static EventAlbumMaker.Tests.StartupTests;
 
 namespace EventAlbumMaker.Tests
 {
@@ -18,10 +19,7 @@ namespace EventAlbumMaker.Tests
 
         public ApplicationMenuTests()
         {
-            Directory.CreateDirectory(iFolder);
-            typeof(GlobalConfiguration).GetField("iConfigFileName", BindingFlags.NonPublic | BindingFlags.Static)
-                .SetValue(null, Path.Combine(iFolder, "Lanbevia.config"));
-            GlobalConfiguration.Initialize();
+            StartupTests.UseConfigIn(Directory.CreateDirectory(iFolder).FullName);
             Localization.SelectLanguage("English");
         }
 
@@ -29,11 +27,6 @@ namespace EventAlbumMaker.Tests
         {
             Localization.SelectLanguage("English");
             Directory.Delete(iFolder, true);
-        }
-
-        private static T Get<T>(object o, string field)
-        {
-            return (T)o.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
         }
 
         private static void Call(object o, string method, params object[] args)
@@ -52,7 +45,7 @@ namespace EventAlbumMaker.Tests
             {
                 foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
                 {
-                    messages.Add(Get<string>(box, "msgbox_text"));
+                    messages.Add(Field<string>(box, "msgbox_text"));
                     box.Close();
                 }
             };
@@ -69,8 +62,8 @@ namespace EventAlbumMaker.Tests
             using (FormLanguageSelection form = new FormLanguageSelection())
             {
                 form.Show();
-                Get<ListBox>(form, "listboxLanguages").SelectedItem = "Bulgarian";
-                Assert.Equal("Език", Get<Label>(form, "label2").Text);
+                Field<ListBox>(form, "listboxLanguages").SelectedItem = "Bulgarian";
+                Assert.Equal("Език", Field<Label>(form, "label2").Text);
                 form.Close();
             }
             Assert.Equal("English", Localization.SelectedLanguageName);
@@ -79,7 +72,7 @@ namespace EventAlbumMaker.Tests
             using (FormLanguageSelection form = new FormLanguageSelection())
             {
                 form.Show();
-                Get<ListBox>(form, "listboxLanguages").SelectedItem = "Bulgarian";
+                Field<ListBox>(form, "listboxLanguages").SelectedItem = "Bulgarian";
                 Call(form, "btnOK_Click", form, EventArgs.Empty);
                 Assert.Equal(DialogResult.OK, form.DialogResult);
             }
@@ -102,7 +95,7 @@ namespace EventAlbumMaker.Tests
             {
                 foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
                 {
-                    dialogs += Get<string>(box, "msgbox_text").Contains("one error") ? 1 : 0;
+                    dialogs += Field<string>(box, "msgbox_text").Contains("one error") ? 1 : 0;
                     box.DialogResult = DialogResult.No;
                 }
                 FormMain main = Application.OpenForms.OfType<FormMain>().FirstOrDefault();
@@ -127,14 +120,14 @@ namespace EventAlbumMaker.Tests
         {
             using (FormMain main = new FormMain())
             {
-                Assert.True(Get<bool>(main, "iDemoVersion"));
-                ThumbnailBar pages = Get<ThumbnailBar>(main, "barPages");
+                Assert.True(Field<bool>(main, "iDemoVersion"));
+                ThumbnailBar pages = Field<ThumbnailBar>(main, "barPages");
                 Assert.False(pages.SaveAsEnabled || pages.UnlockEnabled);
-                Assert.False(((ToolStripMenuItem)main.MainMenuStrip.Items[0]).DropDownItems[Get<int>(main, "iUnlockMenuIndex")].Enabled);
+                Assert.False(((ToolStripMenuItem)main.MainMenuStrip.Items[0]).DropDownItems[Field<int>(main, "iUnlockMenuIndex")].Enabled);
             }
             using (FormAbout about = new FormAbout(true, new LicenceObject()))
             {
-                Assert.Equal("Demo version", Get<Label>(about, "lblDynSerialNumber").Text);
+                Assert.Equal("Demo version", Field<Label>(about, "lblDynSerialNumber").Text);
             }
         }
 
@@ -144,7 +137,7 @@ namespace EventAlbumMaker.Tests
             using (new FormMain())
             using (FormKeyboardShortcuts form = new FormKeyboardShortcuts())
             {
-                ListView list = Get<ListView>(form, "listViewShortcuts");
+                ListView list = Field<ListView>(form, "listViewShortcuts");
                 ListViewItem exit = list.Items.Cast<ListViewItem>().Single(i => i.Text == "Exit");
                 Assert.Equal("Alt+F4", exit.SubItems[1].Text);
                 Assert.Equal("Album", exit.Group.Header);
@@ -158,19 +151,19 @@ namespace EventAlbumMaker.Tests
             using (FormActivation form = new FormActivation(new LicenceObject()))
             {
                 form.Show();
-                Pixel.Controls.Notebook notebook = Get<Pixel.Controls.Notebook>(form, "notebook");
+                Pixel.Controls.Notebook notebook = Field<Pixel.Controls.Notebook>(form, "notebook");
                 Call(form, "btnStep0_LicenseActivation_Click", form, EventArgs.Empty);
                 Assert.Equal(new[] { "IncorrectSerialNumberError" }, Messages(() => Call(form, "btnStep1_Next_Click", form, EventArgs.Empty)));
-                Get<MaskedTextBox>(form, "tbSerialNumber").Text = "ABCDE12345FGHIJ67890";
+                Field<MaskedTextBox>(form, "tbSerialNumber").Text = "ABCDE12345FGHIJ67890";
                 Assert.Equal(new[] { "LicenseCodeGenerationError" }, Messages(() => Call(form, "btnStep1_Next_Click", form, EventArgs.Empty)));
-                Assert.Same(Get<object>(form, "notebookPage1"), notebook.SelectedPage);
+                Assert.Same(Field<object>(form, "notebookPage1"), notebook.SelectedPage);
 
                 // Behind the licence-code step: the activation code itself is checked and refused.
-                notebook.SelectedPage = Get<Pixel.Controls.NotebookPage>(form, "notebookPage4");
+                notebook.SelectedPage = Field<Pixel.Controls.NotebookPage>(form, "notebookPage4");
                 Assert.Equal(new[] { "IncorrectActivationCodeError" }, Messages(() => Call(form, "btnStep4_Next_Click", form, EventArgs.Empty)));
-                Get<MaskedTextBox>(form, "tbActCode").Text = "ABCDE12345FGHIJ67890KLMNO";
+                Field<MaskedTextBox>(form, "tbActCode").Text = "ABCDE12345FGHIJ67890KLMNO";
                 Assert.Equal(new[] { "IncorrectActivationCodeError" }, Messages(() => Call(form, "btnStep4_Next_Click", form, EventArgs.Empty)));
-                Assert.Same(Get<object>(form, "notebookPage4"), notebook.SelectedPage);
+                Assert.Same(Field<object>(form, "notebookPage4"), notebook.SelectedPage);
             }
         }
 
@@ -182,7 +175,7 @@ namespace EventAlbumMaker.Tests
                 form.Show();
                 Assert.Equal(new[] { "The license transfer was refused; the license stays on this computer." },
                     Messages(() => Call(form, "btnStep0_LicenseTransfer_Click", form, EventArgs.Empty)));
-                Assert.Same(Get<object>(form, "notebookPage0"), Get<Pixel.Controls.Notebook>(form, "notebook").SelectedPage);
+                Assert.Same(Field<object>(form, "notebookPage0"), Field<Pixel.Controls.Notebook>(form, "notebook").SelectedPage);
             }
         }
 

@@ -9,6 +9,7 @@ using PelsaNex.ImageProcessor;
 using PelsaNex.ImageProcessor.Bitmaps;
 using PelsaNex.Utils.Design;
 using Xunit;
+using static EventAlbumMaker.Tests.StartupTests;
 
 namespace EventAlbumMaker.Tests
 {
@@ -33,16 +34,6 @@ namespace EventAlbumMaker.Tests
                     core.Template.Add(path);
                 }
             return core;
-        }
-
-        private static T Field<T>(object form, string name)
-        {
-            for (Type t = form.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-                if (f != null) return (T)f.GetValue(form);
-            }
-            throw new MissingFieldException(name);
         }
 
         private static void PumpUntil(Func<bool> done)

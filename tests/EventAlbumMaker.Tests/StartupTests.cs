@@ -27,6 +27,17 @@ namespace EventAlbumMaker.Tests
             return file;
         }
 
+        /// <summary>A field of the object or of one of its base types, by name.</summary>
+        internal static T Field<T>(object form, string name)
+        {
+            for (Type t = form.GetType(); t != null; t = t.BaseType)
+            {
+                FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+                if (f != null) return (T)f.GetValue(form);
+            }
+            throw new MissingFieldException(name);
+        }
+
         [Fact]
         public void SettingsAreWrittenToTheConfigFileAndReadBackAtTheNextStart()
         {

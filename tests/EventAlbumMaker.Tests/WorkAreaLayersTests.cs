@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using PelsaNex.Controls.Imaging;
 using PelsaNex.ImageProcessor.Bitmaps;
 using Xunit;
+using static EventAlbumMaker.Tests.StartupTests;
 
 namespace EventAlbumMaker.Tests
 {
@@ -16,18 +17,13 @@ namespace EventAlbumMaker.Tests
 
         public WorkAreaLayersTests()
         {
-            Directory.CreateDirectory(iDir);
-            typeof(GlobalConfiguration).GetField("iConfigFileName", BindingFlags.NonPublic | BindingFlags.Static)
-                .SetValue(null, Path.Combine(iDir, "Lanbevia.config"));
-            GlobalConfiguration.Initialize();
+            StartupTests.UseConfigIn(Directory.CreateDirectory(iDir).FullName);
         }
         public void Dispose() { Directory.Delete(iDir, true); }
 
-        // An 8x6 PSD made by ImageMagick: Red (whole page), Green (4x3 at 1,1), Blue (3x2 at 4,3); null without ImageMagick.
+        // An 8x6 PSD made by ImageMagick: Red (whole page), Green (4x3 at 1,1), Blue (3x2 at 4,3).
         private string ThreeLayerPsd()
         {
-            if (!File.Exists("/usr/bin/convert"))
-                return null;
             string psd = Path.Combine(iDir, "page.psd");
             Process.Start(new ProcessStartInfo("/usr/bin/convert", string.Format(
                 "( -size 8x6 xc:red -set label Red ) ( -size 4x3 xc:lime -set label Green -repage +1+1 ) " +
@@ -36,16 +32,10 @@ namespace EventAlbumMaker.Tests
             return psd;
         }
 
-        private static T Field<T>(object o, string name)
-        {
-            return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
-        }
-
         [Fact]
         public void LayerMovedAndDeletedInTheLayersWindowChangesTheBitmap()
         {
             string psd = ThreeLayerPsd();
-            if (psd == null) return;
             using (BelrorelBitmap bmp = new BelrorelBitmap())
             using (FormLayers form = new FormLayers())
             {
@@ -75,7 +65,6 @@ namespace EventAlbumMaker.Tests
         public void NoLayerBeneathTheBottomOneDeselectsAndADeleteLeavesWindowAndPageOnOneLayer()
         {
             string psd = ThreeLayerPsd();
-            if (psd == null) return;
             using (FormMain main = new FormMain())
             {
                 main.LoadPageToWorkArea(psd);
@@ -99,7 +88,6 @@ namespace EventAlbumMaker.Tests
         public void BlendingChangesTheSelectedLayerInThePageViewAndDiscardRestoresIt()
         {
             string psd = ThreeLayerPsd();
-            if (psd == null) return;
             using (FormMain main = new FormMain())
             {
                 main.LoadPageToWorkArea(psd);
