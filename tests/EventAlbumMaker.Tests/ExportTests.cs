@@ -36,6 +36,15 @@ namespace EventAlbumMaker.Tests
             return core;
         }
 
+        /// <summary>Adds a 60x40 PSD page, written to psd, as the album's third page and gives its stored file.</summary>
+        private static string AddPsdPage(CoreControl core, string psd)
+        {
+            using (Bitmap page = new Bitmap(60, 40))
+                BelrorelBitmap.CreateFromDotNetBitmapWrapper(new DotNetBitmapWrapper(page), BelrorelPixelFormat.Format24bppRgb).SaveToFile(psd);
+            core.Template.Add(psd);
+            return core.PageFiles[2];
+        }
+
         private static void PumpUntil(Func<bool> done)
         {
             DateTime end = DateTime.Now.AddSeconds(30);
@@ -134,11 +143,8 @@ namespace EventAlbumMaker.Tests
         public void PageEditedInTheImageEditorComesBackIntoTheEncryptedCopy()
         {
             CoreControl core = AlbumOfTwoPages(true, out string outDir);
-            string psd = Path.Combine(outDir, "page.psd");
-            using (Bitmap page = new Bitmap(60, 40))
-                BelrorelBitmap.CreateFromDotNetBitmapWrapper(new DotNetBitmapWrapper(page), BelrorelPixelFormat.Format24bppRgb).SaveToFile(psd);
-            core.Template.Add(psd);
-            string album = core.Project.ProjectDir + @"\Trip.Evnedex", stored = core.PageFiles[2], plain = stored.Substring(0, stored.Length - Save.ENCRYPTED.Length);
+            string psd = Path.Combine(outDir, "page.psd"), stored = AddPsdPage(core, psd), plain = stored.Substring(0, stored.Length - Save.ENCRYPTED.Length);
+            string album = core.Project.ProjectDir + @"\Trip.Evnedex";
             core.ProjectClose();
             using (FormMain main = new FormMain())
             {
@@ -170,11 +176,7 @@ namespace EventAlbumMaker.Tests
         public void APageStillBeingWrittenGoesIntoTheEncryptedCopyOnlyWhenWhole()
         {
             CoreControl core = AlbumOfTwoPages(true, out string outDir);
-            string psd = Path.Combine(outDir, "page.psd");
-            using (Bitmap bitmap = new Bitmap(60, 40))
-                BelrorelBitmap.CreateFromDotNetBitmapWrapper(new DotNetBitmapWrapper(bitmap), BelrorelPixelFormat.Format24bppRgb).SaveToFile(psd);
-            core.Template.Add(psd);
-            string stored = core.PageFiles[2], plain = stored.Substring(0, stored.Length - Save.ENCRYPTED.Length);
+            string psd = Path.Combine(outDir, "page.psd"), stored = AddPsdPage(core, psd), plain = stored.Substring(0, stored.Length - Save.ENCRYPTED.Length);
             byte[] page = File.ReadAllBytes(psd);
             var taken = new System.Collections.Concurrent.ConcurrentQueue<int>();
             core.EncryptAndSave += (src, dest) => taken.Enqueue(File.ReadAllBytes(src).Length);
