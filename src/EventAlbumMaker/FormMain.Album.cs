@@ -86,7 +86,7 @@ namespace EventAlbumMaker
             }
         }
 
-        /// <summary>The bar's Add: files chosen are copied into the album (and its backup) at the end of the bar's list.</summary>
+        /// <summary>The bar's Add: files chosen are copied into the album at the end of the bar's list; a name already there is left out.</summary>
         private void AddFilesToAlbum(ThumbnailBar bar)
         {
             if (iCore == null)
@@ -98,9 +98,9 @@ namespace EventAlbumMaker
                 if (d.ShowDialog(this) != DialogResult.OK)
                     return;
                 foreach (string file in d.FileNames)
-                    if (bar.ConnectionType == 0) iCore.Picture.Insert(iCore.Picture.iPictureList.Count, file);
-                    else if (bar.ConnectionType == 1) iCore.Ornament.Insert(iCore.Ornament.iOrnamentList.Count, file);
-                    else iCore.Template.Insert(iCore.Template.iTemplateList.Count, file);
+                    if (bar.ConnectionType == 0) iCore.Picture.Add(file);
+                    else if (bar.ConnectionType == 1) iCore.Ornament.Add(file);
+                    else iCore.Template.Add(file);
             }
             iCore.Project.ProjectChanged = true;
             bar.ReloadFromCore(null);
@@ -165,6 +165,12 @@ namespace EventAlbumMaker
             get { return iCore.Project.ProjectDir + @"\" + iCore.Project.ProjectName + ".Evnedex"; }
         }
 
+        /// <summary>A name the album's folder and file can take (New album and Album properties).</summary>
+        internal static bool IsAlbumName(string name)
+        {
+            return name.IndexOfAny(Path.GetInvalidFileNameChars()) < 0;
+        }
+
         private void NewAlbum()
         {
             using (Form f = new Form { Text = "New album", FormBorderStyle = FormBorderStyle.FixedDialog, MaximizeBox = false, MinimizeBox = false,
@@ -187,7 +193,7 @@ namespace EventAlbumMaker
                 f.AcceptButton = btnOK;
                 f.CancelButton = btnCancel;
                 string name = tbName.Text;
-                if (f.ShowDialog(this) != DialogResult.OK || (name = tbName.Text.Trim()).Length == 0 || name.IndexOfAny(Path.GetInvalidFileNameChars()) >= 0)
+                if (f.ShowDialog(this) != DialogResult.OK || (name = tbName.Text.Trim()).Length == 0 || !IsAlbumName(name))
                     return;
                 string dir = tbFolder.Text.TrimEnd('\\', '/') + @"\" + name;
                 if (File.Exists(dir + @"\" + name + ".Evnedex"))

@@ -93,11 +93,19 @@ namespace EventAlbumMaker
         internal void LoadPageToWorkArea(string path)
         {
             BelrorelBitmap page = new BelrorelBitmap();
-            if (File.Exists(path + Save.ENCRYPTED))
-                using (Stream stream = Decryptor.LoadAndDecrypt(path + Save.ENCRYPTED))
-                    page.LoadFromStream(stream, path, null);
-            else
-                page.LoadFromFile(path);
+            try
+            {
+                if (File.Exists(path + Save.ENCRYPTED))
+                    using (Stream stream = Decryptor.LoadAndDecrypt(path + Save.ENCRYPTED))
+                        page.LoadFromStream(stream, path, null);
+                else
+                    page.LoadFromFile(path);
+            }
+            catch (InvalidDataException)
+            {
+                MessageBox.Show(this, "The page " + path + " could not be opened.", Text);
+                return;
+            }
             ShowInWorkArea(path, page);
         }
 

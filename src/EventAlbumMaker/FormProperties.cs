@@ -69,13 +69,19 @@ namespace EventAlbumMaker
         }
         
         /// <summary>
-        /// OK writes name, description, author, e-mail and the resize flag to the album.
+        /// OK writes name, description, author, e-mail and the resize flag to the album; a name it cannot be saved under is refused.
         /// </summary>
         private void button1_Click(object sender, EventArgs e)
         {
             if (coreLink == null)
                 return;
             PelsaNex.Controls.Containers.CoreControl.cProject p = coreLink.Project;
+            if (!FormMain.IsAlbumName(tbProjectName.Text.Trim()))
+            {
+                MessageBox.Show(this, "The album cannot be saved under this name.", Text);
+                this.DialogResult = DialogResult.None;
+                return;
+            }
             if (tbProjectName.Text.Trim().Length > 0)
                 p.ProjectName = tbProjectName.Text.Trim();
             p.ProjectDescription = rtbProjectDescription.Text;

@@ -1,6 +1,8 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Threading;
+using System.Windows.Forms;
 using PelsaNex.Controls.Containers;
 using PelsaNex.Utils.Design;
 using Xunit;
@@ -92,6 +94,85 @@ namespace EventAlbumMaker.Tests
             Assert.True(seen.WaitOne(10000));
             Assert.Contains(core.Picture.iPictureList, x => x.File_Name == "new.jpg");
             core.ProjectClose();
+        }
+
+        [Fact]
+        public void AFileWrittenIntoAnEmptyAlbumFolderIsListedAndReported()
+        {
+            CoreControl core = NewAlbum(out string dir, out string src);
+            ManualResetEvent seen = new ManualResetEvent(false);
+            core.PictureChanged += (s, e) => { if ((e as CoreControl.CoreEventArgs)?.ForceReloadFilePaths == "new.jpg") seen.Set(); };
+            NewFile(Path.Combine(dir, "Pictures"), "new.jpg", 10);
+            Assert.True(seen.WaitOne(10000));
+            Assert.Equal(new[] { "new.jpg" }, core.Picture.iPictureList.ConvertAll(x => x.File_Name));
+            core.ProjectClose();
+        }
+
+        [Fact]
+        public void OrnamentsOfAnEncryptedAlbumStayListed()
+        {
+            CoreControl core = NewAlbum(out string dir, out string src, encrypted: true);
+            core.Ornament.Add(NewFile(src, "star.png", 11));
+            core.Ornament.CreateFileDataList();
+            Assert.False(core.Ornament.iOrnamentList[0].IsDeleted);
+            core.ProjectClose();
+        }
+
+        [Fact]
+        public void PropertiesRefuseANameTheAlbumCannotBeSavedUnder()
+        {
+            CoreControl core = NewAlbum(out string dir, out string src);
+            using (FormProperties form = new FormProperties { coreLink = core })
+            {
+                form.Show();
+                ExportTests.Field<TextBox>(form, "tbProjectName").Text = "Holiday/2026";
+                Assert.Single(ApplicationMenuTests.Messages(() => ExportTests.Field<Button>(form, "btnOK").PerformClick()));
+                Assert.Equal(DialogResult.None, form.DialogResult);
+            }
+            Assert.Equal("Trip", core.Project.ProjectName);
+            core.ProjectClose();
+        }
+
+        [Fact]
+        public void AFileAddedTwiceIsListedOnce()
+        {
+            CoreControl core = NewAlbum(out string dir, out string src);
+            string red = NewFile(src, "red.jpg", 12);
+            core.ProjectClose();
+            StartupTests.UseConfigIn(src);
+            using (FormMain main = new FormMain())
+            {
+                main.OpenAlbum(Path.Combine(dir, "Trip.Evnedex"));
+                object bar = ExportTests.Field<object>(main, "barPictures");
+                for (int i = 0; i < 2; i++)
+                    using (var timer = new System.Windows.Forms.Timer { Interval = 50 })
+                    {
+                        // the user types the file's path into the file dialog and presses Open
+                        timer.Tick += (s, e) =>
+                        {
+                            foreach (Form f in Application.OpenForms.Cast<Form>().Where(x => x.GetType().Name == "DialogForm").ToList())
+                            {
+                                object dialog = ExportTests.Field<object>(f, "owner");
+                                ExportTests.Field<ComboBox>(dialog, "fileNameComboBox").Text = red;
+                                ExportTests.Field<Button>(dialog, "openSaveButton").PerformClick();
+                            }
+                        };
+                        timer.Start();
+                        typeof(FormMain).GetMethod("AddFilesToAlbum", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(main, new[] { bar });
+                    }
+                Assert.Equal(new[] { "red.jpg" }, main.Core.Picture.iPictureList.ConvertAll(x => x.File_Name));
+                main.CloseAlbum();
+            }
+        }
+
+        [Fact]
+        public void ADamagedPageGivesAMessage()
+        {
+            string dir = StartupTests.TempDir();
+            NewFile(dir, "page.psd" + Save.ENCRYPTED, 13);
+            StartupTests.UseConfigIn(dir);
+            using (FormMain main = new FormMain())
+                Assert.Single(ApplicationMenuTests.Messages(() => main.LoadPageToWorkArea(Path.Combine(dir, "page.psd"))));
         }
 
         [Fact]

@@ -43,7 +43,7 @@ namespace EventAlbumMaker.Tests
         /// <summary>
         /// Runs action and gives the texts of the message boxes it shows (each one is closed).
         /// </summary>
-        private static List<string> Messages(Action action)
+        internal static List<string> Messages(Action action)
         {
             List<string> messages = new List<string>();
             Timer timer = new Timer { Interval = 50 };

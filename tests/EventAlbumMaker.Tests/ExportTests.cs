@@ -35,7 +35,7 @@ namespace EventAlbumMaker.Tests
             return core;
         }
 
-        private static T Field<T>(object form, string name)
+        internal static T Field<T>(object form, string name)
         {
             for (Type t = form.GetType(); t != null; t = t.BaseType)
             {

@@ -1551,7 +1551,7 @@ namespace PelsaNex.Controls.Containers
                 {
                     foreach (cSingleElement currEle in iOrnamentList)
                     {
-                        string filePath = Info.ProjectDir + "\\" + Info.CatName + "\\" + currEle.File_Name;
+                        string filePath = Info.ProjectDir + "\\" + Info.CatName + "\\" + currEle.File_Name + (Save.EncryptionOn(Info.ProjectDir) ? Save.ENCRYPTED : "");
 
                         if (currEle.ExtFile && !File.Exists(filePath))
                         {
@@ -2417,13 +2417,6 @@ namespace PelsaNex.Controls.Containers
                 return;
             }
 
-            if (VcsInfo.InProject == 0 && !restoreFileFromBackup)
-            {
-                VcsInfo.InProject = -1;
-
-                return;
-            }
-
             #endregion FILTERING
 
             //plain copy written after the encrypted one (image editor): back into the encrypted copy the album reads,
@@ -2458,16 +2451,16 @@ namespace PelsaNex.Controls.Containers
                 using (iPointPicList.AutoLock())
                 if (!iPointPicList.Exists(x => x.File_Name.Equals(iFile)))
                 {
-                    cSingleElement iTempSingEleAdditional = new cSingleElement();
+                    cSingleElement iTempSingEleAdditional = new cSingleElement(), first = iPointPicList.Count > 0 ? iPointPicList[0] : new cSingleElement { PicturesUsedOnList = new List<string>() };
 
                     iTempSingEleAdditional.File_Name = iFile;
-                    iTempSingEleAdditional.File_Orginal_Path = iPointPicList[0].File_Orginal_Path;
+                    iTempSingEleAdditional.File_Orginal_Path = first.File_Orginal_Path;
                     iTempSingEleAdditional.IsFile_Backup = true;
                     iTempSingEleAdditional.File_Backup_Name = iDir + @"\" + iFile;
 
-                    iTempSingEleAdditional.InUse = iPointPicList[0].InUse;   //ile razy item jest uzyty
-                    iTempSingEleAdditional.InUsePrevious = iPointPicList[0].InUsePrevious;//poprzedni stan item'a uzyte czased w projekcie
-                    iTempSingEleAdditional.PicturesUsedOnList = iPointPicList[0].PicturesUsedOnList;    //np na jakiej stronie jest uzyty
+                    iTempSingEleAdditional.InUse = first.InUse;   //ile razy item jest uzyty
+                    iTempSingEleAdditional.InUsePrevious = first.InUsePrevious;//poprzedni stan item'a uzyte czased w projekcie
+                    iTempSingEleAdditional.PicturesUsedOnList = first.PicturesUsedOnList;    //np na jakiej stronie jest uzyty
                     iPointPicList.Add(iTempSingEleAdditional);
                 }
             }
