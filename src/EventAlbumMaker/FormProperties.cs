@@ -45,6 +45,7 @@ namespace EventAlbumMaker
         {
             InitializeComponent();
             this.Load += new EventHandler(this.PropertiesForm_Activated); //bez menedzera okien Activated nie przychodzi
+            this.FormClosing += (s, e) => e.Cancel |= DialogResult == DialogResult.OK && !FormMain.IsAlbumName(tbProjectName.Text.Trim()); //Mono closes on DialogResult OK, before Click refuses the name
 
             return;
         }

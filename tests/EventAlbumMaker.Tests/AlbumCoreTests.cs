@@ -145,9 +145,10 @@ namespace EventAlbumMaker.Tests
                 main.OpenAlbum(Path.Combine(dir, "Trip.Evnedex"));
                 object bar = ExportTests.Field<object>(main, "barPictures");
                 for (int i = 0; i < 2; i++)
-                    using (var timer = new System.Windows.Forms.Timer { Interval = 50 })
+                    using (var timer = new System.Windows.Forms.Timer { Interval = 1000 })
                     {
-                        // the user types the file's path into the file dialog and presses Open
+                        // the user types the file's path into the file dialog and presses Open (once Mono's dialog
+                        // has drawn the folder's thumbnails: closing it meanwhile can hang)
                         timer.Tick += (s, e) =>
                         {
                             foreach (Form f in Application.OpenForms.Cast<Form>().Where(x => x.GetType().Name == "DialogForm").ToList())
