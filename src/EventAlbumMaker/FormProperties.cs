@@ -45,6 +45,7 @@ namespace EventAlbumMaker
         {
             InitializeComponent();
             this.Load += new EventHandler(this.PropertiesForm_Activated); //bez menedzera okien Activated nie przychodzi
+            this.FormClosing += (s, e) => e.Cancel |= DialogResult == DialogResult.OK && !FormMain.IsAlbumName(tbProjectName.Text.Trim()); //Mono closes on DialogResult OK, before Click refuses the name
 
             return;
         }
@@ -69,13 +70,19 @@ namespace EventAlbumMaker
         }
         
         /// <summary>
-        /// OK writes name, description, author, e-mail and the resize flag to the album.
+        /// OK writes name, description, author, e-mail and the resize flag to the album; a name it cannot be saved under is refused.
         /// </summary>
         private void button1_Click(object sender, EventArgs e)
         {
             if (coreLink == null)
                 return;
             PelsaNex.Controls.Containers.CoreControl.cProject p = coreLink.Project;
+            if (!FormMain.IsAlbumName(tbProjectName.Text.Trim()))
+            {
+                MessageBox.Show(this, "The album cannot be saved under this name.", Text);
+                this.DialogResult = DialogResult.None;
+                return;
+            }
             if (tbProjectName.Text.Trim().Length > 0)
                 p.ProjectName = tbProjectName.Text.Trim();
             p.ProjectDescription = rtbProjectDescription.Text;

@@ -1,6 +1,8 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Threading;
+using System.Windows.Forms;
 using PelsaNex.Controls.Containers;
 using PelsaNex.Utils.Design;
 using Xunit;
@@ -95,6 +97,65 @@ namespace EventAlbumMaker.Tests
         }
 
         [Fact]
+        public void AFileWrittenIntoAnEmptyAlbumFolderIsListedAndReported()
+        {
+            CoreControl core = NewAlbum(out string dir, out string src);
+            ManualResetEvent seen = new ManualResetEvent(false);
+            core.PictureChanged += (s, e) => { if ((e as CoreControl.CoreEventArgs)?.ForceReloadFilePaths == "new.jpg") seen.Set(); };
+            NewFile(Path.Combine(dir, "Pictures"), "new.jpg", 10);
+            Assert.True(seen.WaitOne(10000));
+            Assert.Equal(new[] { "new.jpg" }, core.Picture.iPictureList.ConvertAll(x => x.File_Name));
+            core.ProjectClose();
+        }
+
+        [Fact]
+        public void OrnamentsOfAnEncryptedAlbumStayListed()
+        {
+            CoreControl core = NewAlbum(out string dir, out string src, encrypted: true);
+            core.Ornament.Add(NewFile(src, "star.png", 11));
+            core.Ornament.CreateFileDataList();
+            Assert.False(core.Ornament.iOrnamentList[0].IsDeleted);
+            core.ProjectClose();
+        }
+
+        [Fact]
+        public void PropertiesRefuseANameTheAlbumCannotBeSavedUnder()
+        {
+            CoreControl core = NewAlbum(out string dir, out string src);
+            using (FormProperties form = new FormProperties { coreLink = core })
+            {
+                form.Show();
+                StartupTests.Field<TextBox>(form, "tbProjectName").Text = "Holiday/2026";
+                Assert.Single(ApplicationMenuTests.Messages(() => StartupTests.Field<Button>(form, "btnOK").PerformClick()));
+                Assert.Equal(DialogResult.None, form.DialogResult);
+            }
+            Assert.Equal("Trip", core.Project.ProjectName);
+            core.ProjectClose();
+        }
+
+        [Fact]
+        public void AFileAddedTwiceIsListedOnce()
+        {
+            CoreControl core = NewAlbum(out string dir, out string src);
+            string red = NewFile(src, "red.jpg", 12);
+            core.Picture.Add(red);
+            core.Picture.Add(NewFile(src, "red.jpg", 13));   // the Add menu's path (FormMain.AddFilesToAlbum)
+            Assert.Equal(new[] { "red.jpg" }, core.Picture.iPictureList.ConvertAll(x => x.File_Name));
+            Assert.Equal(1012, new FileInfo(Path.Combine(dir, "Pictures", "red.jpg")).Length);
+            core.ProjectClose();
+        }
+
+        [Fact]
+        public void ADamagedPageGivesAMessage()
+        {
+            string dir = StartupTests.TempDir();
+            NewFile(dir, "page.psd" + Save.ENCRYPTED, 13);
+            StartupTests.UseConfigIn(dir);
+            using (FormMain main = new FormMain())
+                Assert.Single(ApplicationMenuTests.Messages(() => main.LoadPageToWorkArea(Path.Combine(dir, "page.psd"))));
+        }
+
+        [Fact]
         public void AFileWrittenIntoTheBackupFolderIsNotListedAsAPicture()
         {
             CoreControl core = NewAlbum(out string dir, out string src);
@@ -110,12 +171,25 @@ namespace EventAlbumMaker.Tests
         [Fact]
         public void AThumbnailThatFailedToLoadIsLoadedAgainWhenItsFileChanges()
         {
-            var bar = new PelsaNex.Controls.Imaging.ThumbnailBar();
-            bar.FileDataList = new System.Collections.Generic.List<CoreControl.FileData> { new CoreControl.FileData { FilePath = "a.jpg" } };
-            var bufor = new PelsaNex.Controls.Imaging.ThumbnailBar.ThumbnailBufor(bar);
-            bufor.GetBitmap("a.jpg").FileError = true;   // read while the outside program was still writing it
-            Assert.True(bufor.ReloadBitmap("a.jpg"));
-            Assert.False(bufor.GetBitmap("a.jpg").FileError);
+            CoreControl core = NewAlbum(out string dir, out string src);
+            core.Picture.Insert(0, NewFile(src, "a.jpg", 7));   // read while the outside program was still writing it
+            core.ProjectSave();
+            core.ProjectClose();
+            StartupTests.UseConfigIn(src);
+            using (FormMain main = new FormMain())
+            {
+                main.Show();
+                main.OpenAlbum(Path.Combine(dir, "Trip.Evnedex"));
+                var bar = StartupTests.Field<PelsaNex.Controls.Imaging.ThumbnailBar>(main, "barPictures");
+                var bufor = StartupTests.Field<PelsaNex.Controls.Imaging.ThumbnailBar.ThumbnailBufor>(bar, "iThumbnailBufor");
+                string path = bar.FileDataList[0].FilePath;
+                Func<bool, bool> loaded = error => { for (DateTime end = DateTime.Now.AddSeconds(10); DateTime.Now < end; Application.DoEvents()) if (error ? bufor.GetBitmap(path).FileError : bufor.GetBitmap(path).bmp != null) return true; return false; };
+                Assert.True(loaded(true));
+                using (var picture = new System.Drawing.Bitmap(30, 20))
+                    picture.Save(Path.Combine(dir, "Pictures", "a.jpg"), System.Drawing.Imaging.ImageFormat.Jpeg);   // the program has written it whole
+                Assert.True(loaded(false));
+                main.CloseAlbum();
+            }
         }
     }
 }
