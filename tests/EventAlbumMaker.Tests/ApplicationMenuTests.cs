@@ -15,11 +15,11 @@ namespace EventAlbumMaker.Tests
 {
     public class ApplicationMenuTests : IDisposable
     {
-        private readonly string iFolder = Path.Combine(Path.GetTempPath(), "eam-appmenu-" + Guid.NewGuid().ToString("N"));
+        private readonly string iFolder = TempDir();
 
         public ApplicationMenuTests()
         {
-            StartupTests.UseConfigIn(Directory.CreateDirectory(iFolder).FullName);
+            UseConfigIn(iFolder);
             Localization.SelectLanguage("English");
         }
 

@@ -11,15 +11,14 @@ using static EventAlbumMaker.Tests.StartupTests;
 
 namespace EventAlbumMaker.Tests
 {
-    public class WorkAreaLayersTests : IDisposable
+    public class WorkAreaLayersTests
     {
-        private readonly string iDir = Path.Combine(Path.GetTempPath(), "eam-wa-" + Guid.NewGuid().ToString("N"));
+        private readonly string iDir = TempDir();
 
         public WorkAreaLayersTests()
         {
-            StartupTests.UseConfigIn(Directory.CreateDirectory(iDir).FullName);
+            UseConfigIn(iDir);
         }
-        public void Dispose() { Directory.Delete(iDir, true); }
 
         // An 8x6 PSD made by ImageMagick: Red (whole page), Green (4x3 at 1,1), Blue (3x2 at 4,3).
         private string ThreeLayerPsd()
