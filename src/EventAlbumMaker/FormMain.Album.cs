@@ -71,7 +71,8 @@ namespace EventAlbumMaker
         /// </summary>
         private Stream ThumbnailStream(string path)
         {
-            Stream stream = File.Exists(path + Save.ENCRYPTED) ? Decryptor.LoadAndDecrypt(path + Save.ENCRYPTED) : File.OpenRead(path);
+            string stored = StoredFile(path);
+            Stream stream = stored != path ? Decryptor.LoadAndDecrypt(stored) : File.OpenRead(path);
             if (Path.GetExtension(path).ToLower() != ".psd")
                 return stream;
             using (stream)
@@ -162,7 +163,7 @@ namespace EventAlbumMaker
 
         private string AlbumFilePath
         {
-            get { return iCore.Project.ProjectDir + @"\" + iCore.Project.ProjectName + ".Evnedex"; }
+            get { return iCore.FileName; }
         }
 
         /// <summary>A name the album's folder and file can take (New album and Album properties).</summary>

@@ -91,11 +91,11 @@ namespace EventAlbumMaker
         /// </summary>
         internal void EditInImageEditor(string pagePath)
         {
-            string file = pagePath;
-            if (File.Exists(pagePath + Save.ENCRYPTED))
-                File.WriteAllBytes(file, Save.Decrypt(File.ReadAllBytes(pagePath + Save.ENCRYPTED)));
-            Process.Start(GlobalConfiguration.AdobePhotoshopPath, "\"" + file + "\"");
-            new FormExportingToPhotoshop(Path.GetFileName(file)).Show(this);
+            string stored = StoredFile(pagePath);
+            if (stored != pagePath)
+                File.WriteAllBytes(pagePath, Save.Decrypt(File.ReadAllBytes(stored)));
+            Process.Start(GlobalConfiguration.AdobePhotoshopPath, "\"" + pagePath + "\"");
+            new FormExportingToPhotoshop(Path.GetFileName(pagePath)).Show(this);
         }
 
         /// <summary>Picture bar, "send to lab": the sender gets the file (an encrypted album's as a decrypted copy in the temporary folder) and the wait window stays until it is done.</summary>

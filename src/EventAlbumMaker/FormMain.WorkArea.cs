@@ -6,7 +6,6 @@ using PelsaNex.Controls.Forms;
 using PelsaNex.Controls.Imaging;
 using PelsaNex.ImageProcessor.Bitmaps;
 using PelsaNex.Utils.Actions;
-using PelsaNex.Utils.Design;
 
 namespace EventAlbumMaker
 {
@@ -92,14 +91,10 @@ namespace EventAlbumMaker
         /// </summary>
         internal void LoadPageToWorkArea(string path)
         {
-            BelrorelBitmap page = new BelrorelBitmap();
+            BelrorelBitmap page;
             try
             {
-                if (File.Exists(path + Save.ENCRYPTED))
-                    using (Stream stream = Decryptor.LoadAndDecrypt(path + Save.ENCRYPTED))
-                        page.LoadFromStream(stream, path, null);
-                else
-                    page.LoadFromFile(path);
+                page = ImageProcess.MagicResize(StoredFile(path), Core, true);
             }
             catch (InvalidDataException)
             {
@@ -230,8 +225,8 @@ namespace EventAlbumMaker
                 status.StatusText = "Saving " + Path.GetFileName(iWorkAreaPagePath) + "...";
                 status.Show(this);
                 status.Refresh();
-                string target = iWorkAreaPagePath + Save.ENCRYPTED;
-                if (File.Exists(target))
+                string target = StoredFile(iWorkAreaPagePath);
+                if (target != iWorkAreaPagePath)
                 {
                     DateTime written = File.GetLastWriteTimeUtc(target), started = DateTime.Now;
                     SavePageThread.SetParams(page, target, format, false, System.Threading.ThreadPriority.Normal);
