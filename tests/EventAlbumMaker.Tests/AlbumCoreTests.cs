@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using PelsaNex.Controls.Containers;
@@ -183,11 +182,10 @@ namespace EventAlbumMaker.Tests
                 var bar = StartupTests.Field<PelsaNex.Controls.Imaging.ThumbnailBar>(main, "barPictures");
                 var bufor = StartupTests.Field<PelsaNex.Controls.Imaging.ThumbnailBar.ThumbnailBufor>(bar, "iThumbnailBufor");
                 string path = bar.FileDataList[0].FilePath;
-                Func<bool, bool> loaded = error => { for (DateTime end = DateTime.Now.AddSeconds(10); DateTime.Now < end; Application.DoEvents()) if (error ? bufor.GetBitmap(path).FileError : bufor.GetBitmap(path).bmp != null) return true; return false; };
-                Assert.True(loaded(true));
+                StartupTests.PumpUntil(() => bufor.GetBitmap(path).FileError);
                 using (var picture = new System.Drawing.Bitmap(30, 20))
                     picture.Save(Path.Combine(dir, "Pictures", "a.jpg"), System.Drawing.Imaging.ImageFormat.Jpeg);   // the program has written it whole
-                Assert.True(loaded(false));
+                StartupTests.PumpUntil(() => bufor.GetBitmap(path).bmp != null);
                 main.CloseAlbum();
             }
         }

@@ -45,14 +45,6 @@ namespace EventAlbumMaker.Tests
             return core.PageFiles[2];
         }
 
-        private static void PumpUntil(Func<bool> done)
-        {
-            DateTime end = DateTime.Now.AddSeconds(30);
-            while (!done() && DateTime.Now < end)
-                Application.DoEvents();
-            Assert.True(done());
-        }
-
         /// <summary>Whether the editor has written the whole edited page: a read that fails or a file that does not load to its end is "not yet".</summary>
         private static bool EditedWhole(string file, byte[] before)
         {

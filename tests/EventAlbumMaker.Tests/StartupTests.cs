@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Windows.Forms;
 using System.Reflection;
 using PelsaNex.Lng;
 using PelsaNex.Utils.Debugging;
@@ -36,6 +37,15 @@ namespace EventAlbumMaker.Tests
                 if (f != null) return (T)f.GetValue(form);
             }
             throw new MissingFieldException(name);
+        }
+
+        /// <summary>Runs the message loop until done holds, 30 seconds at most, and asserts it.</summary>
+        internal static void PumpUntil(Func<bool> done)
+        {
+            DateTime end = DateTime.Now.AddSeconds(30);
+            while (!done() && DateTime.Now < end)
+                Application.DoEvents();
+            Assert.True(done());
         }
 
         [Fact]
