@@ -280,6 +280,18 @@ namespace EventAlbumMaker.Tests
                 using (DotNetBitmapWrapper flat = bmp.AsDotNetBitmapWrapper())
                     AssertRgb(0, 0, 255, flat.GetPixel(3, 0));
             }
+            // Colour ink under black keeps 1 - k/255 of itself, in the layer as in the composite.
+            Run("/usr/bin/convert", string.Format("-size 20x10 xc:cmyk(100,0,0,50) -size 20x10 xc:cmyk(0,150,60,100) +append -depth 8 {0}", PathOf("mix.psd")));
+            using (var bmp = new BelrorelBitmap())
+            {
+                bmp.LoadFromFile(PathOf("mix.psd"));
+                using (DotNetBitmapWrapper flat = bmp.AsDotNetBitmapWrapper())
+                    foreach (int x in new[] { 5, 30 })
+                    {
+                        Color layer = LayerPixel(bmp, 0, x, 5), composite = flat.GetPixel(x, 5);
+                        Assert.True(Math.Abs(layer.R - composite.R) <= 1 && Math.Abs(layer.G - composite.G) <= 1 && Math.Abs(layer.B - composite.B) <= 1, layer + " / " + composite);
+                    }
+            }
             int w, h;
             using (DotNetBitmapWrapper thumb = new PsdFile().LoadThumbnail(PathOf("cmyk.psd"), out w, out h))
                 AssertRgb(255, 0, 0, thumb.GetPixel(0, 0));

@@ -1097,9 +1097,9 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
 
                   PixelData curByte;
                   curByte.Alpha = alpha != null ? alpha[index] : (byte) 255;
-                  curByte.Red   = (byte)(255.0f - Math.Min(255.0f, (byte)~cyan[index] * (1.0f - (k >= 1.0f ? 1.0f - k / 255.0f: 0.0f)) + k));
-                  curByte.Green = (byte)(255.0f - Math.Min(255.0f, (byte)~magenta[index] * (1.0f - (k >= 1.0f ? 1.0f - k / 255.0f: 0.0f)) + k));
-                  curByte.Blue  = (byte)(255.0f - Math.Min(255.0f, (byte)~yellow[index] * (1.0f - (k >= 1.0f ? 1.0f - k / 255.0f: 0.0f)) + k));
+                  curByte.Red   = (byte)(255.0f - Math.Min(255.0f, (byte)~cyan[index] * (1.0f - k / 255.0f) + k));
+                  curByte.Green = (byte)(255.0f - Math.Min(255.0f, (byte)~magenta[index] * (1.0f - k / 255.0f) + k));
+                  curByte.Blue  = (byte)(255.0f - Math.Min(255.0f, (byte)~yellow[index] * (1.0f - k / 255.0f) + k));
                   bd.SetPixel(x, y, ToColor(curByte));
                 }
             }
