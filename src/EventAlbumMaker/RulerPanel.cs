@@ -95,6 +95,10 @@ namespace EventAlbumMaker
                 {
                     components.Dispose();
                 }
+                if (iNumbersFont != null)
+                {
+                    iNumbersFont.Dispose();
+                }
             }
             base.Dispose(disposing);
         }
@@ -236,7 +240,8 @@ namespace EventAlbumMaker
         {
             Graphics gr = pevent.Graphics;
 
-            iNumbersFont = new Font(FontFamily.GenericMonospace, 6.0f);
+            if (iNumbersFont == null)
+                iNumbersFont = new Font(FontFamily.GenericMonospace, 6.0f);
 
             Color color = Color.LightGoldenrodYellow;
 
@@ -290,7 +295,7 @@ namespace EventAlbumMaker
                 }
 
                 // The red line marks the mouse position. DrawMouseMarkers clips that position to
-                // 0..580.
+                // the ruler's length.
                 if (iMouseX >= 0)
                 {
                     gr.DrawLine(Pens.Red, iMouseX, -1, iMouseX, this.Height);
@@ -431,8 +436,8 @@ namespace EventAlbumMaker
         }
 
         /// <summary>
-        /// Marker-only mode is set for this call only and restored in finally. Only the top
-        /// 10-pixel strip is invalidated.
+        /// Marker-only mode is set for this call only and restored in finally. The whole ruler is
+        /// invalidated, so the old marker line goes wherever it was.
         /// </summary>
         internal void DrawMouseMarkers(int x, int y)
         {
@@ -444,10 +449,10 @@ namespace EventAlbumMaker
 
                 Point calcPoint = CalcXYPos();
 
-                iMouseX = BelrorelMaths.Clip(x - calcPoint.X, 0, 580);
-                iMouseY = BelrorelMaths.Clip(y - calcPoint.Y, 0, 580);
+                iMouseX = BelrorelMaths.Clip(x - calcPoint.X, 0, this.Width);
+                iMouseY = BelrorelMaths.Clip(y - calcPoint.Y, 0, this.Height);
 
-                this.Invalidate(new Rectangle(0, 0, this.Width, 10));
+                this.Invalidate();
             }
             finally
             {

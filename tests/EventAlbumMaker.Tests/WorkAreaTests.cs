@@ -1,5 +1,8 @@
+using System.Drawing;
 using System.Reflection;
+using System.Windows.Forms;
 using Xunit;
+using static EventAlbumMaker.Tests.StartupTests;
 
 namespace EventAlbumMaker.Tests
 {
@@ -22,6 +25,24 @@ namespace EventAlbumMaker.Tests
             Assert.Equal(1.27, Ruler(RulerUnits.Metric, 200, 0).CalcPositionInUnit(100), 6);
             // Scrolled by 100 image pixels: the ruler's start shows one inch.
             Assert.Equal(1.0, Ruler(RulerUnits.Inches, 100, 100).CalcPositionInUnit(0), 6);
+        }
+
+        [Fact]
+        public void RulerRepaintKeepsItsNumbersFontAndTheMarkerFollowsTheMouseAlongTheWholeRuler()
+        {
+            RulerPanel ruler = Ruler(RulerUnits.Metric, 100, 0);
+            ruler.Width = 1000;
+            MethodInfo paint = typeof(RulerPanel).GetMethod("OnPaintBackground", BindingFlags.NonPublic | BindingFlags.Instance);
+            using (Bitmap b = new Bitmap(ruler.Width, ruler.Height))
+            using (Graphics g = Graphics.FromImage(b))
+            {
+                paint.Invoke(ruler, new object[] { new PaintEventArgs(g, ruler.ClientRectangle) });
+                Font font = Field<Font>(ruler, "iNumbersFont");
+                paint.Invoke(ruler, new object[] { new PaintEventArgs(g, ruler.ClientRectangle) });
+                Assert.Same(font, Field<Font>(ruler, "iNumbersFont"));
+            }
+            typeof(RulerPanel).GetMethod("DrawMouseMarkers", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(ruler, new object[] { 800, 0 });
+            Assert.Equal(800, Field<int>(ruler, "iMouseX"));
         }
     }
 }
