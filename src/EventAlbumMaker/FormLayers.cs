@@ -174,8 +174,9 @@ namespace EventAlbumMaker
             {
                 this.fBelrorelBitmap.DeleteLayer(this.layerspanelMain.SelectedLayerIndex);
 
-                // iLips[0] is passed only as a sender; the list was built again on the bitmap's change.
-                lip_Selected(iLips[0], new LayerSelectedEventArgs(layerspanelMain.SelectedLayerIndex));
+                // The form is the sender: the list was built again on the bitmap's change and is
+                // empty once the last layer is gone.
+                lip_Selected(this, new LayerSelectedEventArgs(layerspanelMain.SelectedLayerIndex));
             }
         }
 
@@ -244,7 +245,7 @@ namespace EventAlbumMaker
         {
             this.fBelrorelBitmap.DeleteLayer(layerIndex);
 
-            lip_Selected(iLips[0], new LayerSelectedEventArgs(layerIndex));
+            lip_Selected(this, new LayerSelectedEventArgs(layerIndex));
         }
 
         private void btnMoveLayerUp_Click(object sender, EventArgs e)

@@ -57,6 +57,12 @@ namespace EventAlbumMaker.Tests
                 form.HideAllLayersExceptSelected();
                 Assert.False(bmp.BelrorelLayer[0].IsVisible);
                 Assert.True(bmp.BelrorelLayer[1].IsVisible);
+
+                // Deleting the last layers leaves an empty list and no selection.
+                form.DeleteLayer(1);
+                form.DeleteLayer(0);
+                Assert.Equal(0, Field<BelrorelImageLayersPanel>(form, "layerspanelMain").PanelContainer.Count);
+                Assert.Equal(-1, form.GetSelectedLayerNumber());
             }
         }
 
