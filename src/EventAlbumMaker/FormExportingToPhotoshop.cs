@@ -46,9 +46,9 @@ namespace EventAlbumMaker
 
             if (FormExportingToPhotoshop.iFound)
                 iAllowClose = true;
-            // The form closes only on the tick where iTimeout is exactly 9, and only if a match
-            // was found by then. Ticks come 1000 ms apart, so that is about the tenth second.
-            if (iTimeout == (int)9 && iAllowClose)
+            // The form closes on the first tick from iTimeout 9 on at which a match has been
+            // found. Ticks come 1000 ms apart, so that is the tenth second at the earliest.
+            if (iTimeout >= (int)9 && iAllowClose)
             {
                 this.Close();
                 this.Dispose();
@@ -61,9 +61,10 @@ namespace EventAlbumMaker
         {
             if (!iAllowClose)
             {
-                e.Cancel = false;
+                e.Cancel = true;
             }
-            timerPhotoshopChecker.Dispose();
+            else
+                timerPhotoshopChecker.Dispose();
 
             base.OnClosing(e);
         }
@@ -84,7 +85,7 @@ namespace EventAlbumMaker
             GetClassName((uint)hwnd, sb, sb.Capacity);
             GetWindowText((uint)hwnd, sb1, sb1.Capacity);
             AppLogger.Logger.WriteToLog(hwnd + " visible = " + res + " class = " + sb.ToString() + " title = " + sb1.ToString());
-            if (sb1.ToString().Contains(FormExportingToPhotoshop.iFileNameToCheck + " @") && res == 0)
+            if (sb1.ToString().Contains(FormExportingToPhotoshop.iFileNameToCheck + " @") && res != 0)
                 FormExportingToPhotoshop.iFound = true;
 
             bool res0;
@@ -104,7 +105,7 @@ namespace EventAlbumMaker
             GetClassName((uint)hwnd, sb, sb.Capacity);
             GetWindowText((uint)hwnd, sb1, sb1.Capacity);
             AppLogger.Logger.WriteToLog(hwnd + " visible = " + res + " class = " + sb.ToString() + " title = " + sb1.ToString());
-            if (sb1.ToString().Contains(FormExportingToPhotoshop.iFileNameToCheck) && res == 0)
+            if (sb1.ToString().Contains(FormExportingToPhotoshop.iFileNameToCheck) && res != 0)
                 FormExportingToPhotoshop.iFound = true;
 
             bool res0;

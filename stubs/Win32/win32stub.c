@@ -1,7 +1,8 @@
 /* Stand-in for the Win32 DLLs user32.dll, kernel32.dll, gdi32.dll and uxtheme.dll on Mono/Linux.
  * Only the functions the program declares are here. The INI calls read and write the file for
  * real and the heap calls allocate for real; window, hook, drawing and theme calls are a plain
- * stand-in: there are no Win32 windows, so they find nothing and change nothing.
+ * stand-in: there are no Win32 windows, so they find nothing and change nothing (the window search
+ * of the image-editor wait window finds only those WIN32STUB_WINDOWS lists, none by default).
  * Built by EventAlbumMaker.csproj with gcc; EventAlbumMaker.exe.config maps the DLL names here. */
 #define _GNU_SOURCE
 #include <ctype.h>
@@ -150,7 +151,7 @@ void *HeapReAlloc(int heap, int flags, void *block, int size)
 int HeapFree(int heap, int flags, void *block) { if (block) free((size_t *)block - 1); return 1; }
 int HeapSize(int heap, int flags, void *block) { return (int)((size_t *)block)[-1]; }
 
-/* ---- user32: windows (none here) ---- */
+/* ---- user32: windows (none here but those WIN32STUB_WINDOWS lists for the window search) ---- */
 
 void *SendMessage(void *hwnd, int msg, int wParam, int lParam) { return NULL; }
 int SetWindowLong(void *hwnd, int index, void *value) { return 0; }
@@ -167,11 +168,44 @@ static int empty_text(char *buf, int size)
     return 0;
 }
 
-int IsWindowVisible(unsigned int hwnd) { return 0; }
+/* The windows the search below finds: none, unless WIN32STUB_WINDOWS lists some, one a line as
+ * "<parent> <visible> <title>"; a window's handle is its line number, parent 0 is a top-level window.
+ * Gives the line of window hwnd (its title in *title), or NULL. */
+static const char *stub_window(unsigned int hwnd, int *parent, int *visible, const char **title)
+{
+    const char *line = getenv("WIN32STUB_WINDOWS");
+    unsigned int n;
+    int len = 0;
+    for (n = 1; line && n < hwnd; n++)
+        if ((line = strchr(line, '\n')) != NULL) line++;
+    if (!line || !*line || hwnd == 0 || sscanf(line, "%d %d%n", parent, visible, &len) < 2) return NULL;
+    *title = line + len + (line[len] == ' ');
+    return line;
+}
+
+static int stub_enum_windows(unsigned int parent, EnumProc proc, int lParam)
+{
+    int p, v;
+    const char *t;
+    unsigned int h;
+    for (h = 1; stub_window(h, &p, &v, &t); h++)
+        if ((unsigned int)p == parent && !proc((void *)(size_t)h, lParam)) break;
+    return 1;
+}
+
+int IsWindowVisible(unsigned int hwnd) { int p, v; const char *t; return stub_window(hwnd, &p, &v, &t) ? v : 0; }
 int GetClassName(unsigned int hwnd, char *buf, int size) { return empty_text(buf, size); }
-int GetWindowText(unsigned int hwnd, char *buf, int size) { return empty_text(buf, size); }
-int EnumChildWindows(unsigned int hwnd, EnumProc proc, int lParam) { return 1; }
-int EnumThreadWindows(unsigned int thread, EnumProc proc, int lParam) { return 1; }
+int GetWindowText(unsigned int hwnd, char *buf, int size)
+{
+    int p, v, n = 0;
+    const char *t;
+    if (!stub_window(hwnd, &p, &v, &t) || size <= 0) return empty_text(buf, size);
+    while (t[n] && t[n] != '\n' && n < size - 1) { buf[n] = t[n]; n++; }
+    buf[n] = 0;
+    return n;
+}
+int EnumChildWindows(unsigned int hwnd, EnumProc proc, int lParam) { return stub_enum_windows(hwnd, proc, lParam); }
+int EnumThreadWindows(unsigned int thread, EnumProc proc, int lParam) { return stub_enum_windows(0, proc, lParam); }
 
 /* ---- user32: keyboard (no key is down) ---- */
 

@@ -147,6 +147,20 @@ namespace EventAlbumMaker.Tests
                 for (DateTime settled = DateTime.Now.AddSeconds(2); DateTime.Now < settled; )
                     Application.DoEvents();  // the editor's last writes and the watcher's events
                 Assert.Equal(File.ReadAllBytes(plain), Save.Decrypt(File.ReadAllBytes(stored)));
+
+                // The wait window stays until, from its tenth tick on, a visible editor window shows the page.
+                FormExportingToPhotoshop wait = Application.OpenForms.OfType<FormExportingToPhotoshop>().Last();
+                wait.Close();
+                Assert.False(wait.IsDisposed);
+                typeof(FormExportingToPhotoshop).GetField("iTimeout", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(wait, 12);
+                string name = Path.GetFileName(plain);
+                Environment.SetEnvironmentVariable("WIN32STUB_WINDOWS", "0 0 " + name + " @ 100%\n1 0 " + name);   // hidden, as while it opens
+                for (DateTime ticked = DateTime.Now.AddSeconds(2.5); DateTime.Now < ticked; )
+                    Application.DoEvents();
+                Assert.False(wait.IsDisposed);
+                Environment.SetEnvironmentVariable("WIN32STUB_WINDOWS", "0 1 " + name + " @ 100% (RGB/8)");
+                PumpUntil(() => wait.IsDisposed);
+                Environment.SetEnvironmentVariable("WIN32STUB_WINDOWS", null);
                 main.Core.ProjectClose();
             }
         }
