@@ -21,6 +21,7 @@ namespace EventAlbumMaker
         private static String iFilePath;
         private static SaveFormat iSaveFormat;
         private static Boolean iAutoDispose;
+        private static ThreadPriority iPriority;
         private static Thread iSaveThread;
 
         private static FormMain fMainForm;
@@ -46,6 +47,7 @@ namespace EventAlbumMaker
             if (SavePageThread.iBelrorelBitmapToSave != null) iFilePath = filePath;
             SavePageThread.iSaveFormat = saveFormat;
             SavePageThread.iAutoDispose = autoDispose;
+            SavePageThread.iPriority = priority;
         }
         public static void Start()                              // in second thread
         {
@@ -53,9 +55,7 @@ namespace EventAlbumMaker
             {
                 iSaveThread = new Thread(SavePageMethod);
 
-                // new ThreadPriority() is the enum's zero value, Lowest. The priority passed to
-                // SetParams is not applied.
-                iSaveThread.Priority = new ThreadPriority();
+                iSaveThread.Priority = iPriority;
                 // A background thread does not keep the process alive, so closing the app can cut
                 // a save short.
                 iSaveThread.IsBackground = true;
@@ -75,6 +75,11 @@ namespace EventAlbumMaker
                 Encryptor.EncryptAndSaveToFile(iBelrorelBitmapToSave as BelrorelBitmap, iFilePath, iSaveFormat, false, null);
 
                 AppLogger.Logger.WriteToLog("Saved as " + iFilePath);
+            }
+            catch (Exception exc)
+            {
+                // A failed save is reported on the main window's thread, as a failure there is.
+                fMainForm.BeginInvoke(new MethodInvoker(delegate { new ThreadExceptionHandler().Application_ThreadException(fMainForm, new ThreadExceptionEventArgs(exc)); }));
             }
             finally
             {

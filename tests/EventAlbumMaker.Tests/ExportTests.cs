@@ -58,6 +58,13 @@ namespace EventAlbumMaker.Tests
             catch (Exception) { return false; }
         }
 
+        /// <summary>Makes file a link to /dev/full: writing it fails as on a full disk.</summary>
+        private static void OnAFullDisk(string file)
+        {
+            File.Delete(file);
+            System.Diagnostics.Process.Start("ln", "-s /dev/full \"" + file.Replace('\\', '/') + "\"").WaitForExit();
+        }
+
         /// <summary>First value of the first quantisation table: 16 scaled by libjpeg's quality rule.</summary>
         private static int FirstQuantValue(string jpg)
         {
@@ -163,6 +170,20 @@ namespace EventAlbumMaker.Tests
                 Environment.SetEnvironmentVariable("WIN32STUB_WINDOWS", null);
                 main.Core.ProjectClose();
             }
+        }
+
+        [Fact]
+        public void AFailedSaveOfAnEncryptedPageIsReported()
+        {
+            CoreControl core = AlbumOfTwoPages(true, out string outDir);
+            string stored = core.PageFiles[0];
+            using (FormMain main = new FormMain())
+            {
+                main.LoadPageToWorkArea(stored.Substring(0, stored.Length - Save.ENCRYPTED.Length).Replace('\\', '/'));
+                OnAFullDisk(stored);
+                Assert.Contains(ApplicationMenuTests.Messages(() => main.SavePage()), m => m.Contains("Disk full"));
+            }
+            core.ProjectClose();
         }
 
         [Fact]
