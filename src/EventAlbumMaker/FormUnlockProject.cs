@@ -194,7 +194,7 @@ namespace EventAlbumMaker
                         }
                         catch (OutOfMemoryException exc)
                         {
-                            MessageBox.Show(this, this.lblDynExportedFileName.Text + Environment.NewLine + exc.Message, "Out of memory with source nehez");
+                            this.Invoke(new MethodInvoker(delegate { MessageBox.Show(this, this.lblDynExportedFileName.Text + Environment.NewLine + exc.Message, "Out of memory with source nehez"); }));
                         }
                     }
                 }
@@ -261,8 +261,9 @@ namespace EventAlbumMaker
         }
 
         /// <summary>
-        /// Runs on the UI thread after the work ends, whether it finished or was aborted. It
-        /// re-enables both buttons and fills the progress bar.
+        /// Runs on the UI thread after the work ends, whether it finished, failed or was aborted. It
+        /// re-enables both buttons and fills the progress bar, unless the work failed: then the
+        /// error is shown.
         /// </summary>
         private void BackgroundWorkerExporterRunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
@@ -274,6 +275,10 @@ namespace EventAlbumMaker
             {
                 this.progressMain.Value = this.progressMain.Maximum;
                 iAbortWorker = false;
+            }
+            else if (e.Error != null)
+            {
+                this.lblDynExportedFileName.Text = e.Error.Message;
             }
             else
             {

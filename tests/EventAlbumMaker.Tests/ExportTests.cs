@@ -135,6 +135,16 @@ namespace EventAlbumMaker.Tests
             for (int i = 1; i <= 2; i++)
                 using (Bitmap copy = new Bitmap(Path.Combine(outDir, "page" + i + ".png")))
                     Assert.Equal(Color.FromArgb(40 * i, 100, 200).ToArgb(), copy.GetPixel(10, 10).ToArgb());
+
+            string full = Directory.CreateDirectory(Path.Combine(outDir, "full")).FullName;
+            OnAFullDisk(Path.Combine(full, "page1.png"));
+            GlobalConfiguration.UnlockProjectLastPath = full;
+            using (var form = new FormUnlockProject(core))
+            {
+                form.Show();
+                PumpUntil(() => Field<Button>(form, "btnExit").Enabled);
+                Assert.Contains("Disk full", Field<Label>(form, "lblDynExportedFileName").Text);
+            }
             core.ProjectClose();
         }
 
