@@ -8,6 +8,7 @@ namespace EventAlbumMaker
 
     using global::EventAlbumMaker.Properties;
 
+    using PelsaNex.Lng;
     using PelsaNex.Utils;
     using PelsaNex.Utils.Actions;
     using PelsaNex.Utils.Threading;
@@ -27,14 +28,13 @@ namespace EventAlbumMaker
         static private readonly ActionCollection fActions = new ActionCollection();
 
         /// <summary>
-        /// Calls itself with no exit whenever ProductionMode is true, so it ends in a
-        /// StackOverflowException.
+        /// In production mode, begins a block the language parser ignores (Lng.BeginIgnoreBlock).
         /// </summary>
         private void IgnoreBlockStart()
         {
             if (MakerDirectories.ProductionMode)
             {
-                this.IgnoreBlockStart();
+                Lng.BeginIgnoreBlock();
             }
         }
 
@@ -92,13 +92,13 @@ namespace EventAlbumMaker
         }
 
         /// <summary>
-        /// Like IgnoreBlockStart, this recurses with no exit when ProductionMode is true.
+        /// In production mode, ends the ignored block (Lng.EndIgnoreBlock).
         /// </summary>
         private void IgnoreBlockEnd()
         {
 	        if (MakerDirectories.ProductionMode)
 	        {
-		        this.IgnoreBlockEnd();
+		        Lng.EndIgnoreBlock();
 	        }
         }
     }
