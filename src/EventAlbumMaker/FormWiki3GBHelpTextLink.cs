@@ -26,6 +26,7 @@ namespace EventAlbumMaker
 
         private void lblConstWikiHelpLink_Click(object sender, EventArgs e)
         {
+            btnOK.Enabled = true;
             Process.Start(lblConstWikiHelpLink.Text);
             return;
         }
