@@ -58,6 +58,13 @@ namespace EventAlbumMaker.Tests
             catch (Exception) { return false; }
         }
 
+        /// <summary>Makes file a link to /dev/full: writing it fails as on a full disk.</summary>
+        private static void OnAFullDisk(string file)
+        {
+            File.Delete(file);
+            System.Diagnostics.Process.Start("ln", "-s /dev/full \"" + file.Replace('\\', '/') + "\"").WaitForExit();
+        }
+
         /// <summary>First value of the first quantisation table: 16 scaled by libjpeg's quality rule.</summary>
         private static int FirstQuantValue(string jpg)
         {
@@ -128,6 +135,16 @@ namespace EventAlbumMaker.Tests
             for (int i = 1; i <= 2; i++)
                 using (Bitmap copy = new Bitmap(Path.Combine(outDir, "page" + i + ".png")))
                     Assert.Equal(Color.FromArgb(40 * i, 100, 200).ToArgb(), copy.GetPixel(10, 10).ToArgb());
+
+            string full = Directory.CreateDirectory(Path.Combine(outDir, "full")).FullName;
+            OnAFullDisk(Path.Combine(full, "page1.png"));
+            GlobalConfiguration.UnlockProjectLastPath = full;
+            using (var form = new FormUnlockProject(core))
+            {
+                form.Show();
+                PumpUntil(() => Field<Button>(form, "btnExit").Enabled);
+                Assert.Contains("Disk full", Field<Label>(form, "lblDynExportedFileName").Text);
+            }
             core.ProjectClose();
         }
 
@@ -147,8 +164,36 @@ namespace EventAlbumMaker.Tests
                 for (DateTime settled = DateTime.Now.AddSeconds(2); DateTime.Now < settled; )
                     Application.DoEvents();  // the editor's last writes and the watcher's events
                 Assert.Equal(File.ReadAllBytes(plain), Save.Decrypt(File.ReadAllBytes(stored)));
+
+                // The wait window stays until, from its tenth tick on, a visible editor window shows the page.
+                FormExportingToPhotoshop wait = Application.OpenForms.OfType<FormExportingToPhotoshop>().Last();
+                wait.Close();
+                Assert.False(wait.IsDisposed);
+                typeof(FormExportingToPhotoshop).GetField("iTimeout", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(wait, 12);
+                string name = Path.GetFileName(plain);
+                Environment.SetEnvironmentVariable("WIN32STUB_WINDOWS", "0 0 " + name + " @ 100%\n1 0 " + name);   // hidden, as while it opens
+                for (DateTime ticked = DateTime.Now.AddSeconds(2.5); DateTime.Now < ticked; )
+                    Application.DoEvents();
+                Assert.False(wait.IsDisposed);
+                Environment.SetEnvironmentVariable("WIN32STUB_WINDOWS", "0 1 " + name + " @ 100% (RGB/8)");
+                PumpUntil(() => wait.IsDisposed);
+                Environment.SetEnvironmentVariable("WIN32STUB_WINDOWS", null);
                 main.Core.ProjectClose();
             }
+        }
+
+        [Fact]
+        public void AFailedSaveOfAnEncryptedPageIsReported()
+        {
+            CoreControl core = AlbumOfTwoPages(true, out string outDir);
+            string stored = core.PageFiles[0];
+            using (FormMain main = new FormMain())
+            {
+                main.LoadPageToWorkArea(stored.Substring(0, stored.Length - Save.ENCRYPTED.Length).Replace('\\', '/'));
+                OnAFullDisk(stored);
+                Assert.Contains(ApplicationMenuTests.Messages(() => main.SavePage()), m => m.Contains("Disk full"));
+            }
+            core.ProjectClose();
         }
 
         [Fact]
