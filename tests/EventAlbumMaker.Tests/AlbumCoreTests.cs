@@ -39,6 +39,7 @@ namespace EventAlbumMaker.Tests
             core.Project.ProjectDPI = 300;
             core.Template.Add(NewFile(src, "page1.psd", 1));
             core.Picture.Insert(0, new[] { NewFile(src, "a.jpg", 2), NewFile(src, "b.png", 3) });
+            Assert.Same(core.Template.iTemplateList[0], core.SelectedTemplate);   // pictures leave the active page alone
             core.Ornament.Add(NewFile(src, "star.png", 4));
             core.ProjectClose();
 
@@ -104,6 +105,7 @@ namespace EventAlbumMaker.Tests
             NewFile(Path.Combine(dir, "Pictures"), "new.jpg", 10);
             Assert.True(seen.WaitOne(10000));
             Assert.Equal(new[] { "new.jpg" }, core.Picture.iPictureList.ConvertAll(x => x.File_Name));
+            core.Picture.Reset();
             core.ProjectClose();
         }
 
@@ -114,6 +116,38 @@ namespace EventAlbumMaker.Tests
             core.Ornament.Add(NewFile(src, "star.png", 11));
             core.Ornament.CreateFileDataList();
             Assert.False(core.Ornament.iOrnamentList[0].IsDeleted);
+            core.ProjectClose();
+        }
+
+        [Fact]
+        public void ClosingAPageWithoutSavingMakesThePreviousPageActive()
+        {
+            CoreControl core = NewAlbum(out string dir, out string src);
+            core.Template.Add(NewFile(src, "page1.psd", 14));
+            core.Template.Add(NewFile(src, "page2.psd", 15));
+            core.Template.SetInUse(1);
+            core.Template.CloseWithoutSaving(core.Template.iTemplateList[1].File_Orginal_Path);
+            Assert.Same(core.Template.iTemplateList[0], core.SelectedTemplate);
+            core.ProjectClose();
+        }
+
+        [Fact]
+        public void DropsOnThePictureBarChangeOnlyWhatTheUserAsks()
+        {
+            CoreControl core = NewAlbum(out string dir, out string src);
+            core.Picture.Insert(0, new[] { NewFile(src, "a.jpg", 16), NewFile(src, "b.jpg", 17), NewFile(src, "c.jpg", 18) });
+            core.Picture.iPictureList[0].PicturesUsedOnList.AddRange(new[] { "1", "2" });
+            var bar = new PelsaNex.Controls.Imaging.ThumbnailBar();
+            bar.ConectToCore(core, 0);
+            var flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+            typeof(PelsaNex.Controls.Imaging.ThumbnailBar).GetField("iDragTargetPosition", flags).SetValue(bar, 2);
+            typeof(PelsaNex.Controls.Imaging.ThumbnailBar).GetMethod("ThumbnailBar_DragDrop", flags).Invoke(bar, new object[] { bar,
+                new DragEventArgs(new DataObject(DataFormats.StringFormat, "hello"), 0, 0, 0, DragDropEffects.All, DragDropEffects.Move) });   // text from another program
+            bar.SelectPicture(0);
+            typeof(PelsaNex.Controls.Imaging.ThumbnailBar).GetField("iDragTargetPosition", flags).SetValue(bar, 2);
+            Assert.Single(ApplicationMenuTests.Messages(() => bar.ConformDropOperation(0)));   // a picture used twice: the question is dismissed
+            Assert.Equal(new[] { "a.jpg", "b.jpg", "c.jpg" }, core.Picture.iPictureList.ConvertAll(x => x.File_Name));
+            Assert.DoesNotContain(core.Picture.iPictureList, x => x.IsDeleted);
             core.ProjectClose();
         }
 

@@ -669,7 +669,7 @@ namespace PelsaNex.Controls.Containers
                 if (lpTemplate != null)
                 {
                     //ustaw poprzednia jako aktualna
-                    ActiveTemplate = TemplateInEditionNbr;
+                    ActiveTemplate = TemplateInEditionPreviousNbr > 0 ? TemplateInEditionPreviousNbr - 1 : 0;
                     //odlinkuj ramke jak by nie pole wymiany
                     lpTemplate.InUse--;
                     //ustaw poczatek pol tymczasowych na poprzednie wartosci
@@ -680,7 +680,7 @@ namespace PelsaNex.Controls.Containers
                 {
                     //usun ta ramke bo nie zmienila go na nowa to trzeba usunac
                     //a jak by co to juz mamy znak usunieta
-                    cSingleElement lpCurrentTemplate = iTemplateList[TemplateInEditionNbr];
+                    cSingleElement lpCurrentTemplate = iTemplateList[ActiveTemplate];
                     if (lpCurrentTemplate.File_Orginal_Path == filePath)
                     {
                         lpCurrentTemplate.IsDeleted = true;
@@ -1913,14 +1913,17 @@ namespace PelsaNex.Controls.Containers
                 SingleElementList.Insert(position, item);
                 Info.InProject = SingleElementList.Count;
 
-                if (Template.TemplateInEditionNbr == 0)
+                if (SingleElementList == Template.iTemplateList)   //obrazki i ozdoby nie ruszaja aktywnej ramki
                 {
-                    Template.ActiveTemplate = position;
-                }
-                else
-                {
-                    //jezeli jest wjechane na dana strone to dodaj nowa pozycje i ruszamy o jedna pozycje dalej
-                    Template.ActiveTemplate = position + 1;
+                    if (Template.TemplateInEditionNbr == 0)
+                    {
+                        Template.ActiveTemplate = position;
+                    }
+                    else
+                    {
+                        //jezeli jest wjechane na dana strone to dodaj nowa pozycje i ruszamy o jedna pozycje dalej
+                        Template.ActiveTemplate = position + 1;
+                    }
                 }
             }
         }
@@ -2028,7 +2031,7 @@ namespace PelsaNex.Controls.Containers
                         item.ExtFile = sourceDIR != (Project.ProjectDir + @"\" + Info.CatName);
 
                         Info.InProject = SingleElementList.Count + 1;
-                        if (SingleElementList.Count <= 0)
+                        if (SingleElementList.Count <= 0 && SingleElementList == Template.iTemplateList)
                         {
                             SingleElementList.Add(item);
                             Template.ActiveTemplate = 0;
@@ -2441,6 +2444,7 @@ namespace PelsaNex.Controls.Containers
 
             if (restoreFileFromBackup)
             {
+                using (iPointPicList.AutoLock())
                 foreach (cSingleElement iTempSingElEle in iPointPicList)
                 {
                     if (iTempSingElEle.File_Name == iFile)
@@ -2466,6 +2470,7 @@ namespace PelsaNex.Controls.Containers
                     iTempSingEleAdditional.InUse = first.InUse;   //ile razy item jest uzyty
                     iTempSingEleAdditional.InUsePrevious = first.InUsePrevious;//poprzedni stan item'a uzyte czased w projekcie
                     iTempSingEleAdditional.PicturesUsedOnList = first.PicturesUsedOnList;    //np na jakiej stronie jest uzyty
+                    iTempSingEleAdditional.PicturesUsedOnListTemp = new List<string>(first.PicturesUsedOnList);
                     iPointPicList.Add(iTempSingEleAdditional);
                 }
             }

@@ -1395,22 +1395,24 @@ namespace PelsaNex.Controls.Imaging
                     else
                     {
 
-                        MessageBox.Show(DeleteImageUsedInProject_Question);
-
-                        if (this.iDragTargetPosition == -1)
+                        DialogResult result = MessageBox.Show(DeleteImageUsedInProject_Question, "", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+                        if (result == DialogResult.Yes)
                         {
-                            this.iFileDataList[this.iSelectedPicture].fsec = false;
-                            this.iFileDataList[this.iSelectedPicture].fr90 = false;
-                            this.iFileDataList[this.iSelectedPicture].fr180 = false;
-                            this.iFileDataList[this.iSelectedPicture].fr270 = false;
-                            ThumbnailsOperations.TileExchange(this.iThumbnailBufor, ref this.iFileDataList, this.iSelectedPicture, -1);
-                        }
-                        else
-                        {
-                            // delete from project
-                            ThumbnailsOperations.TileRemove(this.iThumbnailBufor, ref this.iFileDataList, this.iSelectedPicture, 0, 1);
-                            // create new copy
-                            ThumbnailsOperations.CopyTileFromPosition(this.iThumbnailBufor, ref this.iFileDataList, path, null, false, -1);
+                            if (this.iDragTargetPosition == -1)
+                            {
+                                this.iFileDataList[this.iSelectedPicture].fsec = false;
+                                this.iFileDataList[this.iSelectedPicture].fr90 = false;
+                                this.iFileDataList[this.iSelectedPicture].fr180 = false;
+                                this.iFileDataList[this.iSelectedPicture].fr270 = false;
+                                ThumbnailsOperations.TileExchange(this.iThumbnailBufor, ref this.iFileDataList, this.iSelectedPicture, -1);
+                            }
+                            else
+                            {
+                                // delete from project
+                                ThumbnailsOperations.TileRemove(this.iThumbnailBufor, ref this.iFileDataList, this.iSelectedPicture, 0, 1);
+                                // create new copy
+                                ThumbnailsOperations.CopyTileFromPosition(this.iThumbnailBufor, ref this.iFileDataList, path, null, false, -1);
+                            }
                         }
                     }
                 }
@@ -1658,7 +1660,7 @@ namespace PelsaNex.Controls.Imaging
             else
             {
                 // Picture is dragged from another position inside this thumbnailbar
-                int n = 0;
+                int n = -1;
 
                 try
                 {
