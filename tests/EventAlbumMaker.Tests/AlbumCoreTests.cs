@@ -137,15 +137,17 @@ namespace EventAlbumMaker.Tests
             CoreControl core = NewAlbum(out string dir, out string src);
             core.Picture.Insert(0, new[] { NewFile(src, "a.jpg", 16), NewFile(src, "b.jpg", 17), NewFile(src, "c.jpg", 18) });
             core.Picture.iPictureList[0].PicturesUsedOnList.AddRange(new[] { "1", "2" });
-            var bar = new PelsaNex.Controls.Imaging.ThumbnailBar();
-            bar.ConectToCore(core, 0);
             var flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
-            typeof(PelsaNex.Controls.Imaging.ThumbnailBar).GetField("iDragTargetPosition", flags).SetValue(bar, 2);
-            typeof(PelsaNex.Controls.Imaging.ThumbnailBar).GetMethod("ThumbnailBar_DragDrop", flags).Invoke(bar, new object[] { bar,
-                new DragEventArgs(new DataObject(DataFormats.StringFormat, "hello"), 0, 0, 0, DragDropEffects.All, DragDropEffects.Move) });   // text from another program
-            bar.SelectPicture(0);
-            typeof(PelsaNex.Controls.Imaging.ThumbnailBar).GetField("iDragTargetPosition", flags).SetValue(bar, 2);
-            Assert.Single(ApplicationMenuTests.Messages(() => bar.ConformDropOperation(0)));   // a picture used twice: the question is dismissed
+            using (var bar = new PelsaNex.Controls.Imaging.ThumbnailBar())
+            {
+                bar.ConectToCore(core, 0);
+                typeof(PelsaNex.Controls.Imaging.ThumbnailBar).GetField("iDragTargetPosition", flags).SetValue(bar, 2);
+                typeof(PelsaNex.Controls.Imaging.ThumbnailBar).GetMethod("ThumbnailBar_DragDrop", flags).Invoke(bar, new object[] { bar,
+                    new DragEventArgs(new DataObject(DataFormats.StringFormat, "hello"), 0, 0, 0, DragDropEffects.All, DragDropEffects.Move) });   // text from another program
+                bar.SelectPicture(0);
+                typeof(PelsaNex.Controls.Imaging.ThumbnailBar).GetField("iDragTargetPosition", flags).SetValue(bar, 2);
+                Assert.Single(ApplicationMenuTests.Messages(() => bar.ConformDropOperation(0)));   // a picture used twice: the question is dismissed
+            }
             Assert.Equal(new[] { "a.jpg", "b.jpg", "c.jpg" }, core.Picture.iPictureList.ConvertAll(x => x.File_Name));
             Assert.DoesNotContain(core.Picture.iPictureList, x => x.IsDeleted);
             core.ProjectClose();
