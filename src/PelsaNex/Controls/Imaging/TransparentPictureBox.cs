@@ -186,11 +186,12 @@ namespace PelsaNex.Controls.Imaging
                             new float[]{1, 0, 0, 0, 0},
                             new float[]{0, 1, 0, 0, 0},
                             new float[]{0, 0, 1, 0, 0},
-                            new float[]{0, 0, 0, 1-((float)TransparencyValue/255  ), 0},
+                            new float[]{0, 0, 0, this.fTransparencyEnabled ? 1-((float)TransparencyValue/255  ) : 1, 0},
                             new float[]{0, 0, 0, 0, 1},
                             });
-                // The matrix keeps RGB as is and scales alpha by 1 - value/255; for example
-                // TransparencyValue 51 gives 1 - 0.2 = 0.8, so the image is drawn at 80% opacity.
+                // The matrix keeps RGB as is and, while TransparencyEnabled, scales alpha by
+                // 1 - value/255; for example TransparencyValue 51 gives 1 - 0.2 = 0.8, so the image
+                // is drawn at 80% opacity.
                 imgAttributes = new ImageAttributes();
                 imgAttributes.SetColorMatrix(
                     clrMatrix, ColorMatrixFlag.Default
@@ -229,11 +230,17 @@ namespace PelsaNex.Controls.Imaging
             {
                 case TransparentPictureBox.SizeModes.AutoSize:
                     // Setting Width or Height inside OnPaint causes another resize and repaint;
-                    // the values repeat Image's size, so the second pass changes nothing.
+                    // the values repeat Image's size, so the second pass changes nothing. The image
+                    // is drawn at its own size.
                     if (Image != null)
                     {
                         this.Width = Image.Width;
                         this.Height = Image.Height;
+                        if (transparencyNotDisabled == false)
+                            pe.Graphics.DrawImage(Image, 0, 0, Image.Width, Image.Height);
+                        else
+                            pe.Graphics.DrawImage(Image, new Rectangle(0, 0, Image.Width, Image.Height),
+                                                  0, 0, Image.Width, Image.Height, GraphicsUnit.Pixel, imgAttributes);
                     }
                     else
                     {
@@ -272,6 +279,8 @@ namespace PelsaNex.Controls.Imaging
                                               0, 0, Image.Width, Image.Height, GraphicsUnit.Pixel, imgAttributes);
                     break;
             }
+            if (imgAttributes != null)
+                imgAttributes.Dispose();
         }//end onpaint
 
 
@@ -392,8 +401,8 @@ namespace PelsaNex.Controls.Imaging
             { return fTransparencyValue; }
             set
             {
-                // 0 is fully opaque and 255 fully transparent; with TransparencyEnabled false but
-                // a colour key in use, this value is still applied through the matrix.
+                // 0 is fully opaque and 255 fully transparent; with TransparencyEnabled false the
+                // matrix leaves alpha as it is, also when a colour key is in use.
                 fTransparencyValue = value;
                 this.Invalidate();
             }
