@@ -206,19 +206,22 @@ namespace PelsaNex.Controls.Forms
 			// called with .ToArgb() as we need RGB picture to be colored - so use Pen with
 			// real color(alpha canceled color values).
 			// Changes color of the border accorren to this.fFrameColor member
-			e.Graphics.FillRectangle (new SolidBrush(Color.FromArgb (this.fFrameColor.ToArgb () )),
+			SolidBrush frameBrush = new SolidBrush(Color.FromArgb (this.fFrameColor.ToArgb () ));
+			e.Graphics.FillRectangle (frameBrush,
 				0,0,this.Size.Width * 4, this.Size.Height*4);
 			// The first fill covers four times the size for drawing beyond the client area; this
 			// second fill paints the client area with the opaque frame colour.
-			e.Graphics.FillRectangle (new SolidBrush(Color.FromArgb (this.fFrameColor.ToArgb () )),
+			e.Graphics.FillRectangle (frameBrush,
 				0,0,this.Size.Width, this.Size.Height);
 			// Following two calls - first method draws custom border line, second method
 			// will call the OnPaintBorders if it's overriden
-			e.Graphics.DrawRectangle (new Pen(Color.White,1), 0, 0,this.Size.Width,this.Size.Height);
+			e.Graphics.DrawRectangle (Pens.White, 0, 0,this.Size.Width,this.Size.Height);
 			// ToArgb and FromArgb keep the frame colour's alpha, and the pen width is twice the
 			// grip width, for example 32 with the 16 pixel grip.
 			Pen p = new Pen(Color.FromArgb(this.fFrameColor.ToArgb()),(float)pbSizingGrip.Size.Width*2);
 			this.OnPaintBorders(p, e.Graphics);
+			p.Dispose();
+			frameBrush.Dispose();
 		}// ** end of OnPaint
 
 
@@ -793,10 +796,9 @@ namespace PelsaNex.Controls.Forms
 			// The status bar is shown and measured because its height becomes the height of the
 			// folded window.
 			this.ShowStatusBar ();
-			Rectangle rcStatusBar = new Rectangle(this.pnlStatusBar.Bounds.Location,
+			Rectangle rcStatusBar = new Rectangle(this.Location,
 				this.pnlStatusBar.Bounds.Size);
-			// Width is kept, only height shrinks; the location comes from the status bar's offset
-			// inside the form, in parent coordinates.
+			// Location and width are kept, only height shrinks.
 			rcStatusBar.Width = this.Bounds.Width;
 			rcStatusBar.Height = this.pnlStatusBar.Bounds.Height;
 			// Setting Bounds here triggers OnResize, which moves the status bar to the new bottom
@@ -829,8 +831,8 @@ namespace PelsaNex.Controls.Forms
 			// Set bounds of the window as same as the status bar (but without the text and x etc)
 			this.tmrMouseLeaveChecker.Enabled = true;
 			this.ShowStatusBar ();
-			// The window grows back from its current location, so a fold that moved it leaves it
-			// at the folded position.
+			// The window grows back from its current location, where Fold left it or the user
+			// moved it while folded.
 			this.Bounds = new Rectangle(this.Location,this.fUnfoldedSize);
 			this.lblFormCaption.Visible = true;
 			this.pbSizingGrip.Visible = true;
