@@ -31,8 +31,8 @@ namespace PelsaNex.Controls.Imaging
         private System.Windows.Forms.Label lblDynZoom;
 
         /// <summary>
-        /// Must be assigned through AssignBelrorelImageBox before any zoom, pan or hover handler
-        /// runs; those handlers dereference it without a check.
+        /// Must be assigned through AssignBelrorelImageBox before any zoom or hover handler runs;
+        /// those handlers dereference it without a check (panning waits for it).
         /// </summary>
         private BelrorelImageBox iImageBox = null;
 
@@ -433,7 +433,7 @@ namespace PelsaNex.Controls.Imaging
                 return;
             // Width-1 and Height-1 keep the right and bottom border lines inside the client area.
             Rectangle border = new Rectangle(0, 0, this.pbPreview.Width - 1, this.pbPreview.Height - 1);
-            Pen blackPen = new Pen(Color.Black);
+            Pen blackPen = Pens.Black;
             e.Graphics.DrawImage(pbPreview.Image, border);
             e.Graphics.DrawRectangle(blackPen, border);
             // The two diagonals form an X across the preview; the second rectangle has zero
@@ -441,10 +441,10 @@ namespace PelsaNex.Controls.Imaging
             // bottom edge.
             Rectangle cross1 = new Rectangle(0, 0, this.pbPreview.Width - 1, this.pbPreview.Height - 1);
             Rectangle cross2 = new Rectangle(0, this.pbPreview.Height - 1, this.pbPreview.Width - 1, 0);
-            Pen redPen = new Pen(Color.LightGray);
+            Pen redPen = Pens.LightGray;
             e.Graphics.DrawLine(redPen, cross1.X, cross1.Y, cross1.X + cross1.Width, cross1.Y + cross1.Height);
             e.Graphics.DrawLine(redPen, cross2.X + cross2.Width, cross2.Y, cross2.X, cross2.Y - cross2.Height);
-            e.Graphics.DrawRectangle(new Pen(Color.LightGray), this.iPreviewRect.X, this.iPreviewRect.Y,
+            e.Graphics.DrawRectangle(Pens.LightGray, this.iPreviewRect.X, this.iPreviewRect.Y,
                 this.iPreviewRect.Width, this.iPreviewRect.Height);
         }// ** end of event handler pbPanner_Paint() **
         #endregion private MOUSE EVENT HANDLERS PBPREVIEW
@@ -474,31 +474,32 @@ namespace PelsaNex.Controls.Imaging
             if (mouseX < 0) mouseX = 0; if (mouseY < 0) mouseY = 0;
             if (mouseX > (pbPreview.Width - 0)) mouseX = pbPreview.Width - 0;
             if (mouseY > (pbPreview.Height - 0)) mouseY = pbPreview.Height - 0;
+            // Nothing is panned until UpdateState has given the sizes and an image box is assigned.
+            if (this.iImageBox == null || this.PreviewBoxWidth == 0
+                || this.PreviewBoxHeight == 0 || this.iOriginalImageWidth == 0
+                || this.iOriginalImageHeight == 0)
+                return;
             // Calculate new origin
             float x = (float)(mouseX - hw) / ((float)this.iPreviewImageWidth /
                                     (float)this.iOriginalImageWidth);
-            // Preview pixels become image pixels by dividing by preview/original; a zero
-            // iOriginalImageHeight here gives a float infinity rather than an exception.
+            // Preview pixels become image pixels by dividing by preview/original.
             float y = (float)(mouseY - hh) / ((float)this.iPreviewImageHeight /
                                      (float)this.iOriginalImageHeight);
             // Set the top left corner of the image view to the new origin
             iImageBox.iziSetViewOrigin(-x, -y);
             // Update preview window
-            if (this.iImageBox == null || this.PreviewBoxWidth == 0
-                || this.PreviewBoxHeight == 0 || this.iOriginalImageWidth == 0
-                || this.iOriginalImageHeight == 0)
-                return;
-            // After moving the view, UpdateState is called with the preview size as box size so
-            // the outline is recalculated from the new origin.
-            int thisWidth = this.PreviewBoxWidth - 0;
-            int thisHeight = this.PreviewBoxHeight - 0;
+            // After moving the view, UpdateState is called with the part of the image the box
+            // shows (image pixels) and the image's place on the box in preview pixels, so the
+            // outline is recalculated from the new origin.
+            int thisWidth = (int)(this.iImageBox.Width * 100.0f / this.iImageBox.ZoomPercent);
+            int thisHeight = (int)(this.iImageBox.Height * 100.0f / this.iImageBox.ZoomPercent);
             this.UpdateState(
                 this.iOriginalImageWidth,                      // original full width
                 this.iOriginalImageHeight,                     // original full height
                 thisWidth,
                 thisHeight,
-                -this.iImageBox.ViewOriginX,             // image x on the image box
-                -this.iImageBox.ViewOriginY              // image y on the image box
+                this.iImageBox.ViewOriginX * this.PreviewBoxWidth / this.iOriginalImageWidth,    // image x on the image box
+                this.iImageBox.ViewOriginY * this.PreviewBoxHeight / this.iOriginalImageHeight   // image y on the image box
             );
         }// ** end of event handler pbPanner_MouseMove() **
         #endregion private MOUSE EVENT HANDLERS PBPREVIEW
