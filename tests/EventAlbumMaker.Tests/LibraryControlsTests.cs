@@ -92,6 +92,29 @@ namespace EventAlbumMaker.Tests
             Assert.False(CustomLookForm.IsKeyPressed(Keys.ShiftKey));
         }
 
+        private class PictureBoxLook : PelsaNex.Controls.Imaging.TransparentPictureBox
+        {
+            public Bitmap Look() { Bitmap b = new Bitmap(20, 20); OnPaint(new PaintEventArgs(Graphics.FromImage(b), new Rectangle(0, 0, 20, 20))); return b; }
+        }
+
+        [Fact]
+        public void TransparentPictureBoxInAutoSizeDrawsItsImage()
+        {
+            PictureBoxLook box = new PictureBoxLook { SizeMode = PelsaNex.Controls.Imaging.TransparentPictureBox.SizeModes.AutoSize, Image = Filled(10, 8, Color.Red) };
+            using (Bitmap look = box.Look())
+                Assert.Equal(Color.Red.ToArgb(), look.GetPixel(5, 4).ToArgb());
+        }
+
+        [Fact]
+        public void FoldingToolWindowFoldsWhereItStands()
+        {
+            PelsaNex.Controls.Forms.FoldingFloatingToolForm form = new PelsaNex.Controls.Forms.FoldingFloatingToolForm { Location = new Point(300, 200) };
+            form.Show();
+            form.Fold();
+            Assert.Equal(new Rectangle(300, 200, 200, 16), form.Bounds);
+            form.Close();
+        }
+
         [Fact]
         public void ComboBoxEditsAGlacialListCell()
         {
