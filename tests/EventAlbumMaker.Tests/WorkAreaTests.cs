@@ -1,6 +1,7 @@
 using System.Drawing;
 using System.Reflection;
 using System.Windows.Forms;
+using PelsaNex.Controls.Imaging;
 using Xunit;
 using static EventAlbumMaker.Tests.StartupTests;
 
@@ -43,6 +44,25 @@ namespace EventAlbumMaker.Tests
             }
             typeof(RulerPanel).GetMethod("DrawMouseMarkers", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(ruler, new object[] { 800, 0 });
             Assert.Equal(800, Field<int>(ruler, "iMouseX"));
+        }
+
+        [Fact]
+        public void NavigatorPreviewPansThePageAndItsOutlineShowsTheVisiblePart()
+        {
+            BelrorelImageBox box = new BelrorelImageBox { Size = new Size(400, 300) };
+            BelrorelImageBoxNavigator navigator = new BelrorelImageBoxNavigator();
+            navigator.AssignBelrorelImageBox(box);
+            MethodInfo press = navigator.GetType().GetMethod("pbPreview_MouseDown", BindingFlags.NonPublic | BindingFlags.Instance);
+            object[] pressAt80x60 = { null, new MouseEventArgs(MouseButtons.Left, 1, 80, 60, 0) };
+            // Pressed before any state update: the view stays where it is.
+            press.Invoke(navigator, pressAt80x60);
+            Assert.Equal(0f, box.ViewOriginX);
+            box.DisplayBitmap = new Bitmap(800, 600);
+            navigator.UpdateState(800, 600, 400, 300, 0, 0);
+            // At 100 % the box shows half the page: half the 160 x 120 preview, centred on the pointer.
+            press.Invoke(navigator, pressAt80x60);
+            Assert.Equal(-205.0, box.ViewOriginX, 3);
+            Assert.Equal(new Rectangle(40, 30, 79, 59), Field<Rectangle>(navigator, "iPreviewRect"));
         }
     }
 }
