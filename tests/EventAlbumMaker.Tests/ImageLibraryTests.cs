@@ -259,6 +259,23 @@ namespace EventAlbumMaker.Tests
                 thumb.LoadFromFile(psd, 2, 2);
                 Assert.Equal(new Size(2, 1), new Size(thumb.Width, thumb.Height));
                 Assert.Equal(4, thumb.OriginalImageWidth);
+                // Drawn out, the thumbnail gives its own pixels (not a corner of the full image).
+                using (var drawn = new DotNetBitmapWrapper(2, 1))
+                {
+                    thumb.ToDotNetBitmapWrapper(drawn, 0, 0, 2, 1);
+                    for (int x = 0; x < 2; x++)
+                    {
+                        Color d = drawn.GetPixel(x, 0), t = thumb.AsDotNetBitmapWrapper().GetPixel(x, 0);
+                        Assert.True(Math.Abs(d.R - t.R) <= 8 && Math.Abs(d.B - t.B) <= 8, d + " / " + t);
+                    }
+                }
+            }
+            using (var square = new Bitmap(40, 40))
+                square.Save(PathOf("square.png"), System.Drawing.Imaging.ImageFormat.Png);
+            using (var thumb = new BelrorelThumbnail())
+            {
+                thumb.LoadFromFile(PathOf("square.png"), 20, 10);
+                Assert.Equal(new Size(10, 10), new Size(thumb.Width, thumb.Height));
             }
             int w, h;
             using (DotNetBitmapWrapper small = new PsdFile().LoadThumbnail(psd, out w, out h))
@@ -336,6 +353,48 @@ namespace EventAlbumMaker.Tests
                 Assert.Single(status.UnsupportedFeaturesList);
                 Assert.Equal(2, bmp.LayerCount);
             }
+        }
+
+        [Fact]
+        public void BitmapWrapperLocksAndUnscaledDrawsKeepThePixels()
+        {
+            Color r = Color.FromArgb(255, 0, 0), g = Color.FromArgb(0, 255, 0), b = Color.FromArgb(0, 0, 255);
+            Func<System.Drawing.Imaging.ImageFormat, System.Drawing.Imaging.PixelFormat, MemoryStream> saved = (format, pixelFormat) =>
+            {
+                var ms = new MemoryStream();
+                using (var bmp = new Bitmap(3, 1, pixelFormat))
+                {
+                    for (int x = 0; x < 3; x++) bmp.SetPixel(x, 0, new[] { r, g, b }[x]);
+                    bmp.Save(ms, format);
+                }
+                ms.Position = 0;
+                return ms;
+            };
+            // A GIF is read as an indexed bitmap; a lock gives its pixels all the same.
+            using (var indexed = new DotNetBitmapWrapper(saved(System.Drawing.Imaging.ImageFormat.Gif, System.Drawing.Imaging.PixelFormat.Format32bppArgb)))
+            {
+                indexed.LockBits();
+                Color c = indexed.GetPixel(2, 0);
+                Assert.True(c.R < 16 && c.G < 16 && c.B > 230, c.ToString());
+                indexed.UnlockBits();
+            }
+            // A 24 bpp picture drawn unscaled into a 32 bpp bitmap.
+            using (var rgb = new DotNetBitmapWrapper(saved(System.Drawing.Imaging.ImageFormat.Png, System.Drawing.Imaging.PixelFormat.Format24bppRgb)))
+            using (var target = new DotNetBitmapWrapper(4, 2, System.Drawing.Imaging.PixelFormat.Format32bppArgb))
+            {
+                Assert.Equal(System.Drawing.Imaging.PixelFormat.Format24bppRgb, rgb.PixelFormat);
+                target.DrawToDotNetBitmapWrapperUnscaled(rgb, 1, 1);
+                AssertRgb(255, 0, 0, target.GetPixel(1, 1));
+                AssertRgb(0, 255, 0, target.GetPixel(2, 1));
+                AssertRgb(0, 0, 255, target.GetPixel(3, 1));
+            }
+            // Drawn into a view, the pixels land inside the view.
+            var page = new DotNetBitmapWrapper.SharedPinnedDotNetBitmapWrapper(4, 4, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
+            var dot = new DotNetBitmapWrapper.SharedPinnedDotNetBitmapWrapper(1, 1, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
+            dot.ClearGraphics(r);
+            page.CreateView(2, 1, 2, 2).DrawToSharedPinnedDotNetBitmapWrapperUnscaled(dot, 0, 0);
+            Assert.Equal(r.ToArgb(), page.GetPixel(2, 1).ToArgb());
+            Assert.Equal(0, page.GetPixel(0, 0).ToArgb());
         }
     }
 }

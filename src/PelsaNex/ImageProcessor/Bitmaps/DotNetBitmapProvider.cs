@@ -168,9 +168,9 @@ namespace PelsaNex.ImageProcessor.Bitmaps
             int neww = 0;
             int newh = 0;
 
-            // A ratio of 1 or more (landscape or square) is fitted by width. A source height of 0
-            // makes r infinite, which gives a new height of 0.
-            if (r >= 1)
+            // An image at least as wide as the bounds for its height is fitted by width, any other
+            // by height. A source height of 0 makes r infinite, which gives a new height of 0.
+            if (r >= (float) maxWidth / maxHeight)
             {
                 neww = maxWidth;
                 newh = (int) ((float) neww / r);

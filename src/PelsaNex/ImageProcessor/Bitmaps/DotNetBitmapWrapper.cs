@@ -268,14 +268,15 @@ namespace PelsaNex.ImageProcessor.Bitmaps
                 fWrappedDotNetBitmap.PixelFormat != PixelFormat.Format32bppArgb &&
                 fWrappedDotNetBitmap.PixelFormat != PixelFormat.Format32bppRgb)
             {
+                // The bitmap is replaced by its 32 bpp ARGB copy (Graphics cannot draw into an indexed bitmap).
                 Bitmap tempBmp = new Bitmap(this.Width, this.Height);
                 Graphics tempAcqGraphics = Graphics.FromImage(tempBmp);
-                Graphics thisAcqGraphics = this.AcquireGraphics();
                 tempAcqGraphics.DrawImage(fWrappedDotNetBitmap, new Rectangle(0, 0, this.Width, this.Height));
-                thisAcqGraphics.DrawImage(tempBmp, new Rectangle(0, 0, this.Width, this.Height));
                 tempAcqGraphics.Dispose();
-                thisAcqGraphics.Dispose();
-                tempBmp.Dispose();
+                if (fWrappedDotNetBitmap.HorizontalResolution > 0)
+                    tempBmp.SetResolution(fWrappedDotNetBitmap.HorizontalResolution, fWrappedDotNetBitmap.VerticalResolution);
+                fWrappedDotNetBitmap.Dispose();
+                fWrappedDotNetBitmap = tempBmp;
             }
 
             iBitmapData = fWrappedDotNetBitmap.LockBits(rect, flags, pixelFormat);
@@ -308,7 +309,8 @@ namespace PelsaNex.ImageProcessor.Bitmaps
         /// <returns>System.Object which is an unlocker object (IDispose).</returns>
         public DotNetBitmapWrapperUnlocker LockBits(ImageLockMode flags)
         {
-            return LockBits(new Rectangle(0, 0, Width, Height), flags, this.PixelFormat);
+            // A bitmap that is not 32 bpp is locked as the 32 bpp ARGB bitmap LockBits turns it into.
+            return LockBits(new Rectangle(0, 0, Width, Height), flags, System.Drawing.Image.GetPixelFormatSize(this.PixelFormat) == 32 ? this.PixelFormat : PixelFormat.Format32bppArgb);
         }
 
 
@@ -423,7 +425,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
             int copyHeight = Height > startY + drawedBmp.Height ? drawedBmp.Height : Height - startY;
             using (this.LockBits(ImageLockMode.ReadWrite))
             {
-                using (drawedBmp.LockBits(ImageLockMode.ReadOnly))
+                using (drawedBmp.LockBits(ImageLockMode.ReadOnly, this.PixelFormat))
                 {
                     unsafe
                     {
@@ -1214,11 +1216,16 @@ namespace PelsaNex.ImageProcessor.Bitmaps
 
             /// <summary>Initializes a new instance of the <see cref="SharedPinnedDotNetBitmapWrapper" /> class.</summary>
             /// <param name="stream">Stream to read in the bitmap.</param>
-            public SharedPinnedDotNetBitmapWrapper(Stream stream) : this(new Bitmap(stream)) {}
+            public SharedPinnedDotNetBitmapWrapper(Stream stream) : this(new Bitmap(stream), true) {}
 
             /// <summary>Initializes a new instance of the <see cref="SharedPinnedDotNetBitmapWrapper" /> class.</summary>
             /// <param name="filename">Filename which contains the bitmap.</param>
-            public SharedPinnedDotNetBitmapWrapper(string filename) : this(new Bitmap(filename)) { }
+            public SharedPinnedDotNetBitmapWrapper(string filename) : this(new Bitmap(filename), true) { }
+
+            /// <summary>Initializes a new instance from a bitmap read for it, which is disposed once its pixels are drawn.</summary>
+            /// <param name="read">Bitmap read from the stream or file.</param>
+            /// <param name="disposeRead">Marks this overload.</param>
+            private SharedPinnedDotNetBitmapWrapper(Bitmap read, bool disposeRead) : this(read) { read.Dispose(); }
 
             /// <summary>
             /// Constructor for clones.
@@ -1523,7 +1530,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
 
             unsafe private byte* GetUnsafeBitmapWindowBitsPtr(int windowX, int windowY)
             {
-                return (byte*)(fSharedPinnedByteArray.BitPtr + (windowY * (fStride)) + (windowX * BytesPerPixel));
+                return (byte*)(fSharedPinnedByteArray.BitPtr + fStartOffset + (windowY * (fStride)) + (windowX * BytesPerPixel));
             }
             #endregion
 
