@@ -157,6 +157,12 @@ namespace EventAlbumMaker.Tests
             t.Apply(new LayerEditParams { CyanCorrection = 100, DensityCorrection = -50 }, ST, NP);
             Assert.Equal(Color.FromArgb(64, 128, 128).ToArgb(), Px(psd.Layers[1].GetDirectDotNetBitmapWrapperReference(), 0, 0));
             Assert.Equal(R.ToArgb(), Px(psd.Layers[0].GetDirectDotNetBitmapWrapperReference(), 0, 0));
+            // The page view shows a correction alike with virtual mode on or off.
+            DotNetBitmapWrapper shown = new DotNetBitmapWrapper(2, 2), virtualShown = new DotNetBitmapWrapper(2, 2);
+            p.MergeToDotNetBitmapWrapper(true, shown, 0, 0, 2, 2, 1, new LayerEditParams { DensityCorrection = -50 }, true, MaskOversize.None);
+            p.MergeToDotNetBitmapWrapper(true, virtualShown, 0, 0, 2, 2, 1, new LayerEditParams { DensityCorrection = -50 }, false, MaskOversize.None);
+            Assert.NotEqual(0, Px(shown, 1, 1));
+            Assert.Equal(Px(shown, 1, 1), Px(virtualShown, 1, 1));
         }
 
         [Fact]
@@ -213,6 +219,20 @@ namespace EventAlbumMaker.Tests
             var e = Assert.Throws<PolyImageProException>(() => p.LoadFromFile(file, null));
             Assert.Contains("cLoadImage", e.Message);
             Assert.Contains("photo.nef", e.Message);
+        }
+
+        [Fact]
+        public void PolyImageProProviderFreesItsSessionWhenAssignedOverAndDisposed()
+        {
+            var p = new PolyImageProBitmapProvider("PolyImagePro");
+            p.FromDotNetBitmapWrapper(Bmp(2, 1, R, G), BelrorelPixelFormat.Format32bppArgb);
+            uint first = p.GetInternalPolyImageProSession();
+            // The session assigned over is freed, so the new image takes its number again.
+            p.Assign(DotNet(Bmp(1, 1, B)));
+            Assert.Equal(first, p.GetInternalPolyImageProSession());
+            Assert.Equal(1, BelrorelEngine.PolyImageProEngine.GetWidth(first));
+            p.Dispose();
+            Assert.Equal(0, BelrorelEngine.PolyImageProEngine.GetWidth(first));
         }
     }
 }

@@ -597,13 +597,12 @@ namespace PelsaNex.ImageProcessor.Bitmaps
         }
 
         /// <summary>
-        /// This runs without the lock. In thumbnail mode only the thumbnail's size is passed, and
-        /// iPSDWrapper is still dereferenced.
+        /// This runs without the lock. In thumbnail mode the thumbnail is drawn, at its own size.
         /// </summary>
         public void ToDotNetBitmapWrapper(DotNetBitmapWrapper finalBitmap, Single xOrigin, Single yOrigin, Single fragmentW, Single fragmentH)
         {
             if (iThumbnailBitmap != null && iLoadedAsThumbnail)
-                iPSDWrapper.GetFlattenedBitmap(ref finalBitmap, xOrigin, yOrigin, iThumbnailBitmap.Width, iThumbnailBitmap.Height);
+                iThumbnailBitmap.CopyTo(finalBitmap, (int)xOrigin, (int)yOrigin, iThumbnailBitmap.Width, iThumbnailBitmap.Height);
 
             else
                 iPSDWrapper.GetFlattenedBitmap(ref finalBitmap, xOrigin, yOrigin, this.iPSDWrapper.Width, this.iPSDWrapper.Height);
@@ -747,7 +746,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
 
         /// <summary>
         /// Order of precedence: any photo correction wins first, then a non-normal blending mode,
-        /// then default rendering. Photo corrections with virtual mode on render nothing at all.
+        /// then default rendering. Photo corrections render the same with virtual mode on or off.
         /// </summary>
         private void MergeToDotNetBitmapWrapperPrivate2(Boolean considerLayerVisibility, DotNetBitmapWrapper finalBitmap, Single xOriginOffset, Single yOriginOffset,
                                                         Single fragmentW, Single fragmentH, Int32 editedLayerIndex, LayerEditParams lep, Boolean doNotUseVirtualMode, MaskOversize mo)
@@ -756,9 +755,8 @@ namespace PelsaNex.ImageProcessor.Bitmaps
             if (!lep.ArePhotoCorrectionsZero())
 
             {
-                if (doNotUseVirtualMode)
-                    MergeToDotNetBitmapWrapperWithPhotoCorrections(considerLayerVisibility, finalBitmap, xOriginOffset, yOriginOffset, fragmentW, fragmentH,
-                                                         editedLayerIndex, lep, doNotUseVirtualMode, mo);
+                MergeToDotNetBitmapWrapperWithPhotoCorrections(considerLayerVisibility, finalBitmap, xOriginOffset, yOriginOffset, fragmentW, fragmentH,
+                                                     editedLayerIndex, lep, doNotUseVirtualMode, mo);
 
                 return;
             }

@@ -113,8 +113,14 @@ namespace PelsaNex.ImageProcessor.Bitmaps
             GC.SuppressFinalize(this);
         }
 
+        /// <summary>
+        /// Frees the native session the provider holds.
+        /// </summary>
         public void Clear()
         {
+            if (iPolyImageProSession != 0)
+                PolyImageProWrapper.cDestroySession(iPolyImageProSession);
+            iPolyImageProSession = 0;
         }
 
         /// <summary>
@@ -583,8 +589,8 @@ namespace PelsaNex.ImageProcessor.Bitmaps
         #region Used from parent BelrorelImage file
 
         /// <summary>
-        /// The iDisposed flag makes repeated calls harmless; disposing only logs a message and
-        /// frees no session.
+        /// The iDisposed flag makes repeated calls harmless; disposing logs a message, stops
+        /// listening to the transforms and frees the native session.
         /// </summary>
         protected virtual void Dispose(bool disposing)
         {
@@ -592,7 +598,12 @@ namespace PelsaNex.ImageProcessor.Bitmaps
             {
                 iDisposed = true;
                 if (disposing == true)
+                {
                     Utils.Debug.Message("PolyImageProBitmapProvider.Dispose");
+                    iPolyImageProTransforms.PolyImageProSessionValueChanged -=
+                        new PolyImageProTransformsProvider.PolyImageProSessionEventHandler(this.OnPolyImageProSessionChanged);
+                    Clear();
+                }
             }
         }
 
