@@ -23,14 +23,16 @@ namespace EventAlbumMaker.Tests
         private string PathOf(string name) { return Path.Combine(iDir, name); }
 
         // A 4x2 RGB PSD written from the format's definition: "Bottom" (red, whole image) and
-        // "Top" (blue, 2x1 at x=1), RLE channels and an RLE composite.
-        private static byte[] HandMadePsd(string topBlendKey = "norm", int compositeCompression = 1)
+        // "Top" (blue, 2x1 at x=1), RLE channels and an RLE composite. Version 2 (PSB: 8-byte section
+        // lengths, 4-byte composite row counts) has the composite only.
+        private static byte[] HandMadePsd(string topBlendKey = "norm", int compositeCompression = 1, int version = 1)
         {
             var ms = new MemoryStream();
             var w = new BinaryWriter(ms);
             Action<int> i16 = v => { w.Write((byte)(v >> 8)); w.Write((byte)v); };
             Action<int> i32 = v => { i16(v >> 16); i16(v & 0xffff); };
             Action<string> ascii = s => w.Write(Encoding.ASCII.GetBytes(s));
+            Action<int> length = v => { if (version == 2) i32(0); i32(v); };
             Func<int, int, byte, byte[]> rlePlane = (cols, rows, v) =>
             {
                 var p = new MemoryStream();
@@ -43,7 +45,7 @@ namespace EventAlbumMaker.Tests
             {
                 new { Name = "Bottom", L = 0, T = 0, R = 4, B = 2, Rgb = new byte[] { 255, 0, 0 }, Key = "norm" },
                 new { Name = "Top", L = 1, T = 0, R = 3, B = 1, Rgb = new byte[] { 0, 0, 255 }, Key = topBlendKey },
-            };
+            }.Take(version == 1 ? 2 : 0).ToArray();
             var info = new MemoryStream();
             var saved = w; w = new BinaryWriter(info);
             i16(layers.Length);
@@ -69,13 +71,13 @@ namespace EventAlbumMaker.Tests
             if (info.Length % 2 == 1) w.Write((byte)0);
             byte[] infoBytes = info.ToArray();
             w = saved;
-            ascii("8BPS"); i16(1); w.Write(new byte[6]); i16(3); i32(2); i32(4); i16(8); i16(3);
+            ascii("8BPS"); i16(version); w.Write(new byte[6]); i16(3); i32(2); i32(4); i16(8); i16(3);
             i32(0); i32(0);
-            i32(infoBytes.Length + 8); i32(infoBytes.Length); w.Write(infoBytes); i32(0);
+            length(infoBytes.Length + 4 * version + 4); length(infoBytes.Length); w.Write(infoBytes); i32(0);
             i16(compositeCompression);
             byte[][] composite = { new byte[] { 255, 0, 0, 255, 255, 255, 255, 255 }, new byte[8], new byte[] { 0, 255, 255, 0, 0, 0, 0, 0 } };
             var rows = composite.SelectMany(c => new[] { ImageCompressionExtensions.EncodeRLE(c, 0, 4), ImageCompressionExtensions.EncodeRLE(c, 4, 4) }).ToList();
-            foreach (byte[] r in rows) i16(r.Length);
+            foreach (byte[] r in rows) (version == 2 ? i32 : i16)(r.Length);
             foreach (byte[] r in rows) w.Write(r);
             return ms.ToArray();
         }
@@ -134,6 +136,34 @@ namespace EventAlbumMaker.Tests
                     again.LoadFromStream(saved, "again.psd", null);
                     AssertHandMadeLayers(again);
                 }
+            }
+            using (var psb = new BelrorelBitmap())
+            {
+                psb.LoadFromFile(Write("psb.psd", HandMadePsd("norm", 1, 2)));
+                using (DotNetBitmapWrapper flat = psb.AsDotNetBitmapWrapper())
+                {
+                    AssertRgb(0, 0, 255, flat.GetPixel(2, 0));
+                    AssertRgb(255, 0, 0, flat.GetPixel(2, 1));
+                }
+                // Saved with the lengths of version 1, it reads back as version 1.
+                psb.SaveToFile(PathOf("psb-saved.psd"));
+                using (var again = new BelrorelBitmap())
+                {
+                    again.LoadFromFile(PathOf("psb-saved.psd"));
+                    using (DotNetBitmapWrapper flat = again.AsDotNetBitmapWrapper())
+                        AssertRgb(0, 0, 255, flat.GetPixel(2, 0));
+                }
+            }
+            int w, h;
+            using (DotNetBitmapWrapper thumb = new PsdFile().LoadThumbnail(PathOf("psb.psd"), out w, out h))
+                AssertRgb(0, 0, 255, thumb.GetPixel(2, 0));
+            // Read without its composite, a file takes the flattened bitmap set on it.
+            using (var preview = new PsdFile())
+            {
+                preview.LoadPreviewFromFile(PathOf("hand.psd"));
+                var flat = new DotNetBitmapWrapper(4, 2);
+                preview.FromDotNetBitmap(flat);
+                Assert.Same(flat, preview.GetDirectFlattenedDotNetBitmapWrapperReference());
             }
         }
 

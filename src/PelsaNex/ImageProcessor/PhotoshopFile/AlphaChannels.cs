@@ -45,10 +45,8 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
             else
             {
                 int ptr = 0;
-                // The buffer reserves 255 bytes per name, but each entry takes its length plus 1.
-                // A name of exactly 255 characters passes the assert yet overflows the space
-                // reserved for it.
-                byte[] tempData = new byte[255 * m_channelNames.Count];
+                // The buffer reserves 256 bytes per name: each entry takes its length (up to 255) plus 1.
+                byte[] tempData = new byte[256 * m_channelNames.Count];
 
                 for (int i = 0; i < m_channelNames.Count; i++)
                 {

@@ -269,18 +269,17 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
                 throw new PsdFileDisposedException(iThisModule);
             }
 
-            if (iFlattenedBitmap == null)
-            {
-                return;
-            }
-
             BelrorelImageChangeStateEventHandler handlers = ec;
             ec = null;
 
-            iFlattenedBitmap.Changed = null;
+            // A file loaded without its composite has no flattened bitmap yet.
+            if (iFlattenedBitmap != null)
+            {
+                iFlattenedBitmap.Changed = null;
 
-            // Clear the old reference first.
-            iFlattenedBitmap.Dispose();
+                // Clear the old reference first.
+                iFlattenedBitmap.Dispose();
+            }
             ClearImageData();
 
             iFlattenedBitmap = bmp;
@@ -932,7 +931,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
             // Without a thumbnail resource the thumbnail is made from the composite image.
             if (!ImageResources.Exists(PSDBitmapProvider.IsThumbnailResource))
             {
-                reader.BaseStream.Seek(reader.ReadReverseInt32(), SeekOrigin.Current);
+                reader.BaseStream.Seek(ReadSectionLength(reader), SeekOrigin.Current);
                 LoadImage(reader);
             }
 
@@ -1189,6 +1188,12 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
             writer.WriteBytes(System.Text.Encoding.ASCII.GetBytes(s));
         }
 
+        // A section length: 4 bytes, 8 in the large document format (version 2).
+        internal long ReadSectionLength(BinaryReverseReader reader)
+        {
+            return m_version == 2 ? ((long)reader.ReadReverseInt32() << 32) | (UInt32)reader.ReadReverseInt32() : reader.ReadReverseInt32();
+        }
+
         // A Pascal string padded (with its length byte) to a multiple of padding.
         internal string ReadPascalString(BinaryReverseReader reader, int padding)
         {
@@ -1425,7 +1430,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
             const UInt32 signature = 0x38425053;
             writer.WriteReverseInt32((Int32)signature);
 
-            writer.WriteReverseInt16(m_version);
+            writer.WriteReverseInt16((short)1); // the sections are written with the lengths of version 1, whatever m_version the file had
 
             byte[] reserved = new byte[6] { 0, 0, 0, 0, 0, 0 };
             writer.WriteBytes(reserved);
@@ -1608,7 +1613,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
             m_layers = new List<Layer>();
             GlobalLayerMaskData = null;
 
-            Int32 length = reader.ReadReverseInt32();
+            Int64 length = ReadSectionLength(reader);
             if (length <= 0)
             {
                 return;
@@ -1619,6 +1624,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
 
             if (loadStatus.UnsupportedFeaturesPresent)
             {
+                reader.BaseStream.Seek(origPos + length, SeekOrigin.Begin);
                 return; // Layers and Masks may serve in this case as an excuse only.
             }
 
@@ -1636,7 +1642,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
             m_layers = new List<Layer>();
             GlobalLayerMaskData = null;
 
-            Int32 length = reader.ReadReverseInt32();
+            Int64 length = ReadSectionLength(reader);
             if (length <= 0)
             {
                 return;
@@ -1660,7 +1666,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
             m_layers = new List<Layer>();
             GlobalLayerMaskData = null;
 
-            Int32 length = reader.ReadReverseInt32();
+            Int64 length = ReadSectionLength(reader);
             if (length <= 0)
             {
                 return;
@@ -1670,6 +1676,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
             LoadLayers(reader, gr, previewWidth, previewHeight, loadStatus, progressCallback);
             if (loadStatus.UnsupportedFeaturesPresent)
             {
+                reader.BaseStream.Seek(origPos + length, SeekOrigin.Begin);
                 return; // Layers and Masks may serve in this case as an excuse only.
             }
 
@@ -1699,7 +1706,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
 
         private void LoadLayers(BinaryReverseReader reader, PsdFileLoadStatus loadStatus, ProgressValueCallback progressCallback)
         {
-            Int32 length = reader.ReadReverseInt32();
+            Int64 length = ReadSectionLength(reader);
             if (length <= 0)
             {
                 return;
@@ -1751,7 +1758,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
 
         private void LoadLayers(BinaryReverseReader reader, Graphics gr, int previewWidth, int previewHeight, PsdFileLoadStatus loadStatus, ProgressValueCallback progressCallback)
         {
-            Int32 length = reader.ReadReverseInt32();
+            Int64 length = ReadSectionLength(reader);
             if (length <= 0)
             {
                 return;
@@ -1947,19 +1954,20 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
 
         private void LoadDirectlyToBitmapRLE(BinaryReverseReader reader)
         {
-            long byteCountsLength = (long)m_channels * m_rows * sizeof(Int16);
+            // Row byte counts take 2 bytes each, 4 in the large document format (version 2).
+            long byteCountsLength = (long)m_channels * m_rows * (m_version == 2 ? sizeof(Int32) : sizeof(Int16));
             if (m_channels < 0 || m_rows < 0
                 || (reader.BaseStream.CanSeek && byteCountsLength > reader.BaseStream.Length - reader.BaseStream.Position))
             {
                 throw new EndOfStreamException();
             }
 
-            Int16[] byteCounts = new Int16[m_channels * m_rows];
+            Int32[] byteCounts = new Int32[m_channels * m_rows];
             for (int c = 0; c < m_channels; ++c)
             {
                 for (int j = 0; j < m_rows; ++j)
                 {
-                    byteCounts[c * m_rows + j] = reader.ReadReverseInt16();
+                    byteCounts[c * m_rows + j] = m_version == 2 ? reader.ReadReverseInt32() : (UInt16)reader.ReadReverseInt16();
                 }
             }
 
@@ -1970,7 +1978,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
                 m_imageData[c] = new byte[m_columns * m_rows];
                 for (int j = 0; j < m_rows; ++j)
                 {
-                    UInt16 byteCount = (UInt16)byteCounts[c * m_rows + j];
+                    Int32 byteCount = byteCounts[c * m_rows + j];
 
                     byte[] buf = reader.ReadPlus4(byteCount);
 
