@@ -309,6 +309,16 @@ namespace EventAlbumMaker.Tests
                 AssertRgb(255, 0, 0, LayerPixel(bmp, 0, 0, 0));
                 using (DotNetBitmapWrapper flat = bmp.AsDotNetBitmapWrapper())
                     AssertRgb(0, 0, 255, flat.GetPixel(3, 0));
+                // After a layer change the saved composite is made again, in CMYK.
+                bmp.BelrorelLayer[0].IsVisible = false;
+                bmp.BelrorelLayer[0].IsVisible = true;
+                bmp.SaveToFile(PathOf("cmyk-saved.psd"));
+            }
+            using (var again = new BelrorelBitmap())
+            {
+                again.LoadFromFile(PathOf("cmyk-saved.psd"));
+                using (DotNetBitmapWrapper flat = again.AsDotNetBitmapWrapper())
+                    AssertRgb(0, 0, 255, flat.GetPixel(3, 0));
             }
             // Colour ink under black keeps 1 - k/255 of itself, in the layer as in the composite.
             Run("/usr/bin/convert", string.Format("-size 20x10 xc:cmyk(100,0,0,50) -size 20x10 xc:cmyk(0,150,60,100) +append -depth 8 {0}", PathOf("mix.psd")));
@@ -365,6 +375,21 @@ namespace EventAlbumMaker.Tests
                 Assert.True(status.UnsupportedFeaturesPresent);
                 Assert.Single(status.UnsupportedFeaturesList);
                 Assert.Equal(2, bmp.LayerCount);
+            }
+        }
+
+        [Fact]
+        public void GrayscalePsdKeepsItsGreysInTheFlattenedImage()
+        {
+            Run("/usr/bin/convert", string.Format("-size 2x1 xc:gray(77) -size 2x1 xc:gray(153) +append -colorspace Gray -depth 8 {0}", PathOf("grey.psd")));
+            using (var bmp = new BelrorelBitmap())
+            {
+                bmp.LoadFromFile(PathOf("grey.psd"));
+                using (DotNetBitmapWrapper flat = bmp.AsDotNetBitmapWrapper())
+                {
+                    AssertRgb(77, 77, 77, flat.GetPixel(0, 0));
+                    AssertRgb(153, 153, 153, flat.GetPixel(3, 0));
+                }
             }
         }
     }

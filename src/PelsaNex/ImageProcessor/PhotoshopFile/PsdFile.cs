@@ -331,7 +331,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
             m_imageData = null;
         }
 
-        // Builds the image data planes of the flattened bitmap (RGB or Grayscale, over white).
+        // Builds the image data planes of the flattened bitmap (RGB, Grayscale or CMYK, over white).
         private void CreateImageData()
         {
             if (iDisposed)
@@ -339,12 +339,12 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
                 throw new PsdFileDisposedException(iThisModule);
             }
 
-            if (iFlattenedBitmap == null || (m_colorMode != ColorModes.RGB && m_colorMode != ColorModes.Grayscale))
+            if (iFlattenedBitmap == null || (m_colorMode != ColorModes.RGB && m_colorMode != ColorModes.Grayscale && m_colorMode != ColorModes.CMYK))
             {
                 return;
             }
 
-            m_channels = (short)(m_colorMode == ColorModes.Grayscale ? 1 : 3);
+            m_channels = (short)(m_colorMode == ColorModes.Grayscale ? 1 : m_colorMode == ColorModes.CMYK ? 4 : 3);
             m_imageData = new byte[m_channels][];
             for (int c = 0; c < m_channels; ++c)
             {
@@ -357,10 +357,20 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
                 for (int x = 0; x < m_columns; ++x)
                 {
                     Color clr = iFlattenedBitmap.GetPixelColor(x, y);
-                    int[] rgb = { clr.R, clr.G, clr.B };
+                    int[] rgb = { clr.R, clr.G, clr.B, 0 };
                     for (int c = 0; c < m_channels; ++c)
                     {
                         m_imageData[c][y * m_columns + x] = (byte)((rgb[c] * clr.A + 255 * (255 - clr.A)) / 255);
+                    }
+                    if (m_colorMode == ColorModes.CMYK)
+                    {
+                        // PSD keeps CMYK inverted (255 = no ink): the black plane holds the brightest of R, G, B, each colour plane its share of it.
+                        int i = y * m_columns + x, max = Math.Max(m_imageData[0][i], Math.Max(m_imageData[1][i], m_imageData[2][i]));
+                        for (int c = 0; c < 3; ++c)
+                        {
+                            m_imageData[c][i] = (byte)(max == 0 ? 255 : m_imageData[c][i] * 255 / max);
+                        }
+                        m_imageData[3][i] = (byte)max;
                     }
                 }
             }
@@ -795,7 +805,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
             {
                 for (int cx = 0; cx < ww; ++cx)
                 {
-                    int i = (int)((buffer[ry * ww + cx] - min) * factor);
+                    int i = buffer[ry * ww + cx]; // the sample is the grey level, as the layers take it
 
                     Color clr = Color.FromArgb(i, i, i);
 
@@ -2018,7 +2028,11 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
                     dummyImageData[idx] = (((idx / m_columns) % 8 == 0) || ((idx % m_columns) % 8 == 0)) ? (byte)0 : (byte)255;
                 }
 
-                writer.WriteBytes(dummyImageData);
+                // One plane for each channel the header counts.
+                for (int c = 0; c < m_channels; ++c)
+                {
+                    writer.WriteBytes(dummyImageData);
+                }
 
                 return;
             }
