@@ -770,17 +770,18 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
                             byte byteValue = reader.ReadByte();
 
                             int repeat = byteValue < 128 ? byteValue + 1 : 257 - byteValue;
+                            byte runValue = byteValue < 128 ? (byte)0 : reader.ReadByte();
 
                             for (int i = 0; i < repeat; i++)
                             {
-                                Int32 jj = ++j;
+                                Int32 jj = j++;
                                 curByte = ToPixelData(bd.GetPixel(jj % width, jj / width));
-                                curByte.Red   = reader.ReadByte();
+                                curByte.Red   = byteValue < 128 ? reader.ReadByte() : runValue;
                                 curByte.Alpha = (byte)255;
 
                                 bd.SetPixel(jj % width, jj / width, ToColor(curByte));
 
-                                if (nbExtras != 0 && (j + 1) % width == 0)
+                                if (nbExtras != 0 && j % width == 0)
                                 {
                                     reader.ReadBytes(nbExtras);
                                 }
@@ -793,17 +794,18 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
                         {
                             byte byteValue = reader.ReadByte();
                             int repeat = byteValue < 128 ? byteValue + 1 : 257 - byteValue;
+                            byte runValue = byteValue < 128 ? (byte)0 : reader.ReadByte();
 
                             for (int i = 0; i < repeat; i++)
                             {
-                                Int32 jj = ++j;
+                                Int32 jj = j++;
                                 curByte = ToPixelData(bd.GetPixel(jj % width, jj / width));
-                                curByte.Green = reader.ReadByte();
+                                curByte.Green = byteValue < 128 ? reader.ReadByte() : runValue;
                                 curByte.Alpha = (byte) 255;
 
                                 bd.SetPixel(jj % width, jj / width, ToColor(curByte));
 
-                                if (nbExtras != 0 && (j + 1) % width == 0)
+                                if (nbExtras != 0 && j % width == 0)
                                 {
                                     reader.ReadBytes(nbExtras);
                                 }
@@ -816,17 +818,18 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
                         {
                             byte byteValue = reader.ReadByte();
                             int repeat = byteValue < 128 ? byteValue + 1 : 257 - byteValue;
+                            byte runValue = byteValue < 128 ? (byte)0 : reader.ReadByte();
 
                             for (int i = 0; i < repeat; i++)
                             {
-                                Int32 jj = ++j;
+                                Int32 jj = j++;
                                 curByte = ToPixelData(bd.GetPixel(jj % width, jj / width));
-                                curByte.Blue  = reader.ReadByte();
+                                curByte.Blue  = byteValue < 128 ? reader.ReadByte() : runValue;
                                 curByte.Alpha = (byte) 255;
 
                                 bd.SetPixel(jj % width, jj / width, ToColor(curByte));
                                 
-                                if (nbExtras != 0 && (j + 1) % width == 0)
+                                if (nbExtras != 0 && j % width == 0)
                                 {
                                     reader.ReadBytes(nbExtras);
                                 }
@@ -839,17 +842,18 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
                         {
                             byte byteValue = reader.ReadByte();
                             int repeat = byteValue < 128 ? byteValue + 1 : 257 - byteValue;
+                            byte runValue = byteValue < 128 ? (byte)0 : reader.ReadByte();
 
                             for (int i = 0; i < repeat; i++)
                             {
-                                Int32 jj = ++j;
+                                Int32 jj = j++;
                                 curByte = ToPixelData(bd.GetPixel(jj % width, jj / width));
 
-                                curByte.Alpha = reader.ReadByte();
+                                curByte.Alpha = byteValue < 128 ? reader.ReadByte() : runValue;
 
                                 bd.SetPixel(jj % width, jj / width, ToColor(curByte));
 
-                                if (nbExtras != 0 && (j + 1) % width == 0)
+                                if (nbExtras != 0 && j % width == 0)
                                 {
                                     reader.ReadBytes(nbExtras);
                                 }
