@@ -192,8 +192,8 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
             Byte maskDefault             = MaskData.DefaultColor;
             Int32 maskMinYToReach        = 0;
             Int32 maskMinXToReach        = 0;
-            Int32 maskMaxYToReach        = mask.Height;
-            Int32 maskMaxXToReach        = mask.Width;
+            Int32 maskMaxYToReach        = mask.Height - 1;
+            Int32 maskMaxXToReach        = mask.Width - 1;
             Int32 maskMinYReached        = mask.Height;
             Int32 maskMinXReached        = mask.Width;
             Int32 maskMaxYReached        = 0;
@@ -279,8 +279,8 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
             Byte maskDefault = MaskData.DefaultColor;
             Int32 maskMinYToReach = 0;
             Int32 maskMinXToReach = 0;
-            Int32 maskMaxYToReach = mask.Height;
-            Int32 maskMaxXToReach = mask.Width;
+            Int32 maskMaxYToReach = mask.Height - 1;
+            Int32 maskMaxXToReach = mask.Width - 1;
             Int32 maskMinYReached = mask.Height;
             Int32 maskMinXReached = mask.Width;
             Int32 maskMaxYReached = 0;
