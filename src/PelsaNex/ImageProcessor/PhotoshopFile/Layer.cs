@@ -1614,6 +1614,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
             private static int m_disabledBit           = BitVector32.CreateMask(m_positionIsRelativeBit);
             private static int m_invertOnBlendBit      = BitVector32.CreateMask(m_disabledBit);
             private BitVector32 m_flags;
+            private bool m_isLinked = true; // its own: the position bit of m_flags is PositionIsRelative's
 
             public Layer Layer
             {
@@ -1624,9 +1625,9 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
             public bool IsLinked
             {
                 [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-                get { return !m_flags[m_positionIsRelativeBit]; }
+                get { return m_isLinked; }
                 [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-                set { m_flags[m_positionIsRelativeBit] = !value; }
+                set { m_isLinked = value; }
             }
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -1651,6 +1652,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
                 m_rect         = refMask.Rect;
                 m_defaultColor = refMask.m_defaultColor;
                 this.m_flags   = refMask.m_flags;
+                m_isLinked     = refMask.m_isLinked;
             }
 
             public Byte DefaultColor
