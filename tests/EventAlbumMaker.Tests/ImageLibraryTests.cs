@@ -337,5 +337,40 @@ namespace EventAlbumMaker.Tests
                 Assert.Equal(2, bmp.LayerCount);
             }
         }
+
+        [Fact]
+        public void LayerRlePreviewMaskClipAndCopyKeepTheLayersData()
+        {
+            var psd = new PsdFile(4, 2, PsdFile.ColorModes.RGB);
+            var layer = new Layer(psd, 4, 2);
+            layer.FromDotNetBitmapWrapper(new DotNetBitmapWrapper(4, 2));
+
+            // A linked mask stays linked; a mask hiding all but (1,0) of a clear layer clips to that pixel.
+            var mask = new BelrorelSegmentedBitmap(4, 2);
+            for (int i = 0; i < 8; i++) mask.Data[i % 4, i / 4] = 255;
+            mask.Data[1, 0] = 0;
+            layer.AddMask(mask, 0, 0, true);
+            Assert.True(layer.MaskData.IsLinked);
+            layer.MaskData.DefaultColor = 255;
+            int maskX = 0, maskY = 0;
+            layer.AutoClipMask(ref mask, ref maskX, ref maskY);
+            Assert.Equal(new[] { 1, 0, 1, 1 }, new[] { maskX, maskY, mask.Width, mask.Height });
+
+            // RLE preview of the red channel: a run of four 200s, then the literals 10 20 30 40.
+            Layer.Channel red = layer.SortedChannels[0];
+            red.ImageCompression = ImageCompression.Rle;
+            red.Length = 7;
+            var reader = new BinaryReverseReader(new MemoryStream(new byte[] { 0xFD, 200, 3, 10, 20, 30, 40 }));
+            red.LoadPixelData_PreviewOnly(reader);
+            DotNetBitmapWrapper bmp = layer.GetDirectDotNetBitmapWrapperReference();
+            Assert.Equal(new[] { 200, 200, 200, 200, 10, 20, 30, 40 }, Enumerable.Range(0, 8).Select(i => (int)bmp.GetPixel(i % 4, i / 4).R).ToArray());
+
+            // A copy of the layer (no adjustment info, no blending ranges) saves with its pixels.
+            layer.AssignNewDotNetBitmapWrapper(bmp);
+            var copy = new Layer(psd);
+            copy.Assign(layer);
+            copy.Save(new BinaryReverseWriter(new MemoryStream()));
+            AssertRgb(20, 0, 0, copy.AsDotNetBitmapWrapper(false).GetPixel(1, 1));
+        }
     }
 }

@@ -495,7 +495,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
         {
             Rect = refLayer.Rect;
 
-            foreach (Channel channel in refLayer.m_channels) Channels.Add(new Channel(channel.ID, this));
+            foreach (Channel channel in refLayer.m_channels) Channels.Add(m_sortedChannels[channel.ID] = new Channel(channel.ID, this) { ImageData = channel.ImageData });
 
             BlendModeKey = refLayer.BlendModeKey;
             MasterFXSwitch = refLayer.MasterFXSwitch;
@@ -511,9 +511,9 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
 
             if (refLayer.AdjustmentInfo != null && refLayer.AdjustmentInfo.Count != 0)
             {
-                foreach (AdjusmentLayerInfo adli in refLayer.AdjustmentInfo) AdjustmentInfo.Add(new AdjusmentLayerInfo(adli.Key, null));
+                foreach (AdjusmentLayerInfo adli in refLayer.AdjustmentInfo) AdjustmentInfo.Add(new AdjusmentLayerInfo(adli.Key, null) { Data = adli.Data });
             }
-            else AdjustmentInfo = null;
+            else AdjustmentInfo.Clear();
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -1571,6 +1571,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
             public BlendingRanges(Layer layer)
             {
                 this.m_layer = layer;
+                this.m_data = new byte[0];
             }
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
