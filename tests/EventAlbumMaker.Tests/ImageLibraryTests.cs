@@ -295,6 +295,15 @@ namespace EventAlbumMaker.Tests
             int w, h;
             using (DotNetBitmapWrapper thumb = new PsdFile().LoadThumbnail(PathOf("cmyk.psd"), out w, out h))
                 AssertRgb(255, 0, 0, thumb.GetPixel(0, 0));
+            // The hand-made file as Lab (ImageMagick writes none): L 100, a b -128 and L 0, a -128, b 127, as ImageMagick reads them.
+            byte[] lab = HandMadePsd();
+            lab[25] = 9;
+            using (var bmp = new BelrorelBitmap())
+            {
+                bmp.LoadFromFile(Write("lab.psd", lab));
+                AssertRgb(0, 255, 255, LayerPixel(bmp, 0, 0, 0));
+                AssertRgb(0, 45, 0, LayerPixel(bmp, 1, 1, 0));
+            }
         }
 
         [Fact]

@@ -998,9 +998,6 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
             Byte[] channelA  = m_sortedChannels.ContainsKey(1) ? m_sortedChannels[1].ImageData : lightness;
             Byte[] channelB  = m_sortedChannels.ContainsKey(2) ? m_sortedChannels[2].ImageData : lightness;
             Byte[] alpha     = m_sortedChannels.ContainsKey(-1) ? m_sortedChannels[-1].ImageData : null;
-            Byte[] Lc = new Byte[256];
-            SByte[] Ac = PsdFile.Global_Get0Until255WithoutSign();
-            SByte[] Bc = PsdFile.Global_Get0Until255WithoutSign();
 
             for (Int32 y = 0; y < hh; y++)
             {
@@ -1008,28 +1005,14 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
                 {
                     Int32 index = y * ww + x;
 
-                    Int32 A = Lc[lightness[index]];
-                    Int32 B = Ac[channelA[index]];
-                    Int32 C = Bc[channelB[index]];
-                    Int32 D = A;
-                    D = (Int32) ((D - 16) * 1.164F);
-                    Int32 E = (Int32)(D - 0.392F * B - 0.813F * C);
-                    Int32 F = (Int32)(D + 2.017F * B);
-                    Int32 G = (Int32)(D + 1.596F * C);
-
-                    if (E < 0) E = 0;
-                    if (F < 0) F = 0;
-                    if (G < 0) G = 0;
-
-                    if (E > 255) E = 255;
-                    if (F > 255) F = 255;
-                    if (G > 255) G = 255;
+                    // The composite's conversion (ImageDecoder), so that a layer shows the same colours.
+                    Color color = ImageDecoder.LabToRGB(lightness[index], channelA[index], channelB[index]);
 
                     PixelData curByte;
                     curByte.Alpha = alpha != null ? alpha[index] : (byte) 255;
-                    curByte.Red   = (byte) E;
-                    curByte.Green = (byte) F;
-                    curByte.Blue   = (byte) G;
+                    curByte.Red   = color.R;
+                    curByte.Green = color.G;
+                    curByte.Blue  = color.B;
                     bd.SetPixel(x, y, ToColor(curByte));
                 }
             }
