@@ -279,7 +279,13 @@ namespace EventAlbumMaker.Tests
                 AssertRgb(255, 0, 0, LayerPixel(bmp, 0, 0, 0));
                 using (DotNetBitmapWrapper flat = bmp.AsDotNetBitmapWrapper())
                     AssertRgb(0, 0, 255, flat.GetPixel(3, 0));
+                // An edited layer is saved with all four inks.
+                var green = new DotNetBitmapWrapper(4, 1);
+                for (int x = 0; x < 4; x++) green.SetPixel(x, 0, Color.Lime);
+                ((Layer)bmp.Layers[0]).FromDotNetBitmapWrapper(green);
+                bmp.SaveToFile(PathOf("cmyk-edited.psd"), SaveFormat.Psd);
             }
+            Assert.Equal("srgba(0,255,0,1)", Run("/usr/bin/convert", PathOf("cmyk-edited.psd") + "[1] -colorspace sRGB -format %[pixel:p{3,0}] info:"));
             // Colour ink under black keeps 1 - k/255 of itself, in the layer as in the composite.
             Run("/usr/bin/convert", string.Format("-size 20x10 xc:cmyk(100,0,0,50) -size 20x10 xc:cmyk(0,150,60,100) +append -depth 8 {0}", PathOf("mix.psd")));
             using (var bmp = new BelrorelBitmap())

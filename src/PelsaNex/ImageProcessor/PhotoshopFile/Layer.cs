@@ -1146,7 +1146,8 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
             Int32 width = iLayerBitmap.Width;
             Int32 height = iLayerBitmap.Height;
             bool gray = m_psdFile != null && m_psdFile.ColorMode == PsdFile.ColorModes.Grayscale;
-            Int16[] ids = gray ? new Int16[] { 0, -1 } : new Int16[] { 0, 1, 2, -1 };
+            bool cmyk = m_psdFile != null && m_psdFile.ColorMode == PsdFile.ColorModes.CMYK;
+            Int16[] ids = gray ? new Int16[] { 0, -1 } : cmyk ? new Int16[] { 0, 1, 2, 3, -1 } : new Int16[] { 0, 1, 2, -1 };
 
             Channel maskChannel = m_sortedChannels.ContainsKey(-2) ? m_sortedChannels[-2] : null;
             ClearChannels();
@@ -1174,6 +1175,8 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
                     {
                         m_sortedChannels[1].ImageData[index] = color.G;
                         m_sortedChannels[2].ImageData[index] = color.B;
+                        // Inverted CMYK: R, G and B are the inverted cyan, magenta and yellow under no black (255).
+                        if (cmyk) m_sortedChannels[3].ImageData[index] = 255;
                     }
                     m_sortedChannels[-1].ImageData[index] = color.A;
                 }
