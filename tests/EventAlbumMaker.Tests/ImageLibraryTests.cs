@@ -326,16 +326,20 @@ namespace EventAlbumMaker.Tests
                 AssertRgb(255, 0, 0, LayerPixel(bmp, 0, 0, 0));
                 using (DotNetBitmapWrapper flat = bmp.AsDotNetBitmapWrapper())
                     AssertRgb(0, 0, 255, flat.GetPixel(3, 0));
-                // After a layer change the saved composite is made again, in CMYK.
+                // An edited layer is saved with all four inks; after a layer change the composite is made again, in CMYK.
+                var green = new DotNetBitmapWrapper(4, 1);
+                for (int x = 0; x < 4; x++) green.SetPixel(x, 0, Color.Lime);
+                ((Layer)bmp.Layers[0]).FromDotNetBitmapWrapper(green);
                 bmp.BelrorelLayer[0].IsVisible = false;
                 bmp.BelrorelLayer[0].IsVisible = true;
-                bmp.SaveToFile(PathOf("cmyk-saved.psd"));
+                bmp.SaveToFile(PathOf("cmyk-edited.psd"), SaveFormat.Psd);
             }
+            Assert.Equal("srgba(0,255,0,1)", Run("/usr/bin/convert", PathOf("cmyk-edited.psd") + "[1] -colorspace sRGB -format %[pixel:p{3,0}] info:"));
             using (var again = new BelrorelBitmap())
             {
-                again.LoadFromFile(PathOf("cmyk-saved.psd"));
+                again.LoadFromFile(PathOf("cmyk-edited.psd"));
                 using (DotNetBitmapWrapper flat = again.AsDotNetBitmapWrapper())
-                    AssertRgb(0, 0, 255, flat.GetPixel(3, 0));
+                    AssertRgb(0, 255, 0, flat.GetPixel(3, 0));
             }
             // Colour ink under black keeps 1 - k/255 of itself, in the layer as in the composite.
             Run("/usr/bin/convert", string.Format("-size 20x10 xc:cmyk(100,0,0,50) -size 20x10 xc:cmyk(0,150,60,100) +append -depth 8 {0}", PathOf("mix.psd")));
@@ -352,6 +356,15 @@ namespace EventAlbumMaker.Tests
             int w, h;
             using (DotNetBitmapWrapper thumb = new PsdFile().LoadThumbnail(PathOf("cmyk.psd"), out w, out h))
                 AssertRgb(255, 0, 0, thumb.GetPixel(0, 0));
+            // The hand-made file as Lab (ImageMagick writes none): L 100, a b -128 and L 0, a -128, b 127, as ImageMagick reads them.
+            byte[] lab = HandMadePsd();
+            lab[25] = 9;
+            using (var bmp = new BelrorelBitmap())
+            {
+                bmp.LoadFromFile(Write("lab.psd", lab));
+                AssertRgb(0, 255, 255, LayerPixel(bmp, 0, 0, 0));
+                AssertRgb(0, 45, 0, LayerPixel(bmp, 1, 1, 0));
+            }
         }
 
         [Fact]
@@ -450,6 +463,41 @@ namespace EventAlbumMaker.Tests
                     AssertRgb(153, 153, 153, flat.GetPixel(3, 0));
                 }
             }
+        }
+
+        [Fact]
+        public void LayerRlePreviewMaskClipAndCopyKeepTheLayersData()
+        {
+            var psd = new PsdFile(4, 2, PsdFile.ColorModes.RGB);
+            var layer = new Layer(psd, 4, 2);
+            layer.FromDotNetBitmapWrapper(new DotNetBitmapWrapper(4, 2));
+
+            // A linked mask stays linked; a mask hiding all but (1,0) of a clear layer clips to that pixel.
+            var mask = new BelrorelSegmentedBitmap(4, 2);
+            for (int i = 0; i < 8; i++) mask.Data[i % 4, i / 4] = 255;
+            mask.Data[1, 0] = 0;
+            layer.AddMask(mask, 0, 0, true);
+            Assert.True(layer.MaskData.IsLinked);
+            layer.MaskData.DefaultColor = 255;
+            int maskX = 0, maskY = 0;
+            layer.AutoClipMask(ref mask, ref maskX, ref maskY);
+            Assert.Equal(new[] { 1, 0, 1, 1 }, new[] { maskX, maskY, mask.Width, mask.Height });
+
+            // RLE preview of the red channel: a run of four 200s, then the literals 10 20 30 40.
+            Layer.Channel red = layer.SortedChannels[0];
+            red.ImageCompression = ImageCompression.Rle;
+            red.Length = 7;
+            var reader = new BinaryReverseReader(new MemoryStream(new byte[] { 0xFD, 200, 3, 10, 20, 30, 40 }));
+            red.LoadPixelData_PreviewOnly(reader);
+            DotNetBitmapWrapper bmp = layer.GetDirectDotNetBitmapWrapperReference();
+            Assert.Equal(new[] { 200, 200, 200, 200, 10, 20, 30, 40 }, Enumerable.Range(0, 8).Select(i => (int)bmp.GetPixel(i % 4, i / 4).R).ToArray());
+
+            // A copy of the layer (no adjustment info, no blending ranges) saves with its pixels.
+            layer.AssignNewDotNetBitmapWrapper(bmp);
+            var copy = new Layer(psd);
+            copy.Assign(layer);
+            copy.Save(new BinaryReverseWriter(new MemoryStream()));
+            AssertRgb(20, 0, 0, copy.AsDotNetBitmapWrapper(false).GetPixel(1, 1));
         }
     }
 }

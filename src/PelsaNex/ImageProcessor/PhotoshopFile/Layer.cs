@@ -192,8 +192,8 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
             Byte maskDefault             = MaskData.DefaultColor;
             Int32 maskMinYToReach        = 0;
             Int32 maskMinXToReach        = 0;
-            Int32 maskMaxYToReach        = mask.Height;
-            Int32 maskMaxXToReach        = mask.Width;
+            Int32 maskMaxYToReach        = mask.Height - 1;
+            Int32 maskMaxXToReach        = mask.Width - 1;
             Int32 maskMinYReached        = mask.Height;
             Int32 maskMinXReached        = mask.Width;
             Int32 maskMaxYReached        = 0;
@@ -279,8 +279,8 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
             Byte maskDefault = MaskData.DefaultColor;
             Int32 maskMinYToReach = 0;
             Int32 maskMinXToReach = 0;
-            Int32 maskMaxYToReach = mask.Height;
-            Int32 maskMaxXToReach = mask.Width;
+            Int32 maskMaxYToReach = mask.Height - 1;
+            Int32 maskMaxXToReach = mask.Width - 1;
             Int32 maskMinYReached = mask.Height;
             Int32 maskMinXReached = mask.Width;
             Int32 maskMaxYReached = 0;
@@ -495,7 +495,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
         {
             Rect = refLayer.Rect;
 
-            foreach (Channel channel in refLayer.m_channels) Channels.Add(new Channel(channel.ID, this));
+            foreach (Channel channel in refLayer.m_channels) Channels.Add(m_sortedChannels[channel.ID] = new Channel(channel.ID, this) { ImageData = channel.ImageData });
 
             BlendModeKey = refLayer.BlendModeKey;
             MasterFXSwitch = refLayer.MasterFXSwitch;
@@ -511,9 +511,9 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
 
             if (refLayer.AdjustmentInfo != null && refLayer.AdjustmentInfo.Count != 0)
             {
-                foreach (AdjusmentLayerInfo adli in refLayer.AdjustmentInfo) AdjustmentInfo.Add(new AdjusmentLayerInfo(adli.Key, null));
+                foreach (AdjusmentLayerInfo adli in refLayer.AdjustmentInfo) AdjustmentInfo.Add(new AdjusmentLayerInfo(adli.Key, null) { Data = adli.Data });
             }
-            else AdjustmentInfo = null;
+            else AdjustmentInfo.Clear();
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -770,17 +770,18 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
                             byte byteValue = reader.ReadByte();
 
                             int repeat = byteValue < 128 ? byteValue + 1 : 257 - byteValue;
+                            byte runValue = byteValue < 128 ? (byte)0 : reader.ReadByte();
 
                             for (int i = 0; i < repeat; i++)
                             {
-                                Int32 jj = ++j;
+                                Int32 jj = j++;
                                 curByte = ToPixelData(bd.GetPixel(jj % width, jj / width));
-                                curByte.Red   = reader.ReadByte();
+                                curByte.Red   = byteValue < 128 ? reader.ReadByte() : runValue;
                                 curByte.Alpha = (byte)255;
 
                                 bd.SetPixel(jj % width, jj / width, ToColor(curByte));
 
-                                if (nbExtras != 0 && (j + 1) % width == 0)
+                                if (nbExtras != 0 && j % width == 0)
                                 {
                                     reader.ReadBytes(nbExtras);
                                 }
@@ -793,17 +794,18 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
                         {
                             byte byteValue = reader.ReadByte();
                             int repeat = byteValue < 128 ? byteValue + 1 : 257 - byteValue;
+                            byte runValue = byteValue < 128 ? (byte)0 : reader.ReadByte();
 
                             for (int i = 0; i < repeat; i++)
                             {
-                                Int32 jj = ++j;
+                                Int32 jj = j++;
                                 curByte = ToPixelData(bd.GetPixel(jj % width, jj / width));
-                                curByte.Green = reader.ReadByte();
+                                curByte.Green = byteValue < 128 ? reader.ReadByte() : runValue;
                                 curByte.Alpha = (byte) 255;
 
                                 bd.SetPixel(jj % width, jj / width, ToColor(curByte));
 
-                                if (nbExtras != 0 && (j + 1) % width == 0)
+                                if (nbExtras != 0 && j % width == 0)
                                 {
                                     reader.ReadBytes(nbExtras);
                                 }
@@ -816,17 +818,18 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
                         {
                             byte byteValue = reader.ReadByte();
                             int repeat = byteValue < 128 ? byteValue + 1 : 257 - byteValue;
+                            byte runValue = byteValue < 128 ? (byte)0 : reader.ReadByte();
 
                             for (int i = 0; i < repeat; i++)
                             {
-                                Int32 jj = ++j;
+                                Int32 jj = j++;
                                 curByte = ToPixelData(bd.GetPixel(jj % width, jj / width));
-                                curByte.Blue  = reader.ReadByte();
+                                curByte.Blue  = byteValue < 128 ? reader.ReadByte() : runValue;
                                 curByte.Alpha = (byte) 255;
 
                                 bd.SetPixel(jj % width, jj / width, ToColor(curByte));
                                 
-                                if (nbExtras != 0 && (j + 1) % width == 0)
+                                if (nbExtras != 0 && j % width == 0)
                                 {
                                     reader.ReadBytes(nbExtras);
                                 }
@@ -839,17 +842,18 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
                         {
                             byte byteValue = reader.ReadByte();
                             int repeat = byteValue < 128 ? byteValue + 1 : 257 - byteValue;
+                            byte runValue = byteValue < 128 ? (byte)0 : reader.ReadByte();
 
                             for (int i = 0; i < repeat; i++)
                             {
-                                Int32 jj = ++j;
+                                Int32 jj = j++;
                                 curByte = ToPixelData(bd.GetPixel(jj % width, jj / width));
 
-                                curByte.Alpha = reader.ReadByte();
+                                curByte.Alpha = byteValue < 128 ? reader.ReadByte() : runValue;
 
                                 bd.SetPixel(jj % width, jj / width, ToColor(curByte));
 
-                                if (nbExtras != 0 && (j + 1) % width == 0)
+                                if (nbExtras != 0 && j % width == 0)
                                 {
                                     reader.ReadBytes(nbExtras);
                                 }
@@ -994,9 +998,6 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
             Byte[] channelA  = m_sortedChannels.ContainsKey(1) ? m_sortedChannels[1].ImageData : lightness;
             Byte[] channelB  = m_sortedChannels.ContainsKey(2) ? m_sortedChannels[2].ImageData : lightness;
             Byte[] alpha     = m_sortedChannels.ContainsKey(-1) ? m_sortedChannels[-1].ImageData : null;
-            Byte[] Lc = new Byte[256];
-            SByte[] Ac = PsdFile.Global_Get0Until255WithoutSign();
-            SByte[] Bc = PsdFile.Global_Get0Until255WithoutSign();
 
             for (Int32 y = 0; y < hh; y++)
             {
@@ -1004,28 +1005,14 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
                 {
                     Int32 index = y * ww + x;
 
-                    Int32 A = Lc[lightness[index]];
-                    Int32 B = Ac[channelA[index]];
-                    Int32 C = Bc[channelB[index]];
-                    Int32 D = A;
-                    D = (Int32) ((D - 16) * 1.164F);
-                    Int32 E = (Int32)(D - 0.392F * B - 0.813F * C);
-                    Int32 F = (Int32)(D + 2.017F * B);
-                    Int32 G = (Int32)(D + 1.596F * C);
-
-                    if (E < 0) E = 0;
-                    if (F < 0) F = 0;
-                    if (G < 0) G = 0;
-
-                    if (E > 255) E = 255;
-                    if (F > 255) F = 255;
-                    if (G > 255) G = 255;
+                    // The composite's conversion (ImageDecoder), so that a layer shows the same colours.
+                    Color color = ImageDecoder.LabToRGB(lightness[index], channelA[index], channelB[index]);
 
                     PixelData curByte;
                     curByte.Alpha = alpha != null ? alpha[index] : (byte) 255;
-                    curByte.Red   = (byte) E;
-                    curByte.Green = (byte) F;
-                    curByte.Blue   = (byte) G;
+                    curByte.Red   = color.R;
+                    curByte.Green = color.G;
+                    curByte.Blue  = color.B;
                     bd.SetPixel(x, y, ToColor(curByte));
                 }
             }
@@ -1159,7 +1146,8 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
             Int32 width = iLayerBitmap.Width;
             Int32 height = iLayerBitmap.Height;
             bool gray = m_psdFile != null && m_psdFile.ColorMode == PsdFile.ColorModes.Grayscale;
-            Int16[] ids = gray ? new Int16[] { 0, -1 } : new Int16[] { 0, 1, 2, -1 };
+            bool cmyk = m_psdFile != null && m_psdFile.ColorMode == PsdFile.ColorModes.CMYK;
+            Int16[] ids = gray ? new Int16[] { 0, -1 } : cmyk ? new Int16[] { 0, 1, 2, 3, -1 } : new Int16[] { 0, 1, 2, -1 };
 
             Channel maskChannel = m_sortedChannels.ContainsKey(-2) ? m_sortedChannels[-2] : null;
             ClearChannels();
@@ -1187,6 +1175,8 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
                     {
                         m_sortedChannels[1].ImageData[index] = color.G;
                         m_sortedChannels[2].ImageData[index] = color.B;
+                        // Inverted CMYK: R, G and B are the inverted cyan, magenta and yellow under no black (255).
+                        if (cmyk) m_sortedChannels[3].ImageData[index] = 255;
                     }
                     m_sortedChannels[-1].ImageData[index] = color.A;
                 }
@@ -1567,6 +1557,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
             public BlendingRanges(Layer layer)
             {
                 this.m_layer = layer;
+                this.m_data = new byte[0];
             }
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -1610,6 +1601,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
             private static int m_disabledBit           = BitVector32.CreateMask(m_positionIsRelativeBit);
             private static int m_invertOnBlendBit      = BitVector32.CreateMask(m_disabledBit);
             private BitVector32 m_flags;
+            private bool m_isLinked = true; // its own: the position bit of m_flags is PositionIsRelative's
 
             public Layer Layer
             {
@@ -1620,9 +1612,9 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
             public bool IsLinked
             {
                 [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-                get { return !m_flags[m_positionIsRelativeBit]; }
+                get { return m_isLinked; }
                 [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-                set { m_flags[m_positionIsRelativeBit] = !value; }
+                set { m_isLinked = value; }
             }
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -1647,6 +1639,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
                 m_rect         = refMask.Rect;
                 m_defaultColor = refMask.m_defaultColor;
                 this.m_flags   = refMask.m_flags;
+                m_isLinked     = refMask.m_isLinked;
             }
 
             public Byte DefaultColor
