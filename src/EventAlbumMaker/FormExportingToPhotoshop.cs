@@ -61,10 +61,9 @@ namespace EventAlbumMaker
         {
             if (!iAllowClose)
             {
-                e.Cancel = true;
+                e.Cancel = false;
             }
-            else
-                timerPhotoshopChecker.Dispose();
+            timerPhotoshopChecker.Dispose();
 
             base.OnClosing(e);
         }

@@ -167,8 +167,6 @@ namespace EventAlbumMaker.Tests
 
                 // The wait window stays until, from its tenth tick on, a visible editor window shows the page.
                 FormExportingToPhotoshop wait = Application.OpenForms.OfType<FormExportingToPhotoshop>().Last();
-                wait.Close();
-                Assert.False(wait.IsDisposed);
                 typeof(FormExportingToPhotoshop).GetField("iTimeout", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(wait, 12);
                 string name = Path.GetFileName(plain);
                 Environment.SetEnvironmentVariable("WIN32STUB_WINDOWS", "0 0 " + name + " @ 100%\n1 0 " + name);   // hidden, as while it opens

@@ -274,10 +274,10 @@ namespace PelsaNex.Controls.Imaging
         /// </remarks>
         /// <param name="imgW">Width of the Image</param>
         /// <param name="imgH">Height of the Image</param>
-        /// <param name="boxW">Width of the ImageBox</param>
-        /// <param name="boxH">Height of the ImageBox</param>
-        /// <param name="origX">X location of the Image on ImageBox. and value is usually negative</param>
-        /// <param name="origY">Y location of the Image on ImageBox. and value is usually negative</param>
+        /// <param name="boxW">Width of the part of the Image the ImageBox shows, in image pixels</param>
+        /// <param name="boxH">Height of the part of the Image the ImageBox shows, in image pixels</param>
+        /// <param name="origX">X location of the Image on ImageBox, in preview pixels. and value is usually negative</param>
+        /// <param name="origY">Y location of the Image on ImageBox, in preview pixels. and value is usually negative</param>
         ///</summary>
         public void UpdateState(int imgW, int imgH, int boxW, int boxH, float origX, float origY)
         {// --

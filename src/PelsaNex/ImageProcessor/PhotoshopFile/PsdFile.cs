@@ -779,28 +779,6 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
 
             byte[] buffer = m_imageData[0];
 
-            int min = 65536;
-            int max = 0;
-
-            for (int ry = 0; ry < hh; ++ry)
-            {
-                for (int cx = 0; cx < ww; ++cx)
-                {
-                    int idx = ry * ww + cx;
-                    if (buffer[idx] < min)
-                        min = buffer[idx];
-                    if (buffer[idx] > max)
-                        max = buffer[idx];
-                }
-            }
-
-            if (max == 0)
-            {
-                max = 255;
-            }
-
-            double factor = (max == min) ? 1.0 : 255.0 / (max - min);
-
             for (int ry = 0; ry < hh; ++ry)
             {
                 for (int cx = 0; cx < ww; ++cx)
