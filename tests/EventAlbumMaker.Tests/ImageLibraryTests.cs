@@ -23,8 +23,8 @@ namespace EventAlbumMaker.Tests
         private string PathOf(string name) { return Path.Combine(iDir, name); }
 
         // A 4x2 RGB PSD written from the format's definition: "Bottom" (red, whole image) and
-        // "Top" (blue, 2x1 at x=1), RLE channels and an RLE composite. Version 2 (PSB: 8-byte section
-        // lengths, 4-byte composite row counts) has the composite only.
+        // "Top" (blue, 2x1 at x=1), RLE channels and an RLE composite. Version 2 (PSB) has 8-byte section
+        // and channel lengths, 4-byte row counts, and an "FEid" block (8-byte length) in each layer.
         private static byte[] HandMadePsd(string topBlendKey = "norm", int compositeCompression = 1, int version = 1)
         {
             var ms = new MemoryStream();
@@ -37,7 +37,7 @@ namespace EventAlbumMaker.Tests
             {
                 var p = new MemoryStream();
                 byte[] row = cols == 1 ? new byte[] { 0, v } : new byte[] { (byte)(1 - cols), v };
-                for (int r = 0; r < rows; r++) { p.WriteByte(0); p.WriteByte((byte)row.Length); }
+                for (int r = 0; r < rows; r++) { p.Write(new byte[version * 2 - 1], 0, version * 2 - 1); p.WriteByte((byte)row.Length); }
                 for (int r = 0; r < rows; r++) p.Write(row, 0, row.Length);
                 return p.ToArray();
             };
@@ -45,7 +45,7 @@ namespace EventAlbumMaker.Tests
             {
                 new { Name = "Bottom", L = 0, T = 0, R = 4, B = 2, Rgb = new byte[] { 255, 0, 0 }, Key = "norm" },
                 new { Name = "Top", L = 1, T = 0, R = 3, B = 1, Rgb = new byte[] { 0, 0, 255 }, Key = topBlendKey },
-            }.Take(version == 1 ? 2 : 0).ToArray();
+            };
             var info = new MemoryStream();
             var saved = w; w = new BinaryWriter(info);
             i16(layers.Length);
@@ -58,14 +58,15 @@ namespace EventAlbumMaker.Tests
                 {
                     byte[] plane = rlePlane(l.R - l.L, l.B - l.T, id < 0 ? (byte)255 : l.Rgb[id]);
                     data.Add(plane);
-                    i16(id); i32(plane.Length + 2);
+                    i16(id); length(plane.Length + 2);
                 }
                 ascii("8BIM"); ascii(l.Key);
                 w.Write((byte)255); w.Write((byte)0); w.Write((byte)0); w.Write((byte)0);
                 int pad = (4 - (l.Name.Length + 1) % 4) % 4;
-                i32(4 + 4 + 1 + l.Name.Length + pad);
+                i32(4 + 4 + 1 + l.Name.Length + pad + (version == 2 ? 20 : 0));
                 i32(0); i32(0);
                 w.Write((byte)l.Name.Length); ascii(l.Name); w.Write(new byte[pad]);
+                if (version == 2) { ascii("8BIMFEid"); length(4); i32(1); }
             }
             foreach (byte[] plane in data) { i16(1); w.Write(plane); }
             if (info.Length % 2 == 1) w.Write((byte)0);
@@ -140,18 +141,14 @@ namespace EventAlbumMaker.Tests
             using (var psb = new BelrorelBitmap())
             {
                 psb.LoadFromFile(Write("psb.psd", HandMadePsd("norm", 1, 2)));
-                using (DotNetBitmapWrapper flat = psb.AsDotNetBitmapWrapper())
-                {
-                    AssertRgb(0, 0, 255, flat.GetPixel(2, 0));
-                    AssertRgb(255, 0, 0, flat.GetPixel(2, 1));
-                }
+                AssertHandMadeLayers(psb);
+                Assert.Equal(new byte[] { 0, 0, 0, 1 }, ((Layer)psb.Layers[1]).AdjustmentInfo.Single(a => a.Key == "8BIMFEid").Data);
                 // Saved with the lengths of version 1, it reads back as version 1.
                 psb.SaveToFile(PathOf("psb-saved.psd"));
                 using (var again = new BelrorelBitmap())
                 {
                     again.LoadFromFile(PathOf("psb-saved.psd"));
-                    using (DotNetBitmapWrapper flat = again.AsDotNetBitmapWrapper())
-                        AssertRgb(0, 0, 255, flat.GetPixel(2, 0));
+                    AssertHandMadeLayers(again);
                 }
             }
             int w, h;

@@ -239,13 +239,14 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
         }
 
         /// <summary>
-        /// Reads a PSD RLE plane (row byte counts, then the rows) of rows x columns bytes.
+        /// Reads a PSD RLE plane (row byte counts, then the rows) of rows x columns bytes; the row byte
+        /// counts take 2 bytes each, 4 in the large document format (version 2).
         /// </summary>
-        public static byte[] DecodeRLEPlane(BinaryReverseReader reader, int columns, int rows)
+        public static byte[] DecodeRLEPlane(BinaryReverseReader reader, int columns, int rows, short version = 1)
         {
-            ushort[] counts = new ushort[rows];
+            int[] counts = new int[rows];
             for (int y = 0; y < rows; y++)
-                counts[y] = reader.ReadUInt16();
+                counts[y] = version == 2 ? reader.ReadInt32() : reader.ReadUInt16();
             byte[] plane = new byte[columns * rows];
             for (int y = 0; y < rows; y++)
                 DecodeRLE(reader.ReadPlus4(counts[y]), columns).CopyTo(plane, y * columns);

@@ -594,7 +594,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
             {
                 this.m_layer = layer;
                 this.m_id    = reader.ReadInt16();
-                this.Length  = reader.ReadInt32();
+                this.Length  = (Int32)layer.PsdFile.ReadSectionLength(reader); // 8 bytes in the large document format (version 2)
             }
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -642,7 +642,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
 
                         try
                         {
-                            m_imageData = ImageCompressionExtensions.HighBytes(ImageCompressionExtensions.DecodeRLEPlane(reader, rect.Width * bytesPerSample, rect.Height), bytesPerSample);
+                            m_imageData = ImageCompressionExtensions.HighBytes(ImageCompressionExtensions.DecodeRLEPlane(reader, rect.Width * bytesPerSample, rect.Height, m_layer.PsdFile.Version), bytesPerSample);
                         }
                         finally
                         {
@@ -1838,7 +1838,9 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
             public AdjusmentLayerInfo(BinaryReverseReader reader, Layer layer)
             {
                 this.m_layer = layer; this.m_key = reader.ReadAsciiChars(8);
-                this.m_data = reader.ReadPlus4(reader.ReadInt32());
+                // In the large document format (version 2) these blocks have 8-byte lengths.
+                bool longLength = Array.IndexOf(new[] { "LMsk", "Lr16", "Lr32", "Layr", "Mt16", "Mt32", "Mtrn", "Alph", "FMsk", "lnk2", "FEid", "FXid", "PxSD" }, m_key.Substring(4)) >= 0;
+                this.m_data = reader.ReadPlus4(longLength ? (Int32)layer.PsdFile.ReadSectionLength(reader) : reader.ReadInt32());
             }
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
