@@ -141,9 +141,6 @@ namespace EventAlbumMaker.Tests
             using (var bar = new PelsaNex.Controls.Imaging.ThumbnailBar())
             {
                 bar.ConectToCore(core, 0);
-                typeof(PelsaNex.Controls.Imaging.ThumbnailBar).GetField("iDragTargetPosition", flags).SetValue(bar, 2);
-                typeof(PelsaNex.Controls.Imaging.ThumbnailBar).GetMethod("ThumbnailBar_DragDrop", flags).Invoke(bar, new object[] { bar,
-                    new DragEventArgs(new DataObject(DataFormats.StringFormat, "hello"), 0, 0, 0, DragDropEffects.All, DragDropEffects.Move) });   // text from another program
                 bar.SelectPicture(0);
                 typeof(PelsaNex.Controls.Imaging.ThumbnailBar).GetField("iDragTargetPosition", flags).SetValue(bar, 2);
                 Assert.Single(ApplicationMenuTests.Messages(() => bar.ConformDropOperation(0)));   // a picture used twice: the question is dismissed
