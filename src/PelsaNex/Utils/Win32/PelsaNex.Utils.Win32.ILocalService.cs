@@ -113,8 +113,15 @@ namespace PelsaNex.Utils
 		{
 			foreach (System.Diagnostics.Process process in System.Diagnostics.Process.GetProcesses())
 			{
-				if (process.ProcessName.Contains(processPartialName) && (!withWindow || process.MainWindowHandle != System.IntPtr.Zero))
-					return process;
+				try
+				{
+					if (process.ProcessName.Contains(processPartialName) && (!withWindow || process.MainWindowHandle != System.IntPtr.Zero))
+						return process;
+				}
+				catch (System.InvalidOperationException)
+				{
+					// The process has exited since the list was taken: it is not the one looked for.
+				}
 			}
 			return null;
 		}
