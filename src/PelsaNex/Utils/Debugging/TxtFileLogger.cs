@@ -42,8 +42,7 @@ namespace PelsaNex.Utils.Debugging
             // file gets truncated. An empty string also raises ArgumentNullException.
             if (flp.OutputFile==null || flp.OutputFile=="")
             {
-                ArgumentNullException e = new ArgumentNullException("flp.OutputFile");
-                throw e;
+                throw new ArgumentNullException("flp.OutputFile");
             }
 
             // Create makes a new empty file; Append keeps what an earlier run wrote.
