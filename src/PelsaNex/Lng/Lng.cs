@@ -63,7 +63,7 @@ namespace PelsaNex.Lng
     /// Sets each writable string property of obj that the table holds under thisObject's section:
     /// Text as "name", any other as "name.Property".
     /// </summary>
-    static private void autoTranslateStringTypeProperites(Control thisObject, object obj)
+    static private void autoTranslateStringTypeProperties(Control thisObject, object obj)
     {
       string name = getObjectName(obj);
       if (string.IsNullOrEmpty(name))
@@ -112,14 +112,14 @@ namespace PelsaNex.Lng
     {
       // The form itself and every component its fields hold (controls, menu items, columns...).
       checkInitialization();
-      autoTranslateStringTypeProperites(thisObject, thisObject);
+      autoTranslateStringTypeProperties(thisObject, thisObject);
       foreach (FieldInfo field in thisObject.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public))
       {
         if (typeof(System.ComponentModel.Component).IsAssignableFrom(field.FieldType))
         {
           object component = field.GetValue(thisObject);
           if (component != null && component != thisObject)
-            autoTranslateStringTypeProperites(thisObject, component);
+            autoTranslateStringTypeProperties(thisObject, component);
         }
       }
     }

@@ -19,11 +19,11 @@ namespace PelsaNex.Utils
 		/// Reports through Asserter.Fail a callee older than the caller requires, and a caller and
 		/// callee of different builds (the flags tell whether each is a release build).
 		/// </summary>
-		public static void Check(string callerRequireVersion, string calleeCurrentVersion, bool callerCurrentBuild, bool calleCurrentBuild, string callerName, string calleeName, ModuleData modData)
+		public static void Check(string callerRequireVersion, string calleeCurrentVersion, bool callerCurrentBuild, bool calleeCurrentBuild, string callerName, string calleeName, ModuleData modData)
 		{
 			Asserter.Assert(new System.Version(calleeCurrentVersion) >= new System.Version(callerRequireVersion), modData,
 				callerName + " requires " + calleeName + " " + callerRequireVersion + ", found " + calleeCurrentVersion);
-			Asserter.Assert(callerCurrentBuild == calleCurrentBuild, modData,
+			Asserter.Assert(callerCurrentBuild == calleeCurrentBuild, modData,
 				callerName + " is a " + (callerCurrentBuild ? "release" : "debug") + " build, " + calleeName + " is not");
 		}
 	}

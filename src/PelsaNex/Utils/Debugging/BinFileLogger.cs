@@ -26,7 +26,7 @@ namespace PelsaNex.Utils.Debugging
         // PUBLIC FUNCTIONS
         public BinFileLogger(FileLoggerParams flp)
         {
-            base.Init1(flp);
+            base.Init(flp);
             LogFile = new FileStream(flp.OutputFile, OpenMode, FileAccess.Write, FileShare.Read, 8192);
             LogFileWriter = new BinaryWriter(LogFile);
             Opened = true;

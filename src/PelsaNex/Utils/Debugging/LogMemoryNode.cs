@@ -94,12 +94,12 @@ namespace PelsaNex.Utils.Debugging
 		/// under different names.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public void AddChildNode(LogMemoryNode chldNode, string objectName)
+		public void AddChildNode(LogMemoryNode childNode, string objectName)
 		{
-			chldNode.ObjectName = objectName;
-			while (chldNode.Level <= Level)
-				chldNode.PushLevel();
-			ChildNodes.Add(chldNode);
+			childNode.ObjectName = objectName;
+			while (childNode.Level <= Level)
+				childNode.PushLevel();
+			ChildNodes.Add(childNode);
 			simpleNode = false;
 		}
 

@@ -96,7 +96,7 @@ namespace PelsaNex.Utils.Debugging
         /// <summary>
         /// Keeps the parameters and makes the folder of the output file.
         /// </summary>
-        protected void Init1(FileLoggerParams flp)
+        protected void Init(FileLoggerParams flp)
         {
             Params = flp;
             if (!string.IsNullOrEmpty(flp.LogDirectory))

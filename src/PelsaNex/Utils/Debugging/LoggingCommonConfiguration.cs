@@ -21,19 +21,19 @@ namespace PelsaNex.Utils.Debugging
         private LogExtraContents loggingExtraContents = LogExtraContents.InWindowsTaskManagerFormat;
         // SPECIFIC MEMORY LOGGING
         private int memoryLoggingRequest = 0;
-        private EventHandler ft;
+        private EventHandler memoryModeLoggingDisabled;
         /// <summary>
-        /// Raised when the last memory-mode request is turned off; the subscribers are kept in ft.
+        /// Raised when the last memory-mode request is turned off; the subscribers are kept in memoryModeLoggingDisabled.
         /// </summary>
         public event EventHandler MemoryModeLoggingDisabled
         {
             add
             {
-                ft += value;
+                memoryModeLoggingDisabled += value;
             }
             remove
             {
-                ft -= value;
+                memoryModeLoggingDisabled -= value;
             }
         }
 
@@ -74,8 +74,8 @@ namespace PelsaNex.Utils.Debugging
                 // Requests are counted, so nested on/off pairs keep memory mode until the last off.
                 if (value)
                     memoryLoggingRequest++;
-                else if (memoryLoggingRequest > 0 && --memoryLoggingRequest == 0 && ft != null)
-                    ft(this, EventArgs.Empty);
+                else if (memoryLoggingRequest > 0 && --memoryLoggingRequest == 0 && memoryModeLoggingDisabled != null)
+                    memoryModeLoggingDisabled(this, EventArgs.Empty);
             }
         }
         public string Separator

@@ -34,7 +34,7 @@ namespace PelsaNex.Utils.Debugging
         public TxtFileLogger(FileLoggerParams flp)
         {
             // SOLO: Cuerpo personalizado.
-            base.Init1(flp);
+            base.Init(flp);
                                     
             string filePath = flp.OutputFile;
             

@@ -8,7 +8,7 @@ using System.Windows.Forms;
 namespace PelsaNex.Utils.Win32
 {
 	/// <summary>
-	/// Allocation wrappers over the process heap whose handle is stored in ph; memory they return
+	/// Allocation wrappers over the process heap whose handle is stored in processHeap; memory they return
 	/// is not managed by the garbage collector.
 	/// </summary>
 	public static class HeapMemory
@@ -17,12 +17,12 @@ namespace PelsaNex.Utils.Win32
 		/// The process heap handle is kept in an int, which is narrower than a pointer in a 64-bit
 		/// process.
 		/// </summary>
-		private static int ph;
+		private static int processHeap;
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static unsafe void* Alloc(int size)
 		{
-			void* result = Functions.HeapAlloc(ph, Defines.HEAP_ZERO_MEMORY, size);
+			void* result = Functions.HeapAlloc(processHeap, Defines.HEAP_ZERO_MEMORY, size);
 			if (result == null)
 				throw new System.OutOfMemoryException();
 			return result;
@@ -40,7 +40,7 @@ namespace PelsaNex.Utils.Win32
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static unsafe void Free(void* block)
 		{
-			if (!Functions.HeapFree(ph, 0, block))
+			if (!Functions.HeapFree(processHeap, 0, block))
 				throw new System.InvalidOperationException();
 		}
 
@@ -51,7 +51,7 @@ namespace PelsaNex.Utils.Win32
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static unsafe void* ReAlloc(void* block, int size)
 		{
-			void* result = Functions.HeapReAlloc(ph, Defines.HEAP_ZERO_MEMORY, block, size);
+			void* result = Functions.HeapReAlloc(processHeap, Defines.HEAP_ZERO_MEMORY, block, size);
 			if (result == null)
 				throw new System.OutOfMemoryException();
 			return result;
@@ -60,7 +60,7 @@ namespace PelsaNex.Utils.Win32
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static unsafe int SizeOf(void* block)
 		{
-			int result = Functions.HeapSize(ph, 0, block);
+			int result = Functions.HeapSize(processHeap, 0, block);
 			if (result == -1)
 				throw new System.InvalidOperationException();
 			return result;
@@ -69,7 +69,7 @@ namespace PelsaNex.Utils.Win32
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		static HeapMemory()
 		{
-			ph = Functions.GetProcessHeap();
+			processHeap = Functions.GetProcessHeap();
 		}
 	}
 }
