@@ -115,7 +115,7 @@ namespace PelsaNex.Controls.Imaging
             float cx = -fViewOriginX + Width * 50.0f / fZoomPercent;
             float cy = -fViewOriginY + Height * 50.0f / fZoomPercent;
             fZoomPercent = Math.Max(1, percent);
-            iziSetViewOrigin(-(cx - Width * 50.0f / fZoomPercent), -(cy - Height * 50.0f / fZoomPercent));
+            SetViewOrigin(-(cx - Width * 50.0f / fZoomPercent), -(cy - Height * 50.0f / fZoomPercent));
         }
 
         /// <summary>Zooms so the whole page fits the box.</summary>
@@ -123,7 +123,7 @@ namespace PelsaNex.Controls.Imaging
         {
             if (fDisplayBitmap == null) return;
             fZoomPercent = Math.Max(1, 100.0f * Math.Min((float)Width / fDisplayBitmap.Width, (float)Height / fDisplayBitmap.Height));
-            iziSetViewOrigin(0, 0);
+            SetViewOrigin(0, 0);
         }
 
         public void ViewOriginalSize()
@@ -132,7 +132,7 @@ namespace PelsaNex.Controls.Imaging
         }
 
         /// <summary>Sets the view origin in image pixels (0 or negative), kept inside the page.</summary>
-        public void iziSetViewOrigin(float x, float y)
+        public void SetViewOrigin(float x, float y)
         {
             fViewOriginX = x;
             fViewOriginY = y;
@@ -183,7 +183,7 @@ namespace PelsaNex.Controls.Imaging
             if (iPanning)
             {
                 float z = fZoomPercent / 100.0f;
-                iziSetViewOrigin(fViewOriginX + (e.X - iPanStart.X) / z, fViewOriginY + (e.Y - iPanStart.Y) / z);
+                SetViewOrigin(fViewOriginX + (e.X - iPanStart.X) / z, fViewOriginY + (e.Y - iPanStart.Y) / z);
                 iPanStart = e.Location;
             }
             base.OnMouseMove(e);

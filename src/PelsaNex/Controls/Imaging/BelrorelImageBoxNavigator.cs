@@ -306,9 +306,8 @@ namespace PelsaNex.Controls.Imaging
             int h = (int)Math.Round(Math.Min(Math.Abs(maxY), PreviewBoxHeight - 1), 0, MidpointRounding.AwayFromZero);
             // Only negative origins (image scrolled past the top-left) move the outline; the -0.5
             // then truncation rounds the magnitude to the nearest whole number.
-            Rectangle rc = new Rectangle((int)(-0.5 + Math.Min(0.0, (double)origX) * (-1.0)),
-                (int)(-0.5 + Math.Min(0.0, (double)origY) * (-1.0)), (int)w, (int)h);
-            this.iPreviewRect = rc;
+            this.iPreviewRect = new Rectangle((int)(-0.5 + Math.Min(0.0, origX) * (-1.0)),
+                (int)(-0.5 + Math.Min(0.0, origY) * (-1.0)), w, h);
             // The zoom track bar follows the box's zoom without zooming it again.
             if (this.iImageBox != null)
             {
@@ -324,7 +323,7 @@ namespace PelsaNex.Controls.Imaging
                 // assigned.
                 UtilZoom zoom = new UtilZoom();
                 string percent = zoom.ToPercent(
-                    ((float)iImageBox.ZoomPercent) / 100.0f);
+                    iImageBox.ZoomPercent / 100.0f);
                 // **
                 // For now i allow only for assigning the Control with "Text" property
                 // This may be remade with type-casting and calling any type property, step by step
@@ -441,9 +440,9 @@ namespace PelsaNex.Controls.Imaging
             // bottom edge.
             Rectangle cross1 = new Rectangle(0, 0, this.pbPreview.Width - 1, this.pbPreview.Height - 1);
             Rectangle cross2 = new Rectangle(0, this.pbPreview.Height - 1, this.pbPreview.Width - 1, 0);
-            Pen redPen = Pens.LightGray;
-            e.Graphics.DrawLine(redPen, cross1.X, cross1.Y, cross1.X + cross1.Width, cross1.Y + cross1.Height);
-            e.Graphics.DrawLine(redPen, cross2.X + cross2.Width, cross2.Y, cross2.X, cross2.Y - cross2.Height);
+            Pen crossPen = Pens.LightGray;
+            e.Graphics.DrawLine(crossPen, cross1.X, cross1.Y, cross1.X + cross1.Width, cross1.Y + cross1.Height);
+            e.Graphics.DrawLine(crossPen, cross2.X + cross2.Width, cross2.Y, cross2.X, cross2.Y - cross2.Height);
             e.Graphics.DrawRectangle(Pens.LightGray, this.iPreviewRect.X, this.iPreviewRect.Y,
                 this.iPreviewRect.Width, this.iPreviewRect.Height);
         }// ** end of event handler pbPanner_Paint() **
@@ -486,18 +485,18 @@ namespace PelsaNex.Controls.Imaging
             float y = (float)(mouseY - hh) / ((float)this.iPreviewImageHeight /
                                      (float)this.iOriginalImageHeight);
             // Set the top left corner of the image view to the new origin
-            iImageBox.iziSetViewOrigin(-x, -y);
+            iImageBox.SetViewOrigin(-x, -y);
             // Update preview window
             // After moving the view, UpdateState is called with the part of the image the box
             // shows (image pixels) and the image's place on the box in preview pixels, so the
             // outline is recalculated from the new origin.
-            int thisWidth = (int)(this.iImageBox.Width * 100.0f / this.iImageBox.ZoomPercent);
-            int thisHeight = (int)(this.iImageBox.Height * 100.0f / this.iImageBox.ZoomPercent);
+            int viewWidth = (int)(this.iImageBox.Width * 100.0f / this.iImageBox.ZoomPercent);
+            int viewHeight = (int)(this.iImageBox.Height * 100.0f / this.iImageBox.ZoomPercent);
             this.UpdateState(
                 this.iOriginalImageWidth,                      // original full width
                 this.iOriginalImageHeight,                     // original full height
-                thisWidth,
-                thisHeight,
+                viewWidth,
+                viewHeight,
                 this.iImageBox.ViewOriginX * this.PreviewBoxWidth / this.iOriginalImageWidth,    // image x on the image box
                 this.iImageBox.ViewOriginY * this.PreviewBoxHeight / this.iOriginalImageHeight   // image y on the image box
             );
