@@ -21,8 +21,8 @@ namespace PelsaNex.Controls.Forms
 		private bool fDocked;
 		/// <summary>Holds value of the ToolFormContainer property</summary>
 		private ToolFormContainer fToolFormContainer;
-		/// <summary>Holds value of the AppWorkspaceToAnalize property</summary>
-		private System.Windows.Forms.Control fAppWorkspaceToAnalize;
+		/// <summary>Holds value of the AppWorkspaceToAnalyze property</summary>
+		private System.Windows.Forms.Control fAppWorkspaceToAnalyze;
 		/// <summary>Holds value of the FrameColor property</summary>
 		private Color fFrameColor;
 		/// <summary>Holds value of the ResizeEnabled property</summary>
@@ -108,7 +108,7 @@ namespace PelsaNex.Controls.Forms
 			// tell Windows not to change cursor
 			m.Result = IntPtr.Zero;
 			// get mouse position
-			Point P2 = Control.MousePosition;
+			Point mousePosition = Control.MousePosition;
 			// check if it's in the client rectangle
 			Rectangle rc = new Rectangle(
 				this.PointToScreen(this.pbMove.Location),	// Move form bar
@@ -130,24 +130,24 @@ namespace PelsaNex.Controls.Forms
 			{// ** WM MOUSE MOVE **
                 // The hit areas are shrunk by fractions of the cursor size, so the custom cursor
                 // appears only well inside the grip bar and not at its edges.
-                if (P2.X < (rc.Right - (iDockCursor.Size.Width * 0.25F)) &&
-                    P2.X > (rc.Left + (iDockCursor.Size.Width * 0.25F)) &&
-                    P2.Y < (rc.Bottom - (iDockCursor.Size.Height * 0.75F)) &&
-                    P2.Y > (rc.Top + (iDockCursor.Size.Height * 0.25F)))
+                if (mousePosition.X < (rc.Right - (iDockCursor.Size.Width * 0.25F)) &&
+                    mousePosition.X > (rc.Left + (iDockCursor.Size.Width * 0.25F)) &&
+                    mousePosition.Y < (rc.Bottom - (iDockCursor.Size.Height * 0.75F)) &&
+                    mousePosition.Y > (rc.Top + (iDockCursor.Size.Height * 0.25F)))
                 {
                     // On docking grip bar, change the cursor
                     Cursor.Current = iDockCursor;
                 }
 				else
 	               if(
-						P2.X < (rcResize.Right - (iDockCursor.Size.Width*0.15F) )&&
-						P2.X > (rcResize.Left + (iDockCursor.Size.Width*0.15F)) &&
-						P2.Y < (rcResize.Bottom - (iDockCursor.Size.Height*0.15F) ) &&
-						P2.Y > (rcResize.Top + (iDockCursor.Size.Height*0.25F) )||
-						P2.X < (rcResizeStatusBar.Right - (iDockCursor.Size.Width*0.15F) )&&
-						P2.X > (rcResizeStatusBar.Left + (iDockCursor.Size.Width*0.25F)) &&
-						P2.Y < (rcResizeStatusBar.Bottom - (iDockCursor.Size.Height*0.15F) ) &&
-						P2.Y > (rcResizeStatusBar.Top + (iDockCursor.Size.Height*0.15F) )
+						mousePosition.X < (rcResize.Right - (iDockCursor.Size.Width*0.15F) )&&
+						mousePosition.X > (rcResize.Left + (iDockCursor.Size.Width*0.15F)) &&
+						mousePosition.Y < (rcResize.Bottom - (iDockCursor.Size.Height*0.15F) ) &&
+						mousePosition.Y > (rcResize.Top + (iDockCursor.Size.Height*0.25F) )||
+						mousePosition.X < (rcResizeStatusBar.Right - (iDockCursor.Size.Width*0.15F) )&&
+						mousePosition.X > (rcResizeStatusBar.Left + (iDockCursor.Size.Width*0.25F)) &&
+						mousePosition.Y < (rcResizeStatusBar.Bottom - (iDockCursor.Size.Height*0.15F) ) &&
+						mousePosition.Y > (rcResizeStatusBar.Top + (iDockCursor.Size.Height*0.15F) )
 						) // **
 						
                {
@@ -160,10 +160,10 @@ namespace PelsaNex.Controls.Forms
 	                // **
                }
 				else
-	       			if(P2.X < (rcLblCaption.Right - (iDockCursor.Size.Width*0.15F) )&&
-						P2.X > (rcLblCaption.Left + (iDockCursor.Size.Width*0.15F)) &&
-						P2.Y < (rcLblCaption.Bottom - (iDockCursor.Size.Height*0.75F) ) &&
-			   			P2.Y > (rcLblCaption.Top + (iDockCursor.Size.Height*0.15F) ))
+	       			if(mousePosition.X < (rcLblCaption.Right - (iDockCursor.Size.Width*0.15F) )&&
+						mousePosition.X > (rcLblCaption.Left + (iDockCursor.Size.Width*0.15F)) &&
+						mousePosition.Y < (rcLblCaption.Bottom - (iDockCursor.Size.Height*0.75F) ) &&
+			   			mousePosition.Y > (rcLblCaption.Top + (iDockCursor.Size.Height*0.15F) ))
                 {
                     // On Form caption bar, change the cursor 
                     Cursor.Current = iMoveFormCursor;
@@ -218,7 +218,7 @@ namespace PelsaNex.Controls.Forms
 			e.Graphics.DrawRectangle (Pens.White, 0, 0,this.Size.Width,this.Size.Height);
 			// ToArgb and FromArgb keep the frame colour's alpha, and the pen width is twice the
 			// grip width, for example 32 with the 16 pixel grip.
-			Pen p = new Pen(Color.FromArgb(this.fFrameColor.ToArgb()),(float)pbSizingGrip.Size.Width*2);
+			Pen p = new Pen(Color.FromArgb(this.fFrameColor.ToArgb()),pbSizingGrip.Size.Width*2);
 			this.OnPaintBorders(p, e.Graphics);
 			p.Dispose();
 			frameBrush.Dispose();
@@ -274,12 +274,12 @@ namespace PelsaNex.Controls.Forms
 			set{this.fToolFormContainer = value;} }
 
 		/// <summary>MSDN: Gets or sets the workspace-applying from which the tool form is called</summary>
-		public System.Windows.Forms.Control AppWorkspaceToAnalize { get{
+		public System.Windows.Forms.Control AppWorkspaceToAnalyze { get{
 		   	// Stored only; nothing in this class reads it.
-		   	return this.fAppWorkspaceToAnalize;	}   
+		   	return this.fAppWorkspaceToAnalyze;	}   
          	set
          	{
-         		this.fAppWorkspaceToAnalize =value;
+         		this.fAppWorkspaceToAnalyze =value;
          	}    
 		} // ** end AppWorkspaceToAnalyze property
 
@@ -439,18 +439,18 @@ namespace PelsaNex.Controls.Forms
         #region private MEMBERS FORWARDING TOWARDS THE TOOLFORMCONTAINER OBJECT
         /// <summary>Locates the instance of the ToolFormContainer within parent
         /// control and all it's children controls</summary>
-        private Control LoacateToolFormContainer(Control parent)
+        private Control LocateToolFormContainer(Control parent)
         {
             if (parent is ToolFormContainer)
                 return parent;
             foreach (Control child in parent.Controls)
             {
-                Control found = LoacateToolFormContainer(child);
+                Control found = LocateToolFormContainer(child);
                 if (found != null)
                     return found;
             }
             return null;
-        }// ** end of method LoacateToolFormContainer
+        }// ** end of method LocateToolFormContainer
         #endregion private MEMBERS FORWARDING TOWARDS THE TOOLFORMCONTAINER OBJECT
 
 
@@ -869,8 +869,8 @@ namespace PelsaNex.Controls.Forms
 			if( this.Docked == true )
 			{
 				// when docking, grrab outer border of the window
-				Point P = this.PointToScreen(this.pnlStatusBar.Location);
-				this.Top = P.Y;
+				Point statusBarOnScreen = this.PointToScreen(this.pnlStatusBar.Location);
+				this.Top = statusBarOnScreen.Y;
 			}
 			// invalidate the window
 			this.Invalidate();
