@@ -86,7 +86,7 @@ namespace EventAlbumMaker
             // Panel positions in iLips therefore run opposite to layer indices.
             for (Int32 i = fBelrorelBitmap.LayerCount - 1; i >= 0; i--)
             {
-                BelrorelImageLayerInfoPanel lp = new BelrorelImageLayerInfoPanel(fBelrorelBitmap.BelrorelLayer[i], this.SyncronisationRootObject, i);
+                BelrorelImageLayerInfoPanel lp = new BelrorelImageLayerInfoPanel(fBelrorelBitmap.BelrorelLayer[i], this.SynchronisationRootObject, i);
                 lp.SelectLayer += new LayerSelectedEventHandler(lip_Selected);
                 lp.LayerNameChanged += new EventHandler(lip_LayerNameChanged);
                 lp.EyeClick += new EventHandler(AnyBelrorelImageLayerInfoPanel_EyeClick);

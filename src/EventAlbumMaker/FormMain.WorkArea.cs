@@ -128,7 +128,7 @@ namespace EventAlbumMaker
                 return;
             if (iLayersForm == null || iLayersForm.IsDisposed)
             {
-                iLayersForm = new FormLayers { Owner = this, SyncronisationRootObject = SavePageThread.FileNameSyncRootObj };
+                iLayersForm = new FormLayers { Owner = this, SynchronisationRootObject = SavePageThread.FileNameSyncRootObj };
                 iLayersForm.Caption = iLayersForm.Text;
                 iLayersForm.Height += 30;
                 iLayersForm.LayerSelected += (s, e) =>

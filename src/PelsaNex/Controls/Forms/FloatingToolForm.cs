@@ -847,7 +847,7 @@ namespace PelsaNex.Controls.Forms
 		/// <summary>Gets value of the fPinned member (true= pinned, false= unpinned)</summary>
 		public bool Pinned{get{return this.fPinned;}}
 		/// <summary>Object the tool window's parts lock while they change the page (the save thread's).</summary>
-		public PelsaNex.Controls.Containers.FileNameSyncRootObj SyncronisationRootObject { get; set; }
+		public PelsaNex.Controls.Containers.FileNameSyncRootObj SynchronisationRootObject { get; set; }
 
 		/// <summary>MSDN:
 		/// <remarks>
