@@ -730,10 +730,10 @@ namespace PelsaNex.Controls.Containers
                 const string TemplateListElementName = "TemplateFile";
 
                 List<CoreControl.cSingleElement> TemplateList = this.iTemplateList;
-                Int32 TVisibleCount = TemplateList.Count(iIsVisible);
+                Int32 visibleCount = TemplateList.Count(iIsVisible);
 
                 xw.WriteStartElement(TemplateListNodeName);
-                xw.WriteAttributeString("Count", TVisibleCount.ToString());
+                xw.WriteAttributeString("Count", visibleCount.ToString());
 
                 foreach (CoreControl.cSingleElement template in TemplateList)
                 {
@@ -751,8 +751,7 @@ namespace PelsaNex.Controls.Containers
                         xw.WriteElementString("NewInProject", template.NewInProject ? "true" : "false");
                         xw.WriteElementString("Flags", template.Flags);
                         const string iNode = "File_Orginal_Path";
-                        String iString = template.File_Orginal_Path;//zmienna pomocnicza bo jest property a nie da sie uzyc z referencja
-                        xw.WriteElementString(iNode, Save.XML_encode(iString));
+                        xw.WriteElementString(iNode, Save.XML_encode(template.File_Orginal_Path));
                         xw.WriteEndElement();
                     }
                 }
@@ -821,9 +820,9 @@ namespace PelsaNex.Controls.Containers
                 GlobalAddAddedFile(iTemplateList, Info, orginalPath, iCoreRef.TemplateIsEncryptionNeeded());
             }
 
-            public void RepleaceExt(string file, string newFile)
+            public void ReplaceExt(string file, string newFile)
             {
-                this.iCoreRef.GlobalExtRepleace(this.iTemplateList, this.Info, file, newFile);
+                this.iCoreRef.GlobalExtReplace(this.iTemplateList, this.Info, file, newFile);
                 if (this.TemplateChanged != null)
                     this.TemplateChanged(this, new EventArgs());
                 iCoreRef.ForceTemplateChange();
@@ -852,7 +851,7 @@ namespace PelsaNex.Controls.Containers
 
                     fileData.FilePath = InProjectFullPath(iTemplateList.IndexOf(item));
 
-                    fileData.LpInGlobalList = int.Parse((templateFileDataList.Count + 1).ToString());
+                    fileData.LpInGlobalList = templateFileDataList.Count + 1;
                     fileData.PicturesUsedOnList = item.PicturesUsedOnList;
                     fileData.InUse = item.InUse;
                     fileData.Visible = iIsVisible(item);
@@ -887,7 +886,7 @@ namespace PelsaNex.Controls.Containers
 
                         fileData.FilePath = InProjectFullPath(iTemplateList.IndexOf(item));
 
-                        fileData.LpInGlobalList = int.Parse((templateFileDataList.Count + 1).ToString());
+                        fileData.LpInGlobalList = templateFileDataList.Count + 1;
                         fileData.PicturesUsedOnList = item.PicturesUsedOnList;
                         fileData.InUse = item.InUse;
                         fileData.Visible = iIsVisible(item);
@@ -1025,10 +1024,10 @@ namespace PelsaNex.Controls.Containers
                 const string PictureListElementName = "PictureFile";
 
                 List<CoreControl.cSingleElement> PictureList = this.iPictureList;
-                Int32 TVisibleCount = PictureList.Count(iIsVisible);
+                Int32 visibleCount = PictureList.Count(iIsVisible);
 
                 xw.WriteStartElement(PictureListNodeName);
-                xw.WriteAttributeString("Count", TVisibleCount.ToString());
+                xw.WriteAttributeString("Count", visibleCount.ToString());
 
                 foreach (CoreControl.cSingleElement picture in PictureList)
                 {
@@ -1046,8 +1045,7 @@ namespace PelsaNex.Controls.Containers
                         xw.WriteElementString("NewInProject", picture.NewInProject ? "true" : "false");
                         xw.WriteElementString("Flags", picture.Flags);
                         const string iNode = "File_Orginal_Path";
-                        String iString = picture.File_Orginal_Path;//zmienna pomocnicza bo jest property a nie da sie uzyc z referencja
-                        xw.WriteElementString(iNode, Save.XML_encode(iString));
+                        xw.WriteElementString(iNode, Save.XML_encode(picture.File_Orginal_Path));
                         xw.WriteEndElement();
                     }
                 }
@@ -1134,7 +1132,7 @@ namespace PelsaNex.Controls.Containers
 
                     fileData.FilePath = Info.ProjectDir + "\\" + Info.CatName + "\\" + item.File_Name;
 
-                    fileData.LpInGlobalList = int.Parse((pictureFileDataList.Count + 1).ToString());
+                    fileData.LpInGlobalList = pictureFileDataList.Count + 1;
                     fileData.PicturesUsedOnList = item.PicturesUsedOnList;
                     fileData.InUse = item.InUse;
                     fileData.Visible = iIsVisible(item);
@@ -1176,7 +1174,7 @@ namespace PelsaNex.Controls.Containers
                         fileData.ExtFile = item.ExtFile;
 
                         fileData.FilePath = Info.ProjectDir + "\\" + Info.CatName + "\\" + item.File_Name;
-                        fileData.LpInGlobalList = int.Parse((pictureFileDataList.Count + 1).ToString());
+                        fileData.LpInGlobalList = pictureFileDataList.Count + 1;
                         
                         fileData.IsFileBackup = item.IsFile_Backup;
                         if (fileData.IsFileBackup)
@@ -1224,7 +1222,7 @@ namespace PelsaNex.Controls.Containers
         {
             #region Events (2)
             public event EventHandler OrnamentChanged;
-            public event IsEncryptionNeededDelegate OnGetEncryptedExtention;
+            public event IsEncryptionNeededDelegate IsEncryptionNeeded;
             #endregion Events
 
             #region Fields (9)
@@ -1236,7 +1234,7 @@ namespace PelsaNex.Controls.Containers
             private CoreControl.iFileListFilters fFileListFilter;  //Filter on Ornament list
             private CoreControl.iOrderListFilters fFileListSort; //Filter on Ornament list Order
             private string fLastExtOrnamentCat; //ostatnio wybrany folder z ornamentami
-            private string fOrnamentMainRotDirectory;//wskaz na root dir(theThemes\common\ornament)
+            private string fOrnamentMainRootDirectory;//wskaz na root dir(theThemes\common\ornament)
 
             [Browsable(false)]
             private List<FileData> iOrnamentFileDataList;  //list with file data
@@ -1282,24 +1280,24 @@ namespace PelsaNex.Controls.Containers
 
                 // Static methods (1) 
 
-                public static void ExamineRotDir(List<CoreControl.cOrnament.DirTree> dirTree, string rotPath)
+                public static void ExamineRootDir(List<CoreControl.cOrnament.DirTree> dirTree, string rootPath)
                 {
-                    if (Directory.Exists(rotPath))
+                    if (Directory.Exists(rootPath))
                     {
-                        DirectoryInfo rotDirInfo = new DirectoryInfo(rotPath);
-                        foreach (DirectoryInfo dir in rotDirInfo.GetDirectories())
+                        DirectoryInfo rootDirInfo = new DirectoryInfo(rootPath);
+                        foreach (DirectoryInfo dir in rootDirInfo.GetDirectories())
                         {
                             if (curNestLevel >= maxNestLevel)
                                 return;
 
                             DirTree newDir = new DirTree();
                             newDir.DirName = dir.Name;
-                            newDir.DirPath = rotPath + "\\" + dir.Name;
+                            newDir.DirPath = rootPath + "\\" + dir.Name;
                             newDir.SubDir = new List<CoreControl.cOrnament.DirTree>();
                             dirTree.Add(newDir);
 
                             curNestLevel++;
-                            ExamineRotDir(newDir.SubDir, rotPath + "\\" + dir.Name);
+                            ExamineRootDir(newDir.SubDir, rootPath + "\\" + dir.Name);
                             curNestLevel--;
                         }
                     }
@@ -1330,20 +1328,20 @@ namespace PelsaNex.Controls.Containers
                 set { fLastExtOrnamentCat = value; }
             }
 
-            public string OrnamentMainRotDirectory
+            public string OrnamentMainRootDirectory
             {
-                get { return fOrnamentMainRotDirectory; }
-                set { fOrnamentMainRotDirectory = value; }
+                get { return fOrnamentMainRootDirectory; }
+                set { fOrnamentMainRootDirectory = value; }
             }
 
             public List<CoreControl.cOrnament.DirTree> OrnamentDirectoryTree
             {
                 get
                 {
-                    if (fOrnamentDirectoryTree == null && !string.IsNullOrEmpty(fOrnamentMainRotDirectory))
+                    if (fOrnamentDirectoryTree == null && !string.IsNullOrEmpty(fOrnamentMainRootDirectory))
                     {
                         fOrnamentDirectoryTree = new List<CoreControl.cOrnament.DirTree>();
-                        DirTree.ExamineRotDir(fOrnamentDirectoryTree, fOrnamentMainRotDirectory);
+                        DirTree.ExamineRootDir(fOrnamentDirectoryTree, fOrnamentMainRootDirectory);
                     }
                     return fOrnamentDirectoryTree;
                 }
@@ -1414,10 +1412,10 @@ namespace PelsaNex.Controls.Containers
                 const string OrnamentListElementName = "OrnamentFile";
 
                 List<CoreControl.cSingleElement> OrnamentList = this.iOrnamentList;
-                Int32 TVisibleCount = OrnamentList.Count(iIsVisible);
+                Int32 visibleCount = OrnamentList.Count(iIsVisible);
 
                 xw.WriteStartElement(OrnamentListNodeName);
-                xw.WriteAttributeString("Count", TVisibleCount.ToString());
+                xw.WriteAttributeString("Count", visibleCount.ToString());
                 #endregion Header
                 foreach (CoreControl.cSingleElement ornament in OrnamentList)
                 {
@@ -1435,8 +1433,7 @@ namespace PelsaNex.Controls.Containers
                         xw.WriteElementString("NewInProject", ornament.NewInProject ? "true" : "false");
                         xw.WriteElementString("Flags", ornament.Flags);
                         const string iNode = "File_Orginal_Path";
-                        String iString = ornament.File_Orginal_Path;//zmienna pomocnicza bo jest property a nie da sie uzyc z referencja
-                        xw.WriteElementString(iNode, Save.XML_encode(iString));
+                        xw.WriteElementString(iNode, Save.XML_encode(ornament.File_Orginal_Path));
                         xw.WriteEndElement();
                     }
                 }
@@ -1515,7 +1512,7 @@ namespace PelsaNex.Controls.Containers
                 CoreControl.GlobalCopy(iOrnamentList, Info, pos);
             }
 
-            private void AddFromMainRotDirectoryOrnaments()
+            private void AddFromMainRootDirectoryOrnaments()
             {
                 Debug.enter();
                 if (OrnamentDirectoryTree == null)
@@ -1545,7 +1542,7 @@ namespace PelsaNex.Controls.Containers
             private void ClearExtFilesFromOrnamentsList()
             {
                 Debug.enter();
-                List<cSingleElement> lFlag = new List<cSingleElement>();
+                List<cSingleElement> toDelete = new List<cSingleElement>();
 
                 if (iOrnamentList != null && iOrnamentList.Count > 0)
                 {
@@ -1555,12 +1552,12 @@ namespace PelsaNex.Controls.Containers
 
                         if (currEle.ExtFile && !File.Exists(filePath))
                         {
-                            lFlag.Add(currEle);
+                            toDelete.Add(currEle);
                         }
                     }
                 }
                 
-                foreach (cSingleElement itemToDel in lFlag)
+                foreach (cSingleElement itemToDel in toDelete)
                 {
                     Delete(iOrnamentList.IndexOf(itemToDel));
                 }
@@ -1586,7 +1583,7 @@ namespace PelsaNex.Controls.Containers
 
                     fileData.FilePath = Info.ProjectDir + "\\" + Info.CatName + "\\" + item.File_Name;
 
-                    fileData.LpInGlobalList = int.Parse((ornamentFileDataList.Count + 1).ToString());
+                    fileData.LpInGlobalList = ornamentFileDataList.Count + 1;
                     fileData.PicturesUsedOnList = item.PicturesUsedOnList;
                     fileData.InUse = item.InUse;
                     fileData.Visible = iIsVisible(item);
@@ -1623,7 +1620,7 @@ namespace PelsaNex.Controls.Containers
                         FileData fileData = new FileData();
 
                         fileData.FilePath = Info.ProjectDir + "\\" + Info.CatName + "\\" + item.File_Name;
-                        fileData.LpInGlobalList = int.Parse((ornamentFileDataList.Count + 1).ToString());
+                        fileData.LpInGlobalList = ornamentFileDataList.Count + 1;
                         fileData.PicturesUsedOnList = item.PicturesUsedOnList;
                         fileData.InUse = item.InUse;
                         fileData.Visible = iIsVisible(item);
@@ -1930,9 +1927,9 @@ namespace PelsaNex.Controls.Containers
 
         public void GlobalInsert(List<CoreControl.cSingleElement> SingleElementList, cElementsInfo Info, int position, string[] fileNames, bool encryptFile)
         {
-            foreach (string fileName1 in fileNames)
+            foreach (string entry in fileNames)
             {
-                Uri filenameUriConverter = new Uri(fileName1);
+                Uri filenameUriConverter = new Uri(entry);
                 string filename = filenameUriConverter.LocalPath;
 
                 Debug.ger("insert file "+filename);
@@ -1956,9 +1953,9 @@ namespace PelsaNex.Controls.Containers
                         Info.ProjectDir + @"\" + Save.DIR + @"\" + Save.BACKUP + @"\" +
                         Info.CatName + @"\" + Path.GetFileName(orginalPath) + (isEncryptionNeeded ? Save.ENCRYPTED : "");  //zostanie wyniesien do BACKUP
                     string backup_ext = Path.GetExtension(fileName).TrimStart('.');
-                    string namewithExtOnly = System.IO.Path.GetFileNameWithoutExtension(fileName);
+                    string nameWithoutExt = System.IO.Path.GetFileNameWithoutExtension(fileName);
                     string cTime = DateTime.Now.ToString(Const.File.TimePrecisionExtension);
-                    string backup_FileName = namewithExtOnly + @"_" +
+                    string backup_FileName = nameWithoutExt + @"_" +
                     cTime + Const.File.VCSUniqueFileNameAppender + SingleElementList[index].File_Name.GetHashCode() + @"." + backup_ext;
 
                     File.Move(workCopyFilePath, backupOrginalFilePath);
@@ -2048,9 +2045,9 @@ namespace PelsaNex.Controls.Containers
             return returnIfFilenameExist;
         }
 
-        public void GlobalAdd(List<CoreControl.cSingleElement> SingleElementList, cElementsInfo Info, string[] nTemplateList, bool encryptFile)
+        public void GlobalAdd(List<CoreControl.cSingleElement> SingleElementList, cElementsInfo Info, string[] files, bool encryptFile)
         {
-            foreach (string item in nTemplateList)
+            foreach (string item in files)
             {
                 this.GlobalAdd(SingleElementList, Info, item, encryptFile);
             }
@@ -2094,7 +2091,7 @@ namespace PelsaNex.Controls.Containers
             }
         }
 
-        public void GlobalExtRepleace(List<CoreControl.cSingleElement> SingleElementList, cElementsInfo Info, string file, string newFile)
+        public void GlobalExtReplace(List<CoreControl.cSingleElement> SingleElementList, cElementsInfo Info, string file, string newFile)
         {
         }
 
@@ -2303,14 +2300,14 @@ namespace PelsaNex.Controls.Containers
         {
             if (Directory.Exists(e.FullPath))
             {
-                DirWatherCreated(e.FullPath);
+                DirWatcherCreated(e.FullPath);
             }
         }
         private void iCoreWatcher_Renamed(object sender, RenamedEventArgs e)
         {
             if (Directory.Exists(e.FullPath))
             {
-                DirWatherChange(e.FullPath);
+                DirWatcherChanged(e.FullPath);
             }
         }
 
@@ -2318,12 +2315,12 @@ namespace PelsaNex.Controls.Containers
         {
             if ((Directory.Exists(e.FullPath)) && (e.ChangeType.ToString() == "Changed"))
             {
-                DirWatherChange(e.FullPath);
+                DirWatcherChanged(e.FullPath);
                 return;
             }
 
             CoreControl.cElementsInfo VcsInfo = null;
-            List<CoreControl.cSingleElement> iPointPicList = null;
+            List<CoreControl.cSingleElement> elementList = null;
 
             bool restoreFileFromBackup = false;
 
@@ -2361,7 +2358,7 @@ namespace PelsaNex.Controls.Containers
                     return;
 
                 VcsInfo = this.Template.Info;
-                iPointPicList = this.Template.iTemplateList;
+                elementList = this.Template.iTemplateList;
             }
             else if (this.Picture.Info.CatName == iDirCut)
             {
@@ -2369,7 +2366,7 @@ namespace PelsaNex.Controls.Containers
                     return;
 
                 VcsInfo = this.Picture.Info;
-                iPointPicList = this.Picture.iPictureList;
+                elementList = this.Picture.iPictureList;
             }
             else if (this.Ornament.Info.CatName == iDirCut)
             {
@@ -2377,7 +2374,7 @@ namespace PelsaNex.Controls.Containers
                     return;
 
                 VcsInfo = this.Ornament.Info;
-                iPointPicList = this.Ornament.iOrnamentList;
+                elementList = this.Ornament.iOrnamentList;
             }
             else if (restoreFileFromBackup)
             {
@@ -2392,7 +2389,7 @@ namespace PelsaNex.Controls.Containers
                         return;
 
                     VcsInfo = this.Template.Info;
-                    iPointPicList = this.Template.iTemplateList;
+                    elementList = this.Template.iTemplateList;
                 }
                 else if (this.Picture.Info.CatName == iDirCut)
                 {
@@ -2400,7 +2397,7 @@ namespace PelsaNex.Controls.Containers
                         return;
 
                     VcsInfo = this.Picture.Info;
-                    iPointPicList = this.Picture.iPictureList;
+                    elementList = this.Picture.iPictureList;
                 }
                 else if (this.Ornament.Info.CatName == iDirCut)
                 {
@@ -2408,7 +2405,7 @@ namespace PelsaNex.Controls.Containers
                         return;
 
                     VcsInfo = this.Ornament.Info;
-                    iPointPicList = this.Ornament.iOrnamentList;
+                    elementList = this.Ornament.iOrnamentList;
                 }
                 else
                 {
@@ -2444,34 +2441,34 @@ namespace PelsaNex.Controls.Containers
 
             if (restoreFileFromBackup)
             {
-                using (iPointPicList.AutoLock())
-                foreach (cSingleElement iTempSingElEle in iPointPicList)
+                using (elementList.AutoLock())
+                foreach (cSingleElement element in elementList)
                 {
-                    if (iTempSingElEle.File_Name == iFile)
+                    if (element.File_Name == iFile)
                     {
-                        iTempSingElEle.IsFile_Backup = true;
-                        iTempSingElEle.File_Backup_Name = iDir + @"\" + iTempSingElEle.File_Name;
+                        element.IsFile_Backup = true;
+                        element.File_Backup_Name = iDir + @"\" + element.File_Name;
                         break;
                     }
                 }
             }
             else
             {
-                using (iPointPicList.AutoLock())
-                if (!iPointPicList.Exists(x => x.File_Name.Equals(iFile)))
+                using (elementList.AutoLock())
+                if (!elementList.Exists(x => x.File_Name.Equals(iFile)))
                 {
-                    cSingleElement iTempSingEleAdditional = new cSingleElement(), first = iPointPicList.Count > 0 ? iPointPicList[0] : new cSingleElement { PicturesUsedOnList = new List<string>() };
+                    cSingleElement added = new cSingleElement(), first = elementList.Count > 0 ? elementList[0] : new cSingleElement { PicturesUsedOnList = new List<string>() };
 
-                    iTempSingEleAdditional.File_Name = iFile;
-                    iTempSingEleAdditional.File_Orginal_Path = first.File_Orginal_Path;
-                    iTempSingEleAdditional.IsFile_Backup = true;
-                    iTempSingEleAdditional.File_Backup_Name = iDir + @"\" + iFile;
+                    added.File_Name = iFile;
+                    added.File_Orginal_Path = first.File_Orginal_Path;
+                    added.IsFile_Backup = true;
+                    added.File_Backup_Name = iDir + @"\" + iFile;
 
-                    iTempSingEleAdditional.InUse = first.InUse;   //ile razy item jest uzyty
-                    iTempSingEleAdditional.InUsePrevious = first.InUsePrevious;//poprzedni stan item'a uzyte czased w projekcie
-                    iTempSingEleAdditional.PicturesUsedOnList = first.PicturesUsedOnList;    //np na jakiej stronie jest uzyty
-                    iTempSingEleAdditional.PicturesUsedOnListTemp = new List<string>(first.PicturesUsedOnList);
-                    iPointPicList.Add(iTempSingEleAdditional);
+                    added.InUse = first.InUse;   //ile razy item jest uzyty
+                    added.InUsePrevious = first.InUsePrevious;//poprzedni stan item'a uzyte czased w projekcie
+                    added.PicturesUsedOnList = first.PicturesUsedOnList;    //np na jakiej stronie jest uzyty
+                    added.PicturesUsedOnListTemp = new List<string>(first.PicturesUsedOnList);
+                    elementList.Add(added);
                 }
             }
 
@@ -2492,12 +2489,12 @@ namespace PelsaNex.Controls.Containers
             PersistentCore.StartStopThrobber(true);
             #endregion MAIN
         }
-        private void DirWatherCreated(String createdPath)
+        private void DirWatcherCreated(String createdPath)
         {
             Debug.ger("Dir: " + createdPath + " Created");
         }
 
-        private void DirWatherChange(String changedPath)
+        private void DirWatcherChanged(String changedPath)
         {
             Debug.ger("Dir changed: " + changedPath + " Changed");
         }
