@@ -58,9 +58,9 @@ namespace EventAlbumMaker
             ThumbnailBar[] bars = { barPictures, barOrnaments, barPages };
             for (int type = 0; type < 3; type++)
             {
-                bars[type].ConectToCore(null, type);
+                bars[type].ConnectToCore(null, type);
                 if (iCore != null)
-                    bars[type].ConectToCore(iCore, type);
+                    bars[type].ConnectToCore(iCore, type);
                 else
                     bars[type].FileDataList = null;
             }

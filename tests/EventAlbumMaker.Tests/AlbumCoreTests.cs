@@ -140,10 +140,10 @@ namespace EventAlbumMaker.Tests
             var flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
             using (var bar = new PelsaNex.Controls.Imaging.ThumbnailBar())
             {
-                bar.ConectToCore(core, 0);
+                bar.ConnectToCore(core, 0);
                 bar.SelectPicture(0);
                 typeof(PelsaNex.Controls.Imaging.ThumbnailBar).GetField("iDragTargetPosition", flags).SetValue(bar, 2);
-                Assert.Single(ApplicationMenuTests.Messages(() => bar.ConformDropOperation(0)));   // a picture used twice: the question is dismissed
+                Assert.Single(ApplicationMenuTests.Messages(() => bar.ConfirmDropOperation(0)));   // a picture used twice: the question is dismissed
             }
             Assert.Equal(new[] { "a.jpg", "b.jpg", "c.jpg" }, core.Picture.iPictureList.ConvertAll(x => x.File_Name));
             Assert.DoesNotContain(core.Picture.iPictureList, x => x.IsDeleted);

@@ -140,7 +140,7 @@ namespace EventAlbumMaker.Tests
         public void PagesBarThumbnailMenuLoadsToTheWorkAreaAndPreviews()
         {
             PelsaNex.Controls.Imaging.ThumbnailBar bar = new PelsaNex.Controls.Imaging.ThumbnailBar { Width = 200, ThumbnailWidth = 56 };
-            bar.ConectToCore(null, 2);
+            bar.ConnectToCore(null, 2);
             ContextMenuStrip menu = bar.Controls.Cast<Control>().First(c => c.GetType().Name == "iThumbnailPicturePanel").ContextMenuStrip;
             int loads = 0, previews = 0;
             bar.loadToWorkAreaClick += (s, e) => loads++;

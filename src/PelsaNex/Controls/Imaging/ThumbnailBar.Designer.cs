@@ -36,7 +36,7 @@ namespace PelsaNex.Controls.Imaging
         private System.Windows.Forms.ToolStripMenuItem rotateToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem right90ToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem left90ToolStripMenuItem;
-        private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem2;
+        private System.Windows.Forms.ToolStripMenuItem rotate180ToolStripMenuItem;
         private System.Windows.Forms.ToolStripSeparator toolStripSeparator1;
         private System.Windows.Forms.ToolStripMenuItem flipHorizontalToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem flipVerticalToolStripMenuItem;
@@ -78,7 +78,7 @@ namespace PelsaNex.Controls.Imaging
             this.rotateToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.right90ToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.left90ToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.toolStripMenuItem2 = new System.Windows.Forms.ToolStripMenuItem();
+            this.rotate180ToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.toolStripSeparator1 = new System.Windows.Forms.ToolStripSeparator();
             this.flipHorizontalToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.flipVerticalToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
@@ -306,7 +306,7 @@ namespace PelsaNex.Controls.Imaging
             this.rotateToolStripMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
             this.right90ToolStripMenuItem,
             this.left90ToolStripMenuItem,
-            this.toolStripMenuItem2,
+            this.rotate180ToolStripMenuItem,
             this.toolStripSeparator1,
             this.flipHorizontalToolStripMenuItem,
             this.flipVerticalToolStripMenuItem});
@@ -329,12 +329,12 @@ namespace PelsaNex.Controls.Imaging
             this.left90ToolStripMenuItem.Text = "Left 90";
             this.left90ToolStripMenuItem.Click += new System.EventHandler(this.left90ToolStripMenuItem_Click);
             // 
-            // toolStripMenuItem2
+            // rotate180ToolStripMenuItem
             // 
-            this.toolStripMenuItem2.Name = "toolStripMenuItem2";
-            this.toolStripMenuItem2.Size = new System.Drawing.Size(163, 22);
-            this.toolStripMenuItem2.Text = "Cancel";
-            this.toolStripMenuItem2.Click += new System.EventHandler(this.toolStripMenuItem2_Click);
+            this.rotate180ToolStripMenuItem.Name = "rotate180ToolStripMenuItem";
+            this.rotate180ToolStripMenuItem.Size = new System.Drawing.Size(163, 22);
+            this.rotate180ToolStripMenuItem.Text = "Cancel";
+            this.rotate180ToolStripMenuItem.Click += new System.EventHandler(this.rotate180ToolStripMenuItem_Click);
             // 
             // toolStripSeparator1
             // 

@@ -51,7 +51,7 @@ namespace PelsaNex.Controls.Imaging
         private int iPictureSeparation;
         private int iInternalFrame;
         private int iLeftLastPanelPos;
-        private int iPanelsInControllWindow;
+        private int iPanelsInControlWindow;
         private int iAllPanelsWidth;
         private int iNumberOfPanels;
         private bool iListIsEmpty;
@@ -60,9 +60,9 @@ namespace PelsaNex.Controls.Imaging
         private bool fCollectorThreadEnabled;
         private ThumbnailBufor iThumbnailBufor;
         private int iScrollStep;
-        private iDirections iscrollDirection;
+        private iDirections iScrollDirection;
         private bool iAllowScroll;
-        private int iConectionType;
+        private int iConnectionType;
         private CoreControl iCoreControl;
 
         public delegate System.IO.Stream GetDecryptedStreamForThumbnailDelegate(string path);
@@ -208,8 +208,8 @@ namespace PelsaNex.Controls.Imaging
             this.iListIsEmpty = true;
             this.iAllowScroll = true;
             this.iScrollStep = 1;
-            this.iscrollDirection = iDirections.Non;
-            this.iConectionType = 0;
+            this.iScrollDirection = iDirections.Non;
+            this.iConnectionType = 0;
 
             this.iThumbnailBufor = new ThumbnailBufor(this);
             this.iThumbnailBufor.OnGetDecryptedStream += new ThumbnailBufor.GetDecryptedStreamDelegate(this.iThumbnailBufor_OnGetDecryptedStream);
@@ -445,7 +445,7 @@ namespace PelsaNex.Controls.Imaging
             private Color fSelectColor;
             private int fInUse;
             private bool fNewInProject;
-            private int fConectionType;
+            private int fConnectionType;
             private DotNetBitmapWrapper fThumbnailBmp;
             public int Rotation;
             private string fTPFilePath;
@@ -474,7 +474,7 @@ namespace PelsaNex.Controls.Imaging
             /// <summary>
             /// When true the thumbnail bitmap is copied as it is; otherwise it is scaled to the panel size.
             /// </summary>
-            public static bool DrawPagesNumbers = true;
+            public static bool CopyBitmapAsIs = true;
 
             private int oWidth;
             private int oHeight;
@@ -560,15 +560,15 @@ namespace PelsaNex.Controls.Imaging
                 }
             }
 
-            public int ConectionType
+            public int ConnectionType
             {
                 get
                 {
-                    return fConectionType;
+                    return fConnectionType;
                 }
                 set
                 {
-                    fConectionType = value;
+                    fConnectionType = value;
                 }
             }
 
@@ -688,7 +688,7 @@ namespace PelsaNex.Controls.Imaging
             {
                 fPanelBorderStyleMain = BorderStyle.FixedSingle;
                 fPanelBorderStyleSelected = BorderStyle.FixedSingle;
-                fConectionType = 2;
+                fConnectionType = 2;
                 this.Width = 36;
                 this.Height = 36;
                 this.BorderStyle = fPanelBorderStyleMain;
@@ -705,7 +705,7 @@ namespace PelsaNex.Controls.Imaging
             private void iThumbnailPicturePanel_Paint(object sender, PaintEventArgs e)
             {
                 //-----     ---     -----      ---     -----
-                string s1;
+                string title;
                 Rectangle r = this.ClientRectangle;
 
                 #region WhileOpeningFile
@@ -748,9 +748,9 @@ namespace PelsaNex.Controls.Imaging
                 #region TitleRectangle
                 if (fText != null && fText != "")
                 {
-                    s1 = fText;
+                    title = fText;
                     SizeF stringSize = new SizeF();
-                    stringSize = e.Graphics.MeasureString(s1, iTopInfoFont);
+                    stringSize = e.Graphics.MeasureString(title, iTopInfoFont);
                     // A LpInGlobalList of -1 switches the label to the grey edition style. Any
                     // other value draws a 12-pixel strip in the selection colour.
                     if (this.fLpInGlobalList == -1)
@@ -758,7 +758,7 @@ namespace PelsaNex.Controls.Imaging
                         iTopInfoSolidFillBrush.Color = this.fSelectColor;
                         e.Graphics.FillRectangle(iTopInfoSolidFillBrush_g1, 0, (int)(r.Height - (stringSize.Height)), r.Width, (int)(stringSize.Height));
                         e.Graphics.DrawRectangle(new Pen(iTopInfoSolidFillBrush_g2, 1), 1, (int)(r.Height - (stringSize.Height)), r.Width - 2, (int)(stringSize.Height));
-                        e.Graphics.DrawString(s1, iTemplateInEditionFont, iTemplateInEditionSolidTextBrush,
+                        e.Graphics.DrawString(title, iTemplateInEditionFont, iTemplateInEditionSolidTextBrush,
                                                             ((r.Width - stringSize.Width) / 2), (int)(r.Height - (stringSize.Height)));
                     }
                     else
@@ -766,7 +766,7 @@ namespace PelsaNex.Controls.Imaging
                         iTopInfoSolidFillBrush.Color = this.fSelectColor;
                         e.Graphics.FillRectangle(iTopInfoSolidFillBrush, 0, r.Height - 12, r.Width, 12);
 
-                        e.Graphics.DrawString(s1, iTopInfoFontBold, new SolidBrush(this.fTextColor), 0, r.Height - 12);
+                        e.Graphics.DrawString(title, iTopInfoFontBold, new SolidBrush(this.fTextColor), 0, r.Height - 12);
                     }
                 }
                 //-----     ---     -----      ---     -----
@@ -777,10 +777,9 @@ namespace PelsaNex.Controls.Imaging
             //-----     ---     -----      ---     -----
             public void ActualizeBitmap(DotNetBitmapWrapper bmp, int tWidth, int tHeight)
             {
-                int i;
-                // The documented rule for DrawPagesNumbers is inverted here: letterboxing is done
-                // only when it is false.
-                if (DrawPagesNumbers == false)
+                int offset;
+                // Letterboxing is done only when CopyBitmapAsIs is false.
+                if (CopyBitmapAsIs == false)
                 {
                     double aspectHW1;
                     double aspectHW2;
@@ -797,10 +796,10 @@ namespace PelsaNex.Controls.Imaging
                     {
                         nWidth = (int)(bmp.Size.Width * (tHeight / (double)bmp.Size.Height));
                         nHeight = tHeight;
-                        i = (int)((tWidth / 2) - (nWidth / 2));
+                        offset = (tWidth / 2) - (nWidth / 2);
                         fThumbnailBmp = new DotNetBitmapWrapper(tWidth, tHeight);
                         fThumbnailBmp.BackgroundColor = Color.White;
-                        fThumbnailBmp.DrawBitmap(fThumbnailBmp, bmp, i, 0, nWidth, nHeight);
+                        fThumbnailBmp.DrawBitmap(fThumbnailBmp, bmp, offset, 0, nWidth, nHeight);
                     }
                     else
                     {
@@ -808,10 +807,10 @@ namespace PelsaNex.Controls.Imaging
                         // Wider images are fitted to the width and centred vertically. For a 36 x
                         // 36 target and a 200 x 100 bitmap, the result is 36 x 18 at y = 9.
                         nHeight = (int)(bmp.Size.Height * (tWidth / (double)bmp.Size.Width));
-                        i = (int)((tHeight / 2) - (nHeight / 2));
+                        offset = (tHeight / 2) - (nHeight / 2);
                         fThumbnailBmp = new DotNetBitmapWrapper(tWidth, tHeight);
                         fThumbnailBmp.BackgroundColor = Color.White;
-                        fThumbnailBmp.DrawBitmap(fThumbnailBmp, bmp, 0, i, nWidth, nHeight);
+                        fThumbnailBmp.DrawBitmap(fThumbnailBmp, bmp, 0, offset, nWidth, nHeight);
                     }
                 }
                 else
@@ -843,7 +842,7 @@ namespace PelsaNex.Controls.Imaging
                     // A double click loads it to the work area.
                     if (e.Button == MouseButtons.Left && e.Clicks == 2)
                         bar.loadToWorkAreaToolStripMenuItem_Click(this, e);
-                    else if (e.Button == MouseButtons.Left && bar.iConectionType != 0 && bar.iConectionType != 4)
+                    else if (e.Button == MouseButtons.Left && bar.iConnectionType != 0 && bar.iConnectionType != 4)
                         this.DoDragDrop(this.fLp.ToString(), DragDropEffects.Move | DragDropEffects.Copy);
                 }
             }
@@ -958,7 +957,7 @@ namespace PelsaNex.Controls.Imaging
                         // frame. For example, with iInternalFrame 20, 7 panels in the window and a
                         // radius of 10, paths are gathered for positions 10 through 37.
                         first = iMasterThumbnailBar.iInternalFrame - iBuforRadiusSize;
-                        last = iMasterThumbnailBar.iInternalFrame + iMasterThumbnailBar.iPanelsInControllWindow + iBuforRadiusSize;
+                        last = iMasterThumbnailBar.iInternalFrame + iMasterThumbnailBar.iPanelsInControlWindow + iBuforRadiusSize;
                         for (int n = first; n <= last; n++)
                         {
                             // Out-of-range positions are skipped, so near either end of the list
@@ -1061,13 +1060,13 @@ namespace PelsaNex.Controls.Imaging
             }
             //-----     ---     -----      ---     -----
 
-            private void iLoadOneThumbnail(int CurPosInControllDataList, int PanelNumber, int n, FileData DataTemp)
+            private void iLoadOneThumbnail(int CurPosInControlDataList, int PanelNumber, int n, FileData DataTemp)
             {
-                // PanelNumber indexes the panel list, and CurPosInControllDataList indexes the
+                // PanelNumber indexes the panel list, and CurPosInControlDataList indexes the
                 // file list. The n argument is not used.
                 iThumbnailPicturePanel panel = iMasterThumbnailBar.iThumbnailPanelsList[PanelNumber];
 
-                panel.Selected = (iMasterThumbnailBar.iSelectedPicture == CurPosInControllDataList);
+                panel.Selected = (iMasterThumbnailBar.iSelectedPicture == CurPosInControlDataList);
                 panel.NewInProject = DataTemp.NewInProject;
                 panel.SelectColor = iMasterThumbnailBar.fSelectColor;
 
@@ -1096,11 +1095,11 @@ namespace PelsaNex.Controls.Imaging
 
                 panel.PictureFilePath = DataTemp.FilePath;
                 panel.PicturesUsedOnList = DataTemp.PicturesUsedOnList;
-                panel.Lp = CurPosInControllDataList;
+                panel.Lp = CurPosInControlDataList;
                 panel.InUse = DataTemp.InUse;
                 panel.LpInGlobalList = DataTemp.LpInGlobalList;
                 panel.Rotation = DataTemp.Rotation;
-                panel.ConectionType = iMasterThumbnailBar.iConectionType;
+                panel.ConnectionType = iMasterThumbnailBar.iConnectionType;
                 panel.Visible = true;
                 panel.Invalidate();
             }
@@ -1236,7 +1235,7 @@ namespace PelsaNex.Controls.Imaging
             public int TemplateInEditionPreviousNbr;
             public string TemplateInEditionPreviousPath;
 
-            public int ConectionType;
+            public int ConnectionType;
 
             public int ScrollPos;
             public int ScrollMax;
@@ -1297,7 +1296,7 @@ namespace PelsaNex.Controls.Imaging
             this.Invalidate(true);
         }
 
-        public void DiSelectAllPictures()
+        public void DeselectAllPictures()
         {
             foreach (iThumbnailPicturePanel el in this.iThumbnailPanelsList)
                 el.Selected = false;
@@ -1353,7 +1352,7 @@ namespace PelsaNex.Controls.Imaging
         }
         //-----     ---     -----      ---     -----
 
-        public void ConformDropOperation(int picNr)
+        public void ConfirmDropOperation(int picNr)
         {
             bool exist;
             string path;
@@ -1470,7 +1469,7 @@ namespace PelsaNex.Controls.Imaging
                 RefreshControl();
                 this.iDragTargetPosition = -2;
             }
-        }//ConformDropOperation
+        }//ConfirmDropOperation
 
         //-----     ---     -----      ---     -----
 
@@ -1485,7 +1484,7 @@ namespace PelsaNex.Controls.Imaging
             Point targetPos;
 
             i = 0;
-            while (i < iPanelsInControllWindow && i < iThumbnailPanelsList.Count)
+            while (i < iPanelsInControlWindow && i < iThumbnailPanelsList.Count)
             {
                 panel = iThumbnailPanelsList[i];
                 targetPos = new Point(panel.Left, panel.Top);
@@ -1521,7 +1520,7 @@ namespace PelsaNex.Controls.Imaging
 
                         // On the last visible panel, unless it is the last file, pointing right of
                         // the threshold moves the target one step further.
-                        if (iDragTargetPosition == (iInternalFrame + iPanelsInControllWindow - 1) && iDragTargetPosition != this.FileDataList.Count - 1)
+                        if (iDragTargetPosition == (iInternalFrame + iPanelsInControlWindow - 1) && iDragTargetPosition != this.FileDataList.Count - 1)
                         {
                             if ((inElPos.X > targetPos.X + 15 && isInternal == false) || (inElPos.X > targetPos.X + 25 && isInternal == true))
                             {
@@ -1553,7 +1552,7 @@ namespace PelsaNex.Controls.Imaging
 
         private void ThumbnailBar_DragLeave(object sender, EventArgs e)
         {
-            // -2 is the "no drop pending" marker, which ConformDropOperation and DragDrop both
+            // -2 is the "no drop pending" marker, which ConfirmDropOperation and DragDrop both
             // test.
             this.iDragTargetPosition = -2;
             CursorPanel.Parent = this;
@@ -1628,11 +1627,11 @@ namespace PelsaNex.Controls.Imaging
 
                         if (n > -1 && n < this.FileDataList.Count)
                         {
-                            List<string> pm = this.FileDataList[n].PicturesUsedOnList;
+                            List<string> usedOn = this.FileDataList[n].PicturesUsedOnList;
 
                             // An entry used in more than one place in the project is left alone
                             // and added again below, instead of being replaced.
-                            bool used = (pm != null && pm.Count > 1);
+                            bool used = (usedOn != null && usedOn.Count > 1);
 
                             if (used == false)
                             {
@@ -1729,17 +1728,17 @@ namespace PelsaNex.Controls.Imaging
         private int iLeftOutFramePanels()
         {
             int i;
-            int sw;
-            int spa;
+            int width;
+            int firstLeft;
             if (this.iThumbnailPanelsList.Count == 0)
                 return 0;
-            sw = 0;
+            width = 0;
             i = 0;
-            spa = this.iThumbnailPanelsList[0].Left;
+            firstLeft = this.iThumbnailPanelsList[0].Left;
 
-            while (sw < spa && i < this.iThumbnailPanelsList.Count)
+            while (width < firstLeft && i < this.iThumbnailPanelsList.Count)
             {
-                sw = sw + this.iThumbnailPanelsList[i].Width + this.iPictureSeparation;
+                width = width + this.iThumbnailPanelsList[i].Width + this.iPictureSeparation;
                 i++;
             }
             return i;
@@ -1754,9 +1753,9 @@ namespace PelsaNex.Controls.Imaging
                 int step = ThumbnailWidth + iPictureSeparation;
                 // One panel fits per step of width plus separation. For example, 444 / 36 gives 12
                 // panels. A non-positive step gives 0, which avoids dividing by zero.
-                if (step > 0) iPanelsInControllWindow = this.Width / step; else iPanelsInControllWindow = 0;
+                if (step > 0) iPanelsInControlWindow = this.Width / step; else iPanelsInControlWindow = 0;
                 // One extra panel covers the partly visible slot at the right edge.
-                iNumberOfPanels = iPanelsInControllWindow + 1;
+                iNumberOfPanels = iPanelsInControlWindow + 1;
                 iPanelNumberBufor = iNumberOfPanels;
 
                 int n;
@@ -1771,12 +1770,12 @@ namespace PelsaNex.Controls.Imaging
 
                     // Type 2 (the core's template list, the album's pages) gets the template menu and all
                     // other types get the picture menu. Drag and drop is wired up only for types other than 0 and 4.
-                    if (iConectionType == 2)
+                    if (iConnectionType == 2)
                         tempPanel.ContextMenuStrip = this.contextMenuStripTemplate;
                     else
                         tempPanel.ContextMenuStrip = this.contextMenuStripPicture;
 
-                    if ((iConectionType != 0) && (iConectionType != 4))
+                    if ((iConnectionType != 0) && (iConnectionType != 4))
                     {
                         tempPanel.AllowDrop = true;
                         tempPanel.DragDrop += new DragEventHandler(ThumbnailBar_DragDrop);
@@ -1843,7 +1842,7 @@ namespace PelsaNex.Controls.Imaging
         {
             int k;
             int nr;
-            int cp;
+            int left;
             int oldWidth;
             iThumbnailPicturePanel pic;
             ThumbnailBufor.ThumbnailData data;
@@ -1851,7 +1850,7 @@ namespace PelsaNex.Controls.Imaging
             if (ActualizeAll == false && iListIsEmpty == false)
                 iResetLeftPosition();
 
-            cp = 0;
+            left = 0;
             for (k = 0; k < iThumbnailPanelsList.Count; k++)
             {
                 // Panel k shows item iInternalFrame + k. Panels beyond the list get a Lp of -1 and
@@ -1859,7 +1858,7 @@ namespace PelsaNex.Controls.Imaging
                 nr = iInternalFrame + k;
                 pic = iThumbnailPanelsList[k];
                 pic.Top = 0;
-                pic.Left = cp;
+                pic.Left = left;
                 pic.Width = ThumbnailWidth;
                 pic.Height = ThumbnailHeight;
                 pic.BackColor = fPanelBgColor;
@@ -1875,7 +1874,7 @@ namespace PelsaNex.Controls.Imaging
                     pic.LpInGlobalList = iFileDataList[nr].LpInGlobalList;
                     pic.Rotation = iFileDataList[nr].Rotation;
                     pic.InUse = iFileDataList[nr].InUse;
-                    pic.ConectionType = iConectionType;
+                    pic.ConnectionType = iConnectionType;
                     pic.Selected = (nr == iSelectedPicture);
 
                     data = iThumbnailBufor.GetBitmap(iFileDataList[nr].FilePath);
@@ -1901,10 +1900,10 @@ namespace PelsaNex.Controls.Imaging
                     pic.Visible = false;
                 }
                 pic.Invalidate();
-                cp = cp + ThumbnailWidth + iPictureSeparation;
+                left = left + ThumbnailWidth + iPictureSeparation;
             }
 
-            iLeftLastPanelPos = cp;
+            iLeftLastPanelPos = left;
 
             oldWidth = iAllPanelsWidth;
             // The total width covers every item, not just the visible ones. ScrollerMax depends on
@@ -1975,13 +1974,13 @@ namespace PelsaNex.Controls.Imaging
         #endregion
         private void ActualizeSpecificBitmap(int PanelNbr, DotNetBitmapWrapper bmp, int oWidth, int oHeight, bool forceReload)
         {
-            iThumbnailPicturePanel Panel = iThumbnailPanelsList[PanelNbr];
-            if (Panel.ThumbnailBmp == null) { forceReload = true; }
+            iThumbnailPicturePanel panel = iThumbnailPanelsList[PanelNbr];
+            if (panel.ThumbnailBmp == null) { forceReload = true; }
             else
             {
                 // This reloads only when both dimensions differ. A bitmap of 0 x 0 suppresses the
                 // reload even if it was forced.
-                if (oWidth != Panel.ThumbnailBmp.Size.Width && oHeight != Panel.ThumbnailBmp.Size.Height)
+                if (oWidth != panel.ThumbnailBmp.Size.Width && oHeight != panel.ThumbnailBmp.Size.Height)
                 { forceReload = true; }
             }
 
@@ -1994,7 +1993,7 @@ namespace PelsaNex.Controls.Imaging
             }
             else
             {
-                Panel.ActualizeBitmap(bmp, this.ThumbnailWidth, this.ThumbnailHeight);
+                panel.ActualizeBitmap(bmp, this.ThumbnailWidth, this.ThumbnailHeight);
                 return;
             }
         }
@@ -2012,9 +2011,9 @@ namespace PelsaNex.Controls.Imaging
             {
                 // Scrolling applies only when there are more items than slots. The frame is
                 // clamped to the range 0 through Count - slots.
-                if (iPanelsInControllWindow < iFileDataList.Count)
+                if (iPanelsInControlWindow < iFileDataList.Count)
                 {
-                    if (value >= (iFileDataList.Count - iPanelsInControllWindow)) iInternalFrame = (iFileDataList.Count - iPanelsInControllWindow);
+                    if (value >= (iFileDataList.Count - iPanelsInControlWindow)) iInternalFrame = (iFileDataList.Count - iPanelsInControlWindow);
                     else if (value < 0) iInternalFrame = 0;
                     else iInternalFrame = value;
                     this.RefreshControl();
@@ -2048,11 +2047,11 @@ namespace PelsaNex.Controls.Imaging
         //-----     ---     -----      ---     -----
         private void ScrollRight(int step)
         {
-            if (iPanelsInControllWindow < iFileDataList.Count)
+            if (iPanelsInControlWindow < iFileDataList.Count)
             {
                 iInternalFrame = iInternalFrame + step;
                 // The frame is clamped so that the last slot never runs past the final item.
-                if (iInternalFrame >= (iFileDataList.Count - iPanelsInControllWindow)) iInternalFrame = (iFileDataList.Count - iPanelsInControllWindow);
+                if (iInternalFrame >= (iFileDataList.Count - iPanelsInControlWindow)) iInternalFrame = (iFileDataList.Count - iPanelsInControlWindow);
                 this.RefreshControl();
                 if (ScrollPositionChanged != null)
                     ScrollPositionChanged(this, EventArgs.Empty);
@@ -2111,7 +2110,7 @@ namespace PelsaNex.Controls.Imaging
             // single steps.
             this.ScrollRight(3);
             this.iScrollStep = 1;
-            this.iscrollDirection = iDirections.Right;
+            this.iScrollDirection = iDirections.Right;
             this.iScrollTimer.Interval = 400;
             this.iScrollTimer.Start();
 
@@ -2120,14 +2119,14 @@ namespace PelsaNex.Controls.Imaging
         private void RightScroller_MouseUp(object sender, MouseEventArgs e)
         {
             this.iScrollTimer.Stop();
-            this.iscrollDirection = iDirections.Non;
+            this.iScrollDirection = iDirections.Non;
         }
         //-----     ---     -----      ---     -----
         private void LeftScroller_MouseDown(object sender, MouseEventArgs e)
         {
             this.ScrollLeft(3);
             this.iScrollStep = 1;
-            this.iscrollDirection = iDirections.Left;
+            this.iScrollDirection = iDirections.Left;
             this.iScrollTimer.Interval = 400;
             this.iScrollTimer.Start();
         }
@@ -2135,14 +2134,14 @@ namespace PelsaNex.Controls.Imaging
         private void LeftScroller_MouseUp(object sender, MouseEventArgs e)
         {
             this.iScrollTimer.Stop();
-            this.iscrollDirection = iDirections.Non;
+            this.iScrollDirection = iDirections.Non;
         }
         //-----     ---     -----      ---     -----
         private void iScrollTimer_Tick(object sender, EventArgs e)
         {
             Point p = this.PointToClient(Control.MousePosition);
 
-            if (this.iscrollDirection == iDirections.Right)
+            if (this.iScrollDirection == iDirections.Right)
             {
                 // Auto-repeat continues only while the pointer is still over the same scroller.
                 // Moving off it stops the timer even if the button is still down.
@@ -2151,7 +2150,7 @@ namespace PelsaNex.Controls.Imaging
                 else
                     this.iScrollTimer.Stop();
             }
-            else if (this.iscrollDirection == iDirections.Left)
+            else if (this.iScrollDirection == iDirections.Left)
             {
                 if (this.LeftScroller != null && this.LeftScroller.Bounds.Contains(p) == true)
                     this.ScrollLeft(this.iScrollStep);
@@ -2256,17 +2255,17 @@ namespace PelsaNex.Controls.Imaging
         //-----     ---     -----      ---     -----
         private void onTemplateChanged(object sender, EventArgs e)
         {
-            if (this.iConectionType == 2) this.ReloadFromCore(e);
+            if (this.iConnectionType == 2) this.ReloadFromCore(e);
         }
         //-----     ---     -----      ---     -----
         private void onPictureChanged(object sender, EventArgs e)
         {
-            if (this.iConectionType == 0) this.ReloadFromCore(e);
+            if (this.iConnectionType == 0) this.ReloadFromCore(e);
         }
         //-----     ---     -----      ---     -----
         private void onOrnamentChanged(object sender, EventArgs e)
         {
-            if (this.iConectionType == 1) this.ReloadFromCore(e);
+            if (this.iConnectionType == 1) this.ReloadFromCore(e);
         }
         //-----     ---     -----      ---     -----
         /// <summary>
@@ -2280,7 +2279,7 @@ namespace PelsaNex.Controls.Imaging
                 return;
             }
             CoreControl.CoreEventArgs args = e as CoreControl.CoreEventArgs;
-            List<FileData> list = this.iCoreControl == null ? null : ThumbnailsOperations.CoreFileDataList(this.iCoreControl, this.iConectionType);
+            List<FileData> list = this.iCoreControl == null ? null : ThumbnailsOperations.CoreFileDataList(this.iCoreControl, this.iConnectionType);
             if (list != null && args != null && args.ForceReloadFilePaths != null)
                 foreach (FileData data in list)
                     if (System.IO.Path.GetFileName(data.FilePath) == args.ForceReloadFilePaths)
@@ -2297,7 +2296,7 @@ namespace PelsaNex.Controls.Imaging
         {
             get
             {
-                return this.iConectionType;
+                return this.iConnectionType;
             }
         }
         //-----     ---     -----      ---     -----
@@ -2310,7 +2309,7 @@ namespace PelsaNex.Controls.Imaging
         /// "1" for template, 
         /// "2" for page,
         /// "4" for ....  </param>
-        public void ConectToCore(CoreControl coreControl, int Type)
+        public void ConnectToCore(CoreControl coreControl, int Type)
         {
             // Attaching to a second core without first detaching only shows a message, and nothing
             // changes. Passing null detaches.
@@ -2323,9 +2322,9 @@ namespace PelsaNex.Controls.Imaging
                 if (this.iCoreControl != null)
                 {
                     this.iCoreControl.GlobalCoreChanged -= new EventHandler(this.onGlobalCoreChanged);
-                    // Unsubscription follows the old connection type, so iConectionType must still
+                    // Unsubscription follows the old connection type, so iConnectionType must still
                     // hold that old value at this point.
-                    switch (this.iConectionType)
+                    switch (this.iConnectionType)
                     {
                         case 0:                         //Picture
                             this.iCoreControl.PictureChanged -= new EventHandler(this.onPictureChanged);
@@ -2339,13 +2338,13 @@ namespace PelsaNex.Controls.Imaging
                     }
                 }
                 this.iCoreControl = coreControl;
-                this.iConectionType = Type;
+                this.iConnectionType = Type;
                 this.menuItemAdd.Visible = coreControl != null; //dodawanie plikow do albumu
 
                 if (this.iCoreControl != null)
                 {
                     this.iCoreControl.GlobalCoreChanged += new System.EventHandler(this.onGlobalCoreChanged);
-                    switch (this.iConectionType)
+                    switch (this.iConnectionType)
                     {
                         case 0:                         //Picture
                             this.iCoreControl.PictureChanged += new EventHandler(this.onPictureChanged);
@@ -2370,7 +2369,7 @@ namespace PelsaNex.Controls.Imaging
         //-----     ---     -----      ---     -----
         private void contextMenuGlobal_Opening(object sender, CancelEventArgs e)
         {
-            switch (this.iConectionType)
+            switch (this.iConnectionType)
             {
                 case 0:             //Picture
                     this.menuItemAdd.Text = MenuItemAdd_AddImages_Text;
@@ -2402,7 +2401,7 @@ namespace PelsaNex.Controls.Imaging
             this.contextMenuStripPicture.Items.Remove(menuItemPicture_Duplicate);
 
             this.menuItemPicture_Duplicate.DropDownItems.Clear();
-            if (this.iConectionType != 4)
+            if (this.iConnectionType != 4)
             {
                 this.menuItemPicture_Duplicate.DropDownItems.Add(MenuItemPicture_Duplicate_Copy_Text, null, new EventHandler(this.increaseToolStripMenuItem_Click));
                 this.contextMenuStripPicture.Items.Insert(0, this.menuItemPicture_Duplicate);
@@ -2411,17 +2410,17 @@ namespace PelsaNex.Controls.Imaging
             {
                 this.menuItemPicture_Duplicate.DropDownItems.Add(MenuItemPicture_Duplicate_CopyToProject_Text, null, new EventHandler(this.increaseToolStripMenuItem_Click));
                 this.contextMenuStripPicture.Items.Insert(1, this.menuItemPicture_Duplicate);
-                // For type 4 the rotation items are disabled, and nothing in the shown code
+                // For type 4 the rotation items are disabled, and nothing in this control
                 // enables them again.
                 right90ToolStripMenuItem.Enabled = false;
                 left90ToolStripMenuItem.Enabled = false;
-                toolStripMenuItem2.Enabled = false;
+                rotate180ToolStripMenuItem.Enabled = false;
             }
         }
         //-----     ---     -----      ---     -----
         private void contextTemplateMenu_Opening(object sender, CancelEventArgs e)
         {
-            if (this.iConectionType != 4)
+            if (this.iConnectionType != 4)
             {
                 this.contextMenuStripTemplate.Items.Remove(menuItemTemplate_Duplicate);
                 // Removing and reinserting keeps Duplicate at index 4 however often the menu
@@ -2494,7 +2493,7 @@ namespace PelsaNex.Controls.Imaging
                 ThumbnailEventArgs args = new ThumbnailEventArgs();
                 args.SelectedNr = this.iSelectedPicture;
                 args.SelectedFullPath = this.SelectedFullPath;
-                args.ConectionType = this.iConectionType;
+                args.ConnectionType = this.iConnectionType;
                 this.PreviewClick(this, args);
             }
         }
@@ -2509,7 +2508,7 @@ namespace PelsaNex.Controls.Imaging
                 ThumbnailEventArgs args = new ThumbnailEventArgs();
                 args.SelectedNr = this.iSelectedPicture;
                 args.SelectedFullPath = this.SelectedFullPath;
-                args.ConectionType = this.iConectionType;
+                args.ConnectionType = this.iConnectionType;
                 this.PhotoCorrectionsClick(this, args);
             }
         }
@@ -2523,7 +2522,7 @@ namespace PelsaNex.Controls.Imaging
                 ThumbnailEventArgs args = new ThumbnailEventArgs();
                 args.SelectedNr = this.iSelectedPicture;
                 args.SelectedFullPath = this.SelectedFullPath;
-                args.ConectionType = this.iConectionType;
+                args.ConnectionType = this.iConnectionType;
                 this.EditPhotoshopClick(this, args);
             }
         }
@@ -2577,7 +2576,7 @@ namespace PelsaNex.Controls.Imaging
                     }
                     // This dereferences SelectedProject and both casts without any null check,
                     // even though the block above tests iCoreControl and SelectedTemplate.
-                    ProjectReport f1 = new ProjectReport(System.IO.Path.GetTempPath(), recents,
+                    ProjectReport report = new ProjectReport(System.IO.Path.GetTempPath(), recents,
                             this.iCoreControl.SelectedProject.ProjectName,
                             this.iCoreControl.SelectedProject.OwnerID,
                             ((this.iCoreControl as ZallefenCoreControl).SelectedProject as ZallefenProject).OwnerName,
@@ -2585,12 +2584,12 @@ namespace PelsaNex.Controls.Imaging
                             this.iCoreControl.SelectedProject.FairAddress,
                             this.iCoreControl.SelectedProject.LabNumber);
 
-                    if (f1.ShowDialog(this.FindForm()) == DialogResult.OK)
+                    if (report.ShowDialog(this.FindForm()) == DialogResult.OK)
                     {
                         if (this.sendToLabClick != null)
-                            this.sendToLabClick(f1, e);
+                            this.sendToLabClick(report, e);
                     }
-                    f1 = null;
+                    report = null;
 
                     recents = null;
                     break;
@@ -2615,7 +2614,7 @@ namespace PelsaNex.Controls.Imaging
                             }
                         }
                     }
-                    ProjectReport f2 = new ProjectReport(System.IO.Path.GetTempPath(), recent,
+                    ProjectReport bookReport = new ProjectReport(System.IO.Path.GetTempPath(), recent,
                             this.iCoreControl.SelectedProject.ProjectName,
                             this.iCoreControl.SelectedProject.OwnerID,
                             ((this.iCoreControl as ZallefenCoreControl).SelectedProject as ZallefenProject).OwnerName,
@@ -2623,12 +2622,12 @@ namespace PelsaNex.Controls.Imaging
                             this.iCoreControl.SelectedProject.FairAddress,
                             this.iCoreControl.SelectedProject.LabNumber);
 
-                    if (f2.ShowDialog(this.FindForm()) == DialogResult.OK)
+                    if (bookReport.ShowDialog(this.FindForm()) == DialogResult.OK)
                     {
                         if (this.sendToLabClick != null)
-                            this.sendToLabClick(f2, e);
+                            this.sendToLabClick(bookReport, e);
                     }
-                    f2 = null;
+                    bookReport = null;
 
                     recent = null;
                     break;
@@ -2697,7 +2696,7 @@ namespace PelsaNex.Controls.Imaging
             }
         }
         //-----     ---     -----      ---     -----
-        private void toolStripMenuItem2_Click(object sender, EventArgs e)
+        private void rotate180ToolStripMenuItem_Click(object sender, EventArgs e)
         {
             if (this.iSelectedPicture < this.iFileDataList.Count && this.iSelectedPicture >= 0)
             {
