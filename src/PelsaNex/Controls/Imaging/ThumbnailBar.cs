@@ -448,7 +448,7 @@ namespace PelsaNex.Controls.Imaging
             private int fConnectionType;
             private DotNetBitmapWrapper fThumbnailBmp;
             public int Rotation;
-            private string fTPFilePath;
+            private string fPictureFilePath;
             private List<string> fPicturesUsedOnList;
             private int fLp;
             private int fLpInGlobalList;
@@ -588,11 +588,11 @@ namespace PelsaNex.Controls.Imaging
             {
                 get
                 {
-                    return fTPFilePath;
+                    return fPictureFilePath;
                 }
                 set
                 {
-                    fTPFilePath = value;
+                    fPictureFilePath = value;
                 }
             }
 
@@ -886,7 +886,7 @@ namespace PelsaNex.Controls.Imaging
             private bool iActualizeBitmapThreadRunning;
             private bool iNeedActualization;
             private bool iHardBreak;
-            private int iJoinWaitTime;
+            private int iPollWaitTime;
             private System.Threading.Thread tThumbnailPicturePanelFillerThread;
 
             public delegate System.IO.Stream GetDecryptedStreamDelegate(string path);
@@ -911,7 +911,7 @@ namespace PelsaNex.Controls.Imaging
                 this.iBuforRadiusSize = 10;
                 this.tThumbnailPicturePanelFillerThread = new System.Threading.Thread(new System.Threading.ThreadStart(this.ThumbnailsCollectorThread));
                 this.tThumbnailPicturePanelFillerThread.Name = EthreadNameSelect.ThumbnailBarThumbnailPicturePanelFillerThread.ToString();
-                this.iJoinWaitTime = 50;
+                this.iPollWaitTime = 50;
             }
 
 
@@ -937,7 +937,7 @@ namespace PelsaNex.Controls.Imaging
                 {
                     if (iNeedActualization == false)
                     {
-                        System.Threading.Thread.Sleep(iJoinWaitTime);
+                        System.Threading.Thread.Sleep(iPollWaitTime);
                         continue;
                     }
 
@@ -1673,7 +1673,7 @@ namespace PelsaNex.Controls.Imaging
                     {
                         if (iDragTargetPosition != n && e.Effect == DragDropEffects.Move)
                         {
-                            FileData temp = this.FileDataList[n];
+                            FileData dragged = this.FileDataList[n];
                             // Removing the source shifts every later index down by one. For n = 2
                             // and a target of 5, the item is removed and then inserted at 4, so it
                             // lands before the original fifth item.
@@ -1683,7 +1683,7 @@ namespace PelsaNex.Controls.Imaging
                             // This guards against a target of Count, which exceeds the last valid
                             // index after the removal.
                             if (target > this.FileDataList.Count) target = this.FileDataList.Count;
-                            this.FileDataList.Insert(target, temp);
+                            this.FileDataList.Insert(target, dragged);
                             this.iSelectedPicture = target;
                             ThumbnailsOperations.SyncOrder(this);
                         }
@@ -1694,18 +1694,18 @@ namespace PelsaNex.Controls.Imaging
                     {
                         if (e.Effect == DragDropEffects.Move)
                         {
-                            FileData temp = this.FileDataList[n];
+                            FileData dragged = this.FileDataList[n];
                             // A target of -1 moves the dragged item to the end, and its right-hand
                             // neighbour takes its slot. An item that is already last stays where
                             // it is.
                             if (n != this.FileDataList.Count - 1)
                             {
-                                FileData p = this.FileDataList[n + 1];
+                                FileData next = this.FileDataList[n + 1];
 
                                 this.FileDataList.RemoveAt(n + 1);
                                 this.FileDataList.RemoveAt(n);
-                                this.FileDataList.Insert(n, p);
-                                this.FileDataList.Insert(this.FileDataList.Count, temp);
+                                this.FileDataList.Insert(n, next);
+                                this.FileDataList.Insert(this.FileDataList.Count, dragged);
                                 ThumbnailsOperations.SyncOrder(this);
                             }
                         }
@@ -2553,7 +2553,7 @@ namespace PelsaNex.Controls.Imaging
                     break;
                 case 1:             //Template
                     //Template - report popup
-                    int b;
+                    int count;
                     int i;
                     string[] recents = { "", "", "" };
 
@@ -2561,13 +2561,13 @@ namespace PelsaNex.Controls.Imaging
                     {
                         if (this.iCoreControl.SelectedTemplate != null)
                         {
-                            b = this.iCoreControl.SelectedTemplate.PicturesUsedOnList.Count;
+                            count = this.iCoreControl.SelectedTemplate.PicturesUsedOnList.Count;
                             // Up to the last three PicturesUsedOnList entries are copied. Unused
                             // slots stay as empty strings. With 5 entries, indices 2, 3
                             // and 4 are taken.
-                            if (b >= 3) i = b - 3; else i = 0;
+                            if (count >= 3) i = count - 3; else i = 0;
                             int j = 0;
-                            while (i < b)
+                            while (i < count)
                             {
                                 recents[j] = this.iCoreControl.SelectedTemplate.PicturesUsedOnList[i];
                                 i++; j++;
@@ -2596,7 +2596,7 @@ namespace PelsaNex.Controls.Imaging
                 case 2:             //Page
 
                     //Book - report popup
-                    int c;
+                    int bookCount;
                     int k;
                     string[] recent = { "", "", "" };
 
@@ -2604,10 +2604,10 @@ namespace PelsaNex.Controls.Imaging
                     {
                         if (this.iCoreControl.SelectedTemplate != null)
                         {
-                            c = this.iCoreControl.SelectedTemplate.PicturesUsedOnList.Count;
-                            if (c >= 3) k = c - 3; else k = 0;
+                            bookCount = this.iCoreControl.SelectedTemplate.PicturesUsedOnList.Count;
+                            if (bookCount >= 3) k = bookCount - 3; else k = 0;
                             int j = 0;
-                            while (k < c)
+                            while (k < bookCount)
                             {
                                 recent[j] = this.iCoreControl.SelectedTemplate.PicturesUsedOnList[k];
                                 k++; j++;
