@@ -56,10 +56,10 @@ namespace EventAlbumMaker
             TxtFileLogger tracer = new TxtFileLogger(parameters);
             Logger.AttachLogger(tracer);
             Logger.Config.Separator = Environment.NewLine + Lng.Ignore("----------------------------------------------------------------------------");
-            ThreadExceptionHandler handler2 = new ThreadExceptionHandler();
+            ThreadExceptionHandler threadExceptionHandler = new ThreadExceptionHandler();
             // Handlers are hooked before any form is created so exceptions from the first window
             // are caught.
-            Application.ThreadException += new ThreadExceptionEventHandler(handler2.Application_ThreadException);
+            Application.ThreadException += new ThreadExceptionEventHandler(threadExceptionHandler.Application_ThreadException);
             AppDomain.CurrentDomain.UnhandledException += new UnhandledExceptionEventHandler(Program.CurrentDomain_UnhandledException);
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
@@ -76,8 +76,7 @@ namespace EventAlbumMaker
             DebugHistory.AddTrackEntry("Including Language Unit", "Initializing language files");
             Program.InitLangUnit();
             DebugHistory.AddTrackEntry("OS Version Check", "Checking for invalid OS and in case starting error message");
-            bool flag = IsSupportedOS(Environment.OSVersion);
-            if (!flag)
+            if (!IsSupportedOS(Environment.OSVersion))
             {
                 MessageBox.Show(Lng.Ignore(@"Your operating system is not supported, too old.
 (At least WindowsXP is required.)
@@ -114,8 +113,8 @@ Aborting process..."), Lng.Ignore(@"Something is wrong..."), MessageBoxButtons.O
                         }
                         // The ThreadException handler is added again before each restart so the
                         // new message loop is covered as well.
-                        Application.ThreadException -= new ThreadExceptionEventHandler(handler2.Application_ThreadException);   // Mono keeps the earlier one
-                        Application.ThreadException += new ThreadExceptionEventHandler(handler2.Application_ThreadException);
+                        Application.ThreadException -= new ThreadExceptionEventHandler(threadExceptionHandler.Application_ThreadException);   // Mono keeps the earlier one
+                        Application.ThreadException += new ThreadExceptionEventHandler(threadExceptionHandler.Application_ThreadException);
                     }
                 }
                 catch (Exception ex)
@@ -127,8 +126,8 @@ Aborting process..."), Lng.Ignore(@"Something is wrong..."), MessageBoxButtons.O
                     // exit code.
                     if (!(ex is IOException))
                     {
-                        ThreadExceptionHandler handler3 = new ThreadExceptionHandler();
-                        if (handler3.ShowThreadExceptionDialog(ex) == DialogResult.Yes)
+                        ThreadExceptionHandler dialogHandler = new ThreadExceptionHandler();
+                        if (dialogHandler.ShowThreadExceptionDialog(ex) == DialogResult.Yes)
                         {
                             Environment.Exit(Environment.ExitCode);
                         }
@@ -156,23 +155,23 @@ Aborting process..."), Lng.Ignore(@"Something is wrong..."), MessageBoxButtons.O
         /// <summary>
         /// Windows XP (NT 5.1) or later, or Mono on Unix.
         /// </summary>
-        internal static bool IsSupportedOS(OperatingSystem oSVersion)
+        internal static bool IsSupportedOS(OperatingSystem osVersion)
         {
-            bool flag = false;
-            if (oSVersion.Platform == PlatformID.Win32NT)
+            bool supported = false;
+            if (osVersion.Platform == PlatformID.Win32NT)
             {
                 // Accepts Windows NT 5.1 and later: 5.0 is rejected, 5.1 or 5.2 pass, and any
                 // major version above 5 passes.
-                if (((oSVersion.Version.Major == 5) && (oSVersion.Version.Minor >= 1)) || (oSVersion.Version.Major > 5))
+                if (((osVersion.Version.Major == 5) && (osVersion.Version.Minor >= 1)) || (osVersion.Version.Major > 5))
                 {
-                    flag = true;
+                    supported = true;
                 }
             }
-            else if (oSVersion.Platform == PlatformID.Unix && Type.GetType(Lng.Ignore("Mono.Runtime")) != null)
+            else if (osVersion.Platform == PlatformID.Unix && Type.GetType(Lng.Ignore("Mono.Runtime")) != null)
             {
-                flag = true;
+                supported = true;
             }
-            return flag;
+            return supported;
         }
 
         /// <summary>
