@@ -40,15 +40,14 @@ namespace EventAlbumMaker
             // EnumThreadWindows with thread id 0 is the Win32 call that enumerates the calling
             // thread's windows. Each callback then recurses into child windows.
             FormExportingToPhotoshop.iFound = false;
-            bool res;
             // in the photoshop separate window
-            res = EnumThreadWindows((uint)0, new EnumDelegate(FormExportingToPhotoshop.EnumThreadWindowsFunction), 0);
+            EnumThreadWindows(0, new EnumDelegate(FormExportingToPhotoshop.EnumThreadWindowsFunction), 0);
 
             if (FormExportingToPhotoshop.iFound)
                 iAllowClose = true;
             // The form closes on the first tick from iTimeout 9 on at which a match has been
             // found. Ticks come 1000 ms apart, so that is the tenth second at the earliest.
-            if (iTimeout >= (int)9 && iAllowClose)
+            if (iTimeout >= 9 && iAllowClose)
             {
                 this.Close();
                 this.Dispose();
@@ -74,42 +73,40 @@ namespace EventAlbumMaker
         /// </summary>
         private static bool EnumThreadWindowsFunction(IntPtr hwnd, int lParam)
         {
-            StringBuilder sb = new StringBuilder(256);
-            StringBuilder sb1 = new StringBuilder(256);
-            int res;
+            StringBuilder className = new StringBuilder(256);
+            StringBuilder title = new StringBuilder(256);
+            int visible;
             // DoEvents runs on every window visited, so the UI keeps pumping messages during the
             // scan.
             Application.DoEvents();
-            res = IsWindowVisible((uint)hwnd);
-            GetClassName((uint)hwnd, sb, sb.Capacity);
-            GetWindowText((uint)hwnd, sb1, sb1.Capacity);
-            AppLogger.Logger.WriteToLog(hwnd + " visible = " + res + " class = " + sb.ToString() + " title = " + sb1.ToString());
-            if (sb1.ToString().Contains(FormExportingToPhotoshop.iFileNameToCheck + " @") && res != 0)
+            visible = IsWindowVisible((uint)hwnd);
+            GetClassName((uint)hwnd, className, className.Capacity);
+            GetWindowText((uint)hwnd, title, title.Capacity);
+            AppLogger.Logger.WriteToLog(hwnd + " visible = " + visible + " class = " + className.ToString() + " title = " + title.ToString());
+            if (title.ToString().Contains(FormExportingToPhotoshop.iFileNameToCheck + " @") && visible != 0)
                 FormExportingToPhotoshop.iFound = true;
 
-            bool res0;
             // in the photoshop separate window
-            res0 = EnumChildWindows((uint)hwnd, new EnumDelegate(FormExportingToPhotoshop.EnumChildWindowsFunction), 0);
+            EnumChildWindows((uint)hwnd, new EnumDelegate(FormExportingToPhotoshop.EnumChildWindowsFunction), 0);
 
             return true;
         }
 
         private static bool EnumChildWindowsFunction(IntPtr hwnd, int lParam)
         {
-            StringBuilder sb = new StringBuilder(256);
-            StringBuilder sb1 = new StringBuilder(256);
-            int res;
+            StringBuilder className = new StringBuilder(256);
+            StringBuilder title = new StringBuilder(256);
+            int visible;
             Application.DoEvents();
-            res = IsWindowVisible((uint)hwnd);
-            GetClassName((uint)hwnd, sb, sb.Capacity);
-            GetWindowText((uint)hwnd, sb1, sb1.Capacity);
-            AppLogger.Logger.WriteToLog(hwnd + " visible = " + res + " class = " + sb.ToString() + " title = " + sb1.ToString());
-            if (sb1.ToString().Contains(FormExportingToPhotoshop.iFileNameToCheck) && res != 0)
+            visible = IsWindowVisible((uint)hwnd);
+            GetClassName((uint)hwnd, className, className.Capacity);
+            GetWindowText((uint)hwnd, title, title.Capacity);
+            AppLogger.Logger.WriteToLog(hwnd + " visible = " + visible + " class = " + className.ToString() + " title = " + title.ToString());
+            if (title.ToString().Contains(FormExportingToPhotoshop.iFileNameToCheck) && visible != 0)
                 FormExportingToPhotoshop.iFound = true;
 
-            bool res0;
             // in the photoshop separate window
-            res0 = EnumChildWindows((uint)hwnd, new EnumDelegate(FormExportingToPhotoshop.EnumChildWindowsFunction), 0);
+            EnumChildWindows((uint)hwnd, new EnumDelegate(FormExportingToPhotoshop.EnumChildWindowsFunction), 0);
 
             return true;
         }
