@@ -36,7 +36,7 @@ namespace EventAlbumMaker
 		/// Polls for the sender window; together with iTimeout it ends the wait when the sender
 		/// never appears.
 		/// </summary>
-		private Timer timerPhotoshopChecker;
+		private Timer timerSenderChecker;
 
         /// <summary>
         /// Only constructor
@@ -54,7 +54,7 @@ namespace EventAlbumMaker
         /// <summary>
         /// In special time timer check if the sender window was found
         /// </summary>
-        private void timerPhotoshopChecker_Tick(object sender, EventArgs e)
+        private void timerSenderChecker_Tick(object sender, EventArgs e)
         {
             iFound = false;
             FormExportingToPhotoshop.EnumThreadWindows(0, new FormExportingToPhotoshop.EnumDelegate(FindSenderWindow), 0);
@@ -100,11 +100,11 @@ namespace EventAlbumMaker
 		private void InitializeComponent()
 		{
 			this.components = new System.ComponentModel.Container();
-			this.timerPhotoshopChecker = new System.Windows.Forms.Timer(this.components);
+			this.timerSenderChecker = new System.Windows.Forms.Timer(this.components);
 			this.SuspendLayout();
-			this.timerPhotoshopChecker.Enabled = true;
-			this.timerPhotoshopChecker.Interval = 1000;
-			this.timerPhotoshopChecker.Tick += new System.EventHandler(this.timerPhotoshopChecker_Tick);
+			this.timerSenderChecker.Enabled = true;
+			this.timerSenderChecker.Interval = 1000;
+			this.timerSenderChecker.Tick += new System.EventHandler(this.timerSenderChecker_Tick);
 			this.Name = "FormImportingFromSender";
 			this.ResumeLayout(false);
 		}
