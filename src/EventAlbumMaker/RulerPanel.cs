@@ -13,7 +13,7 @@ namespace EventAlbumMaker
     {
         private double iUnitModifier = 1.00;
         private RulerUnits fRulerUnits = RulerUnits.Inches;
-        private EventHandler bf = null;
+        private EventHandler fRulerUnitsChanged = null;
 
         private Font iNumbersFont;
         private double iPixelsOnText = 50.0f;
@@ -167,7 +167,7 @@ namespace EventAlbumMaker
         private void toolStripMenuItemInches_Click(object sender, EventArgs e)
         {
             this.RulerUnits = RulerUnits.Inches;
-            if (bf != null) bf(this, EventArgs.Empty);
+            if (fRulerUnitsChanged != null) fRulerUnitsChanged(this, EventArgs.Empty);
         }
 
         private void SetInches()
@@ -183,7 +183,7 @@ namespace EventAlbumMaker
         private void toolStripMenuItemCentimeters_Click(object sender, EventArgs e)
         {
             this.RulerUnits = RulerUnits.Metric;
-            if (bf != null) bf(this, EventArgs.Empty);
+            if (fRulerUnitsChanged != null) fRulerUnitsChanged(this, EventArgs.Empty);
         }
 
         private void SetCentimeters()
@@ -218,17 +218,17 @@ namespace EventAlbumMaker
         }
 
         /// <summary>
-        /// The handlers are stored in bf; raised when the user picks units from the context menu.
+        /// The handlers are stored in fRulerUnitsChanged; raised when the user picks units from the context menu.
         /// </summary>
         public event System.EventHandler RulerUnitsChanged
         {
             add
             {
-                bf = (EventHandler)Delegate.Combine(bf, value);
+                fRulerUnitsChanged = (EventHandler)Delegate.Combine(fRulerUnitsChanged, value);
             }
             remove
             {
-                bf = (EventHandler)Delegate.Remove(bf, value);
+                fRulerUnitsChanged = (EventHandler)Delegate.Remove(fRulerUnitsChanged, value);
             }
         }
 
@@ -259,12 +259,12 @@ namespace EventAlbumMaker
                 {
                     int markHeight;
                     // A tick is drawn where the position passes a tenth of a unit.
-                    double a = Math.Floor(this.CalcPositionInUnit(i) * 10) / 10;
-                    if (i > 0 && a == Math.Floor(this.CalcPositionInUnit(i - 1) * 10) / 10) continue;
+                    double position = Math.Floor(this.CalcPositionInUnit(i) * 10) / 10;
+                    if (i > 0 && position == Math.Floor(this.CalcPositionInUnit(i - 1) * 10) / 10) continue;
 
-                    if (Math.IEEERemainder(a, 1) == 0)
+                    if (Math.IEEERemainder(position, 1) == 0)
                         markHeight = 4;
-                    else if (Math.IEEERemainder(a, 0.5) == 0)
+                    else if (Math.IEEERemainder(position, 0.5) == 0)
                         markHeight = 3;
                     else
                         markHeight = 2;
@@ -279,15 +279,15 @@ namespace EventAlbumMaker
                         {
                             if (this.fRulerUnits != RulerUnits.Inches)
                             {
-                                gr.DrawString(Math.Round(a).ToString("0 cm", MakerGlobals.UsCulture), iNumbersFont, Brushes.Black, i, 20);
+                                gr.DrawString(Math.Round(position).ToString("0 cm", MakerGlobals.UsCulture), iNumbersFont, Brushes.Black, i, 20);
                             }
                             else
                             {
                                 using (Brush brush = new SolidBrush(Color.Black))
-                                    using (StringFormat stf = new StringFormat(StringFormatFlags.LineLimit))
+                                    using (StringFormat format = new StringFormat(StringFormatFlags.LineLimit))
                                     {
-                                        string modText = Math.Round(a).ToString("F0", MakerGlobals.UsCulture);
-                                        gr.DrawString(modText, iNumbersFont, brush, i - 25, 20, stf);
+                                        string label = Math.Round(position).ToString("F0", MakerGlobals.UsCulture);
+                                        gr.DrawString(label, iNumbersFont, brush, i - 25, 20, format);
                                     }
                             }
                         }
@@ -309,12 +309,12 @@ namespace EventAlbumMaker
                 for (int i = 0; i <= max; ++i)
                 {
                     int markHeight;
-                    double a = Math.Floor(this.CalcPositionInUnit(i) * 10) / 10;
-                    if (i > 0 && a == Math.Floor(this.CalcPositionInUnit(i - 1) * 10) / 10) continue;
+                    double position = Math.Floor(this.CalcPositionInUnit(i) * 10) / 10;
+                    if (i > 0 && position == Math.Floor(this.CalcPositionInUnit(i - 1) * 10) / 10) continue;
 
-                    if (Math.IEEERemainder(a, 1) == 0)
+                    if (Math.IEEERemainder(position, 1) == 0)
                         markHeight = 4;
-                    else if (Math.IEEERemainder(a, 0.5) == 0)
+                    else if (Math.IEEERemainder(position, 0.5) == 0)
                         markHeight = 3;
                     else
                         markHeight = 2;
@@ -325,7 +325,7 @@ namespace EventAlbumMaker
                     {
                         if (markHeight == 4)
                         {
-                            gr.DrawString(fRulerUnits.ToString(Math.Round(a)), iNumbersFont, Brushes.Black, 0.0f, (float)i);
+                            gr.DrawString(fRulerUnits.ToString(Math.Round(position)), iNumbersFont, Brushes.Black, 0.0f, i);
                         }
                     }
                 }
