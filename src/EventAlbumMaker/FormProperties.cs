@@ -72,7 +72,7 @@ namespace EventAlbumMaker
         /// <summary>
         /// OK writes name, description, author, e-mail and the resize flag to the album; a name it cannot be saved under is refused.
         /// </summary>
-        private void button1_Click(object sender, EventArgs e)
+        private void btnOK_Click(object sender, EventArgs e)
         {
             if (coreLink == null)
                 return;
@@ -95,7 +95,7 @@ namespace EventAlbumMaker
         /// <summary>
         /// Cancel clears the four project text fields before the dialog closes.
         /// </summary>
-        private void button2_Click(object sender, EventArgs e)
+        private void btnCancel_Click(object sender, EventArgs e)
         {
             this.tbProjectAuthor.Clear();
             this.tbProjectEmail.Clear();
@@ -392,7 +392,7 @@ namespace EventAlbumMaker
             this.btnOK.TabIndex = 1;
             this.btnOK.Text = "OK";
             this.btnOK.UseVisualStyleBackColor = true;
-            this.btnOK.Click += new System.EventHandler(this.button1_Click);
+            this.btnOK.Click += new System.EventHandler(this.btnOK_Click);
             //
             // btnCancel
             //
@@ -403,7 +403,7 @@ namespace EventAlbumMaker
             this.btnCancel.TabIndex = 2;
             this.btnCancel.Text = "Cancel";
             this.btnCancel.UseVisualStyleBackColor = true;
-            this.btnCancel.Click += new System.EventHandler(this.button2_Click);
+            this.btnCancel.Click += new System.EventHandler(this.btnCancel_Click);
             //
             // FormProperties
             //
