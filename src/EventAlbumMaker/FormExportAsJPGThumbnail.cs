@@ -179,9 +179,9 @@ namespace EventAlbumMaker
         /// </summary>
         private void tbThumbnailMaxWidth_KeyPress(object sender, KeyPressEventArgs e)
         {
-            string one_char = e.KeyChar.ToString();
+            string keyText = e.KeyChar.ToString();
 
-            if (one_char != "\b" && one_char != "\r" && !(one_char == "0" || one_char == "1" || one_char == "2" || one_char == "3" || one_char == "4" || one_char == "5" || one_char == "6" || one_char == "7" || one_char == "8" || one_char == "9"))
+            if (keyText != "\b" && keyText != "\r" && !(keyText == "0" || keyText == "1" || keyText == "2" || keyText == "3" || keyText == "4" || keyText == "5" || keyText == "6" || keyText == "7" || keyText == "8" || keyText == "9"))
             {
                 e.Handled = true;
                 return;
@@ -190,9 +190,9 @@ namespace EventAlbumMaker
 
         private void tbThumbnailMaxHeight_KeyPress(object sender, KeyPressEventArgs e)
         {
-            string one_char = e.KeyChar.ToString();
+            string keyText = e.KeyChar.ToString();
 
-            if (one_char != "\b" && one_char != "\r" && !(one_char == "0" || one_char == "1" || one_char == "2" || one_char == "3" || one_char == "4" || one_char == "5" || one_char == "6" || one_char == "7" || one_char == "8" || one_char == "9"))
+            if (keyText != "\b" && keyText != "\r" && !(keyText == "0" || keyText == "1" || keyText == "2" || keyText == "3" || keyText == "4" || keyText == "5" || keyText == "6" || keyText == "7" || keyText == "8" || keyText == "9"))
             {
                 e.Handled = true;
                 return;
