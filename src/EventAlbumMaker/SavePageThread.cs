@@ -72,7 +72,7 @@ namespace EventAlbumMaker
             try
             {
                 // Always passes autoDispose as false, whatever SetParams was given.
-                Encryptor.EncryptAndSaveToFile(iBelrorelBitmapToSave as BelrorelBitmap, iFilePath, iSaveFormat, false, null);
+                Encryptor.EncryptAndSaveToFile(iBelrorelBitmapToSave, iFilePath, iSaveFormat, false, null);
 
                 AppLogger.Logger.WriteToLog("Saved as " + iFilePath);
             }
