@@ -310,7 +310,7 @@ namespace EventAlbumMaker
             FormPreview preview = new FormPreview();
             using (Stream stream = ThumbnailStream(path))
             using (Image img = Image.FromStream(stream))
-                preview.iPreviewForm.Image = new Bitmap(img);
+                preview.pbPreview.Image = new Bitmap(img);
             preview.Text = System.IO.Path.GetFileName(path);
             preview.Show(this);
         }

@@ -31,14 +31,14 @@ namespace EventAlbumMaker
 		private void InitializeComponent()
 		{
 			this.components = new Container();
-			this.iPreviewForm = new PictureBox();
+			this.pbPreview = new PictureBox();
 			this.SuspendLayout();
-			this.iPreviewForm.Dock = DockStyle.Fill;
-			this.iPreviewForm.SizeMode = PictureBoxSizeMode.Zoom;
-			this.iPreviewForm.BackColor = System.Drawing.Color.Black;
-			this.iPreviewForm.Name = "iPreviewForm";
+			this.pbPreview.Dock = DockStyle.Fill;
+			this.pbPreview.SizeMode = PictureBoxSizeMode.Zoom;
+			this.pbPreview.BackColor = System.Drawing.Color.Black;
+			this.pbPreview.Name = "pbPreview";
 			this.ClientSize = new System.Drawing.Size(800, 600);
-			this.Controls.Add(this.iPreviewForm);
+			this.Controls.Add(this.pbPreview);
 			this.KeyPreview = true;
 			this.StartPosition = FormStartPosition.CenterScreen;
 			this.Name = "FormPreview";

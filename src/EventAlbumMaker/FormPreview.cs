@@ -8,7 +8,7 @@ namespace EventAlbumMaker
 {
 	public partial class FormPreview : Form
 	{
-        public PictureBox iPreviewForm = null;
+        public PictureBox pbPreview = null;
 
         public FormPreview()
         {
