@@ -32,7 +32,7 @@ namespace EventAlbumMaker
         /// Loads a page file; an encrypted one (with the encryption suffix) is decrypted in memory
         /// when decrypt is set.
         /// </summary>
-        public static BelrorelBitmap MagicResize(string sourceFile, CoreControl coreControl, bool decrypt)
+        public static BelrorelBitmap LoadPage(string sourceFile, CoreControl coreControl, bool decrypt)
         {
             var bmp = new BelrorelBitmap();
             if (decrypt && sourceFile.EndsWith(Save.ENCRYPTED, StringComparison.OrdinalIgnoreCase))

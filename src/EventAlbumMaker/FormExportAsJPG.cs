@@ -460,7 +460,7 @@ namespace EventAlbumMaker
                 state.FileName = Path.ChangeExtension(Exporter.ConstExportedFileName(pages[i], iDestinationDirectory), ".jpg");
                 if (iOverwriteExistingFiles || !File.Exists(state.FileName))
                 {
-                    using (BelrorelBitmap bmp = ImageProcess.MagicResize(pages[i], iCoreControlMain, true))
+                    using (BelrorelBitmap bmp = ImageProcess.LoadPage(pages[i], iCoreControlMain, true))
                         SaveJpg(bmp, state.FileName);
                     state.Thumbnail = new BelrorelThumbnail();
                     state.Thumbnail.LoadFromFile(state.FileName, pbExportedMiniature.Width, pbExportedMiniature.Height);

@@ -67,7 +67,7 @@ namespace EventAlbumMaker
         {
             using (var dlg = new SaveFileDialog { Filter = "PSD (*.psd)|*.psd", FileName = Path.GetFileName(Exporter.ConstExportedFileName(pagePath, "")) })
                 if (dlg.ShowDialog(this) == DialogResult.OK)
-                    using (BelrorelBitmap bmp = ImageProcess.MagicResize(StoredFile(pagePath), Core, true))
+                    using (BelrorelBitmap bmp = ImageProcess.LoadPage(StoredFile(pagePath), Core, true))
                         bmp.SaveToFile(dlg.FileName);
         }
 

@@ -94,7 +94,7 @@ namespace EventAlbumMaker
             BelrorelBitmap page;
             try
             {
-                page = ImageProcess.MagicResize(StoredFile(path), Core, true);
+                page = ImageProcess.LoadPage(StoredFile(path), Core, true);
             }
             catch (InvalidDataException)
             {

@@ -177,7 +177,7 @@ namespace EventAlbumMaker
 
                         try
                         {
-                            using (BelrorelBitmap belrorelBmpTmp = ImageProcess.MagicResize(strip.SourceFile, iCoreControlMain, true))
+                            using (BelrorelBitmap belrorelBmpTmp = ImageProcess.LoadPage(strip.SourceFile, iCoreControlMain, true))
                             {
                                 // An Empty result ends the work early and skips ObjInit.
                                 // RunWorkerCompleted still runs afterwards.
