@@ -171,9 +171,9 @@ namespace EventAlbumMaker
                     using (DGVAnim strip = this.iCoreControlMain.SingleStrip)
                     while (!iAbortWorker && strip.MoveNext())
                     {
-                        var strState = new ProgressState();
+                        var state = new ProgressState();
 
-                        strState.FileName = Exporter.ConstExportedFileName(strip.SourceFile, iDestinationDirectory);
+                        state.FileName = Exporter.ConstExportedFileName(strip.SourceFile, iDestinationDirectory);
 
                         try
                         {
@@ -185,12 +185,12 @@ namespace EventAlbumMaker
                                     return;
 
                                 belrorelBmpTmp.ObjInit();
-                                belrorelBmpTmp.SaveToFile(strState.FileName);
+                                belrorelBmpTmp.SaveToFile(state.FileName);
                             }
                             // The progress carries the thumbnail of the written copy and its file
                             // name to the UI thread through ProgressState.
-                            strState.Thumbnail = new BelrorelThumbnail(strState.FileName, ColorFormatHelper.MaxResizeQuality);
-                            backgroundWorkerExporter.ReportProgress((strip.Position + 1) * 100 / strip.Count, strState);
+                            state.Thumbnail = new BelrorelThumbnail(state.FileName, ColorFormatHelper.MaxResizeQuality);
+                            backgroundWorkerExporter.ReportProgress((strip.Position + 1) * 100 / strip.Count, state);
                         }
                         catch (OutOfMemoryException exc)
                         {
@@ -299,7 +299,7 @@ namespace EventAlbumMaker
         /// </summary>
         private void BackgroundWorkerExporterProgressChanged(object sender, ProgressChangedEventArgs e)
         {
-            double percent = (double)e.ProgressPercentage;
+            double percent = e.ProgressPercentage;
 
             this.Text = string.Format("{0}... {1}%",
                 this.iUnlockingText,
