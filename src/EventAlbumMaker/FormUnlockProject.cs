@@ -341,7 +341,7 @@ namespace EventAlbumMaker
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void ExportAsJpgFormFormClosing(object sender, FormClosingEventArgs e)
+        private void UnlockProjectFormFormClosing(object sender, FormClosingEventArgs e)
         {
             if (backgroundWorkerExporter.IsBusy)
             {
@@ -485,7 +485,7 @@ namespace EventAlbumMaker
             this.Name = "FormUnlockProject";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
             this.Text = "Unlock project";
-            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.ExportAsJpgFormFormClosing);
+            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.UnlockProjectFormFormClosing);
             ((System.ComponentModel.ISupportInitialize)(this.pbExportedMiniature)).EndInit();
             this.ResumeLayout(false);
         }
