@@ -171,13 +171,13 @@ namespace EventAlbumMaker
                     using (DGVAnim strip = this.iCoreControlMain.SingleStrip)
                     while (!iAbortWorker && strip.MoveNext())
                     {
-                        var strState = new ProgressState();
+                        var state = new ProgressState();
 
-                        strState.FileName = Exporter.ConstExportedFileName(strip.SourceFile, iDestinationDirectory);
+                        state.FileName = Exporter.ConstExportedFileName(strip.SourceFile, iDestinationDirectory);
 
                         try
                         {
-                            using (BelrorelBitmap belrorelBmpTmp = ImageProcess.MagicResize(strip.SourceFile, iCoreControlMain, true))
+                            using (BelrorelBitmap belrorelBmpTmp = ImageProcess.LoadPage(strip.SourceFile, iCoreControlMain, true))
                             {
                                 // An Empty result ends the work early and skips ObjInit.
                                 // RunWorkerCompleted still runs afterwards.
@@ -185,12 +185,12 @@ namespace EventAlbumMaker
                                     return;
 
                                 belrorelBmpTmp.ObjInit();
-                                belrorelBmpTmp.SaveToFile(strState.FileName);
+                                belrorelBmpTmp.SaveToFile(state.FileName);
                             }
                             // The progress carries the thumbnail of the written copy and its file
                             // name to the UI thread through ProgressState.
-                            strState.Thumbnail = new BelrorelThumbnail(strState.FileName, ColorFormatHelper.MaxResizeQuality);
-                            backgroundWorkerExporter.ReportProgress((strip.Position + 1) * 100 / strip.Count, strState);
+                            state.Thumbnail = new BelrorelThumbnail(state.FileName, ColorFormatHelper.MaxResizeQuality);
+                            backgroundWorkerExporter.ReportProgress((strip.Position + 1) * 100 / strip.Count, state);
                         }
                         catch (OutOfMemoryException exc)
                         {
@@ -299,7 +299,7 @@ namespace EventAlbumMaker
         /// </summary>
         private void BackgroundWorkerExporterProgressChanged(object sender, ProgressChangedEventArgs e)
         {
-            double percent = (double)e.ProgressPercentage;
+            double percent = e.ProgressPercentage;
 
             this.Text = string.Format("{0}... {1}%",
                 this.iUnlockingText,
@@ -341,7 +341,7 @@ namespace EventAlbumMaker
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void ExportAsJpgFormFormClosing(object sender, FormClosingEventArgs e)
+        private void UnlockProjectFormFormClosing(object sender, FormClosingEventArgs e)
         {
             if (backgroundWorkerExporter.IsBusy)
             {
@@ -485,7 +485,7 @@ namespace EventAlbumMaker
             this.Name = "FormUnlockProject";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
             this.Text = "Unlock project";
-            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.ExportAsJpgFormFormClosing);
+            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.UnlockProjectFormFormClosing);
             ((System.ComponentModel.ISupportInitialize)(this.pbExportedMiniature)).EndInit();
             this.ResumeLayout(false);
         }
