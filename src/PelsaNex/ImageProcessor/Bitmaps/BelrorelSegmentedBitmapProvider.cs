@@ -107,7 +107,7 @@ internal partial class BelrorelSegmentedBitmapProvider: ISyncLock , IBitmapProvi
         {
         }
 
-        public void LoadAsThummbnailFromStream(System.IO.Stream strem, int maxWidth, int maxHeight)
+        public void LoadAsThumbnailFromStream(System.IO.Stream stream, int maxWidth, int maxHeight)
         {
         }
 

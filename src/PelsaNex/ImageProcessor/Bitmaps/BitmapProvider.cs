@@ -288,7 +288,7 @@ public class BitmapProvider : IDisposable, ICloneable, ISyncLock
         internal void LoadAsThumbnailFromStream(System.IO.Stream stream, string fullFilePath, int maxWidth, int maxHeight)
         {
             CheckAndInitializeForLoad(fullFilePath);
-            iBitmapLibrary.LoadAsThummbnailFromStream(stream, maxWidth, maxHeight);
+            iBitmapLibrary.LoadAsThumbnailFromStream(stream, maxWidth, maxHeight);
         }
 
         /// <summary>

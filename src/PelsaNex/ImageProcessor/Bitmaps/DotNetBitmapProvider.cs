@@ -186,9 +186,9 @@ namespace PelsaNex.ImageProcessor.Bitmaps
             BelrorelEngine.BitmapProcessor.ResizeInterpolated(iDotNetBitmap, neww, newh);
         }
 
-        public void LoadAsThummbnailFromStream(Stream strem, int maxWidth, int maxHeight)
+        public void LoadAsThumbnailFromStream(Stream stream, int maxWidth, int maxHeight)
         {
-            LoadFromStream(strem, null);
+            LoadFromStream(stream, null);
             FitThumbnail(maxWidth, maxHeight);
         }
 

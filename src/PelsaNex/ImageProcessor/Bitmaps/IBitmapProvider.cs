@@ -82,7 +82,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
         ILoadStatus LoadFromFile(string fullFilePath, Graphics gr, int previewWidth, int previewHeight, ProgressValueCallback progressCallback);
         ILoadStatus LoadFromStream(Stream stream, ProgressValueCallback progressCallback);
         void LoadAsThumbnailFromFile(string fullFilePath, int maxWidth, int maxHeight);
-        void LoadAsThummbnailFromStream(Stream stream, int maxWidth, int maxHeight);
+        void LoadAsThumbnailFromStream(Stream stream, int maxWidth, int maxHeight);
         void SaveToFile(string fullFilePath, SaveFormat saveFormat, bool autoDispose, ProgressValueCallback progressCallback);
         void SaveToStream(Stream stream, SaveFormat saveFormat, bool autoDispose, ProgressValueCallback progressCallback);
         DotNetBitmapWrapper GetFlattenedDotNetBitmapWrapper();

@@ -383,7 +383,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
             }
         }
 
-        public void LoadAsThummbnailFromStream(Stream stream, Int32 maxWidth, Int32 maxHeight)
+        public void LoadAsThumbnailFromStream(Stream stream, Int32 maxWidth, Int32 maxHeight)
         {
             LoadFromStream(stream, null);
             iThumbnailBitmap = FitThumbnail(GetFlattenedDotNetBitmapWrapper(), maxWidth, maxHeight);

@@ -158,7 +158,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
             fIsLoaded = true;
         }
 
-        public void LoadAsThummbnailFromStream(Stream strem, int maxWidth, int maxHeight)
+        public void LoadAsThumbnailFromStream(Stream stream, int maxWidth, int maxHeight)
         {
         }
 
