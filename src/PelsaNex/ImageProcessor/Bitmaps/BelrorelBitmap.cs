@@ -208,9 +208,9 @@ namespace PelsaNex.ImageProcessor.Bitmaps
 		/// <summary>
 		/// Only bmp, tiff, jpeg, png will be saved with no layers. This method is for fast checking.
 		/// </summary>
-		public bool IsFormatSavebleWithLayers(SaveFormat saveFormat)
+		public bool IsFormatSavableWithLayers(SaveFormat saveFormat)
 		{
-			return iBitmapProvider.IsFormatSavebleWithLayers(saveFormat);
+			return iBitmapProvider.IsFormatSavableWithLayers(saveFormat);
 		}
 
 		/// <summary>

@@ -226,7 +226,7 @@ public class BitmapProvider : IDisposable, ICloneable, ISyncLock
         /// <summary>
         /// Overload that takes a SaveFormat instead of an extension.
         /// </summary>
-        internal bool IsFormatSavebleWithLayers(SaveFormat saveFormat)
+        internal bool IsFormatSavableWithLayers(SaveFormat saveFormat)
         {
             return IsFormatSavableWithLayers(GetExtensionFromSaveFormat(saveFormat, null));
         }
