@@ -170,10 +170,10 @@ namespace PelsaNex.ImageProcessor.Bitmaps
             return new PelsaNex.ImageProcessor.PhotoshopFile.ResolutionInfo(res);
         }
 
-        public void Assign(BelrorelImageResolutionInfo liri)
+        public void Assign(BelrorelImageResolutionInfo resolutionInfo)
         {
-            this.fDPI = liri.fDPI;
-            this.fUnits = liri.fUnits;
+            this.fDPI = resolutionInfo.fDPI;
+            this.fUnits = resolutionInfo.fUnits;
         }
 
     }

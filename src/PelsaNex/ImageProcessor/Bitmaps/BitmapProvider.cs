@@ -467,11 +467,11 @@ public class BitmapProvider : IDisposable, ICloneable, ISyncLock
         /// The provider name for the extension (or the save format's), from the providers' format lists; null
         /// when none takes it.
         /// </summary>
-        private string GetSupportingLibraryName(AccessMode am, string fileExtension, SaveFormat saveFormat)
+        private string GetSupportingLibraryName(AccessMode accessMode, string fileExtension, SaveFormat saveFormat)
         {
             // The PSD provider lists its format by extension (".psd"), the .NET one by filter ("*.jpg").
             string ext = (GetExtensionFromSaveFormat(saveFormat, fileExtension) ?? string.Empty).ToLowerInvariant();
-            ICollection<string> formats = am == AccessMode.Load ? (ICollection<string>)iOpenableFormats.Keys : iSavableFormats.Keys;
+            ICollection<string> formats = accessMode == AccessMode.Load ? (ICollection<string>)iOpenableFormats.Keys : iSavableFormats.Keys;
             if (formats.Contains(ext))
                 return "PSDBitmapProvider";
             if (formats.Contains("*" + ext))
@@ -482,9 +482,9 @@ public class BitmapProvider : IDisposable, ICloneable, ISyncLock
         /// <summary>
         /// A new provider for the mode and extension; BitmapFormatNotSupportedException when none takes it.
         /// </summary>
-        private IBitmapProvider AcquireProvider(AccessMode am, string fileExtension, SaveFormat saveFormat)
+        private IBitmapProvider AcquireProvider(AccessMode accessMode, string fileExtension, SaveFormat saveFormat)
         {
-            string libraryName = GetSupportingLibraryName(am, fileExtension, saveFormat);
+            string libraryName = GetSupportingLibraryName(accessMode, fileExtension, saveFormat);
             if (libraryName == null)
                 throw new BitmapFormatNotSupportedException(iNotSupportedName + " " + fileExtension);
             if (libraryName == "DotNetBitmapProvider")

@@ -121,8 +121,8 @@ namespace PelsaNex.ImageProcessor.Bitmaps
             // Zero sizes and false ask for a full-size load rather than a preview.
             iDotNetBitmap = new DotNetBitmapWrapperFile(fullFilePath, 0, 0, 0, 0, false);
 
-            BelrorelPixelFormat lpf = iDotNetBitmap.ChoosePixelFormat();
-            FromDotNetBitmapWrapper(iDotNetBitmap, lpf);
+            BelrorelPixelFormat pixelFormat = iDotNetBitmap.ChoosePixelFormat();
+            FromDotNetBitmapWrapper(iDotNetBitmap, pixelFormat);
 
             fIsLoaded = true;
             return null;
@@ -134,8 +134,8 @@ namespace PelsaNex.ImageProcessor.Bitmaps
             // Height comes before width here, each divided by 9 in integer math. Example: a
             // 900x720 preview passes 80 then 100; anything under 9 pixels gives 0.
             iDotNetBitmap = new DotNetBitmapWrapperFile(fullFilePath, previewHeight / 9, previewWidth / 9, 0, 0, true);
-            BelrorelPixelFormat lpf = iDotNetBitmap.ChoosePixelFormat();
-            FromDotNetBitmapWrapper(iDotNetBitmap, lpf);
+            BelrorelPixelFormat pixelFormat = iDotNetBitmap.ChoosePixelFormat();
+            FromDotNetBitmapWrapper(iDotNetBitmap, pixelFormat);
             fIsLoaded = true;
             return null;
         }
@@ -248,11 +248,11 @@ namespace PelsaNex.ImageProcessor.Bitmaps
             // Attempt of prevent memory leak
             FromDotNetBitmapWrapper(new DotNetBitmapWrapper(), BelrorelPixelFormat.Undefined);
 
-            DotNetBitmapWrapper dnbp = new DotNetBitmapWrapper();
+            DotNetBitmapWrapper copy = new DotNetBitmapWrapper();
             // Copied once more into a wrapper this provider owns, so nothing is shared with the
             // source.
-            otherProvider.GetFlattenedDotNetBitmapWrapper().CopyTo(dnbp);
-            FromDotNetBitmapWrapper(dnbp, dnbp.ChoosePixelFormat());
+            otherProvider.GetFlattenedDotNetBitmapWrapper().CopyTo(copy);
+            FromDotNetBitmapWrapper(copy, copy.ChoosePixelFormat());
             // Transforms are copied by value through their internal form.
             Transforms.FromInternalTransforms(otherProvider.Transforms.ToInternalTransforms());
 

@@ -267,9 +267,9 @@ namespace PelsaNex.ImageProcessor.Bitmaps
             DotNetBitmapProvider dotNetBitmapProviderSource = otherProvider as DotNetBitmapProvider;
             if (dotNetBitmapProviderSource != null)
             {
-                DotNetBitmapWrapper dnbp = new DotNetBitmapWrapper();
-                dotNetBitmapProviderSource.GetDirectDotNetBitmapWrapperReference().CopyTo(dnbp);
-                FromDotNetBitmapWrapper(dnbp, dnbp.ChoosePixelFormat());
+                DotNetBitmapWrapper copy = new DotNetBitmapWrapper();
+                dotNetBitmapProviderSource.GetDirectDotNetBitmapWrapperReference().CopyTo(copy);
+                FromDotNetBitmapWrapper(copy, copy.ChoosePixelFormat());
                 Transforms.FromInternalTransforms(dotNetBitmapProviderSource.Transforms.ToInternalTransforms());
 
                 fIsLoaded = dotNetBitmapProviderSource.IsLoaded;
