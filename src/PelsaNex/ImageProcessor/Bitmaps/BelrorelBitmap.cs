@@ -101,7 +101,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
 		/// </summary>
 		public PelsaNex.Utils.ILoadStatus LoadFromFile(string fullFilePath)
 		{
-			return LoadFromFile(fullFilePath, (PelsaNex.Utils.CommonDelegates.ProgressValueCallback)null);
+			return LoadFromFile(fullFilePath, null);
 		}
 
 		public PelsaNex.Utils.ILoadStatus LoadFromFile(string fullFilePath, PelsaNex.Utils.CommonDelegates.ProgressValueCallback progressCallback)

@@ -155,7 +155,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
         /// </summary>
         public void LoadAsThumbnailFromFile(String fullFilePath, int maxWidth, int maxHeight)
         {
-            LoadFromFile(fullFilePath, (ProgressValueCallback)null);
+            LoadFromFile(fullFilePath, null);
             FitThumbnail(maxWidth, maxHeight);
         }
 
@@ -173,13 +173,13 @@ namespace PelsaNex.ImageProcessor.Bitmaps
             if (r >= (float) maxWidth / maxHeight)
             {
                 neww = maxWidth;
-                newh = (int) ((float) neww / r);
+                newh = (int) (neww / r);
             }
 
             else
             {
                 newh = maxHeight;
-                neww = (int) ((float) newh * r);
+                neww = (int) (newh * r);
             }
 
             // The loaded wrapper is resized, so the stored bitmap itself becomes the thumbnail.
@@ -268,7 +268,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
         {
             // A reference is stored, not a copy, so the caller must not change or free bmp
             // afterwards.
-            iDotNetBitmap = bmp as DotNetBitmapWrapper;
+            iDotNetBitmap = bmp;
             fPixelFormat = pixelFormat;
             fOriginalSize = bmp.Size;
             // A file without a resolution keeps the default.
@@ -329,7 +329,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
 
         public ITransformsProvider Transforms
         {
-            get { return iDotNetBitmapTransforms as ITransformsProvider; }
+            get { return iDotNetBitmapTransforms; }
         }
 
         public BelrorelImageResolutionInfo ResolutionInfo
@@ -351,7 +351,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
         private ILockable iSyncLock;
         public ILockable SyncLock
         {
-            get { return iSyncLock as ILockable; }
+            get { return iSyncLock; }
         }
 
         public void LinkToParentISyncLock(ISyncLock parentSyncLock)
@@ -481,7 +481,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
         {
             // The live wrapper is returned, so changes through it change this provider without any
             // Changed event.
-            return iDotNetBitmap as DotNetBitmapWrapper;
+            return iDotNetBitmap;
         }
 
         public void AssignNewDotNetBitmapWrapper(DotNetBitmapWrapper newDotNetBitmap)

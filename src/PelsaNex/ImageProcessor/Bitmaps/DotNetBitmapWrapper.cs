@@ -432,8 +432,8 @@ namespace PelsaNex.ImageProcessor.Bitmaps
                         for (int i = 0; i < copyHeight; i++)
                         {
                             CSUtil.MiscUnsafe.MemCopy(
-                                (byte*)this.Lines[startY + i] + (startX * this.BytesPerPixel),
-                                (byte*)drawedBmp.Lines[i],
+                                this.Lines[startY + i] + (startX * this.BytesPerPixel),
+                                drawedBmp.Lines[i],
                                 copyWidth * this.BytesPerPixel
                                 );
                         }
@@ -455,7 +455,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
                 {
                     for (int i = 0; i < this.Height; i++)
                     {
-                        byte* line = (byte*)this.Lines[i];
+                        byte* line = this.Lines[i];
                         for (int j = 0; j < this.Width; j++)
                         {
                             // bgra
@@ -937,7 +937,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
                 if (lineNr >= iDotNetBitmapWrapper.Height || lineNr < 0)
                     throw new Exception("the number you submitted is out of range. Check this: " + iThisModule.Module + " " + 
                         iThisModule.Version + ":unsafe byte* GetLine( int lineNr ).");
-                return (byte*)iDotNetBitmapWrapper.LockedBitsPtr + (iDotNetBitmapWrapper.LockedStride * lineNr);
+                return iDotNetBitmapWrapper.LockedBitsPtr + (iDotNetBitmapWrapper.LockedStride * lineNr);
             }
 
             /// <summary>
@@ -1370,7 +1370,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
                             {
                                 CSUtil.MiscUnsafe.MemCopy(
                                     this.Unsafe.GetBitmapWindowBitsPtr(startX, startY + i),
-                                    (byte*)drawedBmp.Unsafe.Lines[i],
+                                    drawedBmp.Unsafe.Lines[i],
                                     copyWidth * this.BytesPerPixel
                                     );
                             }
@@ -1401,7 +1401,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
                     {
                         for (int i = 0; i < this.Height; i++)
                         {
-                            byte* linePtr = (byte*)(this.Unsafe.Lines[i]);
+                            byte* linePtr = this.Unsafe.Lines[i];
                             for (int j = 0; j < this.Width; j++)
                             {
                                 // bgra

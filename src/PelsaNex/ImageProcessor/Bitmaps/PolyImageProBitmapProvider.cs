@@ -99,8 +99,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
         /// </summary>
         public void FillSavableFormats(Dictionary<string, SaveFormatProperties> savableFormats)
         {
-            PolyImageProEngine engine = BelrorelEngine.PolyImageProEngine;
-            engine.FillSavableFormats(savableFormats);
+            BelrorelEngine.PolyImageProEngine.FillSavableFormats(savableFormats);
         }
 
         /// <summary>
@@ -130,8 +129,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
         public ILoadStatus LoadFromFile(String fullFilePath, ProgressValueCallback progressCallback)
         {
             iPolyImageProSession = BelrorelEngine.PolyImageProEngine.LoadFromFile(fullFilePath, progressCallback);
-            PolyImageProLoadStatus polyImageProLoadStatus = new PolyImageProLoadStatus();
-            return polyImageProLoadStatus;
+            return new PolyImageProLoadStatus();
         }
 
         /// <summary>
@@ -142,8 +140,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
             int previewHeight, ProgressValueCallback progressCallback)
         {
             iPolyImageProSession = BelrorelEngine.PolyImageProEngine.LoadFromFile(fullFilePath, gr, previewWidth, previewHeight, progressCallback);
-            PolyImageProLoadStatus polyImageProLoadStatus = new PolyImageProLoadStatus();
-            return polyImageProLoadStatus;
+            return new PolyImageProLoadStatus();
         }
 
         public ILoadStatus LoadFromStream(Stream stream, ProgressValueCallback progressCallback)
@@ -346,7 +343,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
 
         public ITransformsProvider Transforms
         {
-            get { return iPolyImageProTransforms as ITransformsProvider; }
+            get { return iPolyImageProTransforms; }
         }
 
         public BelrorelImageResolutionInfo ResolutionInfo
@@ -369,7 +366,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
         public ILockable SyncLock
         {
             // The same lock object that was linked in the constructor.
-            get { return iSyncLock as ILockable; }
+            get { return iSyncLock; }
         }
 
         public void LinkToParentISyncLock(ISyncLock parentSyncLock)
@@ -568,10 +565,9 @@ namespace PelsaNex.ImageProcessor.Bitmaps
             uint lastError = BelrorelEngine.PolyImageProEngine.GetLastError();
             // The low-level error field is always formatted as 0; only the engine's last error
             // carries information.
-            PolyImageProException p = new PolyImageProException(
+            throw new PolyImageProException(
                 String.Format("Error (Func:{0}):  Poly symbol = {1} and low-level error = {2}",
                 functionName, lastError, 0));
-            throw p;
         }
 
         /// <summary>
