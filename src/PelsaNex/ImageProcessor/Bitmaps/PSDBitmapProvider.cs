@@ -194,7 +194,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
             {
                 // Resources are released under the shared lock so that a load or save cannot be
                 // running at the same time.
-                If_Lock(this.iSyncLock);
+                LockIfAny(this.iSyncLock);
                 try
                 {
                     // If the iPSDWrapper is not null, then the provider Was explicitly 
@@ -226,7 +226,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
 
                 finally
                 {
-                    If_Unlock(this.iSyncLock);
+                    UnlockIfAny(this.iSyncLock);
                 }
             }
 
@@ -285,7 +285,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
 
             try
             {
-                If_Lock(this.iSyncLock);
+                LockIfAny(this.iSyncLock);
                 try
                 {
                     bitmapFile = new FileStream(fullFilePath, FileMode.Open, FileAccess.Read);
@@ -313,7 +313,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
                 }
                 finally
                 {
-                    If_Unlock(this.iSyncLock);
+                    UnlockIfAny(this.iSyncLock);
                 }
             }
             catch (Exception exc)
@@ -365,7 +365,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
         public ILoadStatus LoadFromStream(Stream stream, CommonDelegates.ProgressValueCallback progressCallback)
         {
             PsdFile psdWrapper = new PsdFile();
-            If_Lock(this.iSyncLock);
+            LockIfAny(this.iSyncLock);
             try
             {
                 if (psdWrapper.Load(stream, progressCallback) == null)
@@ -379,7 +379,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
             }
             finally
             {
-                If_Unlock(this.iSyncLock);
+                UnlockIfAny(this.iSyncLock);
             }
         }
 
@@ -428,13 +428,13 @@ namespace PelsaNex.ImageProcessor.Bitmaps
             fResolutionInfo.DPI = iPSDWrapper.Resolution.HDpi;
         }
 
-        private static void If_Lock(ILockable syncLock)
+        private static void LockIfAny(ILockable syncLock)
         {
             if (syncLock != null)
                 syncLock.Lock();
         }
 
-        private static void If_Unlock(ILockable syncLock)
+        private static void UnlockIfAny(ILockable syncLock)
         {
             if (syncLock != null)
                 syncLock.Unlock();
@@ -451,7 +451,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
 
             try
             {
-                If_Lock(this.iSyncLock);
+                LockIfAny(this.iSyncLock);
                 try
                 {
                     bitmapFile = new FileStream(fullFilePath, FileMode.Open, FileAccess.Read);
@@ -493,7 +493,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
                 }
                 finally
                 {
-                    If_Unlock(this.iSyncLock);
+                    UnlockIfAny(this.iSyncLock);
                 }
             }
             catch(Exception exc)
@@ -520,7 +520,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
         /// </summary>
         public void SaveToFile(String fullFilePath, SaveFormat saveFormat, Boolean autoDispose, CommonDelegates.ProgressValueCallback progressCallback)
         {
-            If_Lock(this.iSyncLock);
+            LockIfAny(this.iSyncLock);
             try
             {
                 if (!this.fIsLoaded)
@@ -539,13 +539,13 @@ namespace PelsaNex.ImageProcessor.Bitmaps
                 if (autoDispose)
                     fIsLoaded = false;
 
-                If_Unlock(this.iSyncLock);
+                UnlockIfAny(this.iSyncLock);
             }
         }
 
         public void SaveToStream(Stream stream, SaveFormat saveFormat, Boolean autoDispose, CommonDelegates.ProgressValueCallback progressCallback)
         {
-            If_Lock(this.iSyncLock);
+            LockIfAny(this.iSyncLock);
             try
             {
                 if (!this.fIsLoaded)
@@ -563,7 +563,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
                 if (autoDispose)
                     fIsLoaded = false;
 
-                If_Unlock(this.iSyncLock);
+                UnlockIfAny(this.iSyncLock);
             }
             
         }
@@ -577,7 +577,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
             if (iThumbnailBitmap != null && iLoadedAsThumbnail)
                 return iThumbnailBitmap;
 
-            If_Lock(this.iSyncLock);
+            LockIfAny(this.iSyncLock);
             try
             {
                 if (!this.fIsLoaded)
@@ -591,7 +591,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
             }
             finally
             {
-                If_Unlock(this.iSyncLock);
+                UnlockIfAny(this.iSyncLock);
             }
 
         }
@@ -631,7 +631,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
             psdWrapper.Layers.Add(layer);
             psdWrapper.FromDotNetBitmap(bmp.CloneAsDotNetBitmapWrapper());
 
-            If_Lock(this.iSyncLock);
+            LockIfAny(this.iSyncLock);
             try
             {
                 if (iPSDWrapper != null)
@@ -643,7 +643,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
             }
             finally
             {
-                If_Unlock(this.iSyncLock);
+                UnlockIfAny(this.iSyncLock);
             }
             OnChanged(new BelrorelImageChangeStateEventArgs(BelrorelImageChangeState.Assigned));
         }
@@ -696,7 +696,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
 
         public DotNetBitmapWrapper MergeAsDotNetBitmapWrapper(Boolean considerLayerVisibility)
         {
-            If_Lock(this.iSyncLock);
+            LockIfAny(this.iSyncLock);
             try
             {
                 if (!this.fIsLoaded)
@@ -706,13 +706,13 @@ namespace PelsaNex.ImageProcessor.Bitmaps
             }
             finally
             {
-                If_Unlock(this.iSyncLock);
+                UnlockIfAny(this.iSyncLock);
             }
         }
 
         public void MergeToDotNetBitmapWrapper(Boolean considerLayerVisibility, DotNetBitmapWrapper finalBitmap, Single xOriginOffset, Single yOriginOffset, Single fragmentW, Single fragmentH, MaskOversize mo)
         {
-            If_Lock(this.iSyncLock);
+            LockIfAny(this.iSyncLock);
             try
             {
                 if (!this.fIsLoaded)
@@ -720,27 +720,27 @@ namespace PelsaNex.ImageProcessor.Bitmaps
             }
             finally
             {
-                If_Unlock(this.iSyncLock);
+                UnlockIfAny(this.iSyncLock);
             }
         }
 
         public void MergeOneLayerToDotNetBitmapWrapper(Boolean considerLayerVisibility, Int32 layerIndex, DotNetBitmapWrapper finalBitmap, Single xOriginOffset, Single yOriginOffset, Single fragmentW, Single fragmentH, MaskOversize mo)
         {
-            If_Lock(this.iSyncLock);
+            LockIfAny(this.iSyncLock);
             try
             {
                 throw new Exception("MergeOneLayerToDotNetBitmapWrapper: Not supported in PSD single layer images!");
             }
             finally
             {
-                If_Unlock(this.iSyncLock);
+                UnlockIfAny(this.iSyncLock);
             }
         }
 
         public void MergeToDotNetBitmapWrapper(Boolean considerLayerVisibility, DotNetBitmapWrapper finalBitmap, Single xOriginOffset, Single yOriginOffset,
                                                Single fragmentW, Single fragmentH, Int32 editedLayerIndex, LayerEditParams lep, Boolean doNotUseVirtualMode, MaskOversize mo)
         {
-            MergeToDotNetBitmapWrapperPrivate2(considerLayerVisibility, finalBitmap, xOriginOffset, yOriginOffset, fragmentW, fragmentH,
+            MergeToDotNetBitmapWrapperByEditParams(considerLayerVisibility, finalBitmap, xOriginOffset, yOriginOffset, fragmentW, fragmentH,
                                                editedLayerIndex, lep, doNotUseVirtualMode, mo);
         }
 
@@ -748,7 +748,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
         /// Order of precedence: any photo correction wins first, then a non-normal blending mode,
         /// then default rendering. Photo corrections render the same with virtual mode on or off.
         /// </summary>
-        private void MergeToDotNetBitmapWrapperPrivate2(Boolean considerLayerVisibility, DotNetBitmapWrapper finalBitmap, Single xOriginOffset, Single yOriginOffset,
+        private void MergeToDotNetBitmapWrapperByEditParams(Boolean considerLayerVisibility, DotNetBitmapWrapper finalBitmap, Single xOriginOffset, Single yOriginOffset,
                                                         Single fragmentW, Single fragmentH, Int32 editedLayerIndex, LayerEditParams lep, Boolean doNotUseVirtualMode, MaskOversize mo)
         {
             // Photo Corrections
