@@ -179,12 +179,12 @@ namespace EventAlbumMaker
                         {
                             using (BelrorelBitmap belrorelBmpTmp = ImageProcess.MagicResize(strip.SourceFile, iCoreControlMain, true))
                             {
-                                // An Empty result ends the work early and skips ObjInit.
+                                // An Empty result ends the work early and skips EnsureLoaded.
                                 // RunWorkerCompleted still runs afterwards.
                                 if (belrorelBmpTmp == BelrorelBitmap.Empty)
                                     return;
 
-                                belrorelBmpTmp.ObjInit();
+                                belrorelBmpTmp.EnsureLoaded();
                                 belrorelBmpTmp.SaveToFile(strState.FileName);
                             }
                             // The progress carries the thumbnail of the written copy and its file

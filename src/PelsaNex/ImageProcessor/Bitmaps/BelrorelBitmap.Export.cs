@@ -8,7 +8,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
 	public partial class BelrorelBitmap
 	{
 		/// <summary>Makes sure the bitmap holds a loaded image before it is written anywhere.</summary>
-		public void ObjInit()
+		public void EnsureLoaded()
 		{
 			if (!IsLoaded)
 				throw new BitmapFileNotLoadedException();
