@@ -646,13 +646,13 @@ namespace PelsaNex.ImageProcessor.Bitmaps
         }
 
         /// <summary>Sets an opaque pixel from blue, green and red.</summary>
-        public void SetPixel2(int x, int y, int blue, int green, int red)
+        public void SetPixelBgr(int x, int y, int blue, int green, int red)
         {
             SetPixel(x, y, Color.FromArgb(255, red & 255, green & 255, blue & 255));
         }
 
         /// <summary>Sets the pixel to the colour with the alpha; weight is not used.</summary>
-        public void SetPixel2(int x, int y, int alpha, Color color, long weight)
+        public void SetPixelWithAlpha(int x, int y, int alpha, Color color, long weight)
         {
             if (x >= 0 && y >= 0 && x < Width && y < Height)
                 SetPixel(x, y, Color.FromArgb(Math.Max(0, Math.Min(255, alpha)), color));

@@ -390,7 +390,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
                     float jy = yOrigin;
                     while (jy < fragmentH)
                     {
-                        finalBitmap.SetPixel2(
+                        finalBitmap.SetPixelWithAlpha(
                             (int)jx,
                             (int)jy,
                            (int)(((Int64)(masked.GetPixel((int)((jx - matrix[0][0]) / matrix[0][1]), (int)((jy - matrix[1][0]) / matrix[1][1])) & 255)) * ((Int64)layer.GetPixelAlpha32((int)((jx - matrix[0][0]) / matrix[0][1]), (int)((jy - matrix[1][0]) / matrix[1][1]))) / 255),
@@ -409,7 +409,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
                     float jy = yOrigin;
                     while (jy < fragmentH)
                     {
-                        finalBitmap.SetPixel2(
+                        finalBitmap.SetPixelWithAlpha(
                             (int)jx,
                             (int)jy,
                            (int)(255 * ((Int64)layer.GetPixelAlpha32((int)((jx - matrix[0][0]) / matrix[0][1]), (int)((jy - matrix[1][0]) / matrix[1][1]))) / 255),
@@ -1260,10 +1260,10 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
 
             finalBitmap.LockBits();
 
-            finalBitmap.SetPixel2(0, 0, 0, (layerBitmap.GetPixel32(0, 0) & 0x0000ff00) >> 8, (layerBitmap.GetPixel32(0, 0) & 0x00ff0000) >> 16);
-            finalBitmap.SetPixel2(1, 0, (layerBitmap.GetPixel32(0, 0) & 0x000000ff), 0, (layerBitmap.GetPixel32(0, 0) & 0x00ff0000) >> 16);
-            finalBitmap.SetPixel2(0, 1, (layerBitmap.GetPixel32(0, 0) & 0x000000ff), (layerBitmap.GetPixel32(0, 0) & 0x0000ff00) >> 8, 0);
-            finalBitmap.SetPixel2(1, 1, (layerBitmap.GetPixel32(0, 0) & 0x000000ff), (layerBitmap.GetPixel32(0, 0) & 0x0000ff00) >> 8, (layerBitmap.GetPixel32(0, 0) & 0x00ff0000) >> 16);
+            finalBitmap.SetPixelBgr(0, 0, 0, (layerBitmap.GetPixel32(0, 0) & 0x0000ff00) >> 8, (layerBitmap.GetPixel32(0, 0) & 0x00ff0000) >> 16);
+            finalBitmap.SetPixelBgr(1, 0, (layerBitmap.GetPixel32(0, 0) & 0x000000ff), 0, (layerBitmap.GetPixel32(0, 0) & 0x00ff0000) >> 16);
+            finalBitmap.SetPixelBgr(0, 1, (layerBitmap.GetPixel32(0, 0) & 0x000000ff), (layerBitmap.GetPixel32(0, 0) & 0x0000ff00) >> 8, 0);
+            finalBitmap.SetPixelBgr(1, 1, (layerBitmap.GetPixel32(0, 0) & 0x000000ff), (layerBitmap.GetPixel32(0, 0) & 0x0000ff00) >> 8, (layerBitmap.GetPixel32(0, 0) & 0x00ff0000) >> 16);
 
             finalBitmap.UnlockBits();
             AssignNewDotNetBitmapWrapper(finalBitmap);
