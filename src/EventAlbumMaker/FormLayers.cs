@@ -250,13 +250,13 @@ namespace EventAlbumMaker
 
         private void btnMoveLayerUp_Click(object sender, EventArgs e)
         {
-            this.fBelrorelBitmap.BelrorelLayer.Reverse(this.layerspanelMain.SelectedLayerIndex, 1);
+            this.fBelrorelBitmap.BelrorelLayer.Move(this.layerspanelMain.SelectedLayerIndex, 1);
             lip_Selected(iLips[0], new LayerSelectedEventArgs(layerspanelMain.SelectedLayerIndex));
         }
 
         private void btnMoveLayerDown_Click(object sender, EventArgs e)
         {
-            this.fBelrorelBitmap.BelrorelLayer.Reverse(this.layerspanelMain.SelectedLayerIndex, -1);
+            this.fBelrorelBitmap.BelrorelLayer.Move(this.layerspanelMain.SelectedLayerIndex, -1);
             lip_Selected(iLips[0], new LayerSelectedEventArgs(layerspanelMain.SelectedLayerIndex));
         }
 

@@ -173,9 +173,9 @@ namespace EventAlbumMaker.Tests
                 var states = new List<BelrorelImageChangeState>();
                 bmp.Changed += (s, e) => states.AddRange(e.States);
 
-                bmp.BelrorelLayer.Reverse(1, -1);
+                bmp.BelrorelLayer.Move(1, -1);
                 Assert.Equal("Top", bmp.BelrorelLayer[0].BelrorelName.Name);
-                bmp.BelrorelLayer.Reverse(0, 1);
+                bmp.BelrorelLayer.Move(0, 1);
                 Assert.Equal("Top", bmp.BelrorelLayer[1].BelrorelName.Name);
                 bmp.BelrorelLayer[1].IsVisible = false;
                 using (DotNetBitmapWrapper flat = bmp.AsDotNetBitmapWrapper())

@@ -323,7 +323,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
         /// <summary>
         /// Moves the layer at index one place up (step 1) or down (step -1).
         /// </summary>
-        public void Reverse(int index, int step)
+        public void Move(int index, int step)
         {
             if (step > 0)
                 iLayers.MoveUp(index);
