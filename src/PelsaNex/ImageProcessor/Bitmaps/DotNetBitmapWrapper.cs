@@ -331,67 +331,67 @@ namespace PelsaNex.ImageProcessor.Bitmaps
         /// <summary>
         /// Draws the dot net bitmap wrapper.
         /// </summary>
-        /// <param name="drawedBmp">The drawed BMP.</param>
+        /// <param name="drawnBmp">The drawn BMP.</param>
         /// <param name="destRect">The dest rect.</param>
         /// <param name="srcRect">The src rect.</param>
         /// <param name="graphicsUnit">The graphics unit.</param>
-        public void DrawDotNetBitmapWrapper(DotNetBitmapWrapper drawedBmp, Rectangle destRect, Rectangle srcRect, GraphicsUnit graphicsUnit)
+        public void DrawDotNetBitmapWrapper(DotNetBitmapWrapper drawnBmp, Rectangle destRect, Rectangle srcRect, GraphicsUnit graphicsUnit)
         {
             Graphics g = AcquireGraphics();
-            g.DrawImage(drawedBmp.WrappedDotNetBitmap, destRect, srcRect, graphicsUnit);
+            g.DrawImage(drawnBmp.WrappedDotNetBitmap, destRect, srcRect, graphicsUnit);
             g.Dispose();
         }
 
         /// <summary>
         /// Draws the dot net bitmap wrapper.
         /// </summary>
-        /// <param name="drawedBmp">The drawed BMP.</param>
+        /// <param name="drawnBmp">The drawn BMP.</param>
         /// <param name="destRect">The dest rect.</param>
         /// <param name="srcRect">The src rect.</param>
         /// <param name="graphicsUnit">The graphics unit.</param>
         /// <param name="interpolationMode">The interpolation mode.</param>
-        public void DrawDotNetBitmapWrapper(DotNetBitmapWrapper drawedBmp, Rectangle destRect, Rectangle srcRect, GraphicsUnit graphicsUnit, System.Drawing.Drawing2D.InterpolationMode interpolationMode)
+        public void DrawDotNetBitmapWrapper(DotNetBitmapWrapper drawnBmp, Rectangle destRect, Rectangle srcRect, GraphicsUnit graphicsUnit, System.Drawing.Drawing2D.InterpolationMode interpolationMode)
         {
             Graphics g = AcquireGraphics();
             g.InterpolationMode = interpolationMode;
-            g.DrawImage(drawedBmp.WrappedDotNetBitmap, destRect, srcRect, graphicsUnit);
+            g.DrawImage(drawnBmp.WrappedDotNetBitmap, destRect, srcRect, graphicsUnit);
             g.Dispose();
         }
 
         /// <summary>
         /// Draws the dot net bitmap wrapper.
         /// </summary>
-        /// <param name="drawedBmp">The drawed BMP.</param>
+        /// <param name="drawnBmp">The drawn BMP.</param>
         /// <param name="x">The x.</param>
         /// <param name="y">The y.</param>
-        public void DrawDotNetBitmapWrapper(DotNetBitmapWrapper drawedBmp, float x, float y)
+        public void DrawDotNetBitmapWrapper(DotNetBitmapWrapper drawnBmp, float x, float y)
         {
             Graphics g = AcquireGraphics();
-            g.DrawImage(drawedBmp.WrappedDotNetBitmap, x, y);
+            g.DrawImage(drawnBmp.WrappedDotNetBitmap, x, y);
             g.Dispose();
         }
 
         /// <summary>
         /// Draws the dot net bitmap wrapper.
         /// </summary>
-        /// <param name="drawedBmp">The drawed BMP.</param>
+        /// <param name="drawnBmp">The drawn BMP.</param>
         /// <param name="x">The x.</param>
         /// <param name="y">The y.</param>
         /// <param name="width">The width.</param>
         /// <param name="height">The height.</param>
         /// <param name="interpolationMode">The interpolation mode.</param>
-        public void DrawDotNetBitmapWrapper(DotNetBitmapWrapper drawedBmp, float x, float y, float width, float height, System.Drawing.Drawing2D.InterpolationMode interpolationMode)
+        public void DrawDotNetBitmapWrapper(DotNetBitmapWrapper drawnBmp, float x, float y, float width, float height, System.Drawing.Drawing2D.InterpolationMode interpolationMode)
         {
             Graphics g = AcquireGraphics();
             g.InterpolationMode = interpolationMode;
-            g.DrawImage(drawedBmp.WrappedDotNetBitmap, x, y, width, height);
+            g.DrawImage(drawnBmp.WrappedDotNetBitmap, x, y, width, height);
             g.Dispose();
         }
 
         /// <summary>
         /// Draws the dot net bitmap wrapper.
         /// </summary>
-        /// <param name="drawedBmp">The drawed BMP.</param>
+        /// <param name="drawnBmp">The drawn BMP.</param>
         /// <param name="destRect">The dest rect.</param>
         /// <param name="sourceX">The source X.</param>
         /// <param name="sourceY">The source Y.</param>
@@ -399,10 +399,10 @@ namespace PelsaNex.ImageProcessor.Bitmaps
         /// <param name="sourceHeight">Height of the source.</param>
         /// <param name="graphicsUnit">The graphics unit.</param>
         /// <param name="imageAttributes">The image attributes.</param>
-        public void DrawDotNetBitmapWrapper(DotNetBitmapWrapper drawedBmp, Rectangle destRect, float sourceX, float sourceY, float sourceWidth, float sourceHeight, GraphicsUnit graphicsUnit, ImageAttributes imageAttributes)
+        public void DrawDotNetBitmapWrapper(DotNetBitmapWrapper drawnBmp, Rectangle destRect, float sourceX, float sourceY, float sourceWidth, float sourceHeight, GraphicsUnit graphicsUnit, ImageAttributes imageAttributes)
         {
             Graphics g = AcquireGraphics();
-            g.DrawImage(drawedBmp.WrappedDotNetBitmap, destRect, sourceX, sourceY, sourceWidth, sourceHeight, graphicsUnit, imageAttributes);
+            g.DrawImage(drawnBmp.WrappedDotNetBitmap, destRect, sourceX, sourceY, sourceWidth, sourceHeight, graphicsUnit, imageAttributes);
             g.Dispose();
         }
         #endregion
@@ -412,20 +412,20 @@ namespace PelsaNex.ImageProcessor.Bitmaps
 
 
         /// <summary>
-        /// Draws the given bitmap "drawedBmp" onto the current bitmap unscaled using the start given.
+        /// Draws the given bitmap "drawnBmp" onto the current bitmap unscaled using the start given.
         /// Needs Unsafe code.
         /// </summary>
-        /// <param name="drawedBmp">Other Image</param>
+        /// <param name="drawnBmp">Other Image</param>
         /// <param name="startX">x position to draw</param>
         /// <param name="startY">y position to draw</param>
-        public void DrawToDotNetBitmapWrapperUnscaled(DotNetBitmapWrapper drawedBmp, int startX, int startY)
+        public void DrawToDotNetBitmapWrapperUnscaled(DotNetBitmapWrapper drawnBmp, int startX, int startY)
         {
             // need same pixel format for faster drawing!!!
-            int copyWidth = Width > startX + drawedBmp.Width ? drawedBmp.Width : Width - startX;
-            int copyHeight = Height > startY + drawedBmp.Height ? drawedBmp.Height : Height - startY;
+            int copyWidth = Width > startX + drawnBmp.Width ? drawnBmp.Width : Width - startX;
+            int copyHeight = Height > startY + drawnBmp.Height ? drawnBmp.Height : Height - startY;
             using (this.LockBits(ImageLockMode.ReadWrite))
             {
-                using (drawedBmp.LockBits(ImageLockMode.ReadOnly, this.PixelFormat))
+                using (drawnBmp.LockBits(ImageLockMode.ReadOnly, this.PixelFormat))
                 {
                     unsafe
                     {
@@ -433,7 +433,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
                         {
                             CSUtil.MiscUnsafe.MemCopy(
                                 this.Lines[startY + i] + (startX * this.BytesPerPixel),
-                                drawedBmp.Lines[i],
+                                drawnBmp.Lines[i],
                                 copyWidth * this.BytesPerPixel
                                 );
                         }
@@ -1271,61 +1271,61 @@ namespace PelsaNex.ImageProcessor.Bitmaps
             }
 
             /// <summary>Draws a dot net bitmap wrapper.</summary>
-            /// <param name="drawedBmp">The drawed BMP.</param>
+            /// <param name="drawnBmp">The drawn BMP.</param>
             /// <param name="destRect">The dest rect.</param>
             /// <param name="srcRect">The src rect.</param>
             /// <param name="graphicsUnit">The graphics unit.</param>
-            public void DrawSharedPinnedDotNetBitmapWrapper(DotNetBitmapWrapper.SharedPinnedDotNetBitmapWrapper drawedBmp, Rectangle destRect, Rectangle srcRect, GraphicsUnit graphicsUnit)
+            public void DrawSharedPinnedDotNetBitmapWrapper(DotNetBitmapWrapper.SharedPinnedDotNetBitmapWrapper drawnBmp, Rectangle destRect, Rectangle srcRect, GraphicsUnit graphicsUnit)
             {
                 Graphics g = AcquireGraphics();
-                g.DrawImage(drawedBmp.WrappedDotNetBitmap, destRect, srcRect, graphicsUnit);
+                g.DrawImage(drawnBmp.WrappedDotNetBitmap, destRect, srcRect, graphicsUnit);
                 g.Dispose();
             }
 
             /// <summary>Draws a dot net bitmap wrapper.</summary>
-            /// <param name="drawedBmp">The drawed BMP.</param>
+            /// <param name="drawnBmp">The drawn BMP.</param>
             /// <param name="destRect">The dest rect.</param>
             /// <param name="srcRect">The src rect.</param>
             /// <param name="graphicsUnit">The graphics unit.</param>
             /// <param name="interpolationMode">The interpolation mode.</param>
-            public void DrawSharedPinnedDotNetBitmapWrapper(DotNetBitmapWrapper.SharedPinnedDotNetBitmapWrapper drawedBmp, Rectangle destRect, Rectangle srcRect, GraphicsUnit graphicsUnit, System.Drawing.Drawing2D.InterpolationMode interpolationMode)
+            public void DrawSharedPinnedDotNetBitmapWrapper(DotNetBitmapWrapper.SharedPinnedDotNetBitmapWrapper drawnBmp, Rectangle destRect, Rectangle srcRect, GraphicsUnit graphicsUnit, System.Drawing.Drawing2D.InterpolationMode interpolationMode)
             {
                 Graphics g = AcquireGraphics();
                 g.InterpolationMode = interpolationMode;
-                g.DrawImage(drawedBmp.WrappedDotNetBitmap, destRect, srcRect, graphicsUnit);
+                g.DrawImage(drawnBmp.WrappedDotNetBitmap, destRect, srcRect, graphicsUnit);
                 g.Dispose();
             }
 
             /// <summary>Draws a dot net bitmap wrapper.</summary>
-            /// <param name="drawedBmp">The drawed BMP.</param>
+            /// <param name="drawnBmp">The drawn BMP.</param>
             /// <param name="x">The x.</param>
             /// <param name="y">The y.</param>
-            public void DrawSharedPinnedDotNetBitmapWrapper(DotNetBitmapWrapper.SharedPinnedDotNetBitmapWrapper drawedBmp, float x, float y)
+            public void DrawSharedPinnedDotNetBitmapWrapper(DotNetBitmapWrapper.SharedPinnedDotNetBitmapWrapper drawnBmp, float x, float y)
             {
                 Graphics g = AcquireGraphics();
-                g.DrawImage(drawedBmp.WrappedDotNetBitmap, x, y);
+                g.DrawImage(drawnBmp.WrappedDotNetBitmap, x, y);
                 g.Dispose();
             }
 
             /// <summary>Draws a dot net bitmap wrapper</summary>
-            /// <param name="drawedBmp">The drawed BMP.</param>
+            /// <param name="drawnBmp">The drawn BMP.</param>
             /// <param name="x">The x.</param>
             /// <param name="y">The y.</param>
             /// <param name="width">The width.</param>
             /// <param name="height">The height.</param>
             /// <param name="interpolationMode">The interpolation mode.</param>
-            public void DrawSharedPinnedDotNetBitmapWrapper(DotNetBitmapWrapper.SharedPinnedDotNetBitmapWrapper drawedBmp, float x, float y, float width, float height, System.Drawing.Drawing2D.InterpolationMode interpolationMode)
+            public void DrawSharedPinnedDotNetBitmapWrapper(DotNetBitmapWrapper.SharedPinnedDotNetBitmapWrapper drawnBmp, float x, float y, float width, float height, System.Drawing.Drawing2D.InterpolationMode interpolationMode)
             {
                 Graphics g = AcquireGraphics();
                 g.InterpolationMode = interpolationMode;
-                g.DrawImage(drawedBmp.WrappedDotNetBitmap, x, y, width, height);
+                g.DrawImage(drawnBmp.WrappedDotNetBitmap, x, y, width, height);
                 g.Dispose();
             }
 
             /// <summary>
             /// Draws a dot net bitmap wrapper.
             /// </summary>
-            /// <param name="drawedBmp">The drawed BMP.</param>
+            /// <param name="drawnBmp">The drawn BMP.</param>
             /// <param name="destRect">The dest rect.</param>
             /// <param name="sourceX">The source X.</param>
             /// <param name="sourceY">The source Y.</param>
@@ -1333,10 +1333,10 @@ namespace PelsaNex.ImageProcessor.Bitmaps
             /// <param name="sourceHeight">Height of the source.</param>
             /// <param name="graphicsUnit">The graphics unit.</param>
             /// <param name="imageAttributes">The image attributes.</param>
-            public void DrawSharedPinnedDotNetBitmapWrapper(DotNetBitmapWrapper.SharedPinnedDotNetBitmapWrapper drawedBmp, Rectangle destRect, float sourceX, float sourceY, float sourceWidth, float sourceHeight, GraphicsUnit graphicsUnit, ImageAttributes imageAttributes)
+            public void DrawSharedPinnedDotNetBitmapWrapper(DotNetBitmapWrapper.SharedPinnedDotNetBitmapWrapper drawnBmp, Rectangle destRect, float sourceX, float sourceY, float sourceWidth, float sourceHeight, GraphicsUnit graphicsUnit, ImageAttributes imageAttributes)
             {
                 Graphics g = AcquireGraphics();
-                g.DrawImage(drawedBmp.WrappedDotNetBitmap, destRect, sourceX, sourceY, sourceWidth, sourceHeight, graphicsUnit, imageAttributes);
+                g.DrawImage(drawnBmp.WrappedDotNetBitmap, destRect, sourceX, sourceY, sourceWidth, sourceHeight, graphicsUnit, imageAttributes);
                 g.Dispose();
             }
             #endregion
@@ -1347,21 +1347,21 @@ namespace PelsaNex.ImageProcessor.Bitmaps
 
 
             /// <summary>
-            /// Draws the given bitmap "drawedBmp" onto the current bitmap unscaled using the start given.
+            /// Draws the given bitmap "drawnBmp" onto the current bitmap unscaled using the start given.
             /// Needs Unsafe code.
             /// </summary>
-            /// <param name="drawedBmp">Other Image</param>
+            /// <param name="drawnBmp">Other Image</param>
             /// <param name="startX">x position to draw</param>
             /// <param name="startY">y position to draw</param>
-            public void DrawToSharedPinnedDotNetBitmapWrapperUnscaled(DotNetBitmapWrapper.SharedPinnedDotNetBitmapWrapper drawedBmp, int startX, int startY)
+            public void DrawToSharedPinnedDotNetBitmapWrapperUnscaled(DotNetBitmapWrapper.SharedPinnedDotNetBitmapWrapper drawnBmp, int startX, int startY)
             {
                 // need same pixel format for faster drawing!!!
-                int copyWidth = Width > startX + drawedBmp.Width ? drawedBmp.Width : Width - startX;
-                int copyHeight = Height > startY + drawedBmp.Height ? drawedBmp.Height : Height - startY;
+                int copyWidth = Width > startX + drawnBmp.Width ? drawnBmp.Width : Width - startX;
+                int copyHeight = Height > startY + drawnBmp.Height ? drawnBmp.Height : Height - startY;
                 this.Lock();
                 try
                 {
-                    drawedBmp.Lock();
+                    drawnBmp.Lock();
                     try
                     {
                         unsafe
@@ -1370,7 +1370,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
                             {
                                 CSUtil.MiscUnsafe.MemCopy(
                                     this.Unsafe.GetBitmapWindowBitsPtr(startX, startY + i),
-                                    drawedBmp.Unsafe.Lines[i],
+                                    drawnBmp.Unsafe.Lines[i],
                                     copyWidth * this.BytesPerPixel
                                     );
                             }
@@ -1378,7 +1378,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
                     }
                     finally
                     {
-                        drawedBmp.Unlock();
+                        drawnBmp.Unlock();
                     }
                 }
                 finally
