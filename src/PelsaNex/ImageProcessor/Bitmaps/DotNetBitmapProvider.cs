@@ -121,8 +121,8 @@ namespace PelsaNex.ImageProcessor.Bitmaps
             // Zero sizes and false ask for a full-size load rather than a preview.
             iDotNetBitmap = new DotNetBitmapWrapperFile(fullFilePath, 0, 0, 0, 0, false);
 
-            BelrorelPixelFormat lpf = iDotNetBitmap.ChoosePixelFormat();
-            FromDotNetBitmapWrapper(iDotNetBitmap, lpf);
+            BelrorelPixelFormat pixelFormat = iDotNetBitmap.ChoosePixelFormat();
+            FromDotNetBitmapWrapper(iDotNetBitmap, pixelFormat);
 
             fIsLoaded = true;
             return null;
@@ -134,8 +134,8 @@ namespace PelsaNex.ImageProcessor.Bitmaps
             // Height comes before width here, each divided by 9 in integer math. Example: a
             // 900x720 preview passes 80 then 100; anything under 9 pixels gives 0.
             iDotNetBitmap = new DotNetBitmapWrapperFile(fullFilePath, previewHeight / 9, previewWidth / 9, 0, 0, true);
-            BelrorelPixelFormat lpf = iDotNetBitmap.ChoosePixelFormat();
-            FromDotNetBitmapWrapper(iDotNetBitmap, lpf);
+            BelrorelPixelFormat pixelFormat = iDotNetBitmap.ChoosePixelFormat();
+            FromDotNetBitmapWrapper(iDotNetBitmap, pixelFormat);
             fIsLoaded = true;
             return null;
         }
@@ -155,7 +155,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
         /// </summary>
         public void LoadAsThumbnailFromFile(String fullFilePath, int maxWidth, int maxHeight)
         {
-            LoadFromFile(fullFilePath, (ProgressValueCallback)null);
+            LoadFromFile(fullFilePath, null);
             FitThumbnail(maxWidth, maxHeight);
         }
 
@@ -173,22 +173,22 @@ namespace PelsaNex.ImageProcessor.Bitmaps
             if (r >= (float) maxWidth / maxHeight)
             {
                 neww = maxWidth;
-                newh = (int) ((float) neww / r);
+                newh = (int) (neww / r);
             }
 
             else
             {
                 newh = maxHeight;
-                neww = (int) ((float) newh * r);
+                neww = (int) (newh * r);
             }
 
             // The loaded wrapper is resized, so the stored bitmap itself becomes the thumbnail.
             BelrorelEngine.BitmapProcessor.ResizeInterpolated(iDotNetBitmap, neww, newh);
         }
 
-        public void LoadAsThummbnailFromStream(Stream strem, int maxWidth, int maxHeight)
+        public void LoadAsThumbnailFromStream(Stream stream, int maxWidth, int maxHeight)
         {
-            LoadFromStream(strem, null);
+            LoadFromStream(stream, null);
             FitThumbnail(maxWidth, maxHeight);
         }
 
@@ -248,11 +248,11 @@ namespace PelsaNex.ImageProcessor.Bitmaps
             // Attempt of prevent memory leak
             FromDotNetBitmapWrapper(new DotNetBitmapWrapper(), BelrorelPixelFormat.Undefined);
 
-            DotNetBitmapWrapper dnbp = new DotNetBitmapWrapper();
+            DotNetBitmapWrapper copy = new DotNetBitmapWrapper();
             // Copied once more into a wrapper this provider owns, so nothing is shared with the
             // source.
-            otherProvider.GetFlattenedDotNetBitmapWrapper().CopyTo(dnbp);
-            FromDotNetBitmapWrapper(dnbp, dnbp.ChoosePixelFormat());
+            otherProvider.GetFlattenedDotNetBitmapWrapper().CopyTo(copy);
+            FromDotNetBitmapWrapper(copy, copy.ChoosePixelFormat());
             // Transforms are copied by value through their internal form.
             Transforms.FromInternalTransforms(otherProvider.Transforms.ToInternalTransforms());
 
@@ -268,7 +268,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
         {
             // A reference is stored, not a copy, so the caller must not change or free bmp
             // afterwards.
-            iDotNetBitmap = bmp as DotNetBitmapWrapper;
+            iDotNetBitmap = bmp;
             fPixelFormat = pixelFormat;
             fOriginalSize = bmp.Size;
             // A file without a resolution keeps the default.
@@ -329,7 +329,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
 
         public ITransformsProvider Transforms
         {
-            get { return iDotNetBitmapTransforms as ITransformsProvider; }
+            get { return iDotNetBitmapTransforms; }
         }
 
         public BelrorelImageResolutionInfo ResolutionInfo
@@ -351,7 +351,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
         private ILockable iSyncLock;
         public ILockable SyncLock
         {
-            get { return iSyncLock as ILockable; }
+            get { return iSyncLock; }
         }
 
         public void LinkToParentISyncLock(ISyncLock parentSyncLock)
@@ -481,7 +481,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
         {
             // The live wrapper is returned, so changes through it change this provider without any
             // Changed event.
-            return iDotNetBitmap as DotNetBitmapWrapper;
+            return iDotNetBitmap;
         }
 
         public void AssignNewDotNetBitmapWrapper(DotNetBitmapWrapper newDotNetBitmap)

@@ -82,7 +82,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
         ILoadStatus LoadFromFile(string fullFilePath, Graphics gr, int previewWidth, int previewHeight, ProgressValueCallback progressCallback);
         ILoadStatus LoadFromStream(Stream stream, ProgressValueCallback progressCallback);
         void LoadAsThumbnailFromFile(string fullFilePath, int maxWidth, int maxHeight);
-        void LoadAsThummbnailFromStream(Stream stream, int maxWidth, int maxHeight);
+        void LoadAsThumbnailFromStream(Stream stream, int maxWidth, int maxHeight);
         void SaveToFile(string fullFilePath, SaveFormat saveFormat, bool autoDispose, ProgressValueCallback progressCallback);
         void SaveToStream(Stream stream, SaveFormat saveFormat, bool autoDispose, ProgressValueCallback progressCallback);
         DotNetBitmapWrapper GetFlattenedDotNetBitmapWrapper();
@@ -323,7 +323,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
         /// <summary>
         /// Moves the layer at index one place up (step 1) or down (step -1).
         /// </summary>
-        public void Reverse(int index, int step)
+        public void Move(int index, int step)
         {
             if (step > 0)
                 iLayers.MoveUp(index);

@@ -99,8 +99,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
         /// </summary>
         public void FillSavableFormats(Dictionary<string, SaveFormatProperties> savableFormats)
         {
-            PolyImageProEngine engine = BelrorelEngine.PolyImageProEngine;
-            engine.FillSavableFormats(savableFormats);
+            BelrorelEngine.PolyImageProEngine.FillSavableFormats(savableFormats);
         }
 
         /// <summary>
@@ -130,8 +129,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
         public ILoadStatus LoadFromFile(String fullFilePath, ProgressValueCallback progressCallback)
         {
             iPolyImageProSession = BelrorelEngine.PolyImageProEngine.LoadFromFile(fullFilePath, progressCallback);
-            PolyImageProLoadStatus polyImageProLoadStatus = new PolyImageProLoadStatus();
-            return polyImageProLoadStatus;
+            return new PolyImageProLoadStatus();
         }
 
         /// <summary>
@@ -142,8 +140,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
             int previewHeight, ProgressValueCallback progressCallback)
         {
             iPolyImageProSession = BelrorelEngine.PolyImageProEngine.LoadFromFile(fullFilePath, gr, previewWidth, previewHeight, progressCallback);
-            PolyImageProLoadStatus polyImageProLoadStatus = new PolyImageProLoadStatus();
-            return polyImageProLoadStatus;
+            return new PolyImageProLoadStatus();
         }
 
         public ILoadStatus LoadFromStream(Stream stream, ProgressValueCallback progressCallback)
@@ -158,7 +155,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
             fIsLoaded = true;
         }
 
-        public void LoadAsThummbnailFromStream(Stream strem, int maxWidth, int maxHeight)
+        public void LoadAsThumbnailFromStream(Stream stream, int maxWidth, int maxHeight)
         {
         }
 
@@ -267,9 +264,9 @@ namespace PelsaNex.ImageProcessor.Bitmaps
             DotNetBitmapProvider dotNetBitmapProviderSource = otherProvider as DotNetBitmapProvider;
             if (dotNetBitmapProviderSource != null)
             {
-                DotNetBitmapWrapper dnbp = new DotNetBitmapWrapper();
-                dotNetBitmapProviderSource.GetDirectDotNetBitmapWrapperReference().CopyTo(dnbp);
-                FromDotNetBitmapWrapper(dnbp, dnbp.ChoosePixelFormat());
+                DotNetBitmapWrapper copy = new DotNetBitmapWrapper();
+                dotNetBitmapProviderSource.GetDirectDotNetBitmapWrapperReference().CopyTo(copy);
+                FromDotNetBitmapWrapper(copy, copy.ChoosePixelFormat());
                 Transforms.FromInternalTransforms(dotNetBitmapProviderSource.Transforms.ToInternalTransforms());
 
                 fIsLoaded = dotNetBitmapProviderSource.IsLoaded;
@@ -346,7 +343,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
 
         public ITransformsProvider Transforms
         {
-            get { return iPolyImageProTransforms as ITransformsProvider; }
+            get { return iPolyImageProTransforms; }
         }
 
         public BelrorelImageResolutionInfo ResolutionInfo
@@ -369,7 +366,7 @@ namespace PelsaNex.ImageProcessor.Bitmaps
         public ILockable SyncLock
         {
             // The same lock object that was linked in the constructor.
-            get { return iSyncLock as ILockable; }
+            get { return iSyncLock; }
         }
 
         public void LinkToParentISyncLock(ISyncLock parentSyncLock)
@@ -568,10 +565,9 @@ namespace PelsaNex.ImageProcessor.Bitmaps
             uint lastError = BelrorelEngine.PolyImageProEngine.GetLastError();
             // The low-level error field is always formatted as 0; only the engine's last error
             // carries information.
-            PolyImageProException p = new PolyImageProException(
+            throw new PolyImageProException(
                 String.Format("Error (Func:{0}):  Poly symbol = {1} and low-level error = {2}",
                 functionName, lastError, 0));
-            throw p;
         }
 
         /// <summary>
