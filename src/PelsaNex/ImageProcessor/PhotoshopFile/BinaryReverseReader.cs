@@ -80,7 +80,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
         /// <summary>
         /// The data that follows a length field.
         /// </summary>
-        public byte[] ReadPlus4(int length)
+        public byte[] ReadBytesExactly(int length)
         {
             return ReadExactly(length);
         }
@@ -249,7 +249,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
                 counts[y] = version == 2 ? reader.ReadInt32() : reader.ReadUInt16();
             byte[] plane = new byte[columns * rows];
             for (int y = 0; y < rows; y++)
-                DecodeRLE(reader.ReadPlus4(counts[y]), columns).CopyTo(plane, y * columns);
+                DecodeRLE(reader.ReadBytesExactly(counts[y]), columns).CopyTo(plane, y * columns);
             return plane;
         }
     }
@@ -299,7 +299,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
             if (nameLength % 2 == 0)
                 reader.ReadByte();
             int size = reader.ReadInt32();
-            Data = reader.ReadPlus4(size);
+            Data = reader.ReadBytesExactly(size);
             if (size % 2 == 1)
                 reader.ReadByte();
         }

@@ -240,19 +240,19 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
         /// </summary>
         public void Write()
         {
-            long  endPostition, delta;
+            long  endPosition, delta;
 
-            endPostition = m_writer.BaseStream.Position;
+            endPosition = m_writer.BaseStream.Position;
 
             // The length is truncated to 32 bits to match the 4-byte field it is stored in.
-            delta = (uint)(endPostition - m_startPosition);
+            delta = (uint)(endPosition - m_startPosition);
 
 
             if (delta % 2 > 0)
             {
                 m_writer.Write((byte)0);
                 delta ++;
-                endPostition ++;
+                endPosition ++;
             }
 
             // Write the length.
@@ -260,7 +260,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
 
             m_writer.Write((uint)delta);
             // Goes back to the end, past any pad byte, so writing can carry on after the block.
-            m_writer.BaseStream.Position = endPostition;
+            m_writer.BaseStream.Position = endPosition;
         }
 
         #region IDisposable Members

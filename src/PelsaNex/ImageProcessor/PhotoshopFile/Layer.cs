@@ -621,7 +621,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
                 {
                     // pretend it's not here
                     m_imageData = new byte[0];
-                    reader.ReadPlus4(Length);
+                    reader.ReadBytesExactly(Length);
                     return;
                 }
 
@@ -633,7 +633,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
                 switch (ImageCompression)
                 {
                     case ImageCompression.Raw:
-                        m_imageData = ImageCompressionExtensions.HighBytes(reader.ReadPlus4(rect.Width * rect.Height * bytesPerSample), bytesPerSample);
+                        m_imageData = ImageCompressionExtensions.HighBytes(reader.ReadBytesExactly(rect.Width * rect.Height * bytesPerSample), bytesPerSample);
                         reader.BaseStream.Position = startPos + Length;
                         break;
 
@@ -652,7 +652,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
 
                     case ImageCompression.Zip:
                     case ImageCompression.ZipPrediction:
-                        m_imageData = ImageCompressionExtensions.DecodeZip(reader.ReadPlus4(Length - 2), rect.Width, rect.Height, ImageCompression == ImageCompression.ZipPrediction, bytesPerSample);
+                        m_imageData = ImageCompressionExtensions.DecodeZip(reader.ReadBytesExactly(Length - 2), rect.Width, rect.Height, ImageCompression == ImageCompression.ZipPrediction, bytesPerSample);
                         break;
 
                     default:
@@ -1564,7 +1564,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
             public BlendingRanges(BinaryReverseReader reader, Layer layer)
             {
                 this.m_layer = layer;
-                m_data = reader.ReadPlus4( reader.ReadInt32());
+                m_data = reader.ReadBytesExactly( reader.ReadInt32());
             }
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -1840,7 +1840,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
                 this.m_layer = layer; this.m_key = reader.ReadAsciiChars(8);
                 // In the large document format (version 2) these blocks have 8-byte lengths.
                 bool longLength = Array.IndexOf(new[] { "LMsk", "Lr16", "Lr32", "Layr", "Mt16", "Mt32", "Mtrn", "Alph", "FMsk", "lnk2", "FEid", "FXid", "PxSD" }, m_key.Substring(4)) >= 0;
-                this.m_data = reader.ReadPlus4(longLength ? (Int32)layer.PsdFile.ReadSectionLength(reader) : reader.ReadInt32());
+                this.m_data = reader.ReadBytesExactly(longLength ? (Int32)layer.PsdFile.ReadSectionLength(reader) : reader.ReadInt32());
             }
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

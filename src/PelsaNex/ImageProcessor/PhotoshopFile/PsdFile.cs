@@ -1914,7 +1914,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
                     m_imageData = new byte[m_channels][];
                     for (int c = 0; c < m_channels; ++c)
                     {
-                        m_imageData[c] = ImageCompressionExtensions.HighBytes(reader.ReadPlus4(m_columns * m_rows * BytesPerSample), BytesPerSample);
+                        m_imageData[c] = ImageCompressionExtensions.HighBytes(reader.ReadBytesExactly(m_columns * m_rows * BytesPerSample), BytesPerSample);
                     }
                     DecodeImageData();
                     break;
@@ -1968,7 +1968,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
                 {
                     Int32 byteCount = byteCounts[c * m_rows + j];
 
-                    byte[] buf = reader.ReadPlus4(byteCount);
+                    byte[] buf = reader.ReadBytesExactly(byteCount);
 
                     byte[] rle = ImageCompressionExtensions.HighBytes(ImageCompressionExtensions.DecodeRLE(buf, m_columns * BytesPerSample), BytesPerSample);
 
