@@ -52,21 +52,20 @@ namespace PelsaNex.ImageProcessor.Algorithms
         /// each pixel.
         /// </summary>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private unsafe static void SimpleBlurSpeedOptimProc(byte* pSourceBits, int stride, int sW, int sH, uint[] precompSums, int radius, int colorComponent, int pixelOffset)
+        private unsafe static void SimpleBlurSpeedOptimProc(byte* pSourceBits, int stride, int sW, int sH, uint[] precompSums, int radius, int bytesPerPixel, int pixelOffset)
         {
-            // colorComponent is the byte count of one pixel here.
             for (int y = 0; y < sH; y++)
             {
                 uint rowSum = 0;
                 for (int x = 0; x < sW; x++)
                 {
-                    rowSum += pSourceBits[y * stride + x * colorComponent + pixelOffset];
+                    rowSum += pSourceBits[y * stride + x * bytesPerPixel + pixelOffset];
                     precompSums[(y + 1) * (sW + 1) + x + 1] = precompSums[y * (sW + 1) + x + 1] + rowSum;
                 }
             }
             for (int y = 0; y < sH; y++)
                 for (int x = 0; x < sW; x++)
-                    pSourceBits[y * stride + x * colorComponent + pixelOffset] = BoxAverage(precompSums, sW, sH, x, y, radius);
+                    pSourceBits[y * stride + x * bytesPerPixel + pixelOffset] = BoxAverage(precompSums, sW, sH, x, y, radius);
         }
 
         /// <summary>
@@ -91,7 +90,7 @@ namespace PelsaNex.ImageProcessor.Algorithms
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private static void SimpleBlurSpeedOptimProc(BelrorelSegmentedBitmap sourceBitmap, int sW, int sH, uint[] precompSums, int radius, int colorComponent, int pixelOffset)
+        private static void SimpleBlurSpeedOptimProc(BelrorelSegmentedBitmap sourceBitmap, int sW, int sH, uint[] precompSums, int radius, int bytesPerPixel, int pixelOffset)
         {
             for (int y = 0; y < sH; y++)
             {
