@@ -96,7 +96,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
         private string m_name;
         private BlendingRanges  m_blendingRangesData;
         private MaskClass m_maskData;
-        private List<AdjusmentLayerInfo> m_adjustmentInfo;
+        private List<AdjustmentLayerInfo> m_adjustmentInfo;
 
         private DotNetBitmapWrapper iLayerBitmap;
 
@@ -511,7 +511,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
 
             if (refLayer.AdjustmentInfo != null && refLayer.AdjustmentInfo.Count != 0)
             {
-                foreach (AdjusmentLayerInfo adli in refLayer.AdjustmentInfo) AdjustmentInfo.Add(new AdjusmentLayerInfo(adli.Key, null) { Data = adli.Data });
+                foreach (AdjustmentLayerInfo adli in refLayer.AdjustmentInfo) AdjustmentInfo.Add(new AdjustmentLayerInfo(adli.Key, null) { Data = adli.Data });
             }
             else AdjustmentInfo.Clear();
         }
@@ -1212,18 +1212,18 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
             this.m_psdFile = psdFile;
             this.m_channels = new List<Channel>();
             this.m_sortedChannels = new SortedList<Int16, Channel>();
-            this.m_adjustmentInfo = new List<AdjusmentLayerInfo>();
+            this.m_adjustmentInfo = new List<AdjustmentLayerInfo>();
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public Layer(PsdFile psdFile, Int32 height, Int32 width)
+        public Layer(PsdFile psdFile, Int32 width, Int32 height)
         {
             this.m_psdFile = psdFile;
             m_channels     = new List<Channel>();
             m_sortedChannels = new SortedList<Int16, Channel>();
-            m_adjustmentInfo = new List<AdjusmentLayerInfo>();
+            m_adjustmentInfo = new List<AdjustmentLayerInfo>();
 
-            m_rect = new Rectangle(0, 0, height, width);
+            m_rect = new Rectangle(0, 0, width, height);
             m_blendModeKey = ModuleData.FactorisedFieldStringValues.DefValue_BlendModeKey;
             MasterFXSwitch = true;
 
@@ -1237,14 +1237,14 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public Layer(PsdFile psdFile, Int32 height, Int32 width, Int32 pos)
+        public Layer(PsdFile psdFile, Int32 width, Int32 height, Int32 pos)
         {
             this.m_psdFile = psdFile;
             m_channels     = new List<Channel>();
             m_sortedChannels = new SortedList<Int16, Channel>();
-            m_adjustmentInfo = new List<AdjusmentLayerInfo>();
+            m_adjustmentInfo = new List<AdjustmentLayerInfo>();
 
-            m_rect = new Rectangle(0, 0, height, width);
+            m_rect = new Rectangle(0, 0, width, height);
             m_blendModeKey = ModuleData.FactorisedFieldStringValues.DefValue_BlendModeKey;
             MasterFXSwitch = true;
 
@@ -1256,7 +1256,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
 
             Name = "Layer";
             DotNetBitmapWrapper layerBitmap = psdFile.GetLayerBitmap(this, true);
-            DotNetBitmapWrapper finalBitmap = new DotNetBitmapWrapper(height, width);
+            DotNetBitmapWrapper finalBitmap = new DotNetBitmapWrapper(width, height);
 
             finalBitmap.LockBits();
 
@@ -1275,7 +1275,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
             this.m_psdFile = psdFile;
             this.m_channels = new List<Channel>();
             this.m_sortedChannels = new SortedList<Int16, Channel>();
-            this.m_adjustmentInfo = new List<AdjusmentLayerInfo>();
+            this.m_adjustmentInfo = new List<AdjustmentLayerInfo>();
             OnChanged(BelrorelImageChangeStateEventArgs.Empty);
 
             m_rect = reader.ReadRectangle();
@@ -1333,7 +1333,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
             while (reader.BaseStream.Position < stop)
             {
                 OnChanged(BelrorelImageChangeStateEventArgs.Empty );
-                m_adjustmentInfo.Add(new AdjusmentLayerInfo(reader, this));
+                m_adjustmentInfo.Add(new AdjustmentLayerInfo(reader, this));
             }
 
             reader.BaseStream.Position = stop;
@@ -1503,7 +1503,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
             set { m_maskData = value; }
         }
         
-        public List<Layer.AdjusmentLayerInfo> AdjustmentInfo
+        public List<Layer.AdjustmentLayerInfo> AdjustmentInfo
         {
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get { return m_adjustmentInfo; }
@@ -1792,7 +1792,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
             }
         }
 
-        public class AdjusmentLayerInfo
+        public class AdjustmentLayerInfo
         {
             private Layer m_layer;
             private string m_key;
@@ -1821,21 +1821,21 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
             }
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-            public void Assign(Layer.AdjusmentLayerInfo refAli)
+            public void Assign(Layer.AdjustmentLayerInfo refAli)
             {
                 this.m_key = refAli.Key;
                 this.m_data = refAli.Data;
             }
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-            public AdjusmentLayerInfo(string key, Layer layer)
+            public AdjustmentLayerInfo(string key, Layer layer)
             {
                 this.m_layer = layer;
                 this.Key = key;
             }
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-            public AdjusmentLayerInfo(BinaryReverseReader reader, Layer layer)
+            public AdjustmentLayerInfo(BinaryReverseReader reader, Layer layer)
             {
                 this.m_layer = layer; this.m_key = reader.ReadAsciiChars(8);
                 // In the large document format (version 2) these blocks have 8-byte lengths.
