@@ -682,62 +682,62 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
             }
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-            private void LoadPixelDataDirectlyToBitmap(byte[] m_imageData)
+            private void LoadPixelDataDirectlyToBitmap(byte[] imageData)
             {
-                if (m_imageData != null && m_imageData.Length != 0)
+                if (imageData != null && imageData.Length != 0)
                 {
-                    DotNetBitmapWrapper bd = m_layer.iLayerBitmap;
+                    DotNetBitmapWrapper bitmap = m_layer.iLayerBitmap;
                     Int32 width  = m_layer.Rect.Width;
                     Int32 height = m_layer.Rect.Height;
 
-                    PixelData curByte;
+                    PixelData pixel;
                     Int32 i = (Int32) (0);
 
                     switch (ID)
                     {
                         case 0:
-                            while (i < width * height && i < (Int32) m_imageData.Length)
+                            while (i < width * height && i < (Int32) imageData.Length)
                             {
-                                curByte = ToPixelData(bd.GetPixel(i % width, i / width));
-                                curByte.Red   = m_imageData[i];
-                                curByte.Alpha = (byte)255;
+                                pixel = ToPixelData(bitmap.GetPixel(i % width, i / width));
+                                pixel.Red   = imageData[i];
+                                pixel.Alpha = (byte)255;
 
-                                bd.SetPixel(i % width, i / width, ToColor(curByte));
+                                bitmap.SetPixel(i % width, i / width, ToColor(pixel));
                                 i++;
                             }
                             break;
 
                         case 1:
-                            while (i < width * height && i < (Int32)m_imageData.Length)
+                            while (i < width * height && i < (Int32)imageData.Length)
                             {
-                                curByte = ToPixelData(bd.GetPixel(i % width, i / width));
-                                curByte.Green = m_imageData[i];
-                                curByte.Alpha = (byte)255;
+                                pixel = ToPixelData(bitmap.GetPixel(i % width, i / width));
+                                pixel.Green = imageData[i];
+                                pixel.Alpha = (byte)255;
 
-                                bd.SetPixel(i % width, i / width, ToColor(curByte));
+                                bitmap.SetPixel(i % width, i / width, ToColor(pixel));
                                 i++;
                             }
                             break;
 
                         case 2:
-                            while (i < width * height && i < (Int32)m_imageData.Length)
+                            while (i < width * height && i < (Int32)imageData.Length)
                             {
-                                curByte = ToPixelData(bd.GetPixel(i % width, i / width));
-                                curByte.Blue  = m_imageData[i];
-                                curByte.Alpha = (byte)255;
+                                pixel = ToPixelData(bitmap.GetPixel(i % width, i / width));
+                                pixel.Blue  = imageData[i];
+                                pixel.Alpha = (byte)255;
 
-                                bd.SetPixel(i % width, i / width, ToColor(curByte));
+                                bitmap.SetPixel(i % width, i / width, ToColor(pixel));
                                 i++;
                             }
                             break;
 
                         case -1:
-                            while (i < width * height && i < (Int32)m_imageData.Length)
+                            while (i < width * height && i < (Int32)imageData.Length)
                             {
-                                curByte = ToPixelData(bd.GetPixel(i % width, i / width));
-                                curByte.Alpha = m_imageData[i];
+                                pixel = ToPixelData(bitmap.GetPixel(i % width, i / width));
+                                pixel.Alpha = imageData[i];
 
-                                bd.SetPixel(i % width, i / width, ToColor(curByte));
+                                bitmap.SetPixel(i % width, i / width, ToColor(pixel));
                                 i++;
                             }
                             break;
@@ -754,13 +754,13 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
             {
                 if (reader.Completed) return;
 
-                DotNetBitmapWrapper bd = m_layer.iLayerBitmap;
+                DotNetBitmapWrapper bitmap = m_layer.iLayerBitmap;
                 Int32 width  = m_layer.Rect.Width;
                 Int32 height = m_layer.Rect.Height;
 
-                Int32 nbExtras = bd.Width % 4;
+                Int32 nbExtras = bitmap.Width % 4;
                 Int32 j = (Int32) (0);
-                PixelData curByte;
+                PixelData pixel;
 
                 switch (ID)
                 {
@@ -774,12 +774,12 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
 
                             for (int i = 0; i < repeat; i++)
                             {
-                                Int32 jj = j++;
-                                curByte = ToPixelData(bd.GetPixel(jj % width, jj / width));
-                                curByte.Red   = byteValue < 128 ? reader.ReadByte() : runValue;
-                                curByte.Alpha = (byte)255;
+                                Int32 pixelIndex = j++;
+                                pixel = ToPixelData(bitmap.GetPixel(pixelIndex % width, pixelIndex / width));
+                                pixel.Red   = byteValue < 128 ? reader.ReadByte() : runValue;
+                                pixel.Alpha = (byte)255;
 
-                                bd.SetPixel(jj % width, jj / width, ToColor(curByte));
+                                bitmap.SetPixel(pixelIndex % width, pixelIndex / width, ToColor(pixel));
 
                                 if (nbExtras != 0 && j % width == 0)
                                 {
@@ -798,12 +798,12 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
 
                             for (int i = 0; i < repeat; i++)
                             {
-                                Int32 jj = j++;
-                                curByte = ToPixelData(bd.GetPixel(jj % width, jj / width));
-                                curByte.Green = byteValue < 128 ? reader.ReadByte() : runValue;
-                                curByte.Alpha = (byte) 255;
+                                Int32 pixelIndex = j++;
+                                pixel = ToPixelData(bitmap.GetPixel(pixelIndex % width, pixelIndex / width));
+                                pixel.Green = byteValue < 128 ? reader.ReadByte() : runValue;
+                                pixel.Alpha = (byte) 255;
 
-                                bd.SetPixel(jj % width, jj / width, ToColor(curByte));
+                                bitmap.SetPixel(pixelIndex % width, pixelIndex / width, ToColor(pixel));
 
                                 if (nbExtras != 0 && j % width == 0)
                                 {
@@ -822,12 +822,12 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
 
                             for (int i = 0; i < repeat; i++)
                             {
-                                Int32 jj = j++;
-                                curByte = ToPixelData(bd.GetPixel(jj % width, jj / width));
-                                curByte.Blue  = byteValue < 128 ? reader.ReadByte() : runValue;
-                                curByte.Alpha = (byte) 255;
+                                Int32 pixelIndex = j++;
+                                pixel = ToPixelData(bitmap.GetPixel(pixelIndex % width, pixelIndex / width));
+                                pixel.Blue  = byteValue < 128 ? reader.ReadByte() : runValue;
+                                pixel.Alpha = (byte) 255;
 
-                                bd.SetPixel(jj % width, jj / width, ToColor(curByte));
+                                bitmap.SetPixel(pixelIndex % width, pixelIndex / width, ToColor(pixel));
                                 
                                 if (nbExtras != 0 && j % width == 0)
                                 {
@@ -846,12 +846,12 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
 
                             for (int i = 0; i < repeat; i++)
                             {
-                                Int32 jj = j++;
-                                curByte = ToPixelData(bd.GetPixel(jj % width, jj / width));
+                                Int32 pixelIndex = j++;
+                                pixel = ToPixelData(bitmap.GetPixel(pixelIndex % width, pixelIndex / width));
 
-                                curByte.Alpha = byteValue < 128 ? reader.ReadByte() : runValue;
+                                pixel.Alpha = byteValue < 128 ? reader.ReadByte() : runValue;
 
-                                bd.SetPixel(jj % width, jj / width, ToColor(curByte));
+                                bitmap.SetPixel(pixelIndex % width, pixelIndex / width, ToColor(pixel));
 
                                 if (nbExtras != 0 && j % width == 0)
                                 {
@@ -992,81 +992,81 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private void DecodeFromLAB(DotNetBitmapWrapper bd, Int32 ww, Int32 hh)
+        private void DecodeFromLAB(DotNetBitmapWrapper bitmap, Int32 width, Int32 height)
         {
             Byte[] lightness = m_sortedChannels[0].ImageData;
             Byte[] channelA  = m_sortedChannels.ContainsKey(1) ? m_sortedChannels[1].ImageData : lightness;
             Byte[] channelB  = m_sortedChannels.ContainsKey(2) ? m_sortedChannels[2].ImageData : lightness;
             Byte[] alpha     = m_sortedChannels.ContainsKey(-1) ? m_sortedChannels[-1].ImageData : null;
 
-            for (Int32 y = 0; y < hh; y++)
+            for (Int32 y = 0; y < height; y++)
             {
-                for (Int32 x = 0; x < ww; x++)
+                for (Int32 x = 0; x < width; x++)
                 {
-                    Int32 index = y * ww + x;
+                    Int32 index = y * width + x;
 
                     // The composite's conversion (ImageDecoder), so that a layer shows the same colours.
                     Color color = ImageDecoder.LabToRGB(lightness[index], channelA[index], channelB[index]);
 
-                    PixelData curByte;
-                    curByte.Alpha = alpha != null ? alpha[index] : (byte) 255;
-                    curByte.Red   = color.R;
-                    curByte.Green = color.G;
-                    curByte.Blue  = color.B;
-                    bd.SetPixel(x, y, ToColor(curByte));
+                    PixelData pixel;
+                    pixel.Alpha = alpha != null ? alpha[index] : (byte) 255;
+                    pixel.Red   = color.R;
+                    pixel.Green = color.G;
+                    pixel.Blue  = color.B;
+                    bitmap.SetPixel(x, y, ToColor(pixel));
                 }
             }
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private void DecodeFromIndexed(DotNetBitmapWrapper bd, Int32 ww, Int32 hh)
+        private void DecodeFromIndexed(DotNetBitmapWrapper bitmap, Int32 width, Int32 height)
         {
             Byte[] indices = m_sortedChannels[0].ImageData;
             Byte[] alpha   = m_sortedChannels.ContainsKey(-1) ? m_sortedChannels[-1].ImageData : null;
             Byte[] colorTable = m_psdFile.ColorModeData;
 
-            for (Int32 y = 0; y < hh; y++)
+            for (Int32 y = 0; y < height; y++)
             {
-                for (Int32 x = 0; x < ww; x++)
+                for (Int32 x = 0; x < width; x++)
                 {
-                    Int32 index = y * ww + x;
+                    Int32 index = y * width + x;
 
-                    PixelData curByte;
-                    curByte.Alpha = alpha != null ? alpha[index] : (byte) 255;
-                    curByte.Red   = colorTable[Math.Min(colorTable.Length - 1, indices[index] + 256 * 0)];
-                    curByte.Green = colorTable[Math.Min(colorTable.Length - 1, indices[index] + 256 * 1)];
-                    curByte.Blue  = colorTable[Math.Min(colorTable.Length - 1, indices[index] + 256 * 2)];
-                    bd.SetPixel(x, y, ToColor(curByte));
+                    PixelData pixel;
+                    pixel.Alpha = alpha != null ? alpha[index] : (byte) 255;
+                    pixel.Red   = colorTable[Math.Min(colorTable.Length - 1, indices[index] + 256 * 0)];
+                    pixel.Green = colorTable[Math.Min(colorTable.Length - 1, indices[index] + 256 * 1)];
+                    pixel.Blue  = colorTable[Math.Min(colorTable.Length - 1, indices[index] + 256 * 2)];
+                    bitmap.SetPixel(x, y, ToColor(pixel));
                 }
             }
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private void DecodeFromMultichannel(DotNetBitmapWrapper bd, Int32 ww, Int32 hh)
+        private void DecodeFromMultichannel(DotNetBitmapWrapper bitmap, Int32 width, Int32 height)
         {
             Byte[] red   = m_sortedChannels[0].ImageData;
             Byte[] green = m_sortedChannels.ContainsKey(1) ? m_sortedChannels[1].ImageData : red;
             Byte[] blue  = m_sortedChannels.ContainsKey(2) ? m_sortedChannels[2].ImageData : red;
             Byte[] alpha = m_sortedChannels.ContainsKey(-1) ? m_sortedChannels[-1].ImageData : null;
 
-            for (Int32 y = 0; y < hh; y++)
+            for (Int32 y = 0; y < height; y++)
             {
-                for (Int32 x = 0; x < ww; x++)
+                for (Int32 x = 0; x < width; x++)
                 {
-                    Int32 index = y * ww + x;
+                    Int32 index = y * width + x;
 
-                    PixelData curByte;
-                    curByte.Alpha = alpha != null ? alpha[index] : (byte) 255;
-                    curByte.Red   = red[index];
-                    curByte.Green = green[index];
-                    curByte.Blue  = blue[index];
-                    bd.SetPixel(x, y, ToColor(curByte));
+                    PixelData pixel;
+                    pixel.Alpha = alpha != null ? alpha[index] : (byte) 255;
+                    pixel.Red   = red[index];
+                    pixel.Green = green[index];
+                    pixel.Blue  = blue[index];
+                    bitmap.SetPixel(x, y, ToColor(pixel));
                 }
             }
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private void DecodeFromCMYK(DotNetBitmapWrapper bd, Int32 ww, Int32 hh)
+        private void DecodeFromCMYK(DotNetBitmapWrapper bitmap, Int32 width, Int32 height)
         {
             Byte[] cyan    = m_sortedChannels[0].ImageData;
             Byte[] magenta = m_sortedChannels[1].ImageData;
@@ -1074,68 +1074,68 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
             Byte[] black   = m_sortedChannels.ContainsKey(3) ? m_sortedChannels[3].ImageData : null;
             Byte[] alpha   = m_sortedChannels.ContainsKey(-1) ? m_sortedChannels[-1].ImageData : null;
 
-            for (Int32 y = 0; y < hh; y++)
+            for (Int32 y = 0; y < height; y++)
             {
-                for (Int32 x = 0; x < ww; x++)
+                for (Int32 x = 0; x < width; x++)
                 {
-                    Int32 index = y * ww + x;
+                    Int32 index = y * width + x;
                     // PSD keeps CMYK inverted (255 = no ink); the formula takes ink amounts.
                     float k = black != null ? (byte)~black[index] : 0.0f;
 
-                  PixelData curByte;
-                  curByte.Alpha = alpha != null ? alpha[index] : (byte) 255;
-                  curByte.Red   = (byte)(255.0f - Math.Min(255.0f, (byte)~cyan[index] * (1.0f - k / 255.0f) + k));
-                  curByte.Green = (byte)(255.0f - Math.Min(255.0f, (byte)~magenta[index] * (1.0f - k / 255.0f) + k));
-                  curByte.Blue  = (byte)(255.0f - Math.Min(255.0f, (byte)~yellow[index] * (1.0f - k / 255.0f) + k));
-                  bd.SetPixel(x, y, ToColor(curByte));
+                  PixelData pixel;
+                  pixel.Alpha = alpha != null ? alpha[index] : (byte) 255;
+                  pixel.Red   = (byte)(255.0f - Math.Min(255.0f, (byte)~cyan[index] * (1.0f - k / 255.0f) + k));
+                  pixel.Green = (byte)(255.0f - Math.Min(255.0f, (byte)~magenta[index] * (1.0f - k / 255.0f) + k));
+                  pixel.Blue  = (byte)(255.0f - Math.Min(255.0f, (byte)~yellow[index] * (1.0f - k / 255.0f) + k));
+                  bitmap.SetPixel(x, y, ToColor(pixel));
                 }
             }
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private void DecodeFromGrayscale(DotNetBitmapWrapper bd, Int32 ww, Int32 hh)
+        private void DecodeFromGrayscale(DotNetBitmapWrapper bitmap, Int32 width, Int32 height)
         {
             Byte[] red   = m_sortedChannels[0].ImageData;
             Byte[] green = m_sortedChannels.ContainsKey(1) ? m_sortedChannels[1].ImageData : red;
             Byte[] blue  = m_sortedChannels.ContainsKey(2) ? m_sortedChannels[2].ImageData : red;
             Byte[] alpha = m_sortedChannels.ContainsKey(-1) ? m_sortedChannels[-1].ImageData : null;
 
-            for (Int32 y = 0; y < hh; y++)
+            for (Int32 y = 0; y < height; y++)
             {
-                for (Int32 x = 0; x < ww; x++)
+                for (Int32 x = 0; x < width; x++)
                 {
-                    Int32 index = y * ww + x;
+                    Int32 index = y * width + x;
 
-                    PixelData curByte;
-                    curByte.Alpha = alpha != null ? alpha[index] : (byte) 255;
-                    curByte.Red   = red[index];
-                    curByte.Green = green[index];
-                    curByte.Blue  = blue[index];
-                    bd.SetPixel(x, y, ToColor(curByte));
+                    PixelData pixel;
+                    pixel.Alpha = alpha != null ? alpha[index] : (byte) 255;
+                    pixel.Red   = red[index];
+                    pixel.Green = green[index];
+                    pixel.Blue  = blue[index];
+                    bitmap.SetPixel(x, y, ToColor(pixel));
                 }
             }
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private void DecodeFromRGB(DotNetBitmapWrapper bd, Int32 ww, Int32 hh)
+        private void DecodeFromRGB(DotNetBitmapWrapper bitmap, Int32 width, Int32 height)
         {
             Byte[] red   = m_sortedChannels[0].ImageData;
             Byte[] green = m_sortedChannels.ContainsKey(1) ? m_sortedChannels[1].ImageData : red;
             Byte[] blue  = m_sortedChannels.ContainsKey(2) ? m_sortedChannels[2].ImageData : red;
             Byte[] alpha = m_sortedChannels.ContainsKey(-1) ? m_sortedChannels[-1].ImageData : null;
 
-            for (Int32 y = 0; y < hh; y++)
+            for (Int32 y = 0; y < height; y++)
             {
-                for (Int32 x = 0; x < ww; x++)
+                for (Int32 x = 0; x < width; x++)
                 {
-                    Int32 index = y * ww + x;
+                    Int32 index = y * width + x;
 
-                    PixelData curByte;
-                    curByte.Alpha = alpha != null ? alpha[index] : (byte) 255;
-                    curByte.Red   = red[index];
-                    curByte.Green = green[index];
-                    curByte.Blue  = blue[index];
-                    bd.SetPixel(x, y, ToColor(curByte));
+                    PixelData pixel;
+                    pixel.Alpha = alpha != null ? alpha[index] : (byte) 255;
+                    pixel.Red   = red[index];
+                    pixel.Green = green[index];
+                    pixel.Blue  = blue[index];
+                    bitmap.SetPixel(x, y, ToColor(pixel));
                 }
             }
         }
