@@ -201,7 +201,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
             Int32 x;
             Int32 y;
 
-            for (y = 0; y <= maskMaxYToReach && (maskMinYReached < maskMaxYToReach - 1 || maskMaxYReached > maskMinYToReach + (+1) || maskMinXReached > maskMinXToReach + (+1) || maskMaxXReached < maskMaxXToReach - 1); y++)
+            for (y = 0; y <= maskMaxYToReach && (maskMinYReached < maskMaxYToReach - 1 || maskMaxYReached > maskMinYToReach + 1 || maskMinXReached > maskMinXToReach + 1 || maskMaxXReached < maskMaxXToReach - 1); y++)
             {
                 for (x = 0; x <= maskMaxXToReach; x++)
                 {
@@ -216,7 +216,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
                 }
             }
 
-            for (y = maskMaxYToReach; y >= maskMinYToReach && (maskMinYReached < maskMaxYToReach - 1 || maskMaxYReached > maskMinYToReach + (+1) || maskMinXReached > maskMinXToReach + (+1) || maskMaxXReached < maskMaxXToReach - 1); y--)
+            for (y = maskMaxYToReach; y >= maskMinYToReach && (maskMinYReached < maskMaxYToReach - 1 || maskMaxYReached > maskMinYToReach + 1 || maskMinXReached > maskMinXToReach + 1 || maskMaxXReached < maskMaxXToReach - 1); y--)
             {
                 for (x = 0; x <= maskMaxXToReach; x++)
                 {
@@ -231,9 +231,9 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
                 }
             }
 
-            for (x = 0; x <= maskMaxXToReach && (maskMinYReached > maskMinYToReach + (+1) || maskMaxYReached < maskMaxYToReach - 1 || maskMinXReached < maskMinXToReach + (+1) || maskMaxXReached > maskMaxXToReach - 1); x++)
+            for (x = 0; x <= maskMaxXToReach && (maskMinYReached > maskMinYToReach + 1 || maskMaxYReached < maskMaxYToReach - 1 || maskMinXReached < maskMinXToReach + 1 || maskMaxXReached > maskMaxXToReach - 1); x++)
             {
-                for (y = (int)(maskMinYReached); y <= maskMaxYReached; y++)
+                for (y = maskMinYReached; y <= maskMaxYReached; y++)
                 {
                     if (((mask.GetPixelAlpha32(x, y) & 255) != maskDefault) || ((image.GetPixelAlpha32(m_rect.X - maskX + x, m_rect.Y - maskY + y) & 255) != 0x0))
                     {
@@ -246,9 +246,9 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
                 }
             }
 
-            for (x = (int)(maskMaxXToReach); (x >= maskMinXToReach); x--)
+            for (x = maskMaxXToReach; (x >= maskMinXToReach); x--)
             {
-                for (y = (int)(maskMinYReached); y <= maskMaxYReached; y++)
+                for (y = maskMinYReached; y <= maskMaxYReached; y++)
                 {
                     if (((mask.GetPixelAlpha32(x, y) & 255) != maskDefault) || ((image.GetPixelAlpha32(m_rect.X - maskX + x, m_rect.Y - maskY + y) & 255) != 0x0))
                     {
@@ -260,15 +260,14 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
                     }
                 }
             }
-            int numArray = (int)(maskX + maskMinXReached);
-            maskY += (int)maskMinYReached;
-            maskX = (int)(numArray);
-            Rectangle rect1 = new Rectangle();
-            rect1.X = 0;
-            rect1.Y = 0;
-            rect1.Width = (int)(maskMaxXReached) - (int)maskMinXReached + 1;
-            rect1.Height = (int)(maskMaxYReached) - (int)maskMinYReached + 1;
-            maskBmp = mask.CloneAsDotNetBitmapWrapper(rect1, mask.PixelFormat);
+            maskY += maskMinYReached;
+            maskX += maskMinXReached;
+            Rectangle clipRect = new Rectangle();
+            clipRect.X = 0;
+            clipRect.Y = 0;
+            clipRect.Width = maskMaxXReached - maskMinXReached + 1;
+            clipRect.Height = maskMaxYReached - maskMinYReached + 1;
+            maskBmp = mask.CloneAsDotNetBitmapWrapper(clipRect, mask.PixelFormat);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -288,7 +287,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
             Int32 x;
             Int32 y;
 
-            for (y = 0; y <= maskMaxYToReach && (maskMinYReached < maskMaxYToReach - 1 || maskMaxYReached > maskMinYToReach + (+1) || maskMinXReached > maskMinXToReach + (+1) || maskMaxXReached < maskMaxXToReach - 1); y++)
+            for (y = 0; y <= maskMaxYToReach && (maskMinYReached < maskMaxYToReach - 1 || maskMaxYReached > maskMinYToReach + 1 || maskMinXReached > maskMinXToReach + 1 || maskMaxXReached < maskMaxXToReach - 1); y++)
             {
                 for (x = 0; x <= maskMaxXToReach; x++)
                 {
@@ -303,7 +302,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
                 }
             }
 
-            for (y = maskMaxYToReach; y >= maskMinYToReach && (maskMinYReached < maskMaxYToReach - 1 || maskMaxYReached > maskMinYToReach + (+1) || maskMinXReached > maskMinXToReach + (+1) || maskMaxXReached < maskMaxXToReach - 1); y--)
+            for (y = maskMaxYToReach; y >= maskMinYToReach && (maskMinYReached < maskMaxYToReach - 1 || maskMaxYReached > maskMinYToReach + 1 || maskMinXReached > maskMinXToReach + 1 || maskMaxXReached < maskMaxXToReach - 1); y--)
             {
                 for (x = 0; x <= maskMaxXToReach; x++)
                 {
@@ -318,9 +317,9 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
                 }
             }
 
-            for (x = 0; x <= maskMaxXToReach && (maskMinYReached > maskMinYToReach + (+1) || maskMaxYReached < maskMaxYToReach - 1 || maskMinXReached < maskMinXToReach + (+1) || maskMaxXReached > maskMaxXToReach - 1); x++)
+            for (x = 0; x <= maskMaxXToReach && (maskMinYReached > maskMinYToReach + 1 || maskMaxYReached < maskMaxYToReach - 1 || maskMinXReached < maskMinXToReach + 1 || maskMaxXReached > maskMaxXToReach - 1); x++)
             {
-                for (y = (int)(maskMinYReached); y <= maskMaxYReached; y++)
+                for (y = maskMinYReached; y <= maskMaxYReached; y++)
                 {
                     if (((mask.GetPixel(x, y) & 255) != maskDefault) || ((image.GetPixelAlpha32(m_rect.X - maskX + x, m_rect.Y - maskY + y) & 255) != 0x0))
                     {
@@ -333,9 +332,9 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
                 }
             }
 
-            for (x = (int)(maskMaxXToReach); (x >= maskMinXToReach); x--)
+            for (x = maskMaxXToReach; (x >= maskMinXToReach); x--)
             {
-                for (y = (int)(maskMinYReached); y <= maskMaxYReached; y++)
+                for (y = maskMinYReached; y <= maskMaxYReached; y++)
                 {
                     if (((mask.GetPixel(x, y) & 255) != maskDefault) || ((image.GetPixelAlpha32(m_rect.X - maskX + x, m_rect.Y - maskY + y) & 255) != 0x0))
                     {
@@ -347,15 +346,14 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
                     }
                 }
             }
-            int numArray = (int)(maskX + maskMinXReached);
-            maskY += (int)maskMinYReached;
-            maskX = (int)(numArray);
-            Rectangle rect1 = new Rectangle();
-            rect1.X = 0;
-            rect1.Y = 0;
-            rect1.Width = (int)(maskMaxXReached) - (int)maskMinXReached + 1;
-            rect1.Height = (int)(maskMaxYReached) - (int)maskMinYReached + 1;
-            maskBmp = mask.Clone(rect1);
+            maskY += maskMinYReached;
+            maskX += maskMinXReached;
+            Rectangle clipRect = new Rectangle();
+            clipRect.X = 0;
+            clipRect.Y = 0;
+            clipRect.Width = maskMaxXReached - maskMinXReached + 1;
+            clipRect.Height = maskMaxYReached - maskMinYReached + 1;
+            maskBmp = mask.Clone(clipRect);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -638,15 +636,13 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
                         break;
 
                     case ImageCompression.Rle:
-                        Int32 length   = (Int32) Length;
-
                         try
                         {
                             m_imageData = ImageCompressionExtensions.HighBytes(ImageCompressionExtensions.DecodeRLEPlane(reader, rect.Width * bytesPerSample, rect.Height, m_layer.PsdFile.Version), bytesPerSample);
                         }
                         finally
                         {
-                            reader.BaseStream.Position = startPos + length;
+                            reader.BaseStream.Position = startPos + Length;
                         }
                         break;
 
@@ -669,7 +665,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
                 switch (ImageCompression)
                 {
                     case ImageCompression.Raw:
-                        this.LoadPixelDataDirectlyToBitmap (reader.ReadBytes((Int32)Length));
+                        this.LoadPixelDataDirectlyToBitmap (reader.ReadBytes(Length));
                         break;
 
                     case ImageCompression.Rle:
@@ -691,12 +687,12 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
                     Int32 height = m_layer.Rect.Height;
 
                     PixelData pixel;
-                    Int32 i = (Int32) (0);
+                    Int32 i = 0;
 
                     switch (ID)
                     {
                         case 0:
-                            while (i < width * height && i < (Int32) imageData.Length)
+                            while (i < width * height && i < imageData.Length)
                             {
                                 pixel = ToPixelData(bitmap.GetPixel(i % width, i / width));
                                 pixel.Red   = imageData[i];
@@ -708,7 +704,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
                             break;
 
                         case 1:
-                            while (i < width * height && i < (Int32)imageData.Length)
+                            while (i < width * height && i < imageData.Length)
                             {
                                 pixel = ToPixelData(bitmap.GetPixel(i % width, i / width));
                                 pixel.Green = imageData[i];
@@ -720,7 +716,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
                             break;
 
                         case 2:
-                            while (i < width * height && i < (Int32)imageData.Length)
+                            while (i < width * height && i < imageData.Length)
                             {
                                 pixel = ToPixelData(bitmap.GetPixel(i % width, i / width));
                                 pixel.Blue  = imageData[i];
@@ -732,7 +728,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
                             break;
 
                         case -1:
-                            while (i < width * height && i < (Int32)imageData.Length)
+                            while (i < width * height && i < imageData.Length)
                             {
                                 pixel = ToPixelData(bitmap.GetPixel(i % width, i / width));
                                 pixel.Alpha = imageData[i];
@@ -759,7 +755,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
                 Int32 height = m_layer.Rect.Height;
 
                 Int32 nbExtras = bitmap.Width % 4;
-                Int32 j = (Int32) (0);
+                Int32 j = 0;
                 PixelData pixel;
 
                 switch (ID)
@@ -1282,7 +1278,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
 
             OnChanged(BelrorelImageChangeStateEventArgs.Empty);
             Int16 channelCount = reader.ReadInt16();
-            for (Int32 i = 0; i < (Int32)channelCount; i++)
+            for (Int32 i = 0; i < channelCount; i++)
             {
                 OnChanged(BelrorelImageChangeStateEventArgs.Empty);
                 Channel channel = new Channel(reader, this);
@@ -1306,7 +1302,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
             Clipping = reader.ReadByte() != 0;
 
             OnChanged(BelrorelImageChangeStateEventArgs.Empty);
-            m_flags = new BitVector32((Int32)reader.ReadByte());
+            m_flags = new BitVector32(reader.ReadByte());
 
             reader.ReadByte();
 
@@ -1361,7 +1357,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
             m_psdFile.WriteAsciiChars(writer, "8BIM");
             m_psdFile.WriteAsciiChars(writer, BlendModeKey);
 
-            writer.Write((Byte)Opacity);
+            writer.Write(Opacity);
             writer.Write(Clipping ? (Byte)1 : (Byte)0);
             writer.Write((Byte)Flags.Data);
 
@@ -1371,12 +1367,12 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
             {
                 if (MaskData != null)
                 {
-                    writer.Write((Int32)20);
+                    writer.Write(20);
                     MaskData.Save(writer);
                 }
                 else
                 {
-                    writer.Write((Int32)0);
+                    writer.Write(0);
                 }
                 BlendingRangesData.Save(writer);
                 m_psdFile.WritePascalString(writer, Name, 4);
@@ -1728,7 +1724,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
               {
                   for (Int32 j = 0; (j < Rect.Width); j++)
                   {
-                        iMaskBelrorelSegmentedBitmap.Data[j, i] = (Byte)(data[i * Rect.Width + j]);
+                        iMaskBelrorelSegmentedBitmap.Data[j, i] = data[i * Rect.Width + j];
                   }
               }
             }
@@ -1742,7 +1738,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
                 {
                     for (Int32 x = 0; x < Rect.Width; x++)
                     {
-                        data[y * Rect.Width + x] = (Byte)this.iMaskBelrorelSegmentedBitmap.Data[x, y];
+                        data[y * Rect.Width + x] = this.iMaskBelrorelSegmentedBitmap.Data[x, y];
                     }
                 }
 
