@@ -22,7 +22,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
         private bool iDisposed = false;
 
         private DotNetBitmapWrapper iFlattenedBitmap = null;
-        private BelrorelImageChangeStateEventHandler ec;
+        private BelrorelImageChangeStateEventHandler iChangedHandlers;
 
         // Здесь выбран быстрый тип поставщика трансформаторов: 32-битовый
         private ITransformsProvider fTransforms = new TransformsProvider32();
@@ -142,8 +142,8 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
                 return;
             }
 
-            BelrorelImageChangeStateEventHandler handlers = ec;
-            ec = null;
+            BelrorelImageChangeStateEventHandler handlers = iChangedHandlers;
+            iChangedHandlers = null;
 
             if (iFlattenedBitmap != null)
             {
@@ -223,7 +223,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
                 }
             }
 
-            ec = handlers;
+            iChangedHandlers = handlers;
         }
 
         // Get the internal flattened bitmap as a .NET bitmap that wraps the native data.
@@ -269,8 +269,8 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
                 throw new PsdFileDisposedException(iThisModule);
             }
 
-            BelrorelImageChangeStateEventHandler handlers = ec;
-            ec = null;
+            BelrorelImageChangeStateEventHandler handlers = iChangedHandlers;
+            iChangedHandlers = null;
 
             // A file loaded without its composite has no flattened bitmap yet.
             if (iFlattenedBitmap != null)
@@ -290,7 +290,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
 
             iFlattenedBitmap.Changed = AssignNewFlattenedDotNetBitmapWrapper;
 
-            ec = handlers;
+            iChangedHandlers = handlers;
         }
 
         public void AssignNewFlattenedDotNetBitmapWrapper(DotNetBitmapWrapper newFlattenedBmp)
@@ -300,8 +300,8 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
                 throw new PsdFileDisposedException(iThisModule);
             }
 
-            BelrorelImageChangeStateEventHandler handlers = ec;
-            ec = null;
+            BelrorelImageChangeStateEventHandler handlers = iChangedHandlers;
+            iChangedHandlers = null;
 
             ClearImageData();
 
@@ -313,7 +313,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
 
             iFlattenedBitmap.Changed = AssignNewFlattenedDotNetBitmapWrapper;
 
-            ec = handlers;
+            iChangedHandlers = handlers;
         }
 
         private void ClearImageData()
@@ -388,7 +388,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
                     throw new PsdFileDisposedException(iThisModule);
                 }
 
-                ec = (BelrorelImageChangeStateEventHandler)Delegate.Combine(ec, value);
+                iChangedHandlers = (BelrorelImageChangeStateEventHandler)Delegate.Combine(iChangedHandlers, value);
             }
             remove
             {
@@ -397,7 +397,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
                     throw new PsdFileDisposedException(iThisModule);
                 }
 
-                ec = (BelrorelImageChangeStateEventHandler)Delegate.Remove(ec, value);
+                iChangedHandlers = (BelrorelImageChangeStateEventHandler)Delegate.Remove(iChangedHandlers, value);
             }
         }
 
@@ -411,16 +411,16 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
                 throw new PsdFileDisposedException(iThisModule);
             }
 
-            if (ec != null)
+            if (iChangedHandlers != null)
             {
-                ec(this, ea);
+                iChangedHandlers(this, ea);
             }
         }
 
         public PsdFile(
-            int Width,
-            int Height,
-            ColorModes cm
+            int width,
+            int height,
+            ColorModes colorMode
             )
         {
             if (iDisposed)
@@ -428,15 +428,15 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
                 throw new PsdFileDisposedException(iThisModule);
             }
 
-            iFlattenedBitmap = new DotNetBitmapWrapper(Width, Height);
+            iFlattenedBitmap = new DotNetBitmapWrapper(width, height);
             iFlattenedBitmap.Changed = AssignNewFlattenedDotNetBitmapWrapper;
 
             m_version = 1;
             m_depth = 8;
-            m_columns = Width;
-            m_rows = Height;
-            m_colorMode = cm;
-            m_channels = (short)(cm == ColorModes.Grayscale ? 1 : 3);
+            m_columns = width;
+            m_rows = height;
+            m_colorMode = colorMode;
+            m_channels = (short)(colorMode == ColorModes.Grayscale ? 1 : 3);
             m_layers = new List<Layer>();
 
             // Так как свойство Transforms, описанное ниже, вызывается в конструкторе класса PsdFile
@@ -640,9 +640,9 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
 
 
         private void DecodeFromLAB(
-            DotNetBitmapWrapper bd,
-            int ww,
-            int hh
+            DotNetBitmapWrapper bitmap,
+            int width,
+            int height
             )
         {
             if (ColorMode != ColorModes.Lab)
@@ -654,21 +654,21 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
             byte[] aBuffer = m_imageData[1];
             byte[] bBuffer = m_imageData[2];
 
-            for (int ry = 0; ry < hh; ++ry)
+            for (int ry = 0; ry < height; ++ry)
             {
-                for (int cx = 0; cx < ww; ++cx)
+                for (int cx = 0; cx < width; ++cx)
                 {
-                    Color clr = ImageDecoder.LabToRGB(lBuffer[ry * ww + cx], aBuffer[ry * ww + cx], bBuffer[ry * ww + cx]);
+                    Color clr = ImageDecoder.LabToRGB(lBuffer[ry * width + cx], aBuffer[ry * width + cx], bBuffer[ry * width + cx]);
 
-                    bd.SetPixel(cx, ry, clr);
+                    bitmap.SetPixel(cx, ry, clr);
                 }
             }
         }
 
         private void DecodeFromIndexed(
-            DotNetBitmapWrapper bd,
-            int ww,
-            int hh
+            DotNetBitmapWrapper bitmap,
+            int width,
+            int height
             )
         {
             if (ColorMode != ColorModes.Indexed)
@@ -679,22 +679,22 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
             byte[] buffer = m_imageData[0];
             int colorCount = ColorModeData.Length / 3;
 
-            for (int ry = 0; ry < hh; ++ry)
+            for (int ry = 0; ry < height; ++ry)
             {
-                for (int cx = 0; cx < ww; ++cx)
+                for (int cx = 0; cx < width; ++cx)
                 {
-                    int index = buffer[ry * ww + cx];
+                    int index = buffer[ry * width + cx];
                     Color clr = Color.FromArgb(ColorModeData[index], ColorModeData[index + colorCount], ColorModeData[index + 2 * colorCount]);
 
-                    bd.SetPixel(cx, ry, clr);
+                    bitmap.SetPixel(cx, ry, clr);
                 }
             }
         }
 
         private void DecodeFromMultichannel(
-            DotNetBitmapWrapper bd,
-            int ww,
-            int hh
+            DotNetBitmapWrapper bitmap,
+            int width,
+            int height
             )
         {
             if (ColorMode != ColorModes.Multichannel)
@@ -702,12 +702,12 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
                 return;
             }
 
-            for (int ry = 0; ry < hh; ++ry)
+            for (int ry = 0; ry < height; ++ry)
             {
-                for (int cx = 0; cx < ww; ++cx)
+                for (int cx = 0; cx < width; ++cx)
                 {
                     int r = 255, g = 255, b = 255;
-                    int idx = ry * ww + cx;
+                    int idx = ry * width + cx;
 
                     switch (m_channels)
                     {
@@ -730,15 +730,15 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
 
                     Color clr = Color.FromArgb(r, g, b);
 
-                    bd.SetPixel(cx, ry, clr);
+                    bitmap.SetPixel(cx, ry, clr);
                 }
             }
         }
 
         private void DecodeFromCMYK(
-            DotNetBitmapWrapper bd,
-            int ww,
-            int hh
+            DotNetBitmapWrapper bitmap,
+            int width,
+            int height
             )
         {
             if (ColorMode != ColorModes.CMYK)
@@ -751,23 +751,23 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
             byte[] yBuffer = m_imageData[2];
             byte[] kBuffer = m_imageData[3];
 
-            for (int ry = 0; ry < hh; ++ry)
+            for (int ry = 0; ry < height; ++ry)
             {
-                for (int cx = 0; cx < ww; ++cx)
+                for (int cx = 0; cx < width; ++cx)
                 {
                     // PSD keeps CMYK inverted (255 = no ink); CMYKToRGB takes ink amounts.
-                    Color clr = ImageDecoder.CMYKToRGB((byte)~cBuffer[ry * ww + cx], (byte)~mBuffer[ry * ww + cx],
-                    (byte)~yBuffer[ry * ww + cx], (byte)~kBuffer[ry * ww + cx]);
+                    Color clr = ImageDecoder.CMYKToRGB((byte)~cBuffer[ry * width + cx], (byte)~mBuffer[ry * width + cx],
+                    (byte)~yBuffer[ry * width + cx], (byte)~kBuffer[ry * width + cx]);
 
-                    bd.SetPixel(cx, ry, clr);
+                    bitmap.SetPixel(cx, ry, clr);
                 }
             }
         }
 
         private void DecodeFromGrayscale(
-            DotNetBitmapWrapper bd,
-            int ww,
-            int hh
+            DotNetBitmapWrapper bitmap,
+            int width,
+            int height
             )
         {
             if (!(   ColorMode == ColorModes.Grayscale
@@ -779,23 +779,23 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
 
             byte[] buffer = m_imageData[0];
 
-            for (int ry = 0; ry < hh; ++ry)
+            for (int ry = 0; ry < height; ++ry)
             {
-                for (int cx = 0; cx < ww; ++cx)
+                for (int cx = 0; cx < width; ++cx)
                 {
-                    int i = buffer[ry * ww + cx]; // the sample is the grey level, as the layers take it
+                    int i = buffer[ry * width + cx]; // the sample is the grey level, as the layers take it
 
                     Color clr = Color.FromArgb(i, i, i);
 
-                    bd.SetPixel(cx, ry, clr);
+                    bitmap.SetPixel(cx, ry, clr);
                 }
             }
         }
 
         private void DecodeFromRGB(
-            DotNetBitmapWrapper bd,
-            int ww,
-            int hh
+            DotNetBitmapWrapper bitmap,
+            int width,
+            int height
             )
         {
             if (ColorMode != ColorModes.RGB)
@@ -807,17 +807,17 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
             byte[] gbuffer = m_imageData[1];
             byte[] bbuffer = m_imageData[2];
 
-            for (int ry = 0; ry < hh; ++ry)
+            for (int ry = 0; ry < height; ++ry)
             {
-                for (int cx = 0; cx < ww; ++cx)
+                for (int cx = 0; cx < width; ++cx)
                 {
-                    int r = rbuffer[ry * ww + cx];
-                    int g = gbuffer[ry * ww + cx];
-                    int b = bbuffer[ry * ww + cx];
+                    int r = rbuffer[ry * width + cx];
+                    int g = gbuffer[ry * width + cx];
+                    int b = bbuffer[ry * width + cx];
 
                     Color clr = Color.FromArgb(r, g, b);
 
-                    bd.SetPixel(cx, ry, clr);
+                    bitmap.SetPixel(cx, ry, clr);
                 }
             }
         }
@@ -1688,8 +1688,8 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
 
             writer.WriteReverseInt32(length);
 
-            byte[] versionInfo = memstream.ToArray();
-            writer.WriteBytes(versionInfo);
+            byte[] layerAndMaskData = memstream.ToArray();
+            writer.WriteBytes(layerAndMaskData);
         }
 
         private void LoadLayers(BinaryReverseReader reader, PsdFileLoadStatus loadStatus, ProgressValueCallback progressCallback)
@@ -1921,7 +1921,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
 
 
                 case ImageCompression.Rle:
-                    LoadDirectlyToBitmapRLE(reader);
+                    LoadImageDataRLE(reader);
                     DecodeImageData();
                     break;
 
@@ -1940,7 +1940,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
             m_imageCompression = (ImageCompression)reader.ReadReverseInt16();
         }
 
-        private void LoadDirectlyToBitmapRLE(BinaryReverseReader reader)
+        private void LoadImageDataRLE(BinaryReverseReader reader)
         {
             // Row byte counts take 2 bytes each, 4 in the large document format (version 2).
             long byteCountsLength = (long)m_channels * m_rows * (m_version == 2 ? sizeof(Int32) : sizeof(Int16));
@@ -1968,11 +1968,11 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
                 {
                     Int32 byteCount = byteCounts[c * m_rows + j];
 
-                    byte[] buf = reader.ReadBytesExactly(byteCount);
+                    byte[] packedRow = reader.ReadBytesExactly(byteCount);
 
-                    byte[] rle = ImageCompressionExtensions.HighBytes(ImageCompressionExtensions.DecodeRLE(buf, m_columns * BytesPerSample), BytesPerSample);
+                    byte[] row = ImageCompressionExtensions.HighBytes(ImageCompressionExtensions.DecodeRLE(packedRow, m_columns * BytesPerSample), BytesPerSample);
 
-                    rle.CopyTo(m_imageData[c], j * m_columns);
+                    row.CopyTo(m_imageData[c], j * m_columns);
                 }
             }
         }
