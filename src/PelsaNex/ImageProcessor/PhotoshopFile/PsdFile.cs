@@ -1402,7 +1402,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
 #endif
             }
 
-            m_version = (Int16)version;
+            m_version = version;
             m_channels = channels;
             m_rows = rows;
             m_columns = columns;
@@ -1418,7 +1418,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
             const UInt32 signature = 0x38425053;
             writer.WriteReverseInt32((Int32)signature);
 
-            writer.WriteReverseInt16((short)1); // the sections are written with the lengths of version 1, whatever m_version the file had
+            writer.WriteReverseInt16(1); // the sections are written with the lengths of version 1, whatever m_version the file had
 
             byte[] reserved = new byte[6] { 0, 0, 0, 0, 0, 0 };
             writer.WriteBytes(reserved);
@@ -1426,7 +1426,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
             writer.WriteReverseInt16(m_channels);
             writer.WriteReverseInt32(m_rows);
             writer.WriteReverseInt32(m_columns);
-            writer.WriteReverseInt16((short)8); // the planes are kept 8 bits a sample, whatever m_depth the file had
+            writer.WriteReverseInt16(8); // the planes are kept 8 bits a sample, whatever m_depth the file had
             writer.WriteReverseInt16((short)m_colorMode);
         }
 
@@ -2056,8 +2056,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
         {
             get
             {
-                ColorModes cm = (ColorModes)m_colorMode;
-                return Get_PsdFileUnsupportedColorMode_ErrorMessage(cm.ToString("G"));
+                return Get_PsdFileUnsupportedColorMode_ErrorMessage(m_colorMode.ToString("G"));
             }
         }
 
