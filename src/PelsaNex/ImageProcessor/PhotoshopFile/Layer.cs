@@ -96,7 +96,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
         private string m_name;
         private BlendingRanges  m_blendingRangesData;
         private MaskClass m_maskData;
-        private List<AdjusmentLayerInfo> m_adjustmentInfo;
+        private List<AdjustmentLayerInfo> m_adjustmentInfo;
 
         private DotNetBitmapWrapper iLayerBitmap;
 
@@ -201,7 +201,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
             Int32 x;
             Int32 y;
 
-            for (y = 0; y <= maskMaxYToReach && (maskMinYReached < maskMaxYToReach - 1 || maskMaxYReached > maskMinYToReach + (+1) || maskMinXReached > maskMinXToReach + (+1) || maskMaxXReached < maskMaxXToReach - 1); y++)
+            for (y = 0; y <= maskMaxYToReach && (maskMinYReached < maskMaxYToReach - 1 || maskMaxYReached > maskMinYToReach + 1 || maskMinXReached > maskMinXToReach + 1 || maskMaxXReached < maskMaxXToReach - 1); y++)
             {
                 for (x = 0; x <= maskMaxXToReach; x++)
                 {
@@ -216,7 +216,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
                 }
             }
 
-            for (y = maskMaxYToReach; y >= maskMinYToReach && (maskMinYReached < maskMaxYToReach - 1 || maskMaxYReached > maskMinYToReach + (+1) || maskMinXReached > maskMinXToReach + (+1) || maskMaxXReached < maskMaxXToReach - 1); y--)
+            for (y = maskMaxYToReach; y >= maskMinYToReach && (maskMinYReached < maskMaxYToReach - 1 || maskMaxYReached > maskMinYToReach + 1 || maskMinXReached > maskMinXToReach + 1 || maskMaxXReached < maskMaxXToReach - 1); y--)
             {
                 for (x = 0; x <= maskMaxXToReach; x++)
                 {
@@ -231,9 +231,9 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
                 }
             }
 
-            for (x = 0; x <= maskMaxXToReach && (maskMinYReached > maskMinYToReach + (+1) || maskMaxYReached < maskMaxYToReach - 1 || maskMinXReached < maskMinXToReach + (+1) || maskMaxXReached > maskMaxXToReach - 1); x++)
+            for (x = 0; x <= maskMaxXToReach && (maskMinYReached > maskMinYToReach + 1 || maskMaxYReached < maskMaxYToReach - 1 || maskMinXReached < maskMinXToReach + 1 || maskMaxXReached > maskMaxXToReach - 1); x++)
             {
-                for (y = (int)(maskMinYReached); y <= maskMaxYReached; y++)
+                for (y = maskMinYReached; y <= maskMaxYReached; y++)
                 {
                     if (((mask.GetPixelAlpha32(x, y) & 255) != maskDefault) || ((image.GetPixelAlpha32(m_rect.X - maskX + x, m_rect.Y - maskY + y) & 255) != 0x0))
                     {
@@ -246,9 +246,9 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
                 }
             }
 
-            for (x = (int)(maskMaxXToReach); (x >= maskMinXToReach); x--)
+            for (x = maskMaxXToReach; (x >= maskMinXToReach); x--)
             {
-                for (y = (int)(maskMinYReached); y <= maskMaxYReached; y++)
+                for (y = maskMinYReached; y <= maskMaxYReached; y++)
                 {
                     if (((mask.GetPixelAlpha32(x, y) & 255) != maskDefault) || ((image.GetPixelAlpha32(m_rect.X - maskX + x, m_rect.Y - maskY + y) & 255) != 0x0))
                     {
@@ -260,15 +260,14 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
                     }
                 }
             }
-            int numArray = (int)(maskX + maskMinXReached);
-            maskY += (int)maskMinYReached;
-            maskX = (int)(numArray);
-            Rectangle rect1 = new Rectangle();
-            rect1.X = 0;
-            rect1.Y = 0;
-            rect1.Width = (int)(maskMaxXReached) - (int)maskMinXReached + 1;
-            rect1.Height = (int)(maskMaxYReached) - (int)maskMinYReached + 1;
-            maskBmp = mask.CloneAsDotNetBitmapWrapper(rect1, mask.PixelFormat);
+            maskY += maskMinYReached;
+            maskX += maskMinXReached;
+            Rectangle clipRect = new Rectangle();
+            clipRect.X = 0;
+            clipRect.Y = 0;
+            clipRect.Width = maskMaxXReached - maskMinXReached + 1;
+            clipRect.Height = maskMaxYReached - maskMinYReached + 1;
+            maskBmp = mask.CloneAsDotNetBitmapWrapper(clipRect, mask.PixelFormat);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -288,7 +287,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
             Int32 x;
             Int32 y;
 
-            for (y = 0; y <= maskMaxYToReach && (maskMinYReached < maskMaxYToReach - 1 || maskMaxYReached > maskMinYToReach + (+1) || maskMinXReached > maskMinXToReach + (+1) || maskMaxXReached < maskMaxXToReach - 1); y++)
+            for (y = 0; y <= maskMaxYToReach && (maskMinYReached < maskMaxYToReach - 1 || maskMaxYReached > maskMinYToReach + 1 || maskMinXReached > maskMinXToReach + 1 || maskMaxXReached < maskMaxXToReach - 1); y++)
             {
                 for (x = 0; x <= maskMaxXToReach; x++)
                 {
@@ -303,7 +302,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
                 }
             }
 
-            for (y = maskMaxYToReach; y >= maskMinYToReach && (maskMinYReached < maskMaxYToReach - 1 || maskMaxYReached > maskMinYToReach + (+1) || maskMinXReached > maskMinXToReach + (+1) || maskMaxXReached < maskMaxXToReach - 1); y--)
+            for (y = maskMaxYToReach; y >= maskMinYToReach && (maskMinYReached < maskMaxYToReach - 1 || maskMaxYReached > maskMinYToReach + 1 || maskMinXReached > maskMinXToReach + 1 || maskMaxXReached < maskMaxXToReach - 1); y--)
             {
                 for (x = 0; x <= maskMaxXToReach; x++)
                 {
@@ -318,9 +317,9 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
                 }
             }
 
-            for (x = 0; x <= maskMaxXToReach && (maskMinYReached > maskMinYToReach + (+1) || maskMaxYReached < maskMaxYToReach - 1 || maskMinXReached < maskMinXToReach + (+1) || maskMaxXReached > maskMaxXToReach - 1); x++)
+            for (x = 0; x <= maskMaxXToReach && (maskMinYReached > maskMinYToReach + 1 || maskMaxYReached < maskMaxYToReach - 1 || maskMinXReached < maskMinXToReach + 1 || maskMaxXReached > maskMaxXToReach - 1); x++)
             {
-                for (y = (int)(maskMinYReached); y <= maskMaxYReached; y++)
+                for (y = maskMinYReached; y <= maskMaxYReached; y++)
                 {
                     if (((mask.GetPixel(x, y) & 255) != maskDefault) || ((image.GetPixelAlpha32(m_rect.X - maskX + x, m_rect.Y - maskY + y) & 255) != 0x0))
                     {
@@ -333,9 +332,9 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
                 }
             }
 
-            for (x = (int)(maskMaxXToReach); (x >= maskMinXToReach); x--)
+            for (x = maskMaxXToReach; (x >= maskMinXToReach); x--)
             {
-                for (y = (int)(maskMinYReached); y <= maskMaxYReached; y++)
+                for (y = maskMinYReached; y <= maskMaxYReached; y++)
                 {
                     if (((mask.GetPixel(x, y) & 255) != maskDefault) || ((image.GetPixelAlpha32(m_rect.X - maskX + x, m_rect.Y - maskY + y) & 255) != 0x0))
                     {
@@ -347,15 +346,14 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
                     }
                 }
             }
-            int numArray = (int)(maskX + maskMinXReached);
-            maskY += (int)maskMinYReached;
-            maskX = (int)(numArray);
-            Rectangle rect1 = new Rectangle();
-            rect1.X = 0;
-            rect1.Y = 0;
-            rect1.Width = (int)(maskMaxXReached) - (int)maskMinXReached + 1;
-            rect1.Height = (int)(maskMaxYReached) - (int)maskMinYReached + 1;
-            maskBmp = mask.Clone(rect1);
+            maskY += maskMinYReached;
+            maskX += maskMinXReached;
+            Rectangle clipRect = new Rectangle();
+            clipRect.X = 0;
+            clipRect.Y = 0;
+            clipRect.Width = maskMaxXReached - maskMinXReached + 1;
+            clipRect.Height = maskMaxYReached - maskMinYReached + 1;
+            maskBmp = mask.Clone(clipRect);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -511,7 +509,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
 
             if (refLayer.AdjustmentInfo != null && refLayer.AdjustmentInfo.Count != 0)
             {
-                foreach (AdjusmentLayerInfo adli in refLayer.AdjustmentInfo) AdjustmentInfo.Add(new AdjusmentLayerInfo(adli.Key, null) { Data = adli.Data });
+                foreach (AdjustmentLayerInfo adli in refLayer.AdjustmentInfo) AdjustmentInfo.Add(new AdjustmentLayerInfo(adli.Key, null) { Data = adli.Data });
             }
             else AdjustmentInfo.Clear();
         }
@@ -621,7 +619,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
                 {
                     // pretend it's not here
                     m_imageData = new byte[0];
-                    reader.ReadPlus4(Length);
+                    reader.ReadBytesExactly(Length);
                     return;
                 }
 
@@ -633,26 +631,24 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
                 switch (ImageCompression)
                 {
                     case ImageCompression.Raw:
-                        m_imageData = ImageCompressionExtensions.HighBytes(reader.ReadPlus4(rect.Width * rect.Height * bytesPerSample), bytesPerSample);
+                        m_imageData = ImageCompressionExtensions.HighBytes(reader.ReadBytesExactly(rect.Width * rect.Height * bytesPerSample), bytesPerSample);
                         reader.BaseStream.Position = startPos + Length;
                         break;
 
                     case ImageCompression.Rle:
-                        Int32 length   = (Int32) Length;
-
                         try
                         {
                             m_imageData = ImageCompressionExtensions.HighBytes(ImageCompressionExtensions.DecodeRLEPlane(reader, rect.Width * bytesPerSample, rect.Height, m_layer.PsdFile.Version), bytesPerSample);
                         }
                         finally
                         {
-                            reader.BaseStream.Position = startPos + length;
+                            reader.BaseStream.Position = startPos + Length;
                         }
                         break;
 
                     case ImageCompression.Zip:
                     case ImageCompression.ZipPrediction:
-                        m_imageData = ImageCompressionExtensions.DecodeZip(reader.ReadPlus4(Length - 2), rect.Width, rect.Height, ImageCompression == ImageCompression.ZipPrediction, bytesPerSample);
+                        m_imageData = ImageCompressionExtensions.DecodeZip(reader.ReadBytesExactly(Length - 2), rect.Width, rect.Height, ImageCompression == ImageCompression.ZipPrediction, bytesPerSample);
                         break;
 
                     default:
@@ -669,7 +665,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
                 switch (ImageCompression)
                 {
                     case ImageCompression.Raw:
-                        this.LoadPixelDataDirectlyToBitmap (reader.ReadBytes((Int32)Length));
+                        this.LoadPixelDataDirectlyToBitmap (reader.ReadBytes(Length));
                         break;
 
                     case ImageCompression.Rle:
@@ -682,62 +678,62 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
             }
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-            private void LoadPixelDataDirectlyToBitmap(byte[] m_imageData)
+            private void LoadPixelDataDirectlyToBitmap(byte[] imageData)
             {
-                if (m_imageData != null && m_imageData.Length != 0)
+                if (imageData != null && imageData.Length != 0)
                 {
-                    DotNetBitmapWrapper bd = m_layer.iLayerBitmap;
+                    DotNetBitmapWrapper bitmap = m_layer.iLayerBitmap;
                     Int32 width  = m_layer.Rect.Width;
                     Int32 height = m_layer.Rect.Height;
 
-                    PixelData curByte;
-                    Int32 i = (Int32) (0);
+                    PixelData pixel;
+                    Int32 i = 0;
 
                     switch (ID)
                     {
                         case 0:
-                            while (i < width * height && i < (Int32) m_imageData.Length)
+                            while (i < width * height && i < imageData.Length)
                             {
-                                curByte = ToPixelData(bd.GetPixel(i % width, i / width));
-                                curByte.Red   = m_imageData[i];
-                                curByte.Alpha = (byte)255;
+                                pixel = ToPixelData(bitmap.GetPixel(i % width, i / width));
+                                pixel.Red   = imageData[i];
+                                pixel.Alpha = (byte)255;
 
-                                bd.SetPixel(i % width, i / width, ToColor(curByte));
+                                bitmap.SetPixel(i % width, i / width, ToColor(pixel));
                                 i++;
                             }
                             break;
 
                         case 1:
-                            while (i < width * height && i < (Int32)m_imageData.Length)
+                            while (i < width * height && i < imageData.Length)
                             {
-                                curByte = ToPixelData(bd.GetPixel(i % width, i / width));
-                                curByte.Green = m_imageData[i];
-                                curByte.Alpha = (byte)255;
+                                pixel = ToPixelData(bitmap.GetPixel(i % width, i / width));
+                                pixel.Green = imageData[i];
+                                pixel.Alpha = (byte)255;
 
-                                bd.SetPixel(i % width, i / width, ToColor(curByte));
+                                bitmap.SetPixel(i % width, i / width, ToColor(pixel));
                                 i++;
                             }
                             break;
 
                         case 2:
-                            while (i < width * height && i < (Int32)m_imageData.Length)
+                            while (i < width * height && i < imageData.Length)
                             {
-                                curByte = ToPixelData(bd.GetPixel(i % width, i / width));
-                                curByte.Blue  = m_imageData[i];
-                                curByte.Alpha = (byte)255;
+                                pixel = ToPixelData(bitmap.GetPixel(i % width, i / width));
+                                pixel.Blue  = imageData[i];
+                                pixel.Alpha = (byte)255;
 
-                                bd.SetPixel(i % width, i / width, ToColor(curByte));
+                                bitmap.SetPixel(i % width, i / width, ToColor(pixel));
                                 i++;
                             }
                             break;
 
                         case -1:
-                            while (i < width * height && i < (Int32)m_imageData.Length)
+                            while (i < width * height && i < imageData.Length)
                             {
-                                curByte = ToPixelData(bd.GetPixel(i % width, i / width));
-                                curByte.Alpha = m_imageData[i];
+                                pixel = ToPixelData(bitmap.GetPixel(i % width, i / width));
+                                pixel.Alpha = imageData[i];
 
-                                bd.SetPixel(i % width, i / width, ToColor(curByte));
+                                bitmap.SetPixel(i % width, i / width, ToColor(pixel));
                                 i++;
                             }
                             break;
@@ -754,13 +750,13 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
             {
                 if (reader.Completed) return;
 
-                DotNetBitmapWrapper bd = m_layer.iLayerBitmap;
+                DotNetBitmapWrapper bitmap = m_layer.iLayerBitmap;
                 Int32 width  = m_layer.Rect.Width;
                 Int32 height = m_layer.Rect.Height;
 
-                Int32 nbExtras = bd.Width % 4;
-                Int32 j = (Int32) (0);
-                PixelData curByte;
+                Int32 nbExtras = bitmap.Width % 4;
+                Int32 j = 0;
+                PixelData pixel;
 
                 switch (ID)
                 {
@@ -774,12 +770,12 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
 
                             for (int i = 0; i < repeat; i++)
                             {
-                                Int32 jj = j++;
-                                curByte = ToPixelData(bd.GetPixel(jj % width, jj / width));
-                                curByte.Red   = byteValue < 128 ? reader.ReadByte() : runValue;
-                                curByte.Alpha = (byte)255;
+                                Int32 pixelIndex = j++;
+                                pixel = ToPixelData(bitmap.GetPixel(pixelIndex % width, pixelIndex / width));
+                                pixel.Red   = byteValue < 128 ? reader.ReadByte() : runValue;
+                                pixel.Alpha = (byte)255;
 
-                                bd.SetPixel(jj % width, jj / width, ToColor(curByte));
+                                bitmap.SetPixel(pixelIndex % width, pixelIndex / width, ToColor(pixel));
 
                                 if (nbExtras != 0 && j % width == 0)
                                 {
@@ -798,12 +794,12 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
 
                             for (int i = 0; i < repeat; i++)
                             {
-                                Int32 jj = j++;
-                                curByte = ToPixelData(bd.GetPixel(jj % width, jj / width));
-                                curByte.Green = byteValue < 128 ? reader.ReadByte() : runValue;
-                                curByte.Alpha = (byte) 255;
+                                Int32 pixelIndex = j++;
+                                pixel = ToPixelData(bitmap.GetPixel(pixelIndex % width, pixelIndex / width));
+                                pixel.Green = byteValue < 128 ? reader.ReadByte() : runValue;
+                                pixel.Alpha = (byte) 255;
 
-                                bd.SetPixel(jj % width, jj / width, ToColor(curByte));
+                                bitmap.SetPixel(pixelIndex % width, pixelIndex / width, ToColor(pixel));
 
                                 if (nbExtras != 0 && j % width == 0)
                                 {
@@ -822,12 +818,12 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
 
                             for (int i = 0; i < repeat; i++)
                             {
-                                Int32 jj = j++;
-                                curByte = ToPixelData(bd.GetPixel(jj % width, jj / width));
-                                curByte.Blue  = byteValue < 128 ? reader.ReadByte() : runValue;
-                                curByte.Alpha = (byte) 255;
+                                Int32 pixelIndex = j++;
+                                pixel = ToPixelData(bitmap.GetPixel(pixelIndex % width, pixelIndex / width));
+                                pixel.Blue  = byteValue < 128 ? reader.ReadByte() : runValue;
+                                pixel.Alpha = (byte) 255;
 
-                                bd.SetPixel(jj % width, jj / width, ToColor(curByte));
+                                bitmap.SetPixel(pixelIndex % width, pixelIndex / width, ToColor(pixel));
                                 
                                 if (nbExtras != 0 && j % width == 0)
                                 {
@@ -846,12 +842,12 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
 
                             for (int i = 0; i < repeat; i++)
                             {
-                                Int32 jj = j++;
-                                curByte = ToPixelData(bd.GetPixel(jj % width, jj / width));
+                                Int32 pixelIndex = j++;
+                                pixel = ToPixelData(bitmap.GetPixel(pixelIndex % width, pixelIndex / width));
 
-                                curByte.Alpha = byteValue < 128 ? reader.ReadByte() : runValue;
+                                pixel.Alpha = byteValue < 128 ? reader.ReadByte() : runValue;
 
-                                bd.SetPixel(jj % width, jj / width, ToColor(curByte));
+                                bitmap.SetPixel(pixelIndex % width, pixelIndex / width, ToColor(pixel));
 
                                 if (nbExtras != 0 && j % width == 0)
                                 {
@@ -992,81 +988,81 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private void DecodeFromLAB(DotNetBitmapWrapper bd, Int32 ww, Int32 hh)
+        private void DecodeFromLAB(DotNetBitmapWrapper bitmap, Int32 width, Int32 height)
         {
             Byte[] lightness = m_sortedChannels[0].ImageData;
             Byte[] channelA  = m_sortedChannels.ContainsKey(1) ? m_sortedChannels[1].ImageData : lightness;
             Byte[] channelB  = m_sortedChannels.ContainsKey(2) ? m_sortedChannels[2].ImageData : lightness;
             Byte[] alpha     = m_sortedChannels.ContainsKey(-1) ? m_sortedChannels[-1].ImageData : null;
 
-            for (Int32 y = 0; y < hh; y++)
+            for (Int32 y = 0; y < height; y++)
             {
-                for (Int32 x = 0; x < ww; x++)
+                for (Int32 x = 0; x < width; x++)
                 {
-                    Int32 index = y * ww + x;
+                    Int32 index = y * width + x;
 
                     // The composite's conversion (ImageDecoder), so that a layer shows the same colours.
                     Color color = ImageDecoder.LabToRGB(lightness[index], channelA[index], channelB[index]);
 
-                    PixelData curByte;
-                    curByte.Alpha = alpha != null ? alpha[index] : (byte) 255;
-                    curByte.Red   = color.R;
-                    curByte.Green = color.G;
-                    curByte.Blue  = color.B;
-                    bd.SetPixel(x, y, ToColor(curByte));
+                    PixelData pixel;
+                    pixel.Alpha = alpha != null ? alpha[index] : (byte) 255;
+                    pixel.Red   = color.R;
+                    pixel.Green = color.G;
+                    pixel.Blue  = color.B;
+                    bitmap.SetPixel(x, y, ToColor(pixel));
                 }
             }
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private void DecodeFromIndexed(DotNetBitmapWrapper bd, Int32 ww, Int32 hh)
+        private void DecodeFromIndexed(DotNetBitmapWrapper bitmap, Int32 width, Int32 height)
         {
             Byte[] indices = m_sortedChannels[0].ImageData;
             Byte[] alpha   = m_sortedChannels.ContainsKey(-1) ? m_sortedChannels[-1].ImageData : null;
             Byte[] colorTable = m_psdFile.ColorModeData;
 
-            for (Int32 y = 0; y < hh; y++)
+            for (Int32 y = 0; y < height; y++)
             {
-                for (Int32 x = 0; x < ww; x++)
+                for (Int32 x = 0; x < width; x++)
                 {
-                    Int32 index = y * ww + x;
+                    Int32 index = y * width + x;
 
-                    PixelData curByte;
-                    curByte.Alpha = alpha != null ? alpha[index] : (byte) 255;
-                    curByte.Red   = colorTable[Math.Min(colorTable.Length - 1, indices[index] + 256 * 0)];
-                    curByte.Green = colorTable[Math.Min(colorTable.Length - 1, indices[index] + 256 * 1)];
-                    curByte.Blue  = colorTable[Math.Min(colorTable.Length - 1, indices[index] + 256 * 2)];
-                    bd.SetPixel(x, y, ToColor(curByte));
+                    PixelData pixel;
+                    pixel.Alpha = alpha != null ? alpha[index] : (byte) 255;
+                    pixel.Red   = colorTable[Math.Min(colorTable.Length - 1, indices[index] + 256 * 0)];
+                    pixel.Green = colorTable[Math.Min(colorTable.Length - 1, indices[index] + 256 * 1)];
+                    pixel.Blue  = colorTable[Math.Min(colorTable.Length - 1, indices[index] + 256 * 2)];
+                    bitmap.SetPixel(x, y, ToColor(pixel));
                 }
             }
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private void DecodeFromMultichannel(DotNetBitmapWrapper bd, Int32 ww, Int32 hh)
+        private void DecodeFromMultichannel(DotNetBitmapWrapper bitmap, Int32 width, Int32 height)
         {
             Byte[] red   = m_sortedChannels[0].ImageData;
             Byte[] green = m_sortedChannels.ContainsKey(1) ? m_sortedChannels[1].ImageData : red;
             Byte[] blue  = m_sortedChannels.ContainsKey(2) ? m_sortedChannels[2].ImageData : red;
             Byte[] alpha = m_sortedChannels.ContainsKey(-1) ? m_sortedChannels[-1].ImageData : null;
 
-            for (Int32 y = 0; y < hh; y++)
+            for (Int32 y = 0; y < height; y++)
             {
-                for (Int32 x = 0; x < ww; x++)
+                for (Int32 x = 0; x < width; x++)
                 {
-                    Int32 index = y * ww + x;
+                    Int32 index = y * width + x;
 
-                    PixelData curByte;
-                    curByte.Alpha = alpha != null ? alpha[index] : (byte) 255;
-                    curByte.Red   = red[index];
-                    curByte.Green = green[index];
-                    curByte.Blue  = blue[index];
-                    bd.SetPixel(x, y, ToColor(curByte));
+                    PixelData pixel;
+                    pixel.Alpha = alpha != null ? alpha[index] : (byte) 255;
+                    pixel.Red   = red[index];
+                    pixel.Green = green[index];
+                    pixel.Blue  = blue[index];
+                    bitmap.SetPixel(x, y, ToColor(pixel));
                 }
             }
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private void DecodeFromCMYK(DotNetBitmapWrapper bd, Int32 ww, Int32 hh)
+        private void DecodeFromCMYK(DotNetBitmapWrapper bitmap, Int32 width, Int32 height)
         {
             Byte[] cyan    = m_sortedChannels[0].ImageData;
             Byte[] magenta = m_sortedChannels[1].ImageData;
@@ -1074,68 +1070,68 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
             Byte[] black   = m_sortedChannels.ContainsKey(3) ? m_sortedChannels[3].ImageData : null;
             Byte[] alpha   = m_sortedChannels.ContainsKey(-1) ? m_sortedChannels[-1].ImageData : null;
 
-            for (Int32 y = 0; y < hh; y++)
+            for (Int32 y = 0; y < height; y++)
             {
-                for (Int32 x = 0; x < ww; x++)
+                for (Int32 x = 0; x < width; x++)
                 {
-                    Int32 index = y * ww + x;
+                    Int32 index = y * width + x;
                     // PSD keeps CMYK inverted (255 = no ink); the formula takes ink amounts.
                     float k = black != null ? (byte)~black[index] : 0.0f;
 
-                  PixelData curByte;
-                  curByte.Alpha = alpha != null ? alpha[index] : (byte) 255;
-                  curByte.Red   = (byte)(255.0f - Math.Min(255.0f, (byte)~cyan[index] * (1.0f - k / 255.0f) + k));
-                  curByte.Green = (byte)(255.0f - Math.Min(255.0f, (byte)~magenta[index] * (1.0f - k / 255.0f) + k));
-                  curByte.Blue  = (byte)(255.0f - Math.Min(255.0f, (byte)~yellow[index] * (1.0f - k / 255.0f) + k));
-                  bd.SetPixel(x, y, ToColor(curByte));
+                  PixelData pixel;
+                  pixel.Alpha = alpha != null ? alpha[index] : (byte) 255;
+                  pixel.Red   = (byte)(255.0f - Math.Min(255.0f, (byte)~cyan[index] * (1.0f - k / 255.0f) + k));
+                  pixel.Green = (byte)(255.0f - Math.Min(255.0f, (byte)~magenta[index] * (1.0f - k / 255.0f) + k));
+                  pixel.Blue  = (byte)(255.0f - Math.Min(255.0f, (byte)~yellow[index] * (1.0f - k / 255.0f) + k));
+                  bitmap.SetPixel(x, y, ToColor(pixel));
                 }
             }
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private void DecodeFromGrayscale(DotNetBitmapWrapper bd, Int32 ww, Int32 hh)
+        private void DecodeFromGrayscale(DotNetBitmapWrapper bitmap, Int32 width, Int32 height)
         {
             Byte[] red   = m_sortedChannels[0].ImageData;
             Byte[] green = m_sortedChannels.ContainsKey(1) ? m_sortedChannels[1].ImageData : red;
             Byte[] blue  = m_sortedChannels.ContainsKey(2) ? m_sortedChannels[2].ImageData : red;
             Byte[] alpha = m_sortedChannels.ContainsKey(-1) ? m_sortedChannels[-1].ImageData : null;
 
-            for (Int32 y = 0; y < hh; y++)
+            for (Int32 y = 0; y < height; y++)
             {
-                for (Int32 x = 0; x < ww; x++)
+                for (Int32 x = 0; x < width; x++)
                 {
-                    Int32 index = y * ww + x;
+                    Int32 index = y * width + x;
 
-                    PixelData curByte;
-                    curByte.Alpha = alpha != null ? alpha[index] : (byte) 255;
-                    curByte.Red   = red[index];
-                    curByte.Green = green[index];
-                    curByte.Blue  = blue[index];
-                    bd.SetPixel(x, y, ToColor(curByte));
+                    PixelData pixel;
+                    pixel.Alpha = alpha != null ? alpha[index] : (byte) 255;
+                    pixel.Red   = red[index];
+                    pixel.Green = green[index];
+                    pixel.Blue  = blue[index];
+                    bitmap.SetPixel(x, y, ToColor(pixel));
                 }
             }
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private void DecodeFromRGB(DotNetBitmapWrapper bd, Int32 ww, Int32 hh)
+        private void DecodeFromRGB(DotNetBitmapWrapper bitmap, Int32 width, Int32 height)
         {
             Byte[] red   = m_sortedChannels[0].ImageData;
             Byte[] green = m_sortedChannels.ContainsKey(1) ? m_sortedChannels[1].ImageData : red;
             Byte[] blue  = m_sortedChannels.ContainsKey(2) ? m_sortedChannels[2].ImageData : red;
             Byte[] alpha = m_sortedChannels.ContainsKey(-1) ? m_sortedChannels[-1].ImageData : null;
 
-            for (Int32 y = 0; y < hh; y++)
+            for (Int32 y = 0; y < height; y++)
             {
-                for (Int32 x = 0; x < ww; x++)
+                for (Int32 x = 0; x < width; x++)
                 {
-                    Int32 index = y * ww + x;
+                    Int32 index = y * width + x;
 
-                    PixelData curByte;
-                    curByte.Alpha = alpha != null ? alpha[index] : (byte) 255;
-                    curByte.Red   = red[index];
-                    curByte.Green = green[index];
-                    curByte.Blue  = blue[index];
-                    bd.SetPixel(x, y, ToColor(curByte));
+                    PixelData pixel;
+                    pixel.Alpha = alpha != null ? alpha[index] : (byte) 255;
+                    pixel.Red   = red[index];
+                    pixel.Green = green[index];
+                    pixel.Blue  = blue[index];
+                    bitmap.SetPixel(x, y, ToColor(pixel));
                 }
             }
         }
@@ -1212,18 +1208,18 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
             this.m_psdFile = psdFile;
             this.m_channels = new List<Channel>();
             this.m_sortedChannels = new SortedList<Int16, Channel>();
-            this.m_adjustmentInfo = new List<AdjusmentLayerInfo>();
+            this.m_adjustmentInfo = new List<AdjustmentLayerInfo>();
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public Layer(PsdFile psdFile, Int32 height, Int32 width)
+        public Layer(PsdFile psdFile, Int32 width, Int32 height)
         {
             this.m_psdFile = psdFile;
             m_channels     = new List<Channel>();
             m_sortedChannels = new SortedList<Int16, Channel>();
-            m_adjustmentInfo = new List<AdjusmentLayerInfo>();
+            m_adjustmentInfo = new List<AdjustmentLayerInfo>();
 
-            m_rect = new Rectangle(0, 0, height, width);
+            m_rect = new Rectangle(0, 0, width, height);
             m_blendModeKey = ModuleData.FactorisedFieldStringValues.DefValue_BlendModeKey;
             MasterFXSwitch = true;
 
@@ -1237,14 +1233,14 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public Layer(PsdFile psdFile, Int32 height, Int32 width, Int32 pos)
+        public Layer(PsdFile psdFile, Int32 width, Int32 height, Int32 pos)
         {
             this.m_psdFile = psdFile;
             m_channels     = new List<Channel>();
             m_sortedChannels = new SortedList<Int16, Channel>();
-            m_adjustmentInfo = new List<AdjusmentLayerInfo>();
+            m_adjustmentInfo = new List<AdjustmentLayerInfo>();
 
-            m_rect = new Rectangle(0, 0, height, width);
+            m_rect = new Rectangle(0, 0, width, height);
             m_blendModeKey = ModuleData.FactorisedFieldStringValues.DefValue_BlendModeKey;
             MasterFXSwitch = true;
 
@@ -1256,7 +1252,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
 
             Name = "Layer";
             DotNetBitmapWrapper layerBitmap = psdFile.GetLayerBitmap(this, true);
-            DotNetBitmapWrapper finalBitmap = new DotNetBitmapWrapper(height, width);
+            DotNetBitmapWrapper finalBitmap = new DotNetBitmapWrapper(width, height);
 
             finalBitmap.LockBits();
 
@@ -1275,14 +1271,14 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
             this.m_psdFile = psdFile;
             this.m_channels = new List<Channel>();
             this.m_sortedChannels = new SortedList<Int16, Channel>();
-            this.m_adjustmentInfo = new List<AdjusmentLayerInfo>();
+            this.m_adjustmentInfo = new List<AdjustmentLayerInfo>();
             OnChanged(BelrorelImageChangeStateEventArgs.Empty);
 
             m_rect = reader.ReadRectangle();
 
             OnChanged(BelrorelImageChangeStateEventArgs.Empty);
             Int16 channelCount = reader.ReadInt16();
-            for (Int32 i = 0; i < (Int32)channelCount; i++)
+            for (Int32 i = 0; i < channelCount; i++)
             {
                 OnChanged(BelrorelImageChangeStateEventArgs.Empty);
                 Channel channel = new Channel(reader, this);
@@ -1306,7 +1302,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
             Clipping = reader.ReadByte() != 0;
 
             OnChanged(BelrorelImageChangeStateEventArgs.Empty);
-            m_flags = new BitVector32((Int32)reader.ReadByte());
+            m_flags = new BitVector32(reader.ReadByte());
 
             reader.ReadByte();
 
@@ -1333,7 +1329,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
             while (reader.BaseStream.Position < stop)
             {
                 OnChanged(BelrorelImageChangeStateEventArgs.Empty );
-                m_adjustmentInfo.Add(new AdjusmentLayerInfo(reader, this));
+                m_adjustmentInfo.Add(new AdjustmentLayerInfo(reader, this));
             }
 
             reader.BaseStream.Position = stop;
@@ -1361,7 +1357,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
             m_psdFile.WriteAsciiChars(writer, "8BIM");
             m_psdFile.WriteAsciiChars(writer, BlendModeKey);
 
-            writer.Write((Byte)Opacity);
+            writer.Write(Opacity);
             writer.Write(Clipping ? (Byte)1 : (Byte)0);
             writer.Write((Byte)Flags.Data);
 
@@ -1371,12 +1367,12 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
             {
                 if (MaskData != null)
                 {
-                    writer.Write((Int32)20);
+                    writer.Write(20);
                     MaskData.Save(writer);
                 }
                 else
                 {
-                    writer.Write((Int32)0);
+                    writer.Write(0);
                 }
                 BlendingRangesData.Save(writer);
                 m_psdFile.WritePascalString(writer, Name, 4);
@@ -1503,7 +1499,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
             set { m_maskData = value; }
         }
         
-        public List<Layer.AdjusmentLayerInfo> AdjustmentInfo
+        public List<Layer.AdjustmentLayerInfo> AdjustmentInfo
         {
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get { return m_adjustmentInfo; }
@@ -1564,7 +1560,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
             public BlendingRanges(BinaryReverseReader reader, Layer layer)
             {
                 this.m_layer = layer;
-                m_data = reader.ReadPlus4( reader.ReadInt32());
+                m_data = reader.ReadBytesExactly( reader.ReadInt32());
             }
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -1728,7 +1724,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
               {
                   for (Int32 j = 0; (j < Rect.Width); j++)
                   {
-                        iMaskBelrorelSegmentedBitmap.Data[j, i] = (Byte)(data[i * Rect.Width + j]);
+                        iMaskBelrorelSegmentedBitmap.Data[j, i] = data[i * Rect.Width + j];
                   }
               }
             }
@@ -1742,7 +1738,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
                 {
                     for (Int32 x = 0; x < Rect.Width; x++)
                     {
-                        data[y * Rect.Width + x] = (Byte)this.iMaskBelrorelSegmentedBitmap.Data[x, y];
+                        data[y * Rect.Width + x] = this.iMaskBelrorelSegmentedBitmap.Data[x, y];
                     }
                 }
 
@@ -1792,7 +1788,7 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
             }
         }
 
-        public class AdjusmentLayerInfo
+        public class AdjustmentLayerInfo
         {
             private Layer m_layer;
             private string m_key;
@@ -1821,26 +1817,26 @@ namespace PelsaNex.ImageProcessor.PhotoshopFile
             }
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-            public void Assign(Layer.AdjusmentLayerInfo refAli)
+            public void Assign(Layer.AdjustmentLayerInfo refAli)
             {
                 this.m_key = refAli.Key;
                 this.m_data = refAli.Data;
             }
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-            public AdjusmentLayerInfo(string key, Layer layer)
+            public AdjustmentLayerInfo(string key, Layer layer)
             {
                 this.m_layer = layer;
                 this.Key = key;
             }
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-            public AdjusmentLayerInfo(BinaryReverseReader reader, Layer layer)
+            public AdjustmentLayerInfo(BinaryReverseReader reader, Layer layer)
             {
                 this.m_layer = layer; this.m_key = reader.ReadAsciiChars(8);
                 // In the large document format (version 2) these blocks have 8-byte lengths.
                 bool longLength = Array.IndexOf(new[] { "LMsk", "Lr16", "Lr32", "Layr", "Mt16", "Mt32", "Mtrn", "Alph", "FMsk", "lnk2", "FEid", "FXid", "PxSD" }, m_key.Substring(4)) >= 0;
-                this.m_data = reader.ReadPlus4(longLength ? (Int32)layer.PsdFile.ReadSectionLength(reader) : reader.ReadInt32());
+                this.m_data = reader.ReadBytesExactly(longLength ? (Int32)layer.PsdFile.ReadSectionLength(reader) : reader.ReadInt32());
             }
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
